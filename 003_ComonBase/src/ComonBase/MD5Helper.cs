@@ -1,0 +1,24 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace ComonBase
+{
+    public class MD5Helper
+    {
+        private static readonly MD5 md5 = new MD5CryptoServiceProvider();
+
+        public static string ComputeUTF8HashHex(string sText)
+        {
+            return md5.ComputeHashHex(Encoding.UTF8.GetBytes(sText));
+        }
+
+        public static string ComputeFileHashHex(string fileName)
+        {
+            using (var file = File.OpenRead(fileName))
+            {
+                return md5.ComputeHashHex(file);
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+internal class SharedState{
+	internal static Dictionary<string, int> LookupTable;
+}

@@ -1,0 +1,74 @@
+/*
+ * Sends HTTP GET and POST requests and returns the response body as text; _51InvPubIntf posts each
+ * signed JSON envelope through Post. Both methods let the framework's WebException reach the
+ * caller, and it is also thrown for non-success status codes.
+ */
+using System.IO;
+using System.Net;
+using System.Text;
+
+namespace Common
+{
+    class HttpTlsHelper
+    {
+        /// <summary>
+        /// 发送GET请求
+        /// </summary>
+        /// <param name="Url">请求地址</param>
+        /// <param name="postDataStr">查询参数</param>
+        /// <returns>应答内容</returns>
+        public static string Get(string Url, string postDataStr)
+        {
+            // The security protocol is a process-wide setting, so this line also affects every
+            // later request the application makes.
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            // The query must already be URL-encoded, and a ? is added only when it is non-empty;
+            // Url a and query x=1 give a?x=1.
+            string fullUrl = Url + (postDataStr == "" ? "" : "?") + postDataStr;
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(fullUrl);
+            request.Method = "GET";
+            request.ContentType = "text/html;charset=UTF-8";
+
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            Stream respStream = response.GetResponseStream();
+            StreamReader reader = new StreamReader(respStream, Encoding.GetEncoding("utf-8"));
+            string respText = reader.ReadToEnd();
+            reader.Close();
+            respStream.Close();
+            return respText;
+        }
+
+        /// <summary>
+        /// 发送POST请求（JSON）
+        /// </summary>
+        /// <param name="Url">请求地址</param>
+        /// <param name="postDataStr">请求报文</param>
+        /// <returns>应答内容</returns>
+        public static string Post(string Url, string postDataStr)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+            request.Method = "POST";
+            request.ContentType = "application/json";
+            // The length counts characters, and it matches the bytes sent only because ASCII
+            // writes one byte per character; any non-ASCII character is sent as ?.
+            request.ContentLength = postDataStr.Length;
+            request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
+
+            StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+            writer.Write(postDataStr);
+            // The writer is flushed but not closed; GetResponse below completes the request once
+            // all the declared bytes are written.
+            writer.Flush();
+
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            string encoding = response.ContentEncoding;
+            // When the Content-Encoding header is missing or empty, the body is decoded as UTF-8.
+            if (encoding == null || encoding.Length < 1)
+                encoding = "UTF-8";
+            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
+            string respText = reader.ReadToEnd();
+            return respText;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// 发票综合查询
+/// </summary>
+
+namespace JxPublicInterface.InterfaceModel
+{
+    class TSFPOperation
+    {
+        public TSFPOperation()
+        { }
+    }
+}

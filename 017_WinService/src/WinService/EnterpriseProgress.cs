@@ -1,0 +1,8 @@
+namespace WinService
+{
+    class EnterpriseProgress
+    {
+        public string TaxId = "";
+        public string progress = "";
+    }
+}

@@ -1,0 +1,8 @@
+using Newtonsoft.Json;   
+
+namespace InvIntf_H5
+{
+    public class LanvirexEquipmentListQueryPostModel : LanvirexSellerQueryPostModel
+    {
+    }
+}

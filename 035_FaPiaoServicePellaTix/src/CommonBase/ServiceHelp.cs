@@ -1,0 +1,94 @@
+using System;
+using System.Management;
+
+namespace FaPiaoService.PellaTix.CommonBase
+{
+    class ServiceHelp
+    {
+        //删除端口号对应进程操作
+        public static void closeall(string pid)
+        {
+            try
+            {
+                if (pid != null && !System.Text.RegularExpressions.Regex.IsMatch(pid, "^[0-9A-Za-z.:]*$")) return;
+                string str = cmd("netstat -aon|findstr \"" + pid + "\"");
+                LogHelper.Debug("closeall", "puid：" + str);
+                if (str.ToUpper().Split('\n').Length < 5) return;
+                str = str.ToUpper().Split('\n')[4];
+                if (str.Contains("LISTENING") && str.Split('G').Length > 1)
+                {
+                    string outer = str.Split('G')[1].Trim();
+                    kill(outer);
+                }
+            }
+            catch
+            {
+
+            }
+        }
+        private static void kill(string fatherp)
+        {
+            fatherp = fatherp.Trim();
+            int pid;
+            if (int.TryParse(fatherp, out pid))
+            {
+                KillProcessAndChildren(pid);
+            }
+        }
+        private static void kill2(string[] ProcessId)
+        {
+            foreach (String PId in ProcessId)
+            {
+                kill(PId);
+            }
+        }
+        private static string cmd(string str)
+        {
+            try
+            {
+                System.Diagnostics.Process p = new System.Diagnostics.Process();
+                p.StartInfo.FileName = "C:\\Windows\\System32\\cmd.exe";
+                p.StartInfo.UseShellExecute = false;
+                p.StartInfo.RedirectStandardInput = true;
+                p.StartInfo.RedirectStandardOutput = true;
+                p.StartInfo.RedirectStandardError = true;
+                p.StartInfo.CreateNoWindow = true;
+                p.Start();
+                p.StandardInput.WriteLine(str + " &exit");
+                p.StandardInput.AutoFlush = true;
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                p.Close();
+                return output;
+            }
+            catch (System.Exception)
+            {
+                return "";
+            }
+        }
+        private static void KillProcessAndChildren(int pid)
+        {
+            try
+            {
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
+                ManagementObjectCollection moc = searcher.Get();
+                foreach (ManagementObject mo in moc)
+                {
+                    KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
+                }
+                try
+                {
+                    System.Diagnostics.Process proc = System.Diagnostics.Process.GetProcessById(pid);
+                    proc.Kill();
+                }
+                catch (ArgumentException)
+                {
+                    /* process already exited */
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+/*
+ * Reads the Windows edition name from the Caption of the first WMI Win32_OperatingSystem row.
+ */
+using System.Management;
+
+namespace FaPiaoService.PellaTix.CommonBase
+{
+    public class SystemConfig
+    {
+        public static string GetOSName()
+        {
+            try
+            {
+                ManagementObjectSearcher query = new ManagementObjectSearcher("root\\CIMV2", "SELECT Caption FROM Win32_OperatingSystem");
+                foreach (ManagementObject result in query.Get())
+                {
+                    return result["Caption"] as string;
+                }
+            }
+            catch
+            {
+            }
+            // Reached when the WMI query throws or returns no rows, so the caller still gets a
+            // name.
+            return "XP";
+        }
+
+        public SystemConfig()
+        {
+        }
+
+    }
+}

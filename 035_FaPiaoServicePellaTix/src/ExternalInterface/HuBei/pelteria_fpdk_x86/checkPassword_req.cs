@@ -1,0 +1,7 @@
+namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.pelteria_fpdk_x86
+{
+    public class checkPassword_req
+    {
+        public string passwrod;
+    }
+}

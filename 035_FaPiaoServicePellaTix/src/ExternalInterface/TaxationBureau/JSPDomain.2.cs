@@ -1,0 +1,9 @@
+namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
+{
+    class JSPDomain
+    {
+        public JSPDomain()
+        {
+        }
+    }
+}

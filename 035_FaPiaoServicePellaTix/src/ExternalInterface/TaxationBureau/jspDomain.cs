@@ -1,0 +1,8 @@
+using FaPiaoService.PellaTix.CommonBase;
+
+namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
+{
+    class JSPDomain
+    {
+    }
+}

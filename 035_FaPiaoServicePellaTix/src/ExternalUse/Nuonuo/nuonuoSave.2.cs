@@ -1,0 +1,6 @@
+namespace FaPiaoService.PellaTix.ExternalUse.Nuonuo
+{
+    class nuonuoSave
+    {
+    }
+}

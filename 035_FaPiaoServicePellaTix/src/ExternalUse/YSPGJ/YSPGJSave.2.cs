@@ -1,0 +1,6 @@
+namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
+{
+    class YSPGJSave
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares swukeyBase, an internal class with no members, in the swukey namespace.
+ */
+namespace FaPiaoService.PellaTix.ExternalUse.swukey
+{
+    class swukeyBase
+    {
+    }
+}

@@ -1,0 +1,42 @@
+namespace FaPiaoService.PellaTix.StrategyFunction.Function
+{
+  class xmmx
+  {
+    public string fpid;
+    public string lslbs = "";
+    public string xh;
+    public string fphxz; 
+    public string xmmc;
+    public string xmsm;
+    public string xmdw;
+    public string ggxh;
+    public string xmsl;
+    public string hsbz;
+    public string bhsdj;
+    public string bhsje;
+    public string hsdj;
+    public string hsje;
+    public string sl;
+    public string se;
+    public string spbm;
+    public string zxbm;
+    public string yhzcbs;
+    public string zzstsgl;
+    public string fyxm;
+    public string cph;
+    public string lx;
+    public string txrqq;
+    public string txrqz;
+    public string jsfs;
+    public string zsxm;
+    public string jzjt;
+    public string zsxmxf;
+    public string gxsj;
+    public string sjbm;
+    public string ssflmc;
+    public string dzswjtime;
+    public string devicetime;
+    public string zftime;
+    public string othertime;
+  }
+}
