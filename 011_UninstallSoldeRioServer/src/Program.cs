@@ -205,8 +205,8 @@ namespace UninstallSoldeRioServer
                 {
                     SettingAdmin admin = new SettingAdmin();
                     // Passes the startup entry name with an empty value and true to
-                    // SettingAdmin.WriteSetting to clear the startup entry.
-                    admin.WriteSetting("QuaneTia", "", true);
+                    // SettingAdmin.WriteSettingRun to clear the startup entry.
+                    admin.WriteSettingRun("QuaneTia", "", true);
                 }
                 catch (Exception ex)
                 {

@@ -132,7 +132,8 @@ namespace SelBrowser
             }
             try
             {
-                Process.Start(this.searchPath);
+                // Mono's shell execute finds xdg-open but does not start it: hand the URL to it directly there.
+                Process.Start(Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + this.searchPath + "\"") : new ProcessStartInfo(this.searchPath));
             }
             catch (Exception ex)
             {

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace main_func
 {
-    class Service
+    public class Service
     {
         //LogFileName
         private static string LogFileName = "Service";

@@ -5,11 +5,17 @@ using Newtonsoft.Json.Linq;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
+using FaPiaoService.PellaTix.CommonBase;
 
 namespace admin_func
 {
     public class Program
     {
+        static void Main(string[] args)
+        {
+            run(args);
+        }
+
         public static void run(string[] args)
         {          
             

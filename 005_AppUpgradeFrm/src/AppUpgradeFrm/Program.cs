@@ -1,7 +1,9 @@
 using AppUpgradeFrm.Model;
 using AppUpgradeFrm.Tips;
 using AppUpgradeFrm.Utils;
+using FaPiaoService.PellaTix.CommonBase.Config;
 using IxmeLio;
+using QuaneTia.Tips;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

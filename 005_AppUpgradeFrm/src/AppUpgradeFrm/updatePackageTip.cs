@@ -1,4 +1,6 @@
 using AppUpgradeFrm.Model;
+using AppUpgradeFrm.Utils;
+using QuaneTia.Tips;
 using System;
 using System.Drawing;
 using System.IO;

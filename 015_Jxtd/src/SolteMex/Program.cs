@@ -361,7 +361,7 @@ namespace SolteMex
                 {
                     FFphm = FFphm.PadLeft(8, '0');
                 }
-                bool t=CheckPublicInterfaceClass.FPCYInterface(invoiceType, FFpdm, FFphm, kprq, nsrsbh, Fje, checkCode, ref model, ref error);
+                bool t=CheckPublicInterfaceClass.FPCYInterface(invoiceType, FFpdm, FFphm, kprq, nsrsbh, Fje, checkCode, out model, out error);
                 
                 if (!t)
                 {

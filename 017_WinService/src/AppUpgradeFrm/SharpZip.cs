@@ -1,9 +1,9 @@
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using System;
 using System.IO;
-using WinService;
+using AppUpgradeFrm.Utils;
 
 namespace AppUpgradeFrm
 {

@@ -78,7 +78,7 @@ namespace LANVIREX
             }
         }
 
-        public bool GetSpxxList(string nsrsbh, string cxtj, out BmInfo[] bmInfos, out string error, int interfaceCode)
+        public bool GetSpxxList(string nsrsbh, string cxtj, out PublicInterface.Spbm[] bmInfos, out string error, int interfaceCode)
         {
             init(interfaceCode);
             bmInfos = null;
@@ -88,10 +88,10 @@ namespace LANVIREX
             bool isSuccess = Web.GetSpxxList(nsrsbh, cxtj, out spbms, out error);
             if (isSuccess)
             {
-                bmInfos = new BmInfo[spbms.Count];
+                bmInfos = new PublicInterface.Spbm[spbms.Count];
                 for (int i = 0; i < spbms.Count; i++)
                 {
-                    bmInfos[i] = new BmInfo();
+                    bmInfos[i] = new PublicInterface.Spbm();
                     bmInfos[i].name = spbms[i].name;
                     bmInfos[i].prob = spbms[i].prob;
                     bmInfos[i].spbm = spbms[i].spbm;

@@ -173,7 +173,7 @@ namespace QuaneTia
                     int circletimes = 0;
                     while (!WinService.ProcHelper.AppExists2("SoldeRioService") && circletimes < 6)
                     {
-                        WinService.ServiceAdmin.Service_Load(AppDomain.CurrentDomain.BaseDirectory);
+                        AppUpgradeFrm.Utils.ServiceAdmin.Service_Load(AppDomain.CurrentDomain.BaseDirectory);
                         System.Threading.Thread.Sleep(3000);
                         circletimes++;
                     }
@@ -193,6 +193,14 @@ namespace QuaneTia
             WinService.LogHelper.WriteLine("clearRunState");
             Task.Factory.StartNew(() =>
             {
+                try
+                {
+                    WinService.WebSocketService.StartWebSocketService();
+                }
+                catch (Exception ex)
+                {
+                    WinService.LogHelper.WriteLine(ex.ToString());
+                }
                 try
                 {
                     WinService.PublicVar.httpServer = new WinService.MyHttpServer(51617);

@@ -5,7 +5,6 @@ using System.Management;
 using System.Text;
 using System.Threading;
 using FaPiaoService;
-using httpHelp;
 using ICSharpCode.SharpZipLib.Zip;
 using InterfaceModel;
 using InterfaceModel.FPCModel;
@@ -13,15 +12,11 @@ using JxPublicInterface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SelteNia;
-using InstallHelper;
 using Upgrade;
 using WebSocketSharp;
 using XxPublicInterface;
 using System.Data;
-using nuonuo_ofd;
 using NuoNuo_Http_Interface;
-using xx;
-using nuonuo.WEB.Handler;
 
 
 namespace WinService

@@ -10,7 +10,6 @@ using System.Threading;
 using SelteNia;
 using nuonuo;
 using Newtonsoft.Json.Linq;
-using httpHelp;
 
 namespace WinService
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using HttpServer = FaPiaoService.HttpRequestServer;
 
 namespace WinService
 {

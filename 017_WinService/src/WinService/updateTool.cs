@@ -113,11 +113,24 @@ namespace WinService
         
     }
 
-    public class innerjs
+    /// <summary>
+    /// The upgrade options are AppUpgradeFrm's innerjs (one copy, in 005), under the name used here.
+    /// </summary>
+    public class innerjs : AppUpgradeFrm.innerjs
     {
-        public string path = "";
-        public bool uphide = false;
-        public bool runonupcomplete = false;
-        public string mainexe = "";
+    }
+}
+
+namespace Upgrade
+{
+    class UpgradeFunc
+    {
+        /// <summary>
+        /// The upgrade tool is in place: Tools\UpgradeTool\AppUpgradeFrm.exe under the service folder.
+        /// </summary>
+        public static bool IsUpgradeTool()
+        {
+            return File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Tools\\UpgradeTool\\AppUpgradeFrm.exe");
+        }
     }
 }

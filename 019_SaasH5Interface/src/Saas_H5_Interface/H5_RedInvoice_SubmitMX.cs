@@ -4,8 +4,8 @@
  * kept in a private backing field behind a get/set property. There is no validation, default or
  * conversion, so whatever text a caller assigns comes back unchanged and unset members stay null.
  * Neither class carries serialization attributes, so the property names as written are the only
- * mapping to any external format. Both classes have no access modifier, so they are internal and
- * visible only inside this assembly.
+ * mapping to any external format. The line item is public, since InvIntf_H5 passes it on; the
+ * download criteria stay internal to this assembly.
  */
 namespace Saas_H5_Interface
 {
@@ -15,7 +15,7 @@ namespace Saas_H5_Interface
         /// There is no constructor and no check, so a new instance has every member null and the
         /// caller must fill each required value before handing the object on.
         /// </summary>
-        class H5_RedInvoice_SubmitMX
+        public class H5_RedInvoice_SubmitMX
         {
             /// <summary>
             /// All members are typed as string, including ones that carry numbers, so a value such

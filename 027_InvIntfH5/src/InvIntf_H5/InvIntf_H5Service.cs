@@ -94,7 +94,7 @@ namespace InvIntf_H5
             // returned.
             if (retryToken && lResponseText.Contains("身份令牌"))
             {
-                if (PublicInterface._51CaToken.RefreshToken(ref lFailedReason))
+                if (PublicInterface._51CaToken.RefreshToken(out lFailedReason))
                 {
                     return Lanvirex_Common_Http(interfaceCode, ReqParams, ref ErrorMsg, false);
                 }

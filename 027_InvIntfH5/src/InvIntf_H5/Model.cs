@@ -3,7 +3,7 @@ namespace InvIntf_H5
     /// <summary>
     /// 合作方发票申请单上传
     /// </summary>
-    public class hzfpsqdUpload
+    public class H5RedInvoiceApplicationUploadPostModel
     {/// <summary>
      /// 纳税人识别号(当纳税人为总机构时传入，如不传，则默认使用authtoken对应的纳税人识别号)
      /// </summary>
@@ -60,7 +60,7 @@ namespace InvIntf_H5
     /// <summary>
     /// 申请单作废
     /// </summary>
-    public class hzfpsqdCancel
+    public class H5RedInvoiceApplicationCanclePostModel
     {
         /// <summary>
         /// 纳税人识别号(当纳税人为总机构时传入，如不传，则默认使用authtoken对应的纳税人识别号)

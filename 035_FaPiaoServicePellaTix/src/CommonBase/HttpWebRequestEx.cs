@@ -123,9 +123,9 @@ namespace FaPiaoService.PellaTix.CommonBase
                 else if (HeaderComplete || result.StartsWith("<!"))
                 {
                     // Every block after the headers, or any block starting with "<!" even before
-                    // they end, replaces responseStream with a MemoryStream over that block's
-                    // bytes.
-                    responseStream = new MemoryStream(buf);
+                    // they end, is added to responseStream.
+                    if (responseStream == null) responseStream = new MemoryStream();
+                    responseStream.Write(buf, 0, buf.Length);
                     return size * nmemb;
                 }
                 else if (result.Contains(": "))
@@ -139,6 +139,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             easy.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);
             CURLcode code = easy.Perform();
             easy.Cleanup();
+            if (responseStream != null) responseStream.Position = 0;
             // Stays -1 when the transfer failed or no Content-Length header arrived.
             int contentLength = -1;
             CookieContainer cookieContainer = new CookieContainer();
@@ -170,6 +171,15 @@ namespace FaPiaoService.PellaTix.CommonBase
             serializationInfo.AddValue("m_Verb", request.Method);
             serializationInfo.AddValue("m_StatusDescription", "");
             serializationInfo.AddValue("m_MediaType", "");
+            // Mono's HttpWebResponse reads the same values under these names.
+            serializationInfo.AddValue("uri", request.RequestUri);
+            serializationInfo.AddValue("contentLength", (long)contentLength);
+            serializationInfo.AddValue("contentType", responseHeaders[HttpResponseHeader.ContentType] ?? "");
+            serializationInfo.AddValue("method", request.Method);
+            serializationInfo.AddValue("statusDescription", "");
+            serializationInfo.AddValue("cookieCollection", new CookieCollection());
+            serializationInfo.AddValue("version", version);
+            serializationInfo.AddValue("statusCode", statusCode);
             LibCurlWebResponse webResponse = new LibCurlWebResponse(serializationInfo, responseStream);
             // Only cookies that apply to the request URI are exposed on the response.
             webResponse.Cookies.Add(cookieContainer.GetCookies(request.RequestUri));
@@ -421,10 +431,16 @@ namespace FaPiaoService.PellaTix.CommonBase
         private class LibCurlWebResponse : HttpWebResponse
         {
             private Stream _stream;
+            private WebHeaderCollection _headers;
             public LibCurlWebResponse(SerializationInfo serializationInfo, Stream stream)
                 : base(serializationInfo, new StreamingContext())
             {
                 _stream = stream;
+                _headers = (WebHeaderCollection)serializationInfo.GetValue("m_HttpResponseHeaders", typeof(WebHeaderCollection));
+            }
+            public override WebHeaderCollection Headers
+            {
+                get { return _headers; }
             }
             public override Stream GetResponseStream()
             {

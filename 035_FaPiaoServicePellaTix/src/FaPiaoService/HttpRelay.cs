@@ -1,5 +1,4 @@
 using FaPiaoService.PellaTix.CommonBase;
-using Sybase.PowerBuilder.DataWindow.Win;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,12 +3,12 @@ using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.StrategyFunction.Function;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SimpleHTTPServer;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 
 namespace FaPiaoService
@@ -266,67 +266,67 @@ namespace FaPiaoService
                         switch (methodname)
                         {
                             case "getFP":
-                                ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiao.getFP.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiao.getFP.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "sql":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "hb_etax_ex":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.HeBeiETaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.HeBeiETaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "cq_etax_ex":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.ChongQingEtaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.ChongQingEtaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "fpdk_ex":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.FpdkExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.FpdkExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "fpdk":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.pelteria_fpdk.InvokeFun(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.pelteria_fpdk.InvokeFun(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "server_main":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "server_main_new":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main_new.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main_new.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "EtaxGS":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.EtaxGS.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.EtaxGS.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "GeShui":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.GeShui.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.GeShui.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "ShenBao":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBao.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBao.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "ShenBaoQG":
                                 if (!HttpBase.Net4_5())
                                 {
-                                    lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg); }
+                                    //(not yet built) lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg); }
                                 }
-                                else
-                                    ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) else
+                                    //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg);
 
                                 break;
 
                             case "ShenBao_hlj":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeiLongJiang.hlj_etax_http.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeiLongJiang.hlj_etax_http.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "df_dwsbf":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.dwsbf.df_dwsbf.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.dwsbf.df_dwsbf.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "nuonuo":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "Cert":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.Cert.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.Cert.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "JSP":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DEVICE.JSP(data, out ModelBase.data, out ModelBase.msg);
@@ -342,7 +342,7 @@ namespace FaPiaoService
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DEVICE.JSPDB(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "SBPD":
-                                ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.SBPD.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.SBPD.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "SBXX":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DeviceRequestDispatcher.Invoke(data, out ModelBase.data, out ModelBase.msg);
@@ -352,27 +352,27 @@ namespace FaPiaoService
                                 break;
 
                             case "ycs":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YCSManger.YCSInterface.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YCSManger.YCSInterface.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "DengLu":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.InvokeLogin(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.InvokeLogin(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "PingTai":
                                 if (!HttpBase.Net4_5())
                                 {
-                                    lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg); }
+                                    //(not yet built) lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg); }
                                 }
-                                else
-                                    ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) else
+                                    //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "get_fp_xq":
-                                ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "yqdz_norderex":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "Download":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.CommonDownloadClass.FileDownloadFun(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.CommonDownloadClass.FileDownloadFun(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "TopMost":
                                 //其他程序窗口置顶服务
@@ -381,7 +381,7 @@ namespace FaPiaoService
                                 break;
 
                             case "gsxt":
-                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.gsxt.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.gsxt.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "openrun":
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.openrun_new.main(data, out ModelBase.data, out ModelBase.msg);
@@ -391,7 +391,7 @@ namespace FaPiaoService
                                 break;
 
                             case "jm":
-                                ModelBase.code = JkkBridge.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = JkkBridge.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "DaiLi":
@@ -400,7 +400,7 @@ namespace FaPiaoService
 
                             case "ClearChche":
                                 //给清楚浏览器缓存
-                                ModelBase.code = ClearBrowser.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(not yet built) ModelBase.code = ClearBrowser.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "test":
@@ -409,9 +409,9 @@ namespace FaPiaoService
 
                             case "loginxx":
                                 LogHelper.Log(LogFileName, data);
-                                lock (FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.lock_local_llq_xx)
+                                //(not yet built) lock (FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.lock_local_llq_xx)
                                 {
-                                    FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.local_llq_xx.Add(data);
+                                    //(not yet built) FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.local_llq_xx.Add(data);
                                 }
                                 break;
                             default:

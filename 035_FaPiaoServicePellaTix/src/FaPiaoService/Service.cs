@@ -1,5 +1,4 @@
 using FaPiaoService.PellaTix.StrategyFunction.Function;
-using HDJK.HBketiao;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -11,11 +10,8 @@ using FaPiaoService.PellaTix.CommonBase;
 using System.IO;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
 using System.Security.Cryptography;
-using FaPiaoService.PellaTix.CommonBase.Web;
-using FaPiaoService.PellaTix.InternalInterface.FPDK;
+//(not yet built) using FaPiaoService.PellaTix.InternalInterface.FPDK;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
-using FaPiaoService.PellaTix.ExternalInterface.HeBei.ZrrKjd;
-using FaPiaoService.PellaTix.StrategyFunction.Function.baise_kj;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei;
 
 namespace FaPiaoService
@@ -61,7 +57,7 @@ namespace FaPiaoService
                 switch (useurl[3])
                 {
                     case "http_tool":
-                        new http_tool().http(request, ref response);
+                        //(not yet built) new http_tool().ForwardRequest(request, ref response);
                         response.Close();
                         return;
                         
@@ -121,25 +117,25 @@ namespace FaPiaoService
 
                                 break;
                             case "hb_etax_ex"://河北扩展接口
-                                rdata.code = HeBeiETaxExt.Invoke(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = HeBeiETaxExt.Invoke(data, out rdata.data, out rdata.msg);
                                 break;
                             case "fpdk_ex":
-                                rdata.code = FpdkExt.Invoke(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = FpdkExt.Invoke(data, out rdata.data, out rdata.msg);
                                 break;
                             case "fpdk":
-                                rdata.code = pelteria_fpdk.InvokeFun(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = pelteria_fpdk.InvokeFun(data, out rdata.data, out rdata.msg);
                                 break;
                             case "server_main":
-                                rdata.code = server_main.main(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = server_main.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "EtaxGS":
-                                rdata.code = EtaxGS.HandleRequest(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = EtaxGS.HandleRequest(data, out rdata.data, out rdata.msg);
                                 break;
                             case "init_progress":
-                                rdata.code = init.main(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = init.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "nuonuo":
-                                rdata.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out rdata.data, out rdata.msg);
+                                //(not yet built) rdata.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out rdata.data, out rdata.msg);
                                 break;
                         }
                     }

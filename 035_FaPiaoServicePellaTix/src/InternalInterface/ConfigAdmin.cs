@@ -1,6 +1,5 @@
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.CommonBase.Config;
-using FaPiaoService.PellaTix.CommonBase.Report;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei;
 using System;
 using System.Linq;

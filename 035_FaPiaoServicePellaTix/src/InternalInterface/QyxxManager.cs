@@ -9,16 +9,12 @@ using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.InternalInterface.CommonBase;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using FaPiaoService.PellaTix.GUI;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
-using FaPiaoService.PellaTix.Service.Common;
 using System.Management;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FileRW;
 using System.IO.Pipes;
 using WebSocketSharp;
 using RenleDex;
@@ -269,7 +265,7 @@ namespace FaPiaoService.PellaTix.InternalInterface
         public string sbbh;
         public string zskl;
         public string sbkl;
-        public Device.DeviceType sblx = Device.DeviceType.UNKNOW;
+        public ExternalInterface.HeBei.Device.DeviceType sblx = ExternalInterface.HeBei.Device.DeviceType.UNKNOW;
         public TaxDeviceInserted inserted = TaxDeviceInserted.Unkown;
 
         /// <summary>

@@ -1,5 +1,4 @@
 using FaPiaoService.PellaTix.Common;
-using FaPiaoService.PellaTix.ExternalInterface.Common;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC;
 using Newtonsoft.Json;
 

@@ -76,7 +76,20 @@ namespace PublicInterface
         /// <summary>
         /// 51发票平台URL前缀
         /// </summary>
-        public static String UrlquanoVan { get { return "https://openapi.quanovan.cn/api/v1.0/"; } }
+        public static String UrlquanoVan { get { return urlquanoVan; } }
+
+        /// <summary>
+        /// 平台地址等设置，读程序配置文件appSettings，未配置时用缺省值
+        /// </summary>
+        private static String Setting(String name, String value)
+        {
+            return System.Configuration.ConfigurationManager.AppSettings[name] ?? value;
+        }
+        private static readonly String urlquanoVan = Setting("UrlquanoVan", "https://openapi.quanovan.cn/api/v1.0/");
+        private static readonly String zbPtsUrl = Setting("ZbPtsUrl", "https://caishui.alritec.cn/show/51cloud/v1/");
+        private static readonly String zbPtsPublicKey = Setting("ZbPtsPublicKey", "MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCBCvXO/lDWw0N+t3anS+MXI1dcAgIRBti8nnEQj9ZwX1B4fJsyygfjkfzqN4LuFJqJ7ragTufEVev7ig0ITrTW6TAMBc0aJL+ggwv8P+le4beyPM7/aVFZDKTBLTHQMTyTcZ42vlLXYsBmNPfrzodRRcvcT1K8oekQMo1t3Ki0owIDAQAB");
+        private static readonly String hbPtsUrl = Setting("HbPtsUrl", "http://jsyy.enuoyun.com/jzkp-project-overbooking/provider/");
+        private static readonly String hbPtsKey = Setting("HbPtsKey", "<HB_AES_KEY>");
         #endregion
 
         /// <summary>
@@ -295,8 +308,8 @@ namespace PublicInterface
             aeskey = "";
             try
             {
-                var url = "https://caishui.alritec.cn/show/51cloud/v1/" + interfaceName;
-                var publicKey = "MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCBCvXO/lDWw0N+t3anS+MXI1dcAgIRBti8nnEQj9ZwX1B4fJsyygfjkfzqN4LuFJqJ7ragTufEVev7ig0ITrTW6TAMBc0aJL+ggwv8P+le4beyPM7/aVFZDKTBLTHQMTyTcZ42vlLXYsBmNPfrzodRRcvcT1K8oekQMo1t3Ki0owIDAQAB";
+                var url = zbPtsUrl + interfaceName;
+                var publicKey = zbPtsPublicKey;
 
                 //AES128的KEY
                 aeskey = Guid.NewGuid().ToString().Replace("-", "");
@@ -408,8 +421,8 @@ namespace PublicInterface
             Boolean rst = true;
             try
             {
-                var url = "http://jsyy.enuoyun.com/jzkp-project-overbooking/provider/" + interfaceName;
-                String head = "<HB_AES_KEY>";
+                var url = hbPtsUrl + interfaceName;
+                String head = hbPtsKey;
                 var encryptAES = AESHelper.AesEncrypt(param, head);
                 encryptAES = HttpUtility.UrlEncode(encryptAES, Encoding.UTF8);
                 String text = "{\"data\":\"" + encryptAES + "\"}";

@@ -1,7 +1,7 @@
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.IO;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 
 namespace Saas_H5_Interface.Comm

@@ -104,6 +104,6 @@ namespace SolteMex.DxCheck
     public class invoiceList
     {
 
-      public invoiceInfo invoiceInfo = new invoiceInfo();
+      public FPCY_Interface.InvoiceInfo invoiceInfo = new FPCY_Interface.InvoiceInfo();
     }
 }

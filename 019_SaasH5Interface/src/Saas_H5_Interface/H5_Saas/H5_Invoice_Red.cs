@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using PublicInterface;
 using PublicInterface.InterfaceModel;
-using Saas_H5_Interface.Model;
 using System.Text;
 
 namespace Saas_H5_Interface.H5_Saas

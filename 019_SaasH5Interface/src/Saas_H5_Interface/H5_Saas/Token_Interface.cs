@@ -1,5 +1,4 @@
 using PublicInterface;
-using Saas_H5_Interface.Model;
 using System;
 
 namespace Saas_H5_Interface.H5_Saas

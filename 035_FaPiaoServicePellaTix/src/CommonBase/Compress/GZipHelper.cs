@@ -330,7 +330,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
         {
             if (strFile[strFile.Length - 1] != Path.DirectorySeparatorChar)
                 strFile += Path.DirectorySeparatorChar;
-            ICSharpCode.SharpZipLib.Checksums.Crc32 crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+            ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
             string[] filenames = Directory.GetFileSystemEntries(strFile);
             foreach (string file in filenames)
             {

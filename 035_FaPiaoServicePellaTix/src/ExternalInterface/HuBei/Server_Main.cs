@@ -279,6 +279,25 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
         }
 
         /// <summary>
+        /// 启动server_main，wait时等它启动成功
+        /// </summary>
+        static void run_server_main(bool wait)
+        {
+            if (!server_mainisAlive())
+            {
+                string run_exe = server_mainPath + "\\" + server_mainName;
+                LogHelper.Debug(LogFileName, run_exe);
+                if (File.Exists(run_exe))
+                    ProcessHelper.RunAsync(run_exe, null, true);
+                for (int i = 0; wait && i < 20; i++)
+                {
+                    Thread.Sleep(1000);
+                    if (server_mainisAlive()) break;
+                }
+            }
+        }
+
+        /// <summary>
         /// 杀死server_main
         /// </summary>
         static void kill_server_main()

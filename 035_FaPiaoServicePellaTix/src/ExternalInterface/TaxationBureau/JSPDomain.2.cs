@@ -1,6 +1,6 @@
 namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
 {
-    class JSPDomain
+    partial class JSPDomain
     {
         public JSPDomain()
         {

@@ -2,7 +2,7 @@ using FaPiaoService.PellaTix.CommonBase;
 
 namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
 {
-    class JSPDomain
+    partial class JSPDomain
     {
     }
 }

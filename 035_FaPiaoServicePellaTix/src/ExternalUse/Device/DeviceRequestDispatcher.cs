@@ -95,7 +95,6 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
            
             IDeviceInfoService sbio;
             DeviceInfo sbxx = new DeviceInfo();
-            sbxx.DeviceType = joRequest["sblx"].ToString();
             switch (joRequest["sblx"].ToString())
             {
                 case "1":
@@ -119,6 +118,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             {
                 if (state)
                 {
+                    sbxx.DeviceType = joRequest["sblx"].ToString();
                     joData["data"] = JsonConvert.SerializeObject(sbxx);
                 }
                 else
@@ -433,6 +433,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             
             ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputSKPXXCX>> requestObj = new ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputSKPXXCX>>();
 
+            requestObj.body = new ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputSKPXXCX>() { input = new ExternalInterface.HeBei.Device.skpc.inputSKPXXCX() };
             requestObj.body.input.skpkl = sbkl;
             
 
@@ -494,6 +495,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
 
             ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>> requestObj = new ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>>();
 
+            requestObj.body = new ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>() { input = new ExternalInterface.HeBei.Device.skpc.inputKLBG() };
             requestObj.body.input.nsrsbh = qysh;
             requestObj.body.input.sbbh = sbbh;
 
@@ -530,6 +532,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
 
             ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>> requestObj = new ExternalInterface.HeBei.Device.skpc.business<ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>>();
 
+            requestObj.body = new ExternalInterface.HeBei.Device.skpc.bodyInput<ExternalInterface.HeBei.Device.skpc.inputKLBG>() { input = new ExternalInterface.HeBei.Device.skpc.inputKLBG() };
             requestObj.body.input.nsrsbh = qysh;
             requestObj.body.input.sbbh = sbbh;
 
@@ -627,7 +630,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             if (!QueryDeviceInfo(sbkl, out sbxx, out state, out msg, out errMsg))
                 return false;
 
-            if (sbxx.DeviceNumber!= sbbh)
+            if (state && sbxx.DeviceNumber!= sbbh)
             {
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;
@@ -665,7 +668,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             if (!QueryDeviceInfo(ysbkl, out sbxx, out state, out msg, out errMsg))
                 return false;            
 
-            if (sbxx.DeviceNumber != sbbh)
+            if (state && sbxx.DeviceNumber != sbbh)
             {
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;

@@ -4,12 +4,12 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
 {
     class DiskDeviceAdapter: IDeviceInfoService
     {
-        public bool QueryDevice(String sbkl,out DeviceService.DeviceInfo sbxx, out bool state, out string msg,out string errMsg)
+        public bool QueryDeviceInfo(String sbkl,out DeviceRequestDispatcher.DeviceInfo sbxx, out bool state, out string msg,out string errMsg)
         {
             errMsg = "";
             state = false;
             msg = "";
-            sbxx = new DeviceService.DeviceInfo();
+            sbxx = new DeviceRequestDispatcher.DeviceInfo();
 
 
             ExternalInterface.HeBei.Device.TaxDiskDevice.business<ExternalInterface.HeBei.Device.TaxDiskDevice.bodyInput<ExternalInterface.HeBei.Device.TaxDiskDevice.DiskInfoQueryInput>> input = new ExternalInterface.HeBei.Device.TaxDiskDevice.business<ExternalInterface.HeBei.Device.TaxDiskDevice.bodyInput<ExternalInterface.HeBei.Device.TaxDiskDevice.DiskInfoQueryInput>>();
@@ -25,15 +25,15 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                     state = true;
                     sbxx.DeviceNumber = output.body.output.skpbh;
                     sbxx.TaxpayerId = output.body.output.nsrsbh;
-                    sbxx.CompanyName = output.body.output.nsrmc;
-                    sbxx.TaxBureauName = output.body.output.swjgmc;
-                    sbxx.TaxBureauCode = output.body.output.swjgdm;
+                    sbxx.TaxpayerName = output.body.output.nsrmc;
+                    sbxx.TaxOfficeName = output.body.output.swjgmc;
+                    sbxx.TaxOfficeCode = output.body.output.swjgdm;
                     sbxx.VersionNumber = output.body.output.bbh;
                     sbxx.RegionSetting = output.body.output.dqsz;
                     for(int i=0; i< output.body.output.fplxdm.Length; i+=3)
                     {
-                        DeviceService.InvoiceType fplx = new DeviceService.InvoiceType();
-                        fplx.InvoiceTypeName = DeviceService.DeviceInfo.get_fplxmc_sb(output.body.output.fplxdm.Substring(i, 3),ref fplx.InvoiceTypeCode);
+                        DeviceRequestDispatcher.InvoiceTypeInfo fplx = new DeviceRequestDispatcher.InvoiceTypeInfo();
+                        fplx.InvoiceTypeName = DeviceRequestDispatcher.DeviceInfo.get_fplxmc_sb(output.body.output.fplxdm.Substring(i, 3),ref fplx.InvoiceTypeCode);
                         sbxx.InvoiceTypes.Add(fplx);
                     }
                 }

@@ -4,10 +4,8 @@
  */
 namespace FaPiaoService.PellaTix.ExternalUse.Device
 {
-    internal interface IDeviceInfoService
+    internal partial interface IDeviceInfoService
     {
-        bool ChangeDeviceKey(string ysbkl, string xsbkl, string sbbh, string qysh, out bool state, out string msg, out string errMsg);
-        bool VerifyDeviceKey(string sbkl, string sbbh, string qysh, out bool state, out string msg, out string errMsg);
         bool QueryDeviceInfo(string sbkl, out DeviceRequestDispatcher.DeviceInfo sbxx, out bool state, out string msg, out string errMsg);
     }
 }

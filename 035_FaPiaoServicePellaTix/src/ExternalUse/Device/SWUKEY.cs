@@ -1,16 +1,13 @@
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.Device;
-using FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.SWUkeyInterface;
-using FaPiaoService.PellaTix.ExternalInterface.Tools;
-using FaPiaoService.PellaTix.ResponseModel;
 
 namespace FaPiaoService.PellaTix.ExternalUse.Device
 {
     class SWUKEY : IDeviceInfoService
     {
-        public bool QueryDevice(string sbkl, out DeviceService.DeviceInfo sbxx, out bool state, out string msg, out string errMsg)
+        public bool QueryDeviceInfo(string sbkl, out DeviceRequestDispatcher.DeviceInfo sbxx, out bool state, out string msg, out string errMsg)
         {
-            sbxx = new DeviceService.DeviceInfo();
+            sbxx = new DeviceRequestDispatcher.DeviceInfo();
             errMsg = "";
             state = false;
             msg = "";
@@ -29,15 +26,15 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                     state = true;
                     sbxx.DeviceNumber = rtV.sbbh;
                     sbxx.TaxpayerId = rtV.nsrsbh;
-                    sbxx.CompanyName = rtV.nsrmc;
-                    sbxx.TaxBureauName = rtV.swjgmc;
-                    sbxx.TaxBureauCode = rtV.swjgdm;
+                    sbxx.TaxpayerName = rtV.nsrmc;
+                    sbxx.TaxOfficeName = rtV.swjgmc;
+                    sbxx.TaxOfficeCode = rtV.swjgdm;
                     sbxx.VersionNumber = rtV.bbh;
                     sbxx.RegionSetting = rtV.dqsz;
                     foreach (var fplxdm in rtV.fplxdm)
                     {
-                        DeviceService.InvoiceType fplx = new DeviceService.InvoiceType();
-                        fplx.InvoiceTypeName = DeviceService.DeviceInfo.get_fplxmc_sb(fplxdm, ref fplx.InvoiceTypeCode);
+                        DeviceRequestDispatcher.InvoiceTypeInfo fplx = new DeviceRequestDispatcher.InvoiceTypeInfo();
+                        fplx.InvoiceTypeName = DeviceRequestDispatcher.DeviceInfo.get_fplxmc_sb(fplxdm, ref fplx.InvoiceTypeCode);
                         sbxx.InvoiceTypes.Add(fplx);
                     }
                 }
@@ -54,10 +51,10 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
         public bool VerifyDeviceKey(string sbkl, string sbbh, string qysh, out bool state, out string msg, out string errMsg)
         {
             errMsg = "";
-            DeviceService.DeviceInfo sbxx;
+            DeviceRequestDispatcher.DeviceInfo sbxx;
             state = false;
             msg = "";
-            if (!QueryDevice(sbkl, out sbxx, out state, out msg, out errMsg))
+            if (!QueryDeviceInfo(sbkl, out sbxx, out state, out msg, out errMsg))
                 return false;
             else if (sbxx.DeviceNumber != sbbh)
             {
@@ -65,7 +62,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                 return false;
             }
             int code;
-            DiskOperatorBase.ResponseModel rtV;
+            DeviceBase.ResponseModel rtV;
             code=SWUkeyC.Ins.SBKLJY(sbkl, out rtV);
             if (code > 0)
             {
@@ -84,10 +81,10 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
         public bool ChangeDeviceKey(string ysbkl, string xsbkl, string sbbh, string qysh, out bool state, out string msg, out string errMsg)
         {
             errMsg = "";
-            DeviceService.DeviceInfo sbxx;
+            DeviceRequestDispatcher.DeviceInfo sbxx;
             state = false;
             msg = "";
-            if (!QueryDevice(ysbkl, out sbxx, out state, out msg, out errMsg))
+            if (!QueryDeviceInfo(ysbkl, out sbxx, out state, out msg, out errMsg))
                 return false;
             else if (sbxx.DeviceNumber != sbbh)
             {
@@ -95,7 +92,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                 return false;
             }
             int code;
-            DiskOperatorBase.ResponseModel rtV;
+            DeviceBase.ResponseModel rtV;
             code = SWUkeyC.Ins.SBKLBG(ysbkl, xsbkl, out rtV);
             if (code>0)
             {

@@ -2,34 +2,34 @@ using System;
 
 namespace FaPiaoService.PellaTix.ExternalUse.Device
 {
-    class TaxCardDeviceAdapter:IDeviceInfoService
+    class JspDevice:IDeviceInfoService
     {
-        public bool QueryDevice(String sbkl, out DeviceService.DeviceInfo sbxx, out bool state, out string msg, out string errMsg)
+        public bool QueryDeviceInfo(String sbkl, out DeviceRequestDispatcher.DeviceInfo sbxx, out bool state, out string msg, out string errMsg)
         {
             errMsg = "";
             state = false;
             msg = "";
-            sbxx = new DeviceService.DeviceInfo();
-            ExternalInterface.HeBei.Device.TaxCardControl.SkDeviceInfo output;
-            int r = ExternalInterface.HeBei.Device.TaxCardControl.Gateway.QueryDeviceInfo(out output);
+            sbxx = new DeviceRequestDispatcher.DeviceInfo();
+            ExternalInterface.HeBei.Device.JSPC.DeviceInfoResponse output;
+            int r = ExternalInterface.HeBei.Device.JSPC.Instance.SKSBXXCX(out output);
 
             if (r > 0)
             {
                 if(output.returncode=="0")
                 {
                     state = true;
-                    sbxx.DeviceNumber = output.SkDeviceNo;
-                    sbxx.MachineNumber = output.ExtensionNo;
+                    sbxx.DeviceNumber = output.DeviceCode;
+                    sbxx.ExtensionNumber = output.AttachmentNo;
                     sbxx.TaxpayerId = output.TaxpayerId;
-                    sbxx.CompanyName = output.TaxpayerName;
-                    sbxx.TaxBureauName = output.TaxAuthorityName;
-                    sbxx.TaxBureauCode = output.TaxAuthorityCode;
+                    sbxx.TaxpayerName = output.TaxpayerName;
+                    sbxx.TaxOfficeName = output.TaxBureauName;
+                    sbxx.TaxOfficeCode = output.TaxBureauCode;
                     sbxx.VersionNumber = output.VersionNo;
                     sbxx.RegionSetting = output.RegionSetting;
-                    foreach (ExternalInterface.HeBei.Device.TaxCardControl.InvoiceTypeInfo fplx in output.InvoiceTypes)
+                    foreach (ExternalInterface.HeBei.Device.JSPC.InvoiceType fplx in output.InvoiceTypes)
                     {
-                        DeviceService.InvoiceType f = new DeviceService.InvoiceType();
-                        f.InvoiceTypeCode = DeviceService.DeviceInfo.get_fplxdm(fplx.InvoiceTypeName, ref f.InvoiceTypeName);
+                        DeviceRequestDispatcher.InvoiceTypeInfo f = new DeviceRequestDispatcher.InvoiceTypeInfo();
+                        f.InvoiceTypeCode = DeviceRequestDispatcher.DeviceInfo.get_fplxdm(fplx.InvoiceTypeName, ref f.InvoiceTypeName);
                         sbxx.InvoiceTypes.Add(f);
                     }
                 }

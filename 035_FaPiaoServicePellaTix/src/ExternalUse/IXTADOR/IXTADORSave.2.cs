@@ -1,9 +1,8 @@
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.CommonBase.Database;
 
 namespace FaPiaoService.PellaTix.ExternalUse.IXTADOR
 {
-    class IXTADORSave
+    partial class IXTADORSave
     {
     }
 }

@@ -10,14 +10,13 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 
 using System.Data.SQLite;
-using Sybase.DataWindow;
 
 namespace FaPiaoService.PellaTix.ExternalUse.IXTADOR
 {
     /// <summary>
     /// Has no members; the record types below do not depend on it.
     /// </summary>
-    class IXTADORSave
+    partial class IXTADORSave
     {
     }
 

@@ -1,6 +1,6 @@
 namespace FaPiaoService.PellaTix.ExternalUse.Nuonuo
 {
-    class nuonuoSave
+    partial class nuonuoSave
     {
     }
 }

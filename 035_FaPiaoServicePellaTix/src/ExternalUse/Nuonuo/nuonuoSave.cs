@@ -2,11 +2,10 @@
  * Declares nuonuoSave, an internal class with no members, in the Nuonuo namespace.
  */
 using Newtonsoft.Json;
-using Sybase.DataWindow;
 
 namespace FaPiaoService.PellaTix.ExternalUse.Nuonuo
 {
-    class nuonuoSave
+    partial class nuonuoSave
     {
     }
 

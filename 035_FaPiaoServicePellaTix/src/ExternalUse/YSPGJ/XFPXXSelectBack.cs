@@ -12,14 +12,13 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 
 using System.Data.SQLite;
-using Sybase.DataWindow;
 
 namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
 {
     /// <summary>
     /// HttpRequest.xfpxxselect 返回的数据
     /// </summary>
-    internal class XFPXXSelectBack
+    internal partial class XFPXXSelectBack
     {
         /// <summary>
         /// 空或者null时，显示为[]

@@ -1,6 +1,6 @@
 namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
 {
-    class YSPGJSave
+    partial class YSPGJSave
     {
     }
 }

@@ -9,11 +9,10 @@
 using Newtonsoft.Json;
 
 using System.Data.SQLite;
-using Sybase.DataWindow;
 
 namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
 {
-    class YSPGJSave
+    partial class YSPGJSave
     {
 
     }
@@ -90,7 +89,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
     /// Root object of the reply. Its five InvoiceTypeInfo members share one type and differ only in
     /// the key each one reads from.
     /// </summary>
-    public class jsdisk
+    public partial class jsdisk
     {
         /// <summary>
         /// 电子发票

@@ -20,28 +20,12 @@ namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
         /// </summary>
         public string CollectionMode = "";//税务机关接收征税信息类型代码  02：核定征收税额 03：实报实缴征收税额 04：农产品核定扣除  99：其他
     }
-    public class jsdisk
+    public partial class jsdisk
     {
-        public InvoiceTypeInfo ElectronicInvoice = new InvoiceTypeInfo();
-        public InvoiceTypeInfo VatSpecialInvoice = new InvoiceTypeInfo();
-        public InvoiceTypeInfo VatGeneralInvoice = new InvoiceTypeInfo();
         public InvoiceTypeInfo VehicleInvoice = new InvoiceTypeInfo();
         public InvoiceTypeInfo GeneralInvoice = new InvoiceTypeInfo();
         public TaxControlInfo2 TaxControlData = new TaxControlInfo2();
         public OtherInfo OtherData = new OtherInfo();
-    }
-
-    public class InvoiceTypeInfo
-    {
-        public string ssrq = "";
-        public string csqsrq = "";
-        public string scbsrq = "";
-        public string sfdcsq = "";
-        public string sfdssq = "";
-        public string cbqkzt = "";
-        public string lxsyje = "";
-        public string lxxe = "";
-        public string dzkpxe = "";
     }
 
     public class TaxControlInfo2
@@ -85,18 +69,13 @@ namespace FaPiaoService.PellaTix.ExternalUse.YSPGJ
         public string dyzlxfpkjsj = "";
     }
 
-    public class OtherInfo
-    {
-        public string IssueVersion = "";
-    }
-
     #endregion
 
 
     /// <summary>
     /// 进销存
     /// </summary>
-    internal class XFPXXSelectBack
+    internal partial class XFPXXSelectBack
     {
         /// <summary>
         /// 销方发票信息

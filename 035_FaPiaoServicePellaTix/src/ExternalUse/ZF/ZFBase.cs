@@ -1,4 +1,4 @@
-using FaPiaoService.PellaTix.ExternalUse.InnerModel;
+using InterfaceModel;
 
 namespace FaPiaoService.PellaTix.ExternalUse.ZF
 {

@@ -10,15 +10,13 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 
-using System.Data.SQLite;
-using Sybase.DataWindow;
 
 namespace FaPiaoService.PellaTix.ExternalUse.swukey
 {
     /// <summary>
     /// Has no members; the reply types below stand on their own.
     /// </summary>
-    class swukeySave
+    partial class swukeySave
     {
 
     }

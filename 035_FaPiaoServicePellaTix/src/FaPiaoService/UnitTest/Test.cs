@@ -1,4 +1,3 @@
-using Sybase.DataWindow;
 using FaPiaoService.PellaTix.CommonBase;
 using System.Net;
 using System.Net.Security;

@@ -2,7 +2,6 @@ using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.CommonBase.Config;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei.pelteria_fpdk_x86;
-using FaPiaoService.PellaTix.InternalInterface.QTPT;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,7 +1,6 @@
 using FaPiaoService.PellaTix.ExternalUse;
 using FaPiaoService.PellaTix.ExternalUse.InnerModel;
 using FaPiaoService.PellaTix.ExternalUse.InnerModel.Change;
-using FaPiaoService.PellaTix.TBLL.Common;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,16 +1,6 @@
 using Newtonsoft.Json;
 using FaPiaoService.PellaTix.CommonBase.Config;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
-using FaPiaoService.PellaTix.ExternalUse.Common;
-using FaPiaoService.PellaTix.ExternalUse.Model;
-using FaPiaoService.PellaTix.FPKJSHPC;
-using FaPiaoService.PellaTix.FPKJWSGXPT.JYHZFactory;
-using FaPiaoService.PellaTix.InternalInterface.Common;
-using FaPiaoService.PellaTix.InternalInterface.SaasSql.KPXXSQL;
-using FaPiaoService.PellaTix.InternalInterface.SaasSql.LocalFaPiao;
-using FaPiaoService.PellaTix.TBLL;
-using FaPiaoService.PellaTix.TBLL.Common;
-using FaPiaoService.PellaTix.TBLL.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;

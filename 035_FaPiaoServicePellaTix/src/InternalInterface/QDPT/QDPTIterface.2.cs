@@ -12,7 +12,6 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FaPiaoService.PellaTix.TaxPlateInterface.Interface;
 using FaPiaoService.PellaTix.CommonBase;
 
 namespace FaPiaoService.PellaTix.InternalInterface.QDPT

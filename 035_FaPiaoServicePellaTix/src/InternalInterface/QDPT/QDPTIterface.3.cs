@@ -11,9 +11,6 @@
 using System;
 using System.Collections.Generic;
 using TOOL;
-using FaPiaoService.PellaTix.InternalInterface.CDBLZZ;
-using FaPiaoService.PellaTix.InternalInterface.CDDZFP;
-using FaPiaoService.PellaTix.InternalInterface.NEW_BKCDDZFP;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static TOOL.CookieHelperM;

@@ -14,17 +14,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYDShengJi;
 using FaPiaoService.PellaTix.CommonBase;
 using System.Net;
-using FaPiaoService.ETax_chongqing;
-using fapiao;
 using FaPiaoService;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
-using FaPiaoService.Guangdong;
-using Interface;
-using FaPiaoService.PellaTix.ExternalInterface.ETax.BeiJing;
-using QDPT;
 
 namespace FaPiaoService.PellaTix.InternalInterface.QDPT
 {

@@ -1,9 +1,6 @@
-using EntityModel;
-using FaPiao.YCS;
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.CommonBase.Compress;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei;
-using FaPiaoService.PellaTix.InternalInterface.ImportCars;
 using FaPiaoService.PellaTix.InternalInterface.ProgressAdmin;
 using FaPiaoService.PellaTix.InternalInterface.QDPT;
 using FaPiaoService.PellaTix.InternalInterface.YqdzGS;

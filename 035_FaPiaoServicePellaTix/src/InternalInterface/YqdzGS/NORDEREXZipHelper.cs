@@ -6,7 +6,7 @@
  * ends the call with false and the exception message in outMsg; on success outMsg holds the base64
  * archive or stays empty.
  */
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,11 @@
 using System;
 
-using FaPiaoService.PellaTix.InternalInterface.Common;
 using FaPiaoService.PellaTix.ExternalInterface;
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.HookHelper;
 
 using TOOL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FaPiaoService.Enum;
 
 namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
 {

@@ -10,7 +10,6 @@ using FaPiaoService.PellaTix.CommonBase.Compress;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
 using System.Net;
 using System.Web;
-using FaPiaoService.PellaTix.CommonBase.Errors;
 using FaPiaoService.PellaTix.Common;
 using System.Threading;
 using System.Threading.Tasks;

@@ -18,7 +18,6 @@ using FaPiaoService.PellaTix.InternalInterface.FPDK;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.DeductibleInvoices;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
 {

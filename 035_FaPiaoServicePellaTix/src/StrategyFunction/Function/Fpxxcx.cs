@@ -6,19 +6,13 @@
  * objects, while the item queries (ptspcx, spcx) expect one object. Input of the wrong form throws
  * from DeserializeObject, and nothing here catches it.
  */
-using CommonBase.Json;
-using FaPiaoService.PellaTix.CommonBase.Function;
-using FaPiaoService.PellaTix.CommonBase.HttpServer;
-using FaPiaoService.PellaTix.CommonBase.MysqlHelper;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool;
-using FaPiaoService.PellaTix.SupportModule;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using static FaPiaoService.PellaTix.CommonBase.Function.HttpServer;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

@@ -4,7 +4,6 @@
  */
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using FaPiaoService.PellaTix.Api.model;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

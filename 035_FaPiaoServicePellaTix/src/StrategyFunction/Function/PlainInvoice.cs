@@ -3,7 +3,6 @@
  * Newtonsoft.Json. No field has an initializer, so every unset field serializes as null.
  */
 using Newtonsoft.Json;
-using FaPiaoService.PellaTix.Hlwpt;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

@@ -4,16 +4,13 @@
  * request, call run_server_main, then return a default ModelBase as JSON. The parsed request is
  * not handed to run_server_main, which takes no arguments.
  */
-using LibCurlNet;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using FaPiaoService.PellaTix.Hlwpt;
 using System.Collections.Concurrent;
 using File = System.IO.File;
 using ICSharpCode.SharpZipLib.Zip;
 using FaPiaoService.PellaTix.CommonBase;
 using Newtonsoft.Json.Linq;
-using FaPiaoService.PellaTix.api.Other.aTaxFPLing;
 
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function

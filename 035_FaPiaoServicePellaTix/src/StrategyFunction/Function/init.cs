@@ -4,9 +4,7 @@
  * figure. The tree goes out as JSON through out_data, and the return code says whether everything
  * is finished.
  */
-using CommonBase.Json;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
-using FaPiaoService.PellaTix.StrategyFunction.Function.Entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

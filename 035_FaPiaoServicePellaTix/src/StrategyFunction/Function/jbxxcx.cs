@@ -5,10 +5,8 @@
  * skxx rows, then pzsqxx rows. The handler builds its response before parsing, and the returned
  * JSON never depends on the request content.
  */
-using LibCurlNet;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using FaPiaoService.PellaTix.Hlwpt;
 using Newtonsoft.Json.Linq;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function

@@ -7,12 +7,9 @@
  * ModelBase and add a data object; the others return a bare ModelBase. No handler reads state left
  * by another, so the code imposes no call order.
  */
-using LibCurlNet;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using FaPiaoService.PellaTix.Hlwpt;
 using Newtonsoft.Json.Serialization;
-using FaPiaoService.PellaTix.Serivce;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

@@ -2,10 +2,8 @@
  * getprogress parses its input as a getprogress_res but replies by serializing a new
  * getprogress_req. The reply is therefore {"id":null} whatever the input holds.
  */
-using LibCurlNet;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using FaPiaoService.PellaTix.Hlwpt;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

@@ -4,10 +4,8 @@
  * null or empty string for "{}". findDevice_res and SBXXCX_data share sksb_res_base, so a field
  * added there appears in both replies.
  */
-using LibCurlNet;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using FaPiaoService.PellaTix.Hlwpt;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.Function
 {

@@ -5,7 +5,6 @@
  * values into the reply, so each reply carries an empty data list.
  */
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.Hlwpt;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.PluginInterface;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

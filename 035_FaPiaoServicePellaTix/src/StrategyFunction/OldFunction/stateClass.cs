@@ -8,6 +8,9 @@
  * so a fresh object serializes with empty values rather than nulls.
  */
 using System.Collections.Generic;
+using InterfaceModel;
+using PublicInterface;
+using PublicInterface.InterfaceModel;
 
 namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
 {
@@ -123,7 +126,6 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
         public string cookie = "";
     }
 
-
     public class close
     {
         public string runWatch = "";
@@ -154,7 +156,6 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
         public string zje = "";
         public string zyxse = "";
     }
-
 
     public class WorkStateQuerydata
     {
@@ -395,13 +396,6 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
         public List<errorcode> errorcode = new List<errorcode>();
     }
 
-    public class errorcode
-    {
-        public string code;
-        public string msg;
-        public string type;
-    }
-
     public class devicecheck
     {
         public string qysh = "";
@@ -429,46 +423,19 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
         public string error = "";
     }
 
-
     public class Tax_ControlInfo : stateRtn
     {
         /// <summary>
         /// Fully qualified because the type lives in another namespace. It is created eagerly, so
         /// the reply is not serialized with a null TaxControlInfo unless the field is reassigned.
         /// </summary>
-        public FaPiaoService.PellaTix.ExternalUse.Saas.TaxControlInfo TaxControlInfo = new FaPiaoService.PellaTix.ExternalUse.Saas.TaxControlInfo();
-    }
-
-    public class SurplusStockInvoiceInfo
-    {
-        public string dqfpdm { get; set; }
-        public string dqfphm { get; set; }
-        public string fpzl_dm { get; set; }
-        public string zsyfs { get; set; }
+        public TaxControlInfo TaxControlInfo = new TaxControlInfo();
     }
 
     public class SurplusStockQuery : stateRtn
     {
         public List<SurplusStockInvoiceInfo> SurplusStockInvoiceInfo = new List<SurplusStockInvoiceInfo>();
 
-    }
-
-    public class FPKJXXBack
-    {
-        public string ddzt_code { get; set; }
-        public string ddzt_msg { get; set; }
-        public string fjh { get; set; }
-        public string fp_dm { get; set; }
-        public string fp_hm { get; set; }
-        public string fpqqlsh { get; set; }
-        public string fpzl_dm { get; set; }
-        public string gxsj { get; set; }
-        public string jym { get; set; }
-        public string kplx { get; set; }
-        public string kprq { get; set; }
-        public string nsrsbh { get; set; }
-        public string pdf_url { get; set; }
-        public string SYH{ get; set; }
     }
 
     public class OrderStatus_Query : stateRtn
@@ -481,36 +448,16 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
 
     }
 
-
     public class Compute : stateRtn
     {
         public PriceTax PriceTax = new PriceTax();
     }
 
-    public class Qyxx
-    {
-        /// <summary>
-        /// Qyxx fields have no initializers: local is false and the strings are null until set.
-        /// QyxxMx inherits them and adds changed, which is also false by default.
-        /// </summary>
-        public bool local;
-        public string qymc;
-        public string qysh;
-    }
     public class GetQyxxList : stateRtn
     {
         public List<Qyxx> qyxxs = new List<Qyxx>();
     }
 
-    public class QyxxMx : Qyxx
-    {
-        public bool changed;
-        public string dzdh;
-        public string email;
-        public string qyzxbm;
-        public string sj;
-        public string yhzh;
-    }
     public class GetQyxxMx : stateRtn
     {
         /// <summary>
@@ -519,19 +466,13 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
         /// </summary>
         public QyxxMx QyxxMx = new QyxxMx();
     }
-    public class BmInfo
-    {
-        public string name { set; get; }
-        public string prob { set; get; }
-        public string spbm { set; get; }
-    }
 
     public class GetSpxxList : stateRtn
     {
         /// <summary>
         /// An array with no initializer, so it stays null rather than empty until it is assigned.
         /// </summary>
-        public BmInfo[] bmInfos;
+        public Spbm[] bmInfos;
     }
 
     public class PLFPGX_qysh

@@ -4,7 +4,6 @@ using JxPublicInterface;
 using JxPublicInterface.InterfaceModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PublicVar;
 using System;
 using System.Text;
 using System.Web;

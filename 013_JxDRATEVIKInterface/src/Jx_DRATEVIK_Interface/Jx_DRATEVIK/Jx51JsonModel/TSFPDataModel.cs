@@ -169,6 +169,17 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51JsonModel {
         public string nsrsbh { get; set; }
     }
 
+    class TSFPQuery {
+        /// <summary>
+        /// 业务类型
+        /// </summary>
+        public string typeOfService { get; set; }
+        /// <summary>
+        /// 查询条件
+        /// </summary>
+        public TSFPQueryItem data { get; set; }
+    }
+
     class TSFPGX {
         /// <summary>
         /// 业务类型

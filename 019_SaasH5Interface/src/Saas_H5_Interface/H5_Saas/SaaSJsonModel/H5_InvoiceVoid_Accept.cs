@@ -1,6 +1,6 @@
 namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
 {
-    class H5_InvoiceVoid_Accept
+    public class H5_InvoiceVoid_Accept
     {
         /// <summary>
         /// 发票红冲请求流水号

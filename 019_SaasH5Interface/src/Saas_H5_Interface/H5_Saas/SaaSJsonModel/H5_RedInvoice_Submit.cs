@@ -10,7 +10,7 @@ namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
     /// <summary>
     /// 切换为H5保存地址的时候，数据保存使用该实体类。
     /// </summary>
-    class H5_RedInvoice_Submit
+    public class H5_RedInvoice_Submit
     {
         /// <summary>
         /// The fields use mixed-case names, but only the lowercase properties hzzpsqb_txx and
@@ -41,7 +41,7 @@ namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
     /// This is the request header. The private fields carry the documentation, and the properties
     /// in the region below only pass values through, with no checks, conversion or side effects.
     /// </summary>
-    class H5_RedInvoice_SubmitItem
+    public class H5_RedInvoice_SubmitItem
     {
         /// <summary>
         /// 纳税人识别号

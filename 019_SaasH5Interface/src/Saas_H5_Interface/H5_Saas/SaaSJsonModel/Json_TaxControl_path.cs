@@ -225,7 +225,7 @@ namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
 			}
 		}
 	}
-	class Lanvirex_EquipmentList_QueryBackPZSQXX
+	partial class Lanvirex_EquipmentList_QueryBackPZSQXX
 	{
 		private string _qqrqsj;//请求日期时间
 		private string _qqlxm;//请求类型码
@@ -290,7 +290,7 @@ namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
 		}
 	}
 
-	class Lanvirex_EquipmentList_QueryBackJSPXX
+	partial class Lanvirex_EquipmentList_QueryBackJSPXX
 	{
 		private string _jspbm;//金税盘编码
 		private string _jspmc;//金税盘名称

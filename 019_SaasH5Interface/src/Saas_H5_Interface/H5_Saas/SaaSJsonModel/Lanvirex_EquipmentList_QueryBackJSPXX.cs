@@ -8,7 +8,7 @@
  */
 namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
 {
-    class Lanvirex_EquipmentList_QueryBackJSPXX
+    partial class Lanvirex_EquipmentList_QueryBackJSPXX
     {
         //税务登记号码
         private string _nsrsbh;

@@ -6,7 +6,7 @@
  */
 namespace Saas_H5_Interface.H5_Saas.SaaSJsonModel
 {
-    class Lanvirex_EquipmentList_QueryBackPZSQXX
+    partial class Lanvirex_EquipmentList_QueryBackPZSQXX
     {
         private string _fpzl_dm;
         private string _ssrq;

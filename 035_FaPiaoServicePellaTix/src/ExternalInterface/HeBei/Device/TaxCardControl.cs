@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
 {
-    public class TaxCardControl : DiskOperatorBase
+    public class TaxCardControl : DeviceBase
     {
         [DllImport("JSPC.dll", CallingConvention = CallingConvention.StdCall)]
         private static extern int JSP_OperateDisk(string mw, ref IntPtr refMw);
@@ -71,7 +71,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
             }, out response);
         }
 
-        public class SkDeviceInfo : DiskOperatorBase.ResponseModel
+        public class SkDeviceInfo : DeviceBase.ResponseModel
         {
             public string SkDeviceNo;//税控设备编号
             public string ExtensionNo;//分机号
@@ -89,7 +89,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
             public string RegionSetting;//当前时钟
         }
 
-        public class CertRequest : DiskOperatorBase.RequestModel
+        public class CertRequest : DeviceBase.RequestModel
         {
             public string CertKey;//证书口令
         }

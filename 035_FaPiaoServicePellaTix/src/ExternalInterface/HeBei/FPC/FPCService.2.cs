@@ -90,7 +90,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
             error = "";
             int cgzs = 0;
             int sbzs = 0;
-            if (fp.Paper.fpxx.Count > 0)
+            if (fp.Paper.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Paper), ref result, ref error, "UTF-8", 120))
                 {
@@ -100,7 +100,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     sbzs += int.Parse(res.data.sbzs);
                 }
             }
-            if (fp.Vehicle.fpxx.Count > 0)
+            if (fp.Vehicle.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Vehicle), ref result, ref error, "UTF-8", 120))
                 {
@@ -110,7 +110,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     sbzs += int.Parse(res.data.sbzs);
                 }
             }
-            if (fp.UsedCar.fpxx.Count > 0)
+            if (fp.UsedCar.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.UsedCar), ref result, ref error, "UTF-8", 120))
                 {
@@ -120,7 +120,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     sbzs += int.Parse(res.data.sbzs);
                 }
             }
-            if (fp.Freight.fpxx.Count > 0)
+            if (fp.Freight.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Freight), ref result, ref error, "UTF-8", 120))
                 {
@@ -154,7 +154,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
             string result = "";
             string error = "";
             FPCService.addFpxxRes res;
-            if (fp.Paper.fpxx.Count > 0)
+            if (fp.Paper.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Paper), ref result, ref error, "UTF-8", 120))
                 {
@@ -170,14 +170,14 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     res = new FPCService.addFpxxRes();
                     res.code = "400";
                     res.message = "网络异常,上传失败";
-                    foreach (var item in fp.Paper.fpxx)
+                    foreach (var item in fp.Paper.Invoices)
                     {
                         res.data.sbfpxx.Add(new FPCService.addFpxxfpxx() { fpdm = item.InvoiceCode, fphm = item.InvoiceNumber });
                     }
                     addFpxxRes.Add(res);
                 }
             }
-            if (fp.Vehicle.fpxx.Count > 0)
+            if (fp.Vehicle.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Vehicle), ref result, ref error, "UTF-8", 120))
                 {
@@ -193,14 +193,14 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     res = new FPCService.addFpxxRes();
                     res.code = "400";
                     res.message = "网络异常,上传失败";
-                    foreach (var item in fp.Vehicle.fpxx)
+                    foreach (var item in fp.Vehicle.Invoices)
                     {
                         res.data.sbfpxx.Add(new FPCService.addFpxxfpxx() { fpdm = item.InvoiceCode, fphm = item.InvoiceNumber });
                     }
                     addFpxxRes.Add(res);
                 }
             }
-            if (fp.UsedCar.fpxx.Count > 0)
+            if (fp.UsedCar.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.UsedCar), ref result, ref error, "UTF-8", 120))
                 {
@@ -216,14 +216,14 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     res = new FPCService.addFpxxRes();
                     res.code = "400";
                     res.message = "网络异常,上传失败";
-                    foreach (var item in fp.UsedCar.fpxx)
+                    foreach (var item in fp.UsedCar.Invoices)
                     {
                         res.data.sbfpxx.Add(new FPCService.addFpxxfpxx() { fpdm = item.InvoiceCode, fphm = item.InvoiceNumber });
                     }
                     addFpxxRes.Add(res);
                 }
             }
-            if (fp.Freight.fpxx.Count > 0)
+            if (fp.Freight.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Freight), ref result, ref error, "UTF-8", 120))
                 {
@@ -239,7 +239,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     res = new FPCService.addFpxxRes();
                     res.code = "400";
                     res.message = "网络异常,上传失败";
-                    foreach (var item in fp.Freight.fpxx)
+                    foreach (var item in fp.Freight.Invoices)
                     {
                         res.data.sbfpxx.Add(new FPCService.addFpxxfpxx() { fpdm = item.InvoiceCode, fphm = item.InvoiceNumber });
                     }
@@ -293,7 +293,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
             string url = urlbase + "fapiao/fpxx/searchMxztByFpdmAndFphm";
             string result = "";
             error = "";
-            if (fp.Paper.fpxx.Count > 0)
+            if (fp.Paper.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Paper), ref result, ref error, "UTF-8", 120))
                 {
@@ -314,7 +314,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     return false;
                 }
             }
-            if (fp.Freight.fpxx.Count > 0)
+            if (fp.Freight.Invoices.Count > 0)
             {
                 if (Https.post(url, JsonConvert.SerializeObject(fp.Freight), ref result, ref error, "UTF-8", 120))
                 {
@@ -347,19 +347,19 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     var fpc = new List<FPCModel.GeneralInvoice>();
                     foreach (var fp in data)
                     {
-                        var fpc2 = FPXX.Paper.fpxx.Where(t => t.InvoiceCode == fp.fpdm && t.InvoiceNumber == fp.fphm).ToList();
+                        var fpc2 = FPXX.Paper.Invoices.Where(t => t.InvoiceCode == fp.fpdm && t.InvoiceNumber == fp.fphm).ToList();
                         if (fpc2.Count > 0) fpc.Add(fpc2[0]);
                     }
-                    FPXX.Paper.fpxx = fpc;
+                    FPXX.Paper.Invoices = fpc;
                     break;
                 case "HYFPC":
                     var hyfpc = new List<FPCModel.FreightInvoice>();
                     foreach (var fp in data)
                     {
-                        var hyfpc2 = FPXX.Freight.fpxx.Where(t => t.InvoiceCode == fp.fpdm && t.InvoiceNumber == fp.fphm).ToList();
+                        var hyfpc2 = FPXX.Freight.Invoices.Where(t => t.InvoiceCode == fp.fpdm && t.InvoiceNumber == fp.fphm).ToList();
                         if (hyfpc2.Count > 0) hyfpc.Add(hyfpc2[0]);
                     }
-                    FPXX.Freight.fpxx = hyfpc;
+                    FPXX.Freight.Invoices = hyfpc;
                     break;
             }
             return FPXX;

@@ -1,7 +1,6 @@
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.CommonBase.Compress;
 using FaPiaoService.PellaTix.CommonBase.Excel;
-using FaPiaoService.PellaTix.CommonBase.Util;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

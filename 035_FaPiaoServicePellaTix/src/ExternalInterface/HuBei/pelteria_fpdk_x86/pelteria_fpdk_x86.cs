@@ -6,8 +6,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Web;
 using FaPiaoService.PellaTix.CommonBase;
-using FaPiaoService.PellaTix.Core;
-using FaPiaoService.PellaTix.db;
 
 namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.pelteria_fpdk_x86
 {

@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxSvr;
 
 namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
 {

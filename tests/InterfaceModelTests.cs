@@ -1,0 +1,57 @@
+using InterfaceModel;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The conversions the parts call through InterfaceModel.ModelFunc: a bureau invoice list into the
+    /// internal FPXX set, and the merge of two sets.
+    /// </summary>
+    public class InterfaceModelTests
+    {
+        [Fact]
+        public void ChinaTaxInvoiceList_BecomesFPXX_ByInvoiceKind()
+        {
+            var list = new fplbxx();
+            list.value.result.Add(new result { fpdm = "1300191130", fphm = "00000001", fpzlmc = "增值税专用发票", fpzt = "正常", kprq = "2020-01-02 10:11:12", je = "100.00", se = "13.00", xfmc = "卖方", gfmc = "买方" });
+            list.value.result.Add(new result { fpdm = "1300191130", fphm = "00000002", fpzlmc = "增值税普通发票", fpzt = "作废", kprq = "2020-01-03", je = "50", se = "0" });
+            list.value.result.Add(new result { fpdm = "130019", fphm = "00000003", fpzlmc = "机动车销售统一发票", fpzt = "正常", kprq = "2020-01-04", jshj = "1000" });
+            list.value.result.Add(new result { fpdm = "130019", fphm = "00000004", fpzlmc = "货运发票", fpzt = "正常", kprq = "2020-01-05" });
+
+            FPXX fp = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(list), "ChinaTaxless", "2"));
+
+            Assert.Equal(2, fp.FPC.fpxx.Count);
+            var zp = fp.FPC.fpxx[0];
+            Assert.Equal("1", zp.fpzl);
+            Assert.Equal("20200102101112", zp.kprq);
+            Assert.Equal("2", zp.jxxbs);
+            Assert.Equal("0", zp.kplx);
+            Assert.Equal("113.00", zp.jshj);
+            Assert.Equal("4", fp.FPC.fpxx[1].fpzl);
+            Assert.Equal("3", fp.FPC.fpxx[1].kplx);
+            Assert.Single(fp.JDCFPC.fpxx);
+            Assert.Empty(fp.HYFPC.fpxx);
+        }
+
+        [Fact]
+        public void MergeOfTwoSets_FillsGapsAndAddsNewInvoices()
+        {
+            var a = new FPXX();
+            a.FPC.fpxx.Add(new fpxx { fpdm = "1", fphm = "1", xfmc = "卖方", gfmc = "", scbz = "0" });
+            var b = new FPXX();
+            b.FPC.fpxx.Add(new fpxx { fpdm = "1", fphm = "1", xfmc = "别名", gfmc = "买方", scbz = "1" });
+            b.FPC.fpxx.Add(new fpxx { fpdm = "1", fphm = "2" });
+            b.HYFPC.fpxx.Add(new hyfp { fpdm = "9", fphm = "9" });
+
+            FPXX m = ModelFunc.add(a, b);
+
+            Assert.Equal(2, m.FPC.fpxx.Count);
+            Assert.Equal("卖方", m.FPC.fpxx[0].xfmc);
+            Assert.Equal("买方", m.FPC.fpxx[0].gfmc);
+            Assert.Equal("1", m.FPC.fpxx[0].scbz);
+            Assert.Single(m.HYFPC.fpxx);
+            Assert.Single(ModelFunc.find(m, "").FPC.fpxx.FindAll(t => t.fphm == "2"));
+        }
+    }
+}
