@@ -71,12 +71,13 @@ namespace Tests
             listener.Start();
             Task server = Task.Run(() =>
             {
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < 3; i++)
                 {
                     var ctx = listener.GetContext();
                     string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
                     byte[] reply = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + ":" + body + ":" + ctx.Request.Headers["X-Test"] + new string('x', 40000));
                     ctx.Response.Headers["X-Reply"] = "ok";
+                    ctx.Response.Headers["Set-Cookie"] = "sid=ab12; Path=/";
                     ctx.Response.OutputStream.Write(reply, 0, reply.Length);
                     ctx.Response.Close();
                 }
@@ -92,6 +93,12 @@ namespace Tests
                 Assert.True(Https.http_cul("http://127.0.0.1:" + port + "/post", true, "a=1&b=2", ref post, new Dictionary<string, string> { { "X-Test", "p" } }));
                 Assert.Equal("POST:a=1&b=2:p" + new string('x', 40000), Encoding.UTF8.GetString(post.bytes_yuanshi));
                 Assert.Equal("ok", post.Headers["X-Reply"]);
+                // HttpRelay's libcurl path: a plain GET carries no headers of its own.
+                var lib = (HttpWebResponse)HttpWebRequestEx.GetResponseLibCurl((HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/lib"));
+                Assert.Equal(HttpStatusCode.OK, lib.StatusCode);
+                Assert.Equal("GET::" + new string('x', 40000), new StreamReader(lib.GetResponseStream()).ReadToEnd());
+                Assert.Equal("ab12", lib.Cookies["sid"].Value);
+                Assert.Equal("ok", lib.Headers["X-Reply"]);
                 Assert.True(server.Wait(10000));
                 listener.Stop();
 

@@ -304,7 +304,7 @@ namespace ChinaTax
                                         str_fpout2 = JsonConvert.SerializeObject(fpout2);
                                         FPXX fpout3 = JsonConvert.DeserializeObject<FPXX>(str_fpout2);
                                         string error1 = "";
-                                        bool b1 = FPCService.searchMx(ref fpout3, ref error1);
+                                        bool b1 = FPCService.searchMx(ref fpout3, out error1);
                                         if (!b1) fpout3 = fpout2;  //看能不能检索
                                         List<InterfaceModel.ChinaTax.fpxxcx> hl = new List<InterfaceModel.ChinaTax.fpxxcx>();   //hl赋值fpout
                                         foreach (result f in fpout.value.result)   //这里是对原有增值税普通发票
@@ -413,7 +413,7 @@ namespace ChinaTax
                         string fps_hb2 = JsonConvert.SerializeObject(fps2);
                         FPXX fps_hb = JsonConvert.DeserializeObject<FPXX>(fps_hb2);
                         string error1 = "";
-                        bool b1 = FPCService.searchMx(ref fps_hb, ref error1);
+                        bool b1 = FPCService.searchMx(ref fps_hb, out error1);
                         if (!b1) fps_hb = fps2;  //看能不能检索
                         List<InterfaceModel.ChinaTax.fpxxcx> hl = new List<InterfaceModel.ChinaTax.fpxxcx>();   //hl赋值fpout
                         foreach (result f in fps.value.result)   //这里是对原有增值税普通发票

@@ -35,7 +35,7 @@ namespace XxPublicInterface
             fpout = new fplbxx();
             try
             {
-                return ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz, ref error, ref fpout, cxsf, fplb);
+                return ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz, out error, out fpout, cxsf, fplb);
             }
             catch (Exception ex)
             {
@@ -105,7 +105,7 @@ namespace XxPublicInterface
                             if (ChinaTax_FPXX.FPC.fpxx.Count > 0)
                             {
                                 jkzt tmp_jkzt = new jkzt();
-                                if (ChinaTax.ChinaTaxClass.query_jkzt(qysh, account, pwd, dzswjTgc, kprqq, kprqz, ref error, ref tmp_jkzt))
+                                if (ChinaTax.ChinaTaxClass.query_jkzt(qysh, account, pwd, dzswjTgc, kprqq, kprqz, out error, out tmp_jkzt))
                                     ChinaTax_FPXX = ModelFunc.setSsflmc(ChinaTax_FPXX, tmp_jkzt);
                             }
                             ChinaTax_FPXX = ModelFunc.add(ChinaTax_FPXX, ChinaTax_FPXX_less);
@@ -179,7 +179,7 @@ namespace XxPublicInterface
                         TaxControlInfo taxControlInfo = new TaxControlInfo();
                         List<PublicInterface.InterfaceModel.SurplusStockInvoiceInfo> SurplusStockInvoiceInfos = new List<PublicInterface.InterfaceModel.SurplusStockInvoiceInfo>();
                         //税盘库存发票信息查询
-                        issuccess = Saas.SurplusStockQuery(qysh, fjh, "", ref SurplusStockInvoiceInfos, ref SaasError);
+                        issuccess = Saas.SurplusStockQuery(qysh, fjh, "", out SurplusStockInvoiceInfos, out SaasError);
                         if (string.IsNullOrEmpty(SaasError))
                         {
                             foreach (var tmp in SurplusStockInvoiceInfos)
@@ -206,7 +206,7 @@ namespace XxPublicInterface
                     {
                         //电子税务局
                         pzhd ChinaTax_pzhd = new pzhd();
-                        issuccess = ChinaTax.ChinaTaxClass.getpzhd(qysh, account, pwd, dzswjTgc, ref TaxError, ref ChinaTax_pzhd);
+                        issuccess = ChinaTax.ChinaTaxClass.getpzhd(qysh, account, pwd, dzswjTgc, out TaxError, out ChinaTax_pzhd);
                         if (ChinaTax_pzhd != null)
                         {
                             LogHelper.WriteLine("pzhd:" + JsonConvert.SerializeObject(ChinaTax_pzhd));
@@ -253,7 +253,7 @@ namespace XxPublicInterface
             if (!Saas.IsRegister(qysh, "", SaasSqbm, out error))
             {
                 //企业注册
-                if (Saas.Register("", "", SaasSqbm, qysh, qymc, "", "13333333333", "user@mail.example", ref error))
+                if (Saas.Register("", "", SaasSqbm, qysh, qymc, "", "13333333333", "user@mail.example", out error))
                     return Saas.IsRegister(qysh, "", SaasSqbm, out error);
                 else
                     return false;
@@ -280,7 +280,7 @@ namespace XxPublicInterface
             if (!dayisrun)
             {
                 //电子税务局
-                return ChinaTax.ChinaTaxClass.getnsrxx(qysh, account, pwd, dzswjTgc, ref error, ref nsrxx);
+                return ChinaTax.ChinaTaxClass.getnsrxx(qysh, account, pwd, dzswjTgc, out error, out nsrxx);
             }
             else
                 return false;
@@ -311,7 +311,7 @@ namespace XxPublicInterface
                 if (SaasRegister(qysh, qymc, out error))
                 {
                     //发票管控信息查询
-                    if (Saas.Tax_ControlInfo(qysh, ref TaxControlInfo, ref error))
+                    if (Saas.Tax_ControlInfo(qysh, out TaxControlInfo, out error))
                     {
                         SBXXs = JsonConvert.DeserializeObject<List<SBXX>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(TaxControlInfo), "Saas"));
                     }
@@ -340,7 +340,7 @@ namespace XxPublicInterface
                 //企业注册
                 if (SaasRegister(qysh, qymc, out error))
                 {
-                    online = Saas.SBConnectStatic(qysh, fjh, ref error);
+                    online = Saas.SBConnectStatic(qysh, fjh, out error);
                     if (string.IsNullOrEmpty(error)) return true;
                     return false;
                 }

@@ -66,7 +66,7 @@ namespace NuoNuo_Http_Interface
             {
                 var b = cache[nsrsbh].qyxx[qyxx.qysh] as buyerInfoList;
                 var buyerInfo = new InterfaceModel.nono.getJSKPInfoData();
-                var bval = nuonuo.Business.nnkp.getJSKPInfo(nsrsbh, b.c_code, ref error, ref buyerInfo);
+                var bval = nuonuo.Business.nnkp.getJSKPInfo(nsrsbh, b.c_code, out error, out buyerInfo);
                 if (bval)
                 {
                     qyxxMx = new QyxxMx

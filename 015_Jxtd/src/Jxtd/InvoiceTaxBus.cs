@@ -75,7 +75,7 @@ namespace Jxtd
             {
                 string tax_url = "";
                
-                if (!InterfaceModel.JX.fpdkDomain.GetDomain(Dqbm, ref tax_url))
+                if (!InterfaceModel.JX.fpdkDomain.GetDomain(Dqbm, out tax_url))
                 {
                     tax_url = "fpdk.hebei.chinatax.gov.cn";
                 }

@@ -227,7 +227,7 @@ namespace SolteMex
 
                 FPXX FPData1 = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(PublicVar.FPInfoQueryModels), "JX", "1"));
                 FPXX search = JsonConvert.DeserializeObject<FPXX>(JsonConvert.SerializeObject(FPData1));
-                if (!FPCService.searchMx(ref search, ref res))
+                if (!FPCService.searchMx(ref search, out res))
                 {
                     search = FPData1;
                 }

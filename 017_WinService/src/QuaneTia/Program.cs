@@ -195,14 +195,6 @@ namespace QuaneTia
             {
                 try
                 {
-                    WinService.WebSocketService.StartWebSocketService();
-                }
-                catch (Exception ex)
-                {
-                    WinService.LogHelper.WriteLine(ex.ToString());
-                }
-                try
-                {
                     WinService.PublicVar.httpServer = new WinService.MyHttpServer(51617);
                     WinService.PublicVar.httpServer.listen();
                 }

@@ -70,9 +70,9 @@ namespace FaPiaoService.PellaTix.CommonBase
             easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, request.Timeout);
             easy.SetOpt(CURLoption.CURLOPT_FOLLOWLOCATION, 1);
             easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 20);
-            // Each header becomes a "Name:value" line. When custom headers are present,
-            // CURLOPT_HEADER also makes libcurl hand response header lines to the write callback,
-            // which is where responseHeaders, the version and the status code are parsed.
+            // Each header becomes a "Name:value" line. CURLOPT_HEADER makes libcurl hand response
+            // header lines to the write callback, which is where responseHeaders, the version and
+            // the status code are parsed.
             if (request.Headers.Count > 0)
             {
                 Slist header = new Slist();
@@ -80,8 +80,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                     header.Append(k + ":" + request.Headers[k]);
                 }
                 easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, header);
-                easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
             }
+            easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
             if (request.CookieContainer != null)
             {
                 foreach (Cookie item in request.CookieContainer.GetCookies(request.RequestUri))

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Web;
 using System.Management;
 using Newtonsoft.Json;
+using InterfaceModel;
+using InterfaceModel.ChinaTax;
 
 
 
