@@ -25,7 +25,8 @@ namespace FaPiaoService.PellaTix.CommonBase
             string serializerStr;
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (XmlWriter xmlWriter = XmlWriter.Create(memoryStream, set))
+                using (StreamWriter streamWriter = new StreamWriter(memoryStream, set.Encoding))
+                using (XmlWriter xmlWriter = XmlWriter.Create(streamWriter, set))
                 {
                     XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
                     namespaces.Add(string.Empty, string.Empty);

@@ -1,3 +1,4 @@
+using InterfaceModel.FPCModel;
 using System;
 using System.Collections.Generic;
 using System.Data;

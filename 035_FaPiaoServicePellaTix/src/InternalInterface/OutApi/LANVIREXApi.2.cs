@@ -1,3 +1,4 @@
+using InterfaceModel.FPCModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,25 +158,6 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
         }
     }
     #region 发票服务
-    public class bdEntMessage
-    {
-        /// <summary>
-        /// 地址电话
-        /// </summary>
-        public string dzdh;
-        /// <summary>
-        /// 企业名称
-        /// </summary>
-        public string qymc;
-        /// <summary>
-        /// 企业税号
-        /// </summary>
-        public string qysh;
-        /// <summary>
-        /// 银行账号
-        /// </summary>
-        public string yhzh;
-    }
     public class SaasFuncs
     {
         public static FPCkpxx FPKJXX_FPCkpxx(string t,string cplx,string savemodel, string id, string resultMsg)

@@ -3,7 +3,6 @@ using System;
 using FaPiaoService.PellaTix.ExternalInterface;
 using FaPiaoService.PellaTix.CommonBase;
 
-using TOOL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

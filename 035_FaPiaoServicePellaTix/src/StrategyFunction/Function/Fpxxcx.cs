@@ -7,7 +7,6 @@
  * from DeserializeObject, and nothing here catches it.
  */
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
-using FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

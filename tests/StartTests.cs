@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using FaPiaoService;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    // The program's start: the 61617 dispatcher (analys) with its token check, and QuaneTia's 51617
+    // ?func= server with its command table (Funs.main).
+    public class StartTests
+    {
+        // 61617 data is AES-CBC encrypted with key and iv from the MD5 of the token, as its callers send it
+        static string Encrypt(string token, string data)
+        {
+            string keyIv = BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(token))).Replace("-", "").ToLower();
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = Encoding.UTF8.GetBytes(keyIv.Substring(0, 16));
+                aes.IV = Encoding.UTF8.GetBytes(keyIv.Substring(16, 16));
+                byte[] plain = Encoding.UTF8.GetBytes(data);
+                return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+            }
+        }
+
+        static string Base64Text(JToken t)
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(t.ToString()));
+        }
+
+        static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void TokenCheckOn61617()
+        {
+            // "123" is the one token the service takes while no token list is configured
+            JObject good = JObject.Parse(analys.funcSelect("/no_such_route", Encrypt("123", "{}"), "123", ""));
+            Assert.Equal("20000", good["code"].ToString());
+            JObject wrong = JObject.Parse(analys.funcSelect("/no_such_route", Encrypt("456", "{}"), "456", ""));
+            Assert.Equal("20002", wrong["code"].ToString());
+            JObject none = JObject.Parse(analys.funcSelect("/no_such_route", "", "", ""));
+            Assert.Equal("20003", none["code"].ToString());
+            // the placeholder token passes data unencrypted and gets its reply data unwrapped
+            JObject placeholder = JObject.Parse(analys.funcSelect("/no_such_route", "{}", analys.not_need_token, ""));
+            Assert.Equal("20000", placeholder["code"].ToString());
+            Assert.Equal("", placeholder["data"].ToString());
+        }
+
+        [Fact]
+        public void RelayRouteRoundTrip()
+        {
+            // DaiLi relays the decrypted request to the URL it names; here a server on this machine
+            HttpListener target = new HttpListener();
+            int port = FreePort();
+            target.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            target.Start();
+            target.BeginGetContext(r =>
+            {
+                HttpListenerContext c = target.EndGetContext(r);
+                byte[] body = Encoding.UTF8.GetBytes("pong:" + c.Request.Url.AbsolutePath);
+                c.Response.OutputStream.Write(body, 0, body.Length);
+                c.Response.Close();
+            }, null);
+            try
+            {
+                string request = "{\"url\":\"http://127.0.0.1:" + port + "/ping\",\"headers\":{\"Method\":\"get\"},\"body\":\"\"}";
+                JObject reply = JObject.Parse(analys.funcSelect("/DaiLi", Encrypt("123", request), "123", ""));
+                Assert.Equal("10000", reply["code"].ToString());
+                JObject relayed = JObject.Parse(Base64Text(reply["data"]));
+                Assert.Equal("pong:/ping", Base64Text(relayed["body"]));
+            }
+            finally
+            {
+                target.Close();
+            }
+        }
+    }
+}
