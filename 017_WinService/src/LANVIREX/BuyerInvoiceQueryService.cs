@@ -16,7 +16,7 @@ namespace LANVIREX
             switch (model)
             {
                 case 1:
-                    Web = new LANVIREX.QympZnbm51();
+                    Web = new LANVIREX.Yun51CompanyService();
                     break;
                 case 2:
                     Web = new NuoNuo_Http_Interface.QympZnbmNuoNuo();
@@ -27,7 +27,7 @@ namespace LANVIREX
             }
         }
 
-        public bool GetQyxxList(string nsrsbh, string cxtj, out List<PublicInterface.EnterpriseInfo> qyxxs, out string error, int interfaceCode, int model = 0)
+        public bool GetQyxxList(string nsrsbh, string cxtj, out List<PublicInterface.Qyxx> qyxxs, out string error, int interfaceCode, int model = 0)
         {
 
         
@@ -47,11 +47,11 @@ namespace LANVIREX
 
             if (qyxxs == null)
             {
-                qyxxs = new List<PublicInterface.EnterpriseInfo>();
+                qyxxs = new List<PublicInterface.Qyxx>();
             }
             if (qyxxs.Count < 6 && cxtj.Length >= 4)
             {
-                List<PublicInterface.EnterpriseInfo> online_qyxxs = new List<PublicInterface.EnterpriseInfo>();
+                List<PublicInterface.Qyxx> online_qyxxs = new List<PublicInterface.Qyxx>();
                 if (Web.GetQyxxList(nsrsbh, cxtj, out online_qyxxs, out error))
                 {
                     qyxxs.AddRange(online_qyxxs.Take(6 - qyxxs.Count));
@@ -61,7 +61,7 @@ namespace LANVIREX
             return true;
         }
 
-        public bool GetQyxxMx(string nsrsbh, PublicInterface.EnterpriseInfo qyxx, out PublicInterface.QyxxMx qyxxMx, out string error, int interfaceCode)
+        public bool GetQyxxMx(string nsrsbh, PublicInterface.Qyxx qyxx, out PublicInterface.QyxxMx qyxxMx, out string error, int interfaceCode)
         {
 
             init(interfaceCode);

@@ -13,9 +13,9 @@ namespace LANVIREX
             internal Dictionary<string, object> qyxx = new Dictionary<string, object>();
         }
 
-        public bool GetQyxxList(string nsrsbh, string cxtj, out List<PublicInterface.EnterpriseInfo> qyxxs, out string error)
+        public bool GetQyxxList(string nsrsbh, string cxtj, out List<PublicInterface.Qyxx> qyxxs, out string error)
         {
-            qyxxs = new List<PublicInterface.EnterpriseInfo>();
+            qyxxs = new List<PublicInterface.Qyxx>();
             error = "";
 
             if (!cache.ContainsKey(nsrsbh))
@@ -28,14 +28,14 @@ namespace LANVIREX
             {
                 foreach (var item in reString)
                 {
-                    qyxxs.Add(new PublicInterface.EnterpriseInfo() { qymc = item.qymc, qysh = item.qysh, local = false });
+                    qyxxs.Add(new PublicInterface.Qyxx() { qymc = item.qymc, qysh = item.qysh, local = false });
                     cache[nsrsbh].qyxx[item.qysh] = item;
                 }
             }
             return true;
         }
 
-        public bool GetQyxxMx(string nsrsbh, PublicInterface.EnterpriseInfo qyxx, out PublicInterface.QyxxMx qyxxMx, out string error)
+        public bool GetQyxxMx(string nsrsbh, PublicInterface.Qyxx qyxx, out PublicInterface.QyxxMx qyxxMx, out string error)
         {
             qyxxMx = null;
             error = "";

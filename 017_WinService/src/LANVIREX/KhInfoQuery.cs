@@ -12,7 +12,7 @@ namespace LANVIREX
         static List<QyInfo> QyLst;
 
         public QyInfoFun FillQyInfo;
-        public delegate void QyInfoFun(EnterpriseInfo qy);
+        public delegate void QyInfoFun(Qyxx qy);
 
         static Dictionary<string, QyInfo> KhLocal = new Dictionary<string, QyInfo>();
 
@@ -59,7 +59,7 @@ namespace LANVIREX
             if (FillQyInfo != null)
             {
                 object tag = (sender is Panel ? (Control)sender : ((Control)sender).Parent).Tag;
-                FillQyInfo(((EnterpriseInfo)tag));
+                FillQyInfo(((Qyxx)tag));
             }
             else
                 return;

@@ -38,7 +38,7 @@ namespace LANVIREX
         static string GetInnerData(string FPDYMW, string FPBS = "1", string DYJ = "", string XXTZ = "0", string XYTZ = "0")
         {
             string SBLX = "12";          //识别类型    非必填
-            string SBURL = "192.168.56.31:8080";        //识别URL         非必填    
+            string SBURL = new IniFile(AppDomain.CurrentDomain.BaseDirectory + @"\system.ini").ReadString("LANVIREX", "sburl", "192.168.56.31:8080");        //识别URL         非必填    
             string DYYL = "1";  //打印页数    非必填    1
             string DYCW = "1";  //打印份数    非必填	1
             string YZM = "0";    //非必填   0

@@ -13,22 +13,22 @@ namespace LANVIREX
         public static List<Intf51_QYXX_MCDM> ReturnQYXX_MX_num = new List<Intf51_QYXX_MCDM>();
         public static QyInfo_MX ReturnQYXX_MX = new QyInfo_MX();
 
-        public bool GetQyxxList(string nsrsbh, string cxtj, out List<EnterpriseInfo> qyxxs, out string error)
+        public bool GetQyxxList(string nsrsbh, string cxtj, out List<Qyxx> qyxxs, out string error)
         {
-            qyxxs = new List<EnterpriseInfo>();
+            qyxxs = new List<Qyxx>();
             error = "";
             
             if (Get51IntF_SPKH.Get51Intf_QYXX(cxtj, CallInterface._Intf51Token_SPKH, ref ReturnQYXX_MX_num))
             {
                 foreach (var item in ReturnQYXX_MX_num)
                 {
-                    qyxxs.Add(new EnterpriseInfo() { qymc = item.qymc, qysh = item.qydm, local = false });
+                    qyxxs.Add(new Qyxx() { qymc = item.qymc, qysh = item.qydm, local = false });
                 }
             }
             return true;
         }
 
-        public bool GetQyxxMx(string nsrsbh, EnterpriseInfo qyxx, out QyxxMx qyxxMx, out string error)
+        public bool GetQyxxMx(string nsrsbh, Qyxx qyxx, out QyxxMx qyxxMx, out string error)
         {
             qyxxMx = null;
             error = "";

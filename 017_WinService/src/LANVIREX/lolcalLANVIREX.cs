@@ -24,17 +24,17 @@ namespace LANVIREX
         /// <param name="qyxxs">返回的企业列表</param>
         /// <param name="error">查询失败时的错误信息说明</param>
         /// <returns></returns>
-        public static bool GetQyxxList(string nsrsbh, string cxtj, out List<EnterpriseInfo> qyxxs, out string error)
+        public static bool GetQyxxList(string nsrsbh, string cxtj, out List<Qyxx> qyxxs, out string error)
         {
-            qyxxs = new List<EnterpriseInfo>();
+            qyxxs = new List<Qyxx>();
             error = "";
             try
             {
                 List<bdEntMessage> qyxxlist = new List<bdEntMessage>();
-                if (!FPCService.khmhcx(nsrsbh, cxtj, ref qyxxlist, ref error)) return false;     //从金税查回企业信息
+                if (!FPCService.khmhcx(nsrsbh, cxtj, out qyxxlist, out error)) return false;     //从金税查回企业信息
                 foreach (var qy_ in qyxxlist)                                                    //查询结果循环放入企业列表信息
                 {
-                    EnterpriseInfo qyxx = new EnterpriseInfo { qymc = qy_.qymc, qysh = qy_.qysh, local = true };    //基本企业信息
+                    Qyxx qyxx = new Qyxx { qymc = qy_.qymc, qysh = qy_.qysh, local = true };    //基本企业信息
                     qyxxs.Add(qyxx);
                     if (QyxxSave.Where(p => p.qysh == qy_.qysh).ToList().Count == 0)             //不存在才需要去做开户信息查询
                     {
@@ -58,7 +58,7 @@ namespace LANVIREX
         /// <param name="qyxxMx">返回的查询到的企业详细信息</param>
         /// <param name="error">返回的查询失败时的错误信息说明</param>
         /// <returns></returns>
-        public static bool GetQyxxMx(string nsrsbh, EnterpriseInfo qyxx, out QyxxMx qyxxMx, out string error)
+        public static bool GetQyxxMx(string nsrsbh, Qyxx qyxx, out QyxxMx qyxxMx, out string error)
         {
             List<bdEntMessage> qyxxlist;
             QyxxMx qyxxmx;
@@ -72,7 +72,7 @@ namespace LANVIREX
             else
             {
                 qyxxlist = new List<bdEntMessage>();
-                if (!FPCService.khmhcx(nsrsbh, qyxx.qymc, ref qyxxlist, ref error)) return false;       //通过金税盘进行企业银行信息查询
+                if (!FPCService.khmhcx(nsrsbh, qyxx.qymc, out qyxxlist, out error)) return false;       //通过金税盘进行企业银行信息查询
                 if (qyxxlist.Count > 0)                                                                 //查到结果，赋值
                 {
                     qyxxmx = new QyxxMx

@@ -1,6 +1,6 @@
 /*
- * The rest of ModelFunc: conversions whose source models (XFPXXSelectBack, CheckModel, saveInvoice,
- * InvoiceItem) still live outside this assembly. It joins the build once they are moved down here.
+ * The rest of ModelFunc: conversions of the YSPGJ (XFPXXSelectBack), FPCY (CheckModel), IXTADOR
+ * (saveInvoice) and FPC (InvoiceItem) models.
  */
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 /*
  * The rest of ModelFuncSB: device data of the YSPGJ platform (jsdisk) and of the tax UKey
- * (devicequery), whose models still live outside this assembly. It joins the build once they are
- * moved down here.
+ * (devicequery).
  */
 using System;
 using System.Collections.Generic;
@@ -32,38 +31,38 @@ namespace InterfaceModel
         {
             List<SBXX> ret = new List<SBXX>();
             SBXX newsbxx = new SBXX();
-            newsbxx.nsrsbh = jsdisk.TaxControlData.nsrsbh;
-            newsbxx.sbbh = jsdisk.TaxControlData.jspbh;
+            newsbxx.nsrsbh = jsdisk.TaxInfo.TaxpayerId;
+            newsbxx.sbbh = jsdisk.TaxInfo.DiskNumber;
             newsbxx.sblx = "0";
-            newsbxx.fjh = jsdisk.TaxControlData.fjh;
+            newsbxx.fjh = jsdisk.TaxInfo.MachineNumber;
             newsbxx.cplx = "";
             newsbxx.nsrmc = "";
             newsbxx.swjgdm = "";
             newsbxx.swjgmc = "";
-            newsbxx.fxdqbh = jsdisk.TaxControlData.fxdqbh;
-            newsbxx.dqsz = jsdisk.TaxControlData.jssbdqrq.PadRight(14, '0');
-            newsbxx.qysj = jsdisk.TaxControlData.dyzlxfpkjsj.Length > 8 ? jsdisk.TaxControlData.dyzlxfpkjsj.Substring(0, 8) : jsdisk.TaxControlData.dyzlxfpkjsj;
-            newsbxx.bbh = jsdisk.OtherData.kpbb;
-            newsbxx.qylx = ModelFunc.qylxToFPXX(jsdisk.TaxControlData.nsrxz, "", "YSPGJ");
+            newsbxx.fxdqbh = jsdisk.TaxInfo.TaxBureauCode;
+            newsbxx.dqsz = jsdisk.TaxInfo.jssbdqrq.PadRight(14, '0');
+            newsbxx.qysj = jsdisk.TaxInfo.dyzlxfpkjsj.Length > 8 ? jsdisk.TaxInfo.dyzlxfpkjsj.Substring(0, 8) : jsdisk.TaxInfo.dyzlxfpkjsj;
+            newsbxx.bbh = jsdisk.OtherInfo.IssueVersion;
+            newsbxx.qylx = ModelFunc.qylxToFPXX(jsdisk.TaxInfo.TaxpayerType, "", "YSPGJ");
             newsbxx.sbrl = "";
             newsbxx.jsplx = "";
             newsbxx.sqjzrq = "";
             newsbxx.qtkzxx = "";
             newsbxx.gxsj = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            if(!string.IsNullOrEmpty(jsdisk.ElectronicInvoice.lxxe) && double.Parse(jsdisk.ElectronicInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.ElectronicInvoice, jsdisk.TaxControlData, "10"));
-            if (!string.IsNullOrEmpty(jsdisk.VehicleInvoice.lxxe) && double.Parse(jsdisk.VehicleInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VehicleInvoice, jsdisk.TaxControlData, "3"));
-            if (!string.IsNullOrEmpty(jsdisk.GeneralInvoice.lxxe) && double.Parse(jsdisk.GeneralInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.GeneralInvoice, jsdisk.TaxControlData, "11"));
-            if (!string.IsNullOrEmpty(jsdisk.VatGeneralInvoice.lxxe) && double.Parse(jsdisk.VatGeneralInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VatGeneralInvoice, jsdisk.TaxControlData, "4"));
-            if (!string.IsNullOrEmpty(jsdisk.VatSpecialInvoice.lxxe) && double.Parse(jsdisk.VatSpecialInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VatSpecialInvoice, jsdisk.TaxControlData, "1"));
+            if(!string.IsNullOrEmpty(jsdisk.ElectronicInvoice.lxxe) && double.Parse(jsdisk.ElectronicInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.ElectronicInvoice, jsdisk.TaxInfo, "10"));
+            if (!string.IsNullOrEmpty(jsdisk.VehicleSpecialInvoice.lxxe) && double.Parse(jsdisk.VehicleSpecialInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VehicleSpecialInvoice, jsdisk.TaxInfo, "3"));
+            if (!string.IsNullOrEmpty(jsdisk.TaxInvoice.lxxe) && double.Parse(jsdisk.TaxInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.TaxInvoice, jsdisk.TaxInfo, "11"));
+            if (!string.IsNullOrEmpty(jsdisk.VatGeneralInvoice.lxxe) && double.Parse(jsdisk.VatGeneralInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VatGeneralInvoice, jsdisk.TaxInfo, "4"));
+            if (!string.IsNullOrEmpty(jsdisk.VatSpecialInvoice.lxxe) && double.Parse(jsdisk.VatSpecialInvoice.lxxe) > 0) newsbxx.pzsqxx.Add(YSPGJpzxx(jsdisk.VatSpecialInvoice, jsdisk.TaxInfo, "1"));
             ret.Add(newsbxx);
             return ret;
         }
 
-        static pzsqxx YSPGJpzxx(YSPGJ.InvoiceTypeInfo p,TaxControlInfo2 skxx, string fpzl_dm)
+        static pzsqxx YSPGJpzxx(YSPGJ.InvoiceTypeInfo p,TaxInfo skxx, string fpzl_dm)
         {
             pzsqxx pzxx = new pzsqxx();
-            pzxx.nsrsbh = skxx.nsrsbh;
-            pzxx.fjh = skxx.fjh;
+            pzxx.nsrsbh = skxx.TaxpayerId;
+            pzxx.fjh = skxx.MachineNumber;
             pzxx.fpzl_dm = fpzl_dm;
             pzxx.fpzl_mc = ModelFunc.DictFpzl(pzxx.fpzl_dm, "FPXX");
             pzxx.ssrq = p.ssrq.PadRight(8, '0');
@@ -110,7 +109,7 @@ namespace InterfaceModel
             newsbxx.qtkzxx = "";
             newsbxx.gxsj = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             pzsqxx pzsqxx;
-            foreach (StrategyFunction.OldFunction.device_fplx fplx in SBCX.fplx)
+            foreach (device_fplx fplx in SBCX.fplx)
             {
                 pzsqxx = new pzsqxx();
                 pzsqxx.nsrsbh = newsbxx.nsrsbh;

@@ -269,7 +269,7 @@ namespace FaPiaoService
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiao.getFP.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "sql":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "hb_etax_ex":
@@ -285,7 +285,7 @@ namespace FaPiaoService
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.pelteria_fpdk.InvokeFun(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "server_main":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "server_main_new":
@@ -326,7 +326,7 @@ namespace FaPiaoService
                                 break;
 
                             case "Cert":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.Cert.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.Cert.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "JSP":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DEVICE.JSP(data, out ModelBase.data, out ModelBase.msg);
@@ -342,7 +342,7 @@ namespace FaPiaoService
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DEVICE.JSPDB(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "SBPD":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.SBPD.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.SBPD.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "SBXX":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalUse.Device.DeviceRequestDispatcher.Invoke(data, out ModelBase.data, out ModelBase.msg);

@@ -126,13 +126,13 @@ namespace FaPiaoService
                                 //(not yet built) rdata.code = pelteria_fpdk.InvokeFun(data, out rdata.data, out rdata.msg);
                                 break;
                             case "server_main":
-                                //(not yet built) rdata.code = server_main.main(data, out rdata.data, out rdata.msg);
+                                rdata.code = server_main.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "EtaxGS":
                                 //(not yet built) rdata.code = EtaxGS.HandleRequest(data, out rdata.data, out rdata.msg);
                                 break;
                             case "init_progress":
-                                //(not yet built) rdata.code = init.main(data, out rdata.data, out rdata.msg);
+                                rdata.code = init.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "nuonuo":
                                 //(not yet built) rdata.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out rdata.data, out rdata.msg);

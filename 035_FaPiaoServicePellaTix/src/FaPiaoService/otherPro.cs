@@ -78,7 +78,7 @@ namespace FaPiaoService
             StartProMain();
             LogHelper.Log(LogFileName, "StartProMain");
 
-            //(not yet built) server_main.del_server_main_temp();
+            server_main.del_server_main_temp();
             LogHelper.Log(LogFileName, "del_server_main_temp");
 
             //365浏览器的启动或升级
@@ -1230,51 +1230,51 @@ static bool is_xiufu = false;
 static int state_ = 000;
 private static void server_main_help()
 {
-    //(not yet built) string state = server_main.ini("state", "0");
-    //(not yet built) state_ = Int32.Parse(state);
-    //(not yet built) if (state == "0")
-    //(not yet built) {
-        //(not yet built) if (!ConfigAdmin.systemisXP())
-        //(not yet built) {
-            //(not yet built) string runpath = System.AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\server_main\\server_main.exe";
-            //(not yet built) if (File.Exists(runpath))
-            //(not yet built) {
-                //(not yet built) ProcessHelper.RunAsync(runpath, null, true);
-                //(not yet built) Thread.Sleep(3000);
-                //(not yet built) if (ProcessHelper.AppExists("server_main"))
-                //(not yet built) {
-                    //(not yet built) //success
-                    //(not yet built) if (server_main.server_mainisAlive())
-                        //(not yet built) state_ = 1;
-                    //(not yet built) else state_ = 2;
-                //(not yet built) }
-                //(not yet built) else
-                //(not yet built) {
-                    //(not yet built) //run server_main_help
-                    //(not yet built) is_xiufu = true;
-                    //(not yet built) if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.exe"))
-                    //(not yet built) {
-                        //(not yet built) ProcessHelper.RunSync(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.exe", null, true);
-                        //(not yet built) if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.txt"))
-                        //(not yet built) {
-                            //(not yet built) string jg = File.ReadAllText(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.txt");
-                            //(not yet built) if (jg != "")
-                            //(not yet built) {
-                                //(not yet built) var jj = JObject.Parse(jg);
-                                //(not yet built) state_ = Int32.Parse(jj["code"].ToString());
-                                //(not yet built) LogHelper.Log(LogFileName, jj["msg"].ToString());
-                            //(not yet built) }
-                        //(not yet built) }
-                    //(not yet built) }
-                    //(not yet built) is_xiufu = false;
-                //(not yet built) }
-            //(not yet built) }
-        //(not yet built) }
-        //(not yet built) else state_ = 43;
+    string state = server_main.ini("state", "0");
+    state_ = Int32.Parse(state);
+    if (state == "0")
+    {
+        if (!ConfigAdmin.systemisXP())
+        {
+            string runpath = System.AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\server_main\\server_main.exe";
+            if (File.Exists(runpath))
+            {
+                ProcessHelper.RunAsync(runpath, null, true);
+                Thread.Sleep(3000);
+                if (ProcessHelper.AppExists("server_main"))
+                {
+                    //success
+                    if (server_main.server_mainisAlive())
+                        state_ = 1;
+                    else state_ = 2;
+                }
+                else
+                {
+                    //run server_main_help
+                    is_xiufu = true;
+                    if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.exe"))
+                    {
+                        ProcessHelper.RunSync(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.exe", null, true);
+                        if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.txt"))
+                        {
+                            string jg = File.ReadAllText(System.AppDomain.CurrentDomain.BaseDirectory + "server_main_help.txt");
+                            if (jg != "")
+                            {
+                                var jj = JObject.Parse(jg);
+                                state_ = Int32.Parse(jj["code"].ToString());
+                                LogHelper.Log(LogFileName, jj["msg"].ToString());
+                            }
+                        }
+                    }
+                    is_xiufu = false;
+                }
+            }
+        }
+        else state_ = 43;
 
-        //(not yet built) if (!server_main.ini_write("state", state_))
-            //(not yet built) LogHelper.Log(LogFileName, "ini_write失败");
-    //(not yet built) }
+        if (!server_main.ini_write("state", state_))
+            LogHelper.Log(LogFileName, "ini_write失败");
+    }
 }
 
 /// <summary>

@@ -1,4 +1,4 @@
-using AppUpgradeFrm.Utils;
+using MD5Helper = AppUpgradeFrm.Utils.MD5Helper;
 using QuaneTia.Tool;
 using Newtonsoft.Json;
 using System;
@@ -380,7 +380,7 @@ namespace QuaneTia.Tips
                 headers.Add("Accept-Encoding", "gzip, deflate, br");
                 headers.Add("Accept-Language", "zh-CN,zh;q=0.9");
                 System.Net.CookieCollection cookies = new System.Net.CookieCollection();
-                FaPiaoService.PellaTix.CommonBase.Http.download(url, false, headers, method, cookies, content, ref guid, "");
+                FaPiaoService.PellaTix.CommonBase.Https.download(url, false, headers, method, cookies, content, ref guid, "");
                 return true;
             }
             catch (Exception ex)

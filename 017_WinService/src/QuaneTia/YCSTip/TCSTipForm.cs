@@ -7,6 +7,7 @@
  * YCSBrowserDown.tDownLoad.
  */
 using FaPiaoService.PellaTix.CommonBase;
+using BaseFrm = AppUpgradeFrm.BaseFrm;
 using QuaneTia.YCSTip;
 using Newtonsoft.Json;
 using System;
@@ -87,7 +88,7 @@ namespace QuaneTia.YCSTip
             this.YCSBrowserDown = new YCSBrowserDown();
             YCSBrowserDown.DownLoad(YCSBrowserDown.DOWNURL, YCSBrowserDown.downloadFile);
             float percentbak = 0;
-            HttpLoad loadres = new HttpLoad();
+            HttpLoads loadres = new HttpLoads();
             // Ends only when the reported progress is exactly 1. While guid is still empty, no
             // progress is queried and the last value is shown again.
             while (percentbak != 1)
@@ -95,7 +96,7 @@ namespace QuaneTia.YCSTip
                 System.Threading.Thread.Sleep(200);
                 if (this.YCSBrowserDown.guid != "")
                 {
-                    Http.gerPrgs(this.YCSBrowserDown.guid, ref loadres);//每200毫秒查询进度情况
+                    Https.gerPrgs(this.YCSBrowserDown.guid, ref loadres);//每200毫秒查询进度情况
                     percentbak = (float)loadres.downloadprgs;
                 }
                 //UI更新下载进度数值

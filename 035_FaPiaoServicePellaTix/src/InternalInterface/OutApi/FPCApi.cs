@@ -1,8 +1,7 @@
 using InterfaceModel.FPCModel;
 using FaPiaoService.PellaTix.CommonBase.Config;
 using FaPiaoService.PellaTix.ExternalUse;
-using FaPiaoService.PellaTix.ExternalUse.InnerModel;
-using FaPiaoService.PellaTix.ExternalUse.InnerModel.Change;
+using InterfaceModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -75,9 +74,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
             int cgzs = 0;
             int sbzs = 0;
 
-            FPXX FPxx_xx = FPXXChange.FilterByJxxbs(fp, "2");
+            FPXX FPxx_xx = ModelFunc.find(fp, "2");
             
-            FPXX FPxx = FPXXChange.FilterByJxxbs(fp, "1");
+            FPXX FPxx = ModelFunc.find(fp, "1");
             if (FPxx.FPC.fpxx.Count >0 || FPxx.FPC.jxdq.dqbz == "1")
             {
                 resoult = HttpPost(url, JsonConvert.SerializeObject(FPxx.FPC), "",FPxx.FPC.fpxx.Count>0? FPxx.FPC.fpxx[0].gfsh:"", 900000, true);
@@ -235,7 +234,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     data = new addFpxxRes();
                     data.code = "400";
                     data.message = "网络异常,上传失败";
-                    foreach (ExternalUse.InvoiceRecord item in fp.FPC.fpxx)
+                    foreach (fpxx item in fp.FPC.fpxx)
                     {
                         addFpxxfpxx addFpxxfpxx = new addFpxxfpxx();
 
@@ -265,7 +264,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     data = new addFpxxRes();
                     data.code = "400";
                     data.message = "网络异常,上传失败";
-                    foreach (ExternalUse.jdcfp item in fp.JDCFPC.fpxx)
+                    foreach (jdcfp item in fp.JDCFPC.fpxx)
                     {
                         addFpxxfpxx addFpxxfpxx = new addFpxxfpxx();
 
@@ -295,7 +294,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     data = new addFpxxRes();
                     data.code = "400";
                     data.message = "网络异常,上传失败";
-                    foreach (ExternalUse.escfp item in fp.ESCFPC.fpxx)
+                    foreach (escfp item in fp.ESCFPC.fpxx)
                     {
                         addFpxxfpxx addFpxxfpxx = new addFpxxfpxx();
 
@@ -325,7 +324,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     data = new addFpxxRes();
                     data.code = "400";
                     data.message = "网络异常,上传失败";
-                    foreach (ExternalUse.hyfp item in fp.HYFPC.fpxx)
+                    foreach (hyfp item in fp.HYFPC.fpxx)
                     {
                         addFpxxfpxx addFpxxfpxx = new addFpxxfpxx();
 
@@ -347,7 +346,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
         /// <summary>
         /// 发票管理--设备信息接口
         /// </summary>
-        public static bool addSbxx(ExternalUse.InnerModel.SBXX sb, out string error)
+        public static bool addSbxx(SBXX sb, out string error)
         {
             string url = urlbase + @"sbxxSkxx/saveOrUpdateInfo";
             string resoult = "";
@@ -363,7 +362,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                 return false;
             }
 
-            List<ExternalUse.InnerModel.SBXX> posts = new List<ExternalUse.InnerModel.SBXX>();
+            List<SBXX> posts = new List<SBXX>();
             posts.Add(sb);
             resoult = HttpPost(url, JsonConvert.SerializeObject(posts), "", "", 900000, true);
             if (!string.IsNullOrEmpty(resoult))
@@ -385,7 +384,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
         /// <summary>
         /// 发票管理--发票汇总接口
         /// </summary>
-        public static bool addFphz(FPXX fp, ExternalUse.InnerModel.SBXX sbxx, string ssq, string qysh, DateTime kssj, DateTime jssj, string OptID, out string error)
+        public static bool addFphz(FPXX fp, SBXX sbxx, string ssq, string qysh, DateTime kssj, DateTime jssj, string OptID, out string error)
         {
             string urlxg = urlbase + @"fphz/jxfp/addJxfpHzData";
             string urlxx = urlbase + @"fphz/xxfp/addXxfpHzData";
@@ -514,7 +513,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     fpMXRes fpMXRes = JsonConvert.DeserializeObject<fpMXRes>(resoult);
                     if (fpMXRes.code == "200")
                     {
-                        fp = FPXXChange.searchMx(fp,fpMXRes.data, "FPC");
+                        fp = ModelFunc.searchMx(fp,fpMXRes.data, "FPC");
                     }
                     else
                     {
@@ -536,7 +535,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     fpMXRes fpMXRes = JsonConvert.DeserializeObject<fpMXRes>(resoult);
                     if (fpMXRes.code == "200")
                     {
-                        fp = FPXXChange.searchMx(fp, fpMXRes.data, "HYFPC");
+                        fp = ModelFunc.searchMx(fp, fpMXRes.data, "HYFPC");
                     }
                     else
                     {

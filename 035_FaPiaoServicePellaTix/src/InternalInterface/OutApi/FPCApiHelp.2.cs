@@ -6,7 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 
 using FaPiaoService.PellaTix.ExternalUse;
-using FaPiaoService.PellaTix.ExternalUse.InnerModel.Change;
+using InterfaceModel;
 using System.Windows.Forms;
 using System.Linq;
 namespace FaPiaoService.PellaTix.InternalInterface.OutApi
@@ -14,11 +14,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
     class FPCApiHelp
     {
 
-        public static List<SummaryXxRow> BuildXxSummary(FPXX src, string qysh_src, List<string> ssyfs, ExternalUse.InnerModel.SBXX sbxx)
+        public static List<SummaryXxRow> BuildXxSummary(FPXX src, string qysh_src, List<string> ssyfs, SBXX sbxx)
         {
             var result = new List<SummaryXxRow>();
             var list = new List<SummaryXxRow>();
-            src = FPXXChange.FilterByJxxbs(src, "2");
+            src = ModelFunc.find(src, "2");
             foreach (var item in src.FPC.fpxx)
             {
                 SummaryXxRow hzxx = new SummaryXxRow();
@@ -88,9 +88,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                         hzxx.fpzl = pz.fpzl_dm;
                         hzxx.zcfs = hzfpxx1.Count().ToString();
                         hzxx.zffs = hzfpxx.Where(t => t.zcfs == "2" || t.zcfs == "3" || t.zcfs == "4").ToList().Count().ToString();
-                        hzxx.je = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.je)).ToString("#0.00");
-                        hzxx.se = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.se)).ToString("#0.00");
-                        hzxx.jshj = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.jshj)).ToString("#0.00");
+                        hzxx.je = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.je)).ToString("#0.00");
+                        hzxx.se = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.se)).ToString("#0.00");
+                        hzxx.jshj = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.jshj)).ToString("#0.00");
                         result.Add(hzxx);
                     }
                 }
@@ -110,9 +110,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                         hzxx.fpzl = item.Key;
                         hzxx.zcfs = hzfpxx1.Count().ToString();
                         hzxx.zffs = item.Where(t => t.zcfs == "2" || t.zcfs == "3" || t.zcfs == "4").ToList().Count().ToString();
-                        hzxx.je = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.je)).ToString("#0.00");
-                        hzxx.se = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.se)).ToString("#0.00");
-                        hzxx.jshj = hzfpxx1.Sum(t => FPXXChange.jeToDouble(t.jshj)).ToString("#0.00");
+                        hzxx.je = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.je)).ToString("#0.00");
+                        hzxx.se = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.se)).ToString("#0.00");
+                        hzxx.jshj = hzfpxx1.Sum(t => ModelFunc.jeToDouble(t.jshj)).ToString("#0.00");
                         result.Add(hzxx);
                     }
                 }
@@ -140,7 +140,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
         {
             var result = new List<SummaryJxRow>();
             var list = new List<SummaryJxRow>();
-            src = FPXXChange.FilterByJxxbs(src, "1");
+            src = ModelFunc.find(src, "1");
             foreach (var item in src.FPC.fpxx)
             {
                 SummaryJxRow hzxx = new SummaryJxRow();
@@ -230,10 +230,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                                 hzxx.rzlx = rzlx;
                                 hzxx.rzzt = rzzt;
                                 hzxx.fs = xxx.Count().ToString();
-                                hzxx.je = xxx.Sum(t => FPXXChange.jeToDouble(t.je)).ToString("#0.00");
-                                hzxx.se = xxx.Sum(t => FPXXChange.jeToDouble(t.se)).ToString("#0.00");
-                                hzxx.yxse = xxx.Sum(t => FPXXChange.jeToDouble(t.yxse)).ToString("#0.00");
-                                hzxx.jshj = xxx.Sum(t => FPXXChange.jeToDouble(t.jshj)).ToString("#0.00");
+                                hzxx.je = xxx.Sum(t => ModelFunc.jeToDouble(t.je)).ToString("#0.00");
+                                hzxx.se = xxx.Sum(t => ModelFunc.jeToDouble(t.se)).ToString("#0.00");
+                                hzxx.yxse = xxx.Sum(t => ModelFunc.jeToDouble(t.yxse)).ToString("#0.00");
+                                hzxx.jshj = xxx.Sum(t => ModelFunc.jeToDouble(t.jshj)).ToString("#0.00");
                                 result.Add(hzxx);
                             }
                         }
@@ -248,10 +248,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                         hzxx.rzlx = "";
                         hzxx.rzzt = "0";
                         hzxx.fs = xxx.Count().ToString();
-                        hzxx.je = xxx.Sum(t => FPXXChange.jeToDouble(t.je)).ToString("#0.00");
-                        hzxx.se = xxx.Sum(t => FPXXChange.jeToDouble(t.se)).ToString("#0.00");
-                        hzxx.yxse = xxx.Sum(t => FPXXChange.jeToDouble(t.yxse)).ToString("#0.00");
-                        hzxx.jshj = xxx.Sum(t => FPXXChange.jeToDouble(t.jshj)).ToString("#0.00");
+                        hzxx.je = xxx.Sum(t => ModelFunc.jeToDouble(t.je)).ToString("#0.00");
+                        hzxx.se = xxx.Sum(t => ModelFunc.jeToDouble(t.se)).ToString("#0.00");
+                        hzxx.yxse = xxx.Sum(t => ModelFunc.jeToDouble(t.yxse)).ToString("#0.00");
+                        hzxx.jshj = xxx.Sum(t => ModelFunc.jeToDouble(t.jshj)).ToString("#0.00");
                         result.Add(hzxx);
                     }
                 }

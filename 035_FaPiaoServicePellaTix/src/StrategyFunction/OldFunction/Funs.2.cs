@@ -1,3 +1,4 @@
+using InterfaceModel;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,3 +1,4 @@
+using InterfaceModel;
 using FaPiaoService.PellaTix.CommonBase.Config;
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;

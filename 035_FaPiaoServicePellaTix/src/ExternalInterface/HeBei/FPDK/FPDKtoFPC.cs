@@ -113,7 +113,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                     f.Lines.Add(ge_shi_hua(mx, f.IssueType));
                     i++;
                 }
-                fPXX.Paper.fpxx.Add(zhslToFPXX(f));
+                fPXX.Paper.Invoices.Add(zhslToFPXX(f));
             }
             foreach (UnZipFpxx.VehicleInvoice jd in FP.VehicleInvoices)
             {
@@ -183,7 +183,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 j.ServiceTypeCode = "";
                 j.ServiceFlag = "";
                 j.AbnormalType = "";
-                fPXX.Vehicle.fpxx.Add(j);
+                fPXX.Vehicle.Invoices.Add(j);
             }
             foreach (UnZipFpxx.UsedCarInvoice es in FP.UsedCarInvoices)
             {
@@ -266,7 +266,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 es2.ServiceTypeCode = "";
                 es2.ServiceFlag = "";
                 es2.AbnormalType = "";
-                fPXX.UsedCar.fpxx.Add(es2);
+                fPXX.UsedCar.Invoices.Add(es2);
             }
             return fPXX;
         }
@@ -402,7 +402,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
         }
         static InvoiceBundle ge_shi_hua(InvoiceBundle fp)
         {
-            foreach(GeneralInvoice f in fp.Paper.fpxx)
+            foreach(GeneralInvoice f in fp.Paper.Invoices)
             {
                 if (string.IsNullOrEmpty(f.IssueItemName)&&f.Lines.Count>0)
                     f.IssueItemName = f.Lines[0].ItemName;
