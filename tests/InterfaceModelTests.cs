@@ -53,5 +53,25 @@ namespace Tests
             Assert.Single(m.HYFPC.fpxx);
             Assert.Single(ModelFunc.find(m, "").FPC.fpxx.FindAll(t => t.fphm == "2"));
         }
+
+        [Fact]
+        public void YspgjDiskState_BecomesSBXX_WithItsInvoiceKinds()
+        {
+            string reply = "{\"skxx\":{\"nsrsbh\":\"91130100MA0000000X\",\"jspbh\":\"661234567890\",\"fjh\":\"0\",\"fxdqbh\":\"1301\",\"jssbdqrq\":\"20200131\",\"nsrxz\":\"1\",\"dyzlxfpkjsj\":\"20190101120000\",\"lxsx\":\"72\"},"
+                + "\"qtxx\":{\"kpbb\":\"V2.0\"},\"jsfp\":{\"lxxe\":\"1000\",\"ssrq\":\"20200201\",\"dzkpxe\":\"100\",\"lxsyje\":\"900\",\"scbsrq\":\"20200115\",\"csqsrq\":\"20200101\"},\"zzsptfp\":{\"lxxe\":\"0\"}}";
+            var disk = JsonConvert.DeserializeObject<InterfaceModel.YSPGJ.jsdisk>(reply);
+
+            var sb = JsonConvert.DeserializeObject<System.Collections.Generic.List<SBXX>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(disk), "YSPGJ"));
+
+            Assert.Single(sb);
+            Assert.Equal("91130100MA0000000X", sb[0].nsrsbh);
+            Assert.Equal("661234567890", sb[0].sbbh);
+            Assert.Equal("V2.0", sb[0].bbh);
+            Assert.Equal("20190101", sb[0].qysj);
+            var pz = Assert.Single(sb[0].pzsqxx);
+            Assert.Equal("11", pz.fpzl_dm);
+            Assert.Equal("91130100MA0000000X", pz.nsrsbh);
+            Assert.Equal("1", pz.qkzt);
+        }
     }
 }

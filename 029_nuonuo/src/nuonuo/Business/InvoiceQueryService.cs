@@ -1,5 +1,4 @@
 using Common;
-using httpHelp;
 using InterfaceModel.nono;
 using Newtonsoft.Json;
 using nuonuo.Model;

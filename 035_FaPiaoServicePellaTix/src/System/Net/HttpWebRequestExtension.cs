@@ -58,6 +58,18 @@ namespace System.Net
             }
         }
 
+        public static void WriteRequestStreamBytes(this HttpWebRequest req, byte[] data, bool setLength = false)
+        {
+            bodies.Remove(req);
+            bodies.Add(req, Encoding.UTF8.GetString(data));
+            if (!HttpBase.Net4_5()) return;
+            if (setLength) req.ContentLength = data.Length;
+            using (Stream s = req.GetRequestStream())
+            {
+                s.Write(data, 0, data.Length);
+            }
+        }
+
         /// <summary>
         /// The response through the built-in stack, or through libcurl where HttpBase.Net4_5 says
         /// the built-in stack can't do the TLS the servers ask for.

@@ -159,7 +159,7 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
         /// <param name="fpModel"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        public static bool TSFPGX(TsFPGX fpModel, out StringBuilder msg)
+        public static bool TSFPGX(TSFPGX fpModel, out StringBuilder msg)
         {
             msg = new StringBuilder();
             string requestData = JsonConvert.SerializeObject(fpModel);
