@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using NPOI.HSSF.UserModel;
+using RenleDex;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -48,6 +52,75 @@ namespace Tests
             {
                 listener.Stop();
             }
+        }
+
+        /// <summary>A local portal for the nnydz client: replies by path, the customer export as an xls.</summary>
+        static string Portal(Dictionary<string, object> replies, System.Action run)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            RenleDex.CommonBase.PublicVar.NnydzUrl = "http://127.0.0.1:" + port + "/";
+            var asked = new StringBuilder();
+            var serve = Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch (System.Exception) { return; }
+                    string path = ctx.Request.Url.AbsolutePath.TrimStart('/');
+                    lock (asked) asked.Append(path).Append(' ');
+                    object r = replies.ContainsKey(path) ? replies[path] : "{\"code\":0,\"data\":\"ok\"}";
+                    byte[] b = r as byte[] ?? Encoding.UTF8.GetBytes((string)r);
+                    ctx.Response.ContentType = r is byte[] ? "application/vnd.ms-excel" : "application/json;charset=UTF-8";
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
+            });
+            try { run(); }
+            finally { listener.Stop(); }
+            return asked.ToString();
+        }
+
+        [Fact]
+        public void CompanyListIsAskedForACaptchaFirst()
+        {
+            string resp = null, err = null, code = null;
+            Portal(new Dictionary<string, object> { { "allow/createVCode", new byte[] { 0x89, 0x50, 0x4E, 0x47 } } }, () =>
+                code = NORDEREXClass.Invoke("{\"func\":\"getQYList\",\"body\":{\"productType\":\"nnydz\",\"account\":\"a\",\"pwd\":\"p\"}}", out resp, out err));
+            Assert.Equal("31000", code);
+            Assert.Equal("iVBORw==", resp);
+        }
+
+        [Fact]
+        public void CompanyListIsReadFromEveryTeamsCustomerExport()
+        {
+            var book = new HSSFWorkbook();
+            var sheet = book.CreateSheet();
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("客户列表");
+            string[][] rows = { new[] { "客户编码", "客户名称", "统一社会信用代码" }, new[] { "K01", "甲公司", "91130100MA0000001X" }, new[] { "K02", "乙公司", "" } };
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < 3; c++)
+                    (sheet.GetRow(r + 1) ?? sheet.CreateRow(r + 1)).CreateCell(c).SetCellValue(rows[r][c]);
+            var xls = new MemoryStream();
+            book.Write(xls);
+            string resp = null, err = null, code = null;
+            string asked = Portal(new Dictionary<string, object>
+            {
+                { "company/listTeam", "{\"code\":200,\"data\":[{\"companyId\":\"T1\"}]}" },
+                { "customer/export.do", xls.ToArray() },
+            }, () => code = NORDEREXClass.Invoke("{\"func\":\"getQYList\",\"body\":{\"productType\":\"nnydz\",\"account\":\"a\",\"pwd\":\"p\",\"captcha\":\"1234\"}}", out resp, out err));
+            Assert.Equal("10000", code);
+            var list = JArray.Parse(resp);
+            Assert.Single(list);
+            Assert.Equal("91130100MA0000001X", (string)list[0]["qysh"]);
+            Assert.Equal("甲公司", (string)list[0]["qyName"]);
+            Assert.Equal("T1", (string)list[0]["jcfwCompanyId"]);
+            Assert.Contains("allow/login check/login_resfunc sso/newLogin company/listTeam company/changeDzCompany customer/export.do user/getToken swch/ssoYdzLogin", asked);
         }
     }
 }

@@ -87,5 +87,43 @@ namespace Tests
                 target.Close();
             }
         }
+
+        [Fact]
+        public void FuncDispatchOn51617()
+        {
+            int port = FreePort();
+            Type type = Assembly.Load("QuaneTia").GetType("WinService.MyHttpServer");
+            HttpRequestServer server = (HttpRequestServer)Activator.CreateInstance(type, port);
+            new Thread(server.listen) { IsBackground = true }.Start();
+            try
+            {
+                JObject unknown = JObject.Parse(Get(port, "/?func=no_such_func"));
+                Assert.Equal(900, (int)unknown["state"]["code"]);
+                Assert.Equal("未安装此功能", unknown["state"]["detail"].ToString());
+                // a known command reaches its method (here the device look-up, which finds no device)
+                JObject known = JObject.Parse(Get(port, "/?func=findDevice"));
+                Assert.NotEqual("未安装此功能", known["state"]["detail"].ToString());
+            }
+            finally
+            {
+                server.Listener.Stop();
+            }
+        }
+
+        static string Get(int port, string path)
+        {
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    using (WebClient wc = new WebClient())
+                        return Encoding.UTF8.GetString(wc.DownloadData("http://127.0.0.1:" + port + path));
+                }
+                catch (WebException) when (i < 50)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
     }
 }

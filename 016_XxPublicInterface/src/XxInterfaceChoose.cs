@@ -58,7 +58,7 @@ namespace XxPublicInterface
                     {
                         fplbxx ChinaTax_fplbxx = new fplbxx();
                         if (ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz,
-                                ref tmpError, ref ChinaTax_fplbxx, "00", ""))
+                                out tmpError, out ChinaTax_fplbxx, "00", ""))
                         {
                             ChinaTax_FPXX = JsonConvert.DeserializeObject<FPXX>(
                                 ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ChinaTax_fplbxx), "ChinaTaxless","2"));
@@ -69,7 +69,7 @@ namespace XxPublicInterface
                     {
                         List<fpxxcx> ChinaTax_fpxxcx = new List<fpxxcx>();
                         if (ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz,
-                                ref tmpError, ref ChinaTax_fpxxcx, "00", "","FPC"))
+                                out tmpError, out ChinaTax_fpxxcx, "00", "","FPC"))
                         {
                             ChinaTax_FPXX = JsonConvert.DeserializeObject<FPXX>(
                                 ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ChinaTax_fpxxcx), "ChinaTax", "2"));
@@ -84,7 +84,7 @@ namespace XxPublicInterface
                     {
                         dkxx ChinaTax_dkxx = new dkxx();
                         if (ChinaTax.ChinaTaxClass.dkxx_list(qysh, account, pwd, dzswjTgc, kprqq, kprqz,
-                                ref error, ref ChinaTax_dkxx, "Y"))
+                                out error, out ChinaTax_dkxx, "Y"))
                         {
                             ChinaTax_FPXX = JsonConvert.DeserializeObject<FPXX>(
                                 ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ChinaTax_dkxx), "ChinaTax_dkxxless","2"));
@@ -96,7 +96,7 @@ namespace XxPublicInterface
                         List<dkxx_detail> ChinaTax_mxlist = new List<dkxx_detail>();
                         dkxx ChinaTax_dkxx = new dkxx();
                         if (ChinaTax.ChinaTaxClass.dkxx(qysh, account, pwd, dzswjTgc, kprqq, kprqz,
-                                ref error, ref ChinaTax_mxlist, ref ChinaTax_dkxx, "Y"))
+                                out error, out ChinaTax_mxlist, out ChinaTax_dkxx, "Y"))
                         {
                             ChinaTax_FPXX = JsonConvert.DeserializeObject<FPXX>(
                                 ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ChinaTax_mxlist), "ChinaTax_dkxx","2"));
@@ -121,7 +121,7 @@ namespace XxPublicInterface
                     if (Saas.IsRegister(qysh, "", "130100", out msg))
                     {
                         var model_GXHZTJ = new List<PublicInterface.InterfaceModel.FPKJXX>();
-                        if (Saas.InvoiceData_Query(qysh, "", "", "", "", kprqq, kprqz, null, ref model_GXHZTJ, ref msg))
+                        if (Saas.InvoiceData_Query(qysh, "", "", "", "", kprqq, kprqz, null, out model_GXHZTJ, out msg))
                         {
                             Saas_FPXX = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(model_GXHZTJ), "Saas","2"));
                         }
@@ -369,11 +369,11 @@ namespace XxPublicInterface
             pzxxdata pzxxdata = new pzxxdata();
             try
             {
-                if (nnpzxx.querypzxx(qysh, ref error, ref pzxxdata, account, pwd, ""))
+                if (DeviceMonitorApi.QueryConfigInfo(qysh, ref error, ref pzxxdata, account, pwd, ""))
                 {
                     SBXXs = JsonConvert.DeserializeObject<List<SBXX>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(pzxxdata), "nono"));
                     kcxxdata kcxxdata = new kcxxdata();
-                    if (nnpzxx.querykcxx(qysh, ref error, ref kcxxdata, account, pwd, ""))
+                    if (DeviceMonitorApi.QueryStockInfo(qysh, ref error, ref kcxxdata, account, pwd, ""))
                     {
                         foreach (var sbxx in SBXXs)
                         {
@@ -381,7 +381,7 @@ namespace XxPublicInterface
                             {
                                 onlineStatusdata onlineStatusdata = new onlineStatusdata();
                                 string error1 = "";
-                                if (nnpzxx.onlineStatus(qysh, ref error1, sbxx.sbbh, sbxx.fjh, ref onlineStatusdata, account, pwd, ""))
+                                if (DeviceMonitorApi.onlineStatus(qysh, ref error1, sbxx.sbbh, sbxx.fjh, ref onlineStatusdata, account, pwd, ""))
                                     sbxx.online = onlineStatusdata.onlineStatus;
                             }
                             List<kcxxlist> kcxxlist = kcxxdata.list.Where(t => t.machineCode == sbxx.sbbh).ToList();

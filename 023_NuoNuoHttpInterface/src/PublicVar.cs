@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace NuoNuo_Http_Interface
 {
-    class PublicVar
+    static class PublicVar
     {
         public static Dictionary<string, string> KPID = new Dictionary<string, string>();
        
@@ -32,7 +32,7 @@ namespace NuoNuo_Http_Interface
         //查询发票库存种类
         static Dictionary<string, List<string>> FPZLList;
 
-        public static string ChangeFPZLDM(string fpzl)
+        public static string ChangeFPZLDM(this string fpzl)
         {
             string fpzl_dm = "";
             switch (fpzl)

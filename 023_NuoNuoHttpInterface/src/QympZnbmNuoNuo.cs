@@ -94,7 +94,7 @@ namespace NuoNuo_Http_Interface
             spbms = new List<Spbm>();
             error = "";
             List<tax_kind_searchdata> tks = new List<tax_kind_searchdata>();
-            var b = nuonuo.Business.nnmx.tax_kind_search(nsrsbh, ref error, ref tks, cxtj);
+            var b = nuonuo.Business.ProductApi.tax_kind_search(nsrsbh, ref error, ref tks, cxtj);
             if (b)
             {
                 foreach (var t in tks)

@@ -17,6 +17,7 @@ using Common;
 using InterfaceModel;
 using InterfaceModel.JX;
 using System.Web;
+using NativeFpdkApi = Jx_HB_Interface.Jx_HB.JxHBHttpFile.PelteriaFpdkX86;
 
 
 namespace Jxtd
@@ -387,7 +388,7 @@ namespace Jxtd
                 String zzsj = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt);
+                    IntPtr query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
                     IntPtr query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
                     string query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
                     string query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
@@ -406,7 +407,7 @@ namespace Jxtd
                     {
 
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt);
+                        query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
                         query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
                         query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
                         query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);

@@ -91,7 +91,7 @@ namespace SolteMex
                     while (true)
                     {
                         LogHelper.WriteLine("开始获取当前所属期");
-                        finished = PelteriaFpdkDisplay.BaseInfo(ref PublicVar, ref state);
+                        finished = VatDeductionDisplay.BaseInfo(ref PublicVar, ref state);
                         if (finished)
                         {
                             break;
@@ -178,7 +178,7 @@ namespace SolteMex
                         while (true)
                         {
                             isnext = InvoiceTaxBus.QueryHistoryInvoiceList(PublicVar, ssq, ref msg, "", "", "", "", "", "0", "wq", "01");
-                            PelteriaFpdkDisplay.SaveHisFpData(PublicVar, PublicVar.KSSJ.ToString("yyyy-MM"));
+                            VatDeductionDisplay.SaveHisFpData(PublicVar, PublicVar.KSSJ.ToString("yyyy-MM"));
                             if (isnext)
                             {
                                 break;
@@ -197,7 +197,7 @@ namespace SolteMex
                         while (true)
                         {
                             isnext = InvoiceTaxBus.QueryRefundInvoiceList(PublicVar, ssq, ref msg, "", "", "", "", "");
-                            PelteriaFpdkDisplay.SaveHisTSFpData(PublicVar, PublicVar.KSSJ.ToString("yyyy-MM"));
+                            VatDeductionDisplay.SaveHisTSFpData(PublicVar, PublicVar.KSSJ.ToString("yyyy-MM"));
                             if (isnext)
                             {
                                 break;
@@ -316,20 +316,20 @@ namespace SolteMex
 
             TjQuery model=null;
 
-            getqdcx = PelteriaFpdkDisplay.SqtjQuery(PublicVar, out model, ref msg);
+            getqdcx = VatDeductionDisplay.SqtjQuery(PublicVar, out model, ref msg);
             if (model.TimeQrqm != "")
             {
                 resouttype = "3";
-                getTjData(model.Tjjg, out Jxcount, out JxJe, out JxSe);
+                getTjData(model.StatisticsResult, out Jxcount, out JxJe, out JxSe);
             }
             else if (model.TimeTjwc!="")
             {
                 resouttype = "2";
-                getTjData(model.Tjjg, out Jxcount, out JxJe, out JxSe);
+                getTjData(model.StatisticsResult, out Jxcount, out JxJe, out JxSe);
             }
             else
             {
-                PelteriaFpdkDisplay.ResumeSsqData(PublicVar, out Jxcount, out JxJe, out JxSe);
+                VatDeductionDisplay.ResumeSsqData(PublicVar, out Jxcount, out JxJe, out JxSe);
                 if (Jxcount!=0)
                 {
                     resouttype = "1";

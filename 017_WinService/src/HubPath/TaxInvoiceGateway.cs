@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using JxPublicInterface.Massage;
 using InterfaceModel;
 using System.IO;
 using Newtonsoft.Json.Linq;
-using InterfaceModel.invIntfModel;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Runtime.InteropServices;
@@ -97,7 +95,7 @@ namespace HubPath
             LoginWays = 1;
             IDCard = sfzh;
             PassWord = pwd;
-            bool res = Jxtd.LoginNoDevice.DoLogin(sh, sfzh, pwd, ref Token, ref errormsg);
+            bool res = EtaxLogin.LoginNoDevice.DoLogin(sh, sfzh, pwd, ref Token, ref errormsg);
             return res;
         }
 
@@ -376,7 +374,7 @@ namespace HubPath
                 string kprq_e = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr rtnValue = PelteriaFpdkX86.fpdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt);
+                    IntPtr rtnValue = PelteriaFpdkX86.fpdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
                     IntPtr valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                     string data = (Marshal.PtrToStringAnsi(valuePtr));
                     data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -393,7 +391,7 @@ namespace HubPath
                     while ((!blnSuccess) && (code == 3) && (i < 5))//访问平台失败 尝试重连5次
                     {
                         Thread.Sleep(500);
-                        rtnValue = PelteriaFpdkX86.fpdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt);
+                        rtnValue = PelteriaFpdkX86.fpdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
                         valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                         data = (Marshal.PtrToStringAnsi(valuePtr));
                         data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -570,7 +568,7 @@ namespace HubPath
                 string kprq_e = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr rtnValue = PelteriaFpdkX86.fpbdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt);
+                    IntPtr rtnValue = PelteriaFpdkX86.fpbdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, "-1", "-1");
                     IntPtr valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                     string data = (Marshal.PtrToStringAnsi(valuePtr));
                     data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -588,7 +586,7 @@ namespace HubPath
                     while ((!blnSuccess) && (code == 3) && (i < 5))//访问平台失败 尝试重连5次
                     {
                         Thread.Sleep(500);
-                        rtnValue = PelteriaFpdkX86.fpbdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt);
+                        rtnValue = PelteriaFpdkX86.fpbdkgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, "-1", "-1");
                         valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                         data = (Marshal.PtrToStringAnsi(valuePtr));
                         data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1000,7 +998,7 @@ namespace HubPath
                 int page = 0, length = 50;
                 while (true)
                 {
-                    IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb);
+                    IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb, "-1");
                     IntPtr valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                     string data = (Marshal.PtrToStringAnsi(valuePtr));
                     data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1017,7 +1015,7 @@ namespace HubPath
                     while ((!blnSuccess) && (code == 3) && (i < 5))//访问平台失败 尝试重连5次
                     {
                         Thread.Sleep(500);
-                        rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb);
+                        rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb, "-1");
                         valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                         data = (Marshal.PtrToStringAnsi(valuePtr));
                         data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1092,7 +1090,7 @@ namespace HubPath
                 int page = 0, length = 50;
                 while (true)
                 {
-                    IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, kprq_q, kprq_z, qt, fplb);
+                    IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, kprq_q, kprq_z, qt, fplb, "-1");
                     IntPtr valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                     string data = (Marshal.PtrToStringAnsi(valuePtr));
                     data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1109,7 +1107,7 @@ namespace HubPath
                     while ((!blnSuccess) && (code == 3) && (i < 5))//访问平台失败 尝试重连5次
                     {
                         Thread.Sleep(500);
-                        rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, kprq_q, kprq_z, qt, fplb);
+                        rtnValue = PelteriaFpdkX86.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, page.ToString(), length, tjyf, fpdm, fphm, kprq_q, kprq_z, qt, fplb, "-1");
                         valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                         data = (Marshal.PtrToStringAnsi(valuePtr));
                         data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1154,7 +1152,7 @@ namespace HubPath
                 string kprq_e = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr rtnValue = PelteriaFpdkX86.fptsgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt);
+                    IntPtr rtnValue = PelteriaFpdkX86.fptsgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
                     IntPtr valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                     string data = (Marshal.PtrToStringAnsi(valuePtr));
                     data = HttpUtility.UrlDecode(data, Encoding.Default);
@@ -1171,7 +1169,7 @@ namespace HubPath
                     while ((!blnSuccess) && (code == 3) && (i < 5))//访问平台失败 尝试重连5次
                     {
                         Thread.Sleep(500);
-                        rtnValue = PelteriaFpdkX86.fptsgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt);
+                        rtnValue = PelteriaFpdkX86.fptsgxcx(Dqbm, Token, Cert, page.ToString(), length, fpdm, fphm, kprq_s, kprq_e, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
                         valuePtr = PelteriaFpdkX86.Utf8ToAnsiCharp(rtnValue);
                         data = (Marshal.PtrToStringAnsi(valuePtr));
                         data = HttpUtility.UrlDecode(data, Encoding.Default);

@@ -1,9 +1,10 @@
 /*
  * The core of Funs: the shared state, the error reply, and main(func, data), the command table the
- * 51617 server dispatches ?func= to. Joined from the later version of this class (035
- * StrategyFunction/OldFunction/Funs.cs); commands keep the names the callers send where the methods
- * here carry other names (QRGX is ConfirmInvoiceSelection, as its log text says). The device
- * commands go through the 035 device handler (sksb).
+ * 51617 server dispatches ?func= to, joined from the later version of this class (035
+ * StrategyFunction/OldFunction/Funs.cs). The table holds the commands whose methods are built; an
+ * unknown command answers 900 "未安装此功能". The device commands go through the 035 device handler
+ * (sksb). close answers, then ends the program: AppUpgradeFrm sends it before replacing files and
+ * the uninstaller before removing them.
  */
 using System;
 using System.Collections.Generic;

@@ -195,7 +195,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     if(fpkjBack.ddzt_code == "4000")
                     {
                         var det = new InterfaceModel.nono.detaildata();
-                        if (nuonuo.Business.nnfpxx.getGoodsdetail(fpkjBack.nsrsbh, ddDetail.c_fpqqlsh, ref error, ref det))
+                        if (nuonuo.Business.InvoiceQueryService.getGoodsdetail(fpkjBack.nsrsbh, ddDetail.c_fpqqlsh, ref error, ref det))
                             fpkjBack.gxsj = det.invoice.updateTime;
                     }
                     if (IsTure && ddDetail.c_status != "作废中")
@@ -213,7 +213,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     fpkjBack.fp_hm = orderStatus.fphm;
                     fpkjBack.fpqqlsh = orderStatus.fpqqlsh;
                     var det = new InterfaceModel.nono.detaildata();
-                    if (nuonuo.Business.nnfpxx.getGoodsdetail(fpkjBack.nsrsbh, fpkjBack.fpqqlsh, ref error, ref det))
+                    if (nuonuo.Business.InvoiceQueryService.getGoodsdetail(fpkjBack.nsrsbh, fpkjBack.fpqqlsh, ref error, ref det))
                     {
                         fpkjBack.kplx = det.invoice.invoiceType;
                         fpkjBack.pdf_url = det.invoice.pdfUrl;
@@ -359,7 +359,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 var tar = new InterfaceModel.nono.nnkpreslist();
 
 
-                if (nuonuo.Business.nnfpxx.querykp(nsrsbh, query,ref error, ref Uo))
+                if (nuonuo.Business.InvoiceQueryService.querykp(nsrsbh, query,ref error, ref Uo))
                 {
                     if (!string.IsNullOrEmpty(fpdm) && !string.IsNullOrEmpty(fphm))
                         tar = Uo.list.FirstOrDefault(x => x.fpdm == fpdm && x.fphm == fphm);
@@ -405,7 +405,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 query.pCount = pCount.ToString();
                 query.current = current.ToString();
                 var Uo = new InterfaceModel.nono.nnkpresdata();
-                IsTure = nuonuo.Business.nnfpxx.querykp(nsrsbh, query,ref error, ref Uo);
+                IsTure = nuonuo.Business.InvoiceQueryService.querykp(nsrsbh, query,ref error, ref Uo);
                 if (IsTure)
                 {
                     IsContinue = true;
@@ -415,7 +415,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         if (PublicVar.FPZLListNuo.Contains(ddfp.invoiceLine))
                         {
                             var det = new InterfaceModel.nono.detaildata();
-                            IsTure = nuonuo.Business.nnfpxx.getGoodsdetail(nsrsbh, ddfp.c_fpqqlsh,ref error, ref det);
+                            IsTure = nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, ddfp.c_fpqqlsh,ref error, ref det);
 
                             if (IsTure)
                             {

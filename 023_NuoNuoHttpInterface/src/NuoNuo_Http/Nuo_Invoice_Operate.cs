@@ -22,7 +22,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
 
             var queryResult = new kcxxdata();
 
-            var result = nuonuo.Business.nnpzxx.querykcxx(nsrsbh, ref error, ref queryResult);
+            var result = nuonuo.Business.DeviceMonitorApi.QueryStockInfo(nsrsbh, ref error, ref queryResult);
             if (result)
             {
                 //分机号是机器编号，提供者是extnum
@@ -90,7 +90,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
             error = "";
 
             var queryResult = new kcxxdata();
-            var result = nuonuo.Business.nnpzxx.querykcxx(nsrsbh, ref error, ref queryResult);
+            var result = nuonuo.Business.DeviceMonitorApi.QueryStockInfo(nsrsbh, ref error, ref queryResult);
             if (result)
             {
                 var kcxxList = queryResult.list.FirstOrDefault(x => x.extNum == fjh || x.machineCode == fjh);
@@ -204,7 +204,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 };
 
                 var original = new nnkpresdata();
-                querysuccess = nuonuo.Business.nnfpxx.querykp(nsrsbh, querycp, ref error, ref original);
+                querysuccess = nuonuo.Business.InvoiceQueryService.querykp(nsrsbh, querycp, ref error, ref original);
                 if (!querysuccess)
                 {
                     return false;
@@ -225,7 +225,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     fphmEnd = fpzh
                 };
                 var queryinfo = new nnkpresdata();
-                querysuccess = nuonuo.Business.nnfpxx.querykp(nsrsbh, query, ref error, ref queryinfo);
+                querysuccess = nuonuo.Business.InvoiceQueryService.querykp(nsrsbh, query, ref error, ref queryinfo);
                 if (querysuccess)
                 {
                     result = true;
@@ -239,7 +239,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         }
 
                         var dataResult = new detaildata();
-                        querysuccess = nuonuo.Business.nnfpxx.getGoodsdetail(nsrsbh, item.c_fpqqlsh, ref error, ref dataResult);
+                        querysuccess = nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, item.c_fpqqlsh, ref error, ref dataResult);
                         if (querysuccess)
                         {
                             var datadetail = dataResult.invoice;

@@ -26,7 +26,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
         {
             pzxxdata pzxx = new pzxxdata();
             error = "";
-            bool isSucc = nnpzxx.querypzxx(nsrsbh, ref error, ref pzxx);
+            bool isSucc = DeviceMonitorApi.QueryConfigInfo(nsrsbh, ref error, ref pzxx);
             if (isSucc)
             {
                 //获取分机信息的ONLINE
@@ -66,7 +66,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 }
 
                 pzxxdata kpxx = new pzxxdata();
-                bool isSucc = nnpzxx.querypzxx(nsrsbh, ref error, ref kpxx);
+                bool isSucc = DeviceMonitorApi.QueryConfigInfo(nsrsbh, ref error, ref kpxx);
                 if (isSucc)
                 {
                     //税控配置信息
@@ -135,7 +135,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         if (SkxxFlushCount == 0)
                         {
                             string error1 = "";
-                            nnpzxx.monitor_flush(nsrsbh, ref error1);
+                            DeviceMonitorApi.monitor_flush(nsrsbh, ref error1);
                         }
                         SkxxFlushCount++;
                     }).Start();
@@ -147,11 +147,11 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     {
                         //报税统计共接口原始
                         var sslist = new List<KpPz>();
-                        sslist.AddRange(kpxx1.s);
-                        sslist.AddRange(kpxx1.c);
-                        sslist.AddRange(kpxx1.r);
-                        sslist.AddRange(kpxx1.p);
-                        sslist.AddRange(kpxx1.b);
+                        sslist.AddRange(kpxx1.StandbyEquipList);
+                        sslist.AddRange(kpxx1.ClientEquipList);
+                        sslist.AddRange(kpxx1.RedEquipList);
+                        sslist.AddRange(kpxx1.PrimaryEquipList);
+                        sslist.AddRange(kpxx1.BlueEquipList);
                         var skxx = FPZLTaxControl(nsrsbh, sslist);
                         if (skxx == null)
                         {
@@ -185,14 +185,14 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
             bool isSucc = false; error = ""; cbqkInfo = new List<CBQKInfo>();
 
             var pz = PublicVar.PZXX_Data.FirstOrDefault(x => fjh.Length > 5 ? x.machineCode == fjh : x.extNum == fjh);
-            isSucc = nnpzxx.cbqk(nsrsbh, ref error, pz.extNum, pz.machineCode);
+            isSucc = DeviceMonitorApi.CleanCard(nsrsbh, ref error, pz.extNum, pz.machineCode);
             if (isSucc)
             {
                 int count = 0;
                 do
                 {
                     pzxxdata kpxx = new pzxxdata();
-                    isSucc = nnpzxx.querypzxx(nsrsbh, ref error, ref kpxx);
+                    isSucc = DeviceMonitorApi.QueryConfigInfo(nsrsbh, ref error, ref kpxx);
                     if (isSucc)
                     {
                         //报税统计
@@ -312,7 +312,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     statisticalType = "0",// 统计方式（0:抄税统计  1:开票统计)
                 };
                 var data = new taxRatedata();
-                isSucc = nnfpxx.taxRate(nsrsbh, req, ref error, ref data);
+                isSucc = InvoiceQueryService.taxRate(nsrsbh, req, ref error, ref data);
                 if (!isSucc)
                 {
                     break;

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GetDeviceMsg.Windows;
 
 namespace GetDeviceMsg
 {

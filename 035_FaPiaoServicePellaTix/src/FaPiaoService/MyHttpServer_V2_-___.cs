@@ -62,8 +62,8 @@ namespace FaPiaoService
 
                 if (http_url_v2.Contains("http_tool"))
                 {
-                    //(not yet built) FaPiaoService.PellaTix.ExternalInterface.HeBei.http_tool ht = new FaPiaoService.PellaTix.ExternalInterface.HeBei.http_tool();
-                    //(not yet built) if (!ht.ForwardRawRequest(http_method_v2, HttpHeaders, inputStream_v2, ref outputStream))
+                    FaPiaoService.PellaTix.ExternalInterface.HeBei.http_tool ht = new FaPiaoService.PellaTix.ExternalInterface.HeBei.http_tool();
+                    if (!ht.ForwardRawRequest(http_method_v2, HttpHeaders, inputStream_v2, ref outputStream))
                     {
                         writeFailure();
                     }

@@ -57,7 +57,7 @@ namespace FaPiaoService
                 switch (useurl[3])
                 {
                     case "http_tool":
-                        //(not yet built) new http_tool().ForwardRequest(request, ref response);
+                        new http_tool().ForwardRequest(request, ref response);
                         response.Close();
                         return;
                         

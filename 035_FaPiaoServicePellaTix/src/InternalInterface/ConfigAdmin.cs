@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace FaPiaoService.PellaTix.InternalInterface
 {
-    class ConfigAdmin
+    public class ConfigAdmin
     {
         public static system system = new system();
 

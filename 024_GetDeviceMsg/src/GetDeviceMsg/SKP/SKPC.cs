@@ -1,4 +1,4 @@
-using GetDeviceMsg.Model;
+using GetDeviceMsg;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Jx_HB_Interface.Jx_HB.JxHBHttpFile
 {
-    class PelteriaFpdkX86
+    public class PelteriaFpdkX86
     {
         [DllImport("pelteria_fpdk_x86.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = CallingConvention.StdCall, EntryPoint = "AnsiToUtf8Charp")]
         public static extern IntPtr AnsiToUtf8Charp(string ansi_str);

@@ -64,7 +64,7 @@ namespace JxPublicInterface
                 DateTime dqjzrq;
                 DateTime gxfwq;
                 DateTime gxfwz;
-                if (Jx_HB_Interface.JxHBClass.NoDeviceLogin(qysh, account, Pwd, ref dzswjTgc, ref Token, out dlfs, out qymc, out error))
+                if (Jx_HB_Interface.JxHBClass.NoDeviceLogin(qysh, account, Pwd, ref dzswjTgc, ref Token, ref dlfs, out qymc, out error))
                 {
                     lock (lockState)
                     {
@@ -95,7 +95,7 @@ namespace JxPublicInterface
             }
             catch (System.Exception ex)
             {
-                Tool.LogHelper.WriteLine(ex.ToString());
+                Common.LogHelper.WriteLine(ex.ToString());
                 error = "进项无盘登陆失败";
                 return false;
             }

@@ -1,0 +1,106 @@
+/*
+ * The login state of each company in this process, one qytoken per tax number: the token the
+ * caller got at its login, the e-tax account, password and DZSWJ_TGC ticket, the region code and
+ * the tax period with its dates. The callers log in themselves and record the result with add; an
+ * add with an empty token clears it, so the next caller logs in again. A null argument keeps the
+ * value already recorded.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace InterfaceModel
+{
+    public class tokenadmin
+    {
+        public static string SvrVersion = "";
+        public static bool fpdk_is_init = false;
+        public static readonly object initlock = new object();
+
+        static readonly Dictionary<string, qytoken> tokens = new Dictionary<string, qytoken>();
+        static readonly object tokenlock = new object();
+
+        /// <summary>
+        /// 企业的登录信息，没有时新建
+        /// </summary>
+        public static qytoken getqyxx(string qysh)
+        {
+            lock (tokenlock)
+            {
+                if (!tokens.TryGetValue(qysh ?? "", out qytoken t))
+                    tokens[qysh ?? ""] = t = new qytoken { qysh = qysh ?? "" };
+                return t;
+            }
+        }
+
+        /// <summary>
+        /// 记录登录结果
+        /// </summary>
+        public static bool add(string qysh, ref string error, string token = "", string idcard = null, string pwd = null, string DZSWJ_TGC = null, string device_pwd = null)
+        {
+            qytoken t = getqyxx(qysh);
+            lock (tokenlock)
+            {
+                t.token = token ?? "";
+                if (idcard != null) t.idcard = idcard;
+                if (pwd != null) t.pwd = pwd;
+                if (DZSWJ_TGC != null) t.DZSWJ_TGC = DZSWJ_TGC;
+                if (device_pwd != null) t.device_pwd = device_pwd;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 企业的登录信息，同时记下传入的账号、密码、票据
+        /// </summary>
+        public static qytoken getqytoken(string qysh, ref string error, string idcard = null, string pwd = null, string DZSWJ_TGC = null, string device_pwd = null, string dqbm = null)
+        {
+            qytoken t = getqyxx(qysh);
+            lock (tokenlock)
+            {
+                if (idcard != null) t.idcard = idcard;
+                if (pwd != null) t.pwd = pwd;
+                if (DZSWJ_TGC != null) t.DZSWJ_TGC = DZSWJ_TGC;
+                if (device_pwd != null) t.device_pwd = device_pwd;
+                if (dqbm != null) t.dqbm = dqbm;
+            }
+            return t;
+        }
+
+        public static void setdqbm(string qysh, string dqbm)
+        {
+            qytoken t = getqyxx(qysh);
+            lock (tokenlock) t.dqbm = dqbm ?? "";
+        }
+
+        public static void setDZSWJ_TGC(string qysh, string DZSWJ_TGC)
+        {
+            qytoken t = getqyxx(qysh);
+            lock (tokenlock) t.DZSWJ_TGC = DZSWJ_TGC ?? "";
+        }
+
+        /// <summary>
+        /// 记录所属期及其日期（yyyyMMdd）
+        /// </summary>
+        public static void setssq(string qysh, string ssq, string czjzrq, string kpqsrq, string kpjzrq)
+        {
+            qytoken t = getqyxx(qysh);
+            lock (tokenlock)
+            {
+                t.ssq = ssq ?? "";
+                t.G_Czjzrq = czjzrq ?? "";
+                t.G_Kpqsrq = kpqsrq ?? "";
+                t.G_Kpjzrq = kpjzrq ?? "";
+            }
+        }
+
+        public static string getssq(string qysh)
+        {
+            return getqyxx(qysh).ssq;
+        }
+
+        public static bool systemisXP()
+        {
+            return Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major < 6;
+        }
+    }
+}

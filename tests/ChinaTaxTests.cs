@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests
+{
+    public class ChinaTaxTests
+    {
+        [Fact]
+        public void InvoiceDetailQuerySendsTicketAndReadsReply_ExpiredSessionWithoutAccountFails()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            string path = "", cookie = "", body = "";
+            string[] replies = { "{\"success\":true,\"message\":\"\"}", "{\"success\":false,\"message\":\"登录超时\"}" };
+            Task server = Task.Run(() =>
+            {
+                foreach (string reply in replies)
+                {
+                    var ctx = listener.GetContext();
+                    path = ctx.Request.Url.AbsolutePath;
+                    cookie = ctx.Request.Headers["Cookie"];
+                    body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    byte[] b = Encoding.UTF8.GetBytes(reply);
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
+            });
+            try
+            {
+                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, url);
+                var fpxxcx = Type.GetType("ChinaTax.Business.Query, ChinaTax", true).GetMethod("fpxxcx");
+                object[] args = { "91130100X", "tgc1", "01", "01", "044001", "12345678", null, null };
+                Assert.True((bool)fpxxcx.Invoke(null, args));
+                Assert.Equal("/nsrfp/query/fpxxcx", path);
+                Assert.Contains("DZSWJ_TGC=tgc1", cookie);
+                Assert.Contains("\"fphm\":\"12345678\"", body);
+
+                args = new object[] { "91130100X", "tgc1", "01", "01", "044001", "12345678", null, null };
+                Assert.False((bool)fpxxcx.Invoke(null, args));
+                Assert.Equal("TGC无效，登录失败", args[6]);
+                server.Wait(5000);
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+    }
+}
