@@ -3,10 +3,11 @@
  * caller got at its login, the e-tax account, password and DZSWJ_TGC ticket, the region code and
  * the tax period with its dates. The callers log in themselves and record the result with add; an
  * add with an empty token clears it, so the next caller logs in again. A null argument keeps the
- * value already recorded.
+ * value already recorded. Beside it, the device information (SBXX) last read for each company.
  */
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 
 namespace InterfaceModel
 {
@@ -17,6 +18,7 @@ namespace InterfaceModel
         public static readonly object initlock = new object();
 
         static readonly Dictionary<string, qytoken> tokens = new Dictionary<string, qytoken>();
+        static readonly Dictionary<string, SBXX> sbxxs = new Dictionary<string, SBXX>();
         static readonly object tokenlock = new object();
 
         /// <summary>
@@ -96,6 +98,24 @@ namespace InterfaceModel
         public static string getssq(string qysh)
         {
             return getqyxx(qysh).ssq;
+        }
+
+        /// <summary>
+        /// 企业最近读到的设备信息，没有时为空的 SBXX
+        /// </summary>
+        public static SBXX getsbxx(string qysh)
+        {
+            lock (tokenlock) return sbxxs.TryGetValue(qysh ?? "", out SBXX sb) ? sb : new SBXX();
+        }
+
+        public static void setsbxx(string qysh, SBXX sbxx)
+        {
+            lock (tokenlock) sbxxs[qysh ?? ""] = sbxx;
+        }
+
+        public static bool server_mainisAlive()
+        {
+            return Process.GetProcessesByName("server_main").Length > 0;
         }
 
         public static bool systemisXP()
