@@ -79,7 +79,7 @@ namespace WinService
         {
             try
             {
-                if (FaPiaoService.PellaTix.InternalInterface.ConfigAdmin.systemisXP())
+                if (InterfaceModel.tokenadmin.systemisXP())
                 {
                     int iTimeout = 100000;
                     StringBuilder pRetData = null;
@@ -161,7 +161,7 @@ namespace WinService
         {
             try
             {
-                if (FaPiaoService.PellaTix.InternalInterface.ConfigAdmin.systemisXP())
+                if (InterfaceModel.tokenadmin.systemisXP())
                 {
                     int iTimeout = 100000;
                     StringBuilder pRetData = null;

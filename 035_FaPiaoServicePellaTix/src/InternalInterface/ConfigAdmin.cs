@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace FaPiaoService.PellaTix.InternalInterface
 {
-    public class ConfigAdmin
+    class ConfigAdmin
     {
         public static system system = new system();
 
