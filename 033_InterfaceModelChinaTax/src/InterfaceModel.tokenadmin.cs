@@ -101,6 +101,18 @@ namespace InterfaceModel
         }
 
         /// <summary>
+        /// 按日期取所属期：今天在记录的开票起始日期与操作截止日期（yyyyMMdd）之间时返回记录的所属期，否则为空
+        /// </summary>
+        public static string getssqBYdate(string qysh)
+        {
+            qytoken t = getqyxx(qysh);
+            string today = DateTime.Now.ToString("yyyyMMdd");
+            string qs = t.G_Kpqsrq.Replace("-", ""), jz = t.G_Czjzrq.Replace("-", "");
+            if (t.ssq == "" || qs.Length < 8 || jz.Length < 8) return "";
+            return string.CompareOrdinal(today, qs.Substring(0, 8)) >= 0 && string.CompareOrdinal(today, jz.Substring(0, 8)) <= 0 ? t.ssq : "";
+        }
+
+        /// <summary>
         /// 企业最近读到的设备信息，没有时为空的 SBXX
         /// </summary>
         public static SBXX getsbxx(string qysh)
@@ -111,6 +123,20 @@ namespace InterfaceModel
         public static void setsbxx(string qysh, SBXX sbxx)
         {
             lock (tokenlock) sbxxs[qysh ?? ""] = sbxx;
+        }
+
+        /// <summary>
+        /// 设备类型编号：本程序的编号（JSP 0, SKP 2, UKEY 3, SWUKEY 4）换成 61617 服务的编号（JSP 1, SKP 2, SWUKEY 3, UKEY 4）
+        /// </summary>
+        public static string sblx1to2(string sblx)
+        {
+            switch (sblx)
+            {
+                case "0": return "1";
+                case "3": return "4";
+                case "4": return "3";
+                default: return sblx;
+            }
         }
 
         public static bool server_mainisAlive()

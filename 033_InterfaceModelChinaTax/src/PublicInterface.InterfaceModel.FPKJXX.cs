@@ -53,6 +53,11 @@ namespace PublicInterface.InterfaceModel
 
         public string sslkjly { get; set; }
 
+        /// <summary>
+        /// 订单号
+        /// </summary>
+        public string ddh { get; set; }
+
         public string fpqqlsh
         {
             get

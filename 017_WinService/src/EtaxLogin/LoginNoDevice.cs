@@ -26,6 +26,7 @@ namespace EtaxLogin
             string returnstr = HttpHelper.HttpPost(@"https://etax.hebei.chinatax.gov.cn/servicebus/api/services", str);
             if (!getTdc(returnstr, ref strTgc, ref errormsg))
                 return false;
+            token = strTgc;
             return true;
         }
 

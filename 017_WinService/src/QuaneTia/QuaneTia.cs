@@ -348,7 +348,7 @@ namespace QuaneTia
                 {
                     string resoutid = "";
                     InterfaceModel.FPCModel.XxfpByPagedata rdata = new InterfaceModel.FPCModel.XxfpByPagedata();
-                    if (FPCService.searchXxfpDataByPage(t[0].XxfpByPage, out rdata, out resoutid))
+                    if (FPCService.searchXxfpDataByPage(t[0].XxfpByPage, ref rdata, out resoutid))
                         xxsl = rdata.total;
                     jxsl = t[t.Count - 1].jxsl;
                     return t[0].xxcg;

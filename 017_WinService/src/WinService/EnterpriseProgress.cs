@@ -2,7 +2,7 @@ namespace WinService
 {
     class EnterpriseProgress
     {
-        public string TaxId = "";
+        public string qysh = "";
         public string progress = "";
     }
 }

@@ -44,7 +44,7 @@ namespace WinService
                     int fss = 0;
                     if (PublicVar.PLFPGX_qysh_List.Where(jy => jy.qysh == qysh).ToList().Count == 0)
                     {
-                        ProcessingCompany PLFPGX_qysh_list = new ProcessingCompany();
+                        EnterpriseProgress PLFPGX_qysh_list = new EnterpriseProgress();
                         PLFPGX_qysh_list.qysh = qysh;
                         PLFPGX_qysh_list.progress = progress;
                         PublicVar.PLFPGX_qysh_List.Add(PLFPGX_qysh_list);
@@ -186,7 +186,7 @@ namespace WinService
                                             }
                                             if (qrqm)
                                             {
-                                                QyxxInfos qyxx = Accounts.getUsersRead(qysh,ref state.state.detail);
+                                                QyxxInfos qyxx = Accounts.getUsersRead(qysh,out state.state.detail);
                                                 if(qyxx!=null && !string.IsNullOrEmpty(qyxx.Ssq))
                                                 {
                                                     string ssq1 = DateTime.Now.ToString("yyyyMM");

@@ -656,7 +656,7 @@ namespace WinService
                         try
                         {
 
-                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, fp.fpdm, fphm, fp.kprq.Substring(0, 8), qysh, fp.hjje, jym, ref cm, ref error))
+                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, fp.fpdm, fphm, fp.kprq.Substring(0, 8), qysh, fp.hjje, jym, out cm, out error))
                             {
                                 if (cm.invoiceList.Count > 0)
                                 {
@@ -682,7 +682,7 @@ namespace WinService
 
                         try
                         {
-                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, jdc.fpdm, fphm, jdc.kprq.Substring(0, 8), qysh, jdc.bhsj, "", ref cm, ref error))
+                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, jdc.fpdm, fphm, jdc.kprq.Substring(0, 8), qysh, jdc.bhsj, "", out cm, out error))
                             {
                                 if (cm.invoiceList.Count > 0)
                                 {
@@ -707,7 +707,7 @@ namespace WinService
                         fphm = fphm.Length < 8 ? fphm.PadLeft(8, '0') : fphm;
                         try
                         {
-                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, esc.fpdm, fphm, esc.kprq.Substring(0, 8), qysh, esc.cjhj, "", ref cm, ref error))
+                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, esc.fpdm, fphm, esc.kprq.Substring(0, 8), qysh, esc.cjhj, "", out cm, out error))
                             {
                                 if (cm.invoiceList.Count > 0)
                                 {
@@ -735,7 +735,7 @@ namespace WinService
 
                         try
                         {
-                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, esc.fpdm, fphm, esc.kprq.Substring(0, 8), qysh, esc.hjje, jym, ref cm, ref error))
+                            if (CheckPublicInterfaceClass.FPCYInterface(fpzl, esc.fpdm, fphm, esc.kprq.Substring(0, 8), qysh, esc.hjje, jym, out cm, out error))
                             {
                                 if (cm.invoiceList.Count > 0)
                                 {

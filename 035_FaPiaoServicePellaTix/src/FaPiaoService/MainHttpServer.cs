@@ -369,7 +369,7 @@ namespace FaPiaoService
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "yqdz_norderex":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "Download":
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.CommonDownloadClass.FileDownloadFun(data, out ModelBase.data, out ModelBase.msg);

@@ -220,6 +220,11 @@ namespace InterfaceModel.nono
 
     public class getJSKPInfoData
     {
+        public string buyername = "";
+        public string taxnum = "";
+        public string address = "";
+        public string telephone = "";
+        public string account = "";
         /// <summary>
         /// The platform's keys are passed on as they come; nothing here reads them one by one.
         /// </summary>
@@ -229,6 +234,10 @@ namespace InterfaceModel.nono
 
     public class kpjgdata
     {
+        public string status = "";
+        public string fpdm = "";
+        public string fphm = "";
+        public string fpqqlsh = "";
         /// <summary>
         /// The platform's keys are passed on as they come; nothing here reads them one by one.
         /// </summary>
@@ -330,11 +339,22 @@ namespace InterfaceModel.nono
     {
         public string c_kpname = "";
         public string c_kpcode = "";
+        public string c_code = "";
         /// <summary>
         /// The platform's keys are passed on as they come; nothing here reads them one by one.
         /// </summary>
         [JsonExtensionData]
         public IDictionary<string, JToken> fields = new Dictionary<string, JToken>();
+    }
+
+    public class buyerBaseInfoList
+    {
+        public string buyerName = "";
+        public string taxnum = "";
+        public string address = "";
+        public string buyerAccount = "";
+        public string phone = "";
+        public string email = "";
     }
 
     public class baseinfodata
@@ -395,6 +415,7 @@ namespace InterfaceModel.nono
 
     public class getRedInfoList
     {
+        public string invoiceLine = "";
         public string billInfoNo = "";
         public string billNo = "";
         public string billStatus = "";

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using FaPiaoService.PellaTix.CommonBase;
 
 namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
 {
