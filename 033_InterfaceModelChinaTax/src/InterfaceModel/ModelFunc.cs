@@ -2190,6 +2190,7 @@ namespace InterfaceModel
                 case "ChinaTax":
                 case "YSPGJ":
                 case "Saas":
+                case "swszzh":
                     DateTime.TryParse(date, out time);
                     break;
                 case "FPCY":
@@ -2362,6 +2363,46 @@ namespace InterfaceModel
         }
 
         /// <summary>
+        /// 发票种类换回请求用的类型代码（fpzlToFPXX 的 JX 反向）
+        /// </summary>
+        public static string FPXXTofpzl(string fpzl, string name)
+        {
+            switch (name)
+            {
+                case "swszzh":
+                    switch (fpzl)
+                    {
+                        case "1": return "01";
+                        case "2": return "02";
+                        case "3": return "03";
+                        case "4": return "04";
+                        case "8": return "08";
+                        case "10": return "10";
+                        case "11": return "11";
+                        case "14": return "14";
+                        case "15": return "15";
+                    }
+                    return "";
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// 转换管理状态：正常 0，非正常 1
+        /// </summary>
+        public static string glztToFPXX(string code, string name)
+        {
+            switch (name)
+            {
+                case "swszzh":
+                    if (code == "正常" || code == "0") return "0";
+                    if (code == "非正常" || code == "1") return "1";
+                    return "";
+            }
+            return "";
+        }
+
+        /// <summary>
         /// 转换发票状态
         /// </summary>
         /// <param name="code"></param>
@@ -2373,6 +2414,7 @@ namespace InterfaceModel
                 case "ChinaTax":
                 case "YSPGJ":
                 case "Saas":
+                case "swszzh":
                     if (code.Contains("正")) return "0";
                     if (code.Contains("废")) return "2";
                     if (code.Contains("红")) return "3";
@@ -2604,7 +2646,7 @@ namespace InterfaceModel
             return je;
         }
 
-        private static mxs ge_shi_hua(mxs m, string kplx)
+        public static mxs ge_shi_hua(mxs m, string kplx)
         {
             m.bhsje = detialje("bhsje", m.bhsje, m.hsje, m.se);
             m.hsje = detialje("hsje", m.bhsje, m.hsje, m.se);

@@ -270,6 +270,95 @@ namespace InterfaceModel.FPCModel
     }
     #endregion
 
+    #region 开票信息上传
+    /// <summary>
+    /// 上传的开票信息（SaasFuncs 由 FPKJXX / FPKJXXBack 转换）
+    /// </summary>
+    public class FPCkpxx
+    {
+        public string bmb_bbh = "";
+        public string bz = "";
+        public string chyy = "";
+        public string cplx = "";
+        public string cxkpbz = "";
+        public string ddh = "";
+        public string ddzt_code = "";
+        public string ddzt_msg = "";
+        public string dkbz = "";
+        public string dybz = "";
+        public string fhr = "";
+        public string fjh = "";
+        public string fp_dm = "";
+        public string fp_hm = "";
+        public string fply = "";
+        public string fpqqlsh = "";
+        public string fpzl_dm = "";
+        public string ghf_dzdh = "";
+        public string ghf_email = "";
+        public string ghf_nsrsbh = "";
+        public string ghf_sj = "";
+        public string ghf_yhzh = "";
+        public string ghfmc = "";
+        public string ghfqylx = "";
+        public string gxsj = "";
+        public string hjbhsje = "";
+        public string hjse = "";
+        public string hy_dm = "";
+        public string hy_mc = "";
+        public string id = "";
+        public string is_web_cache = "";
+        public string jffs = "";
+        public string jym = "";
+        public string kphjje = "";
+        public string kplx = "";
+        public string kprq = "";
+        public string kpxm = "";
+        public string kpy = "";
+        public string nsrmc = "";
+        public string nsrsbh = "";
+        public string pdf_file = "";
+        public string pdf_url = "";
+        public string pydm = "";
+        public string qd_bz = "";
+        public string resultMsg = "";
+        public string sgbz = "";
+        public string sky = "";
+        public string spbmjc_bz = "";
+        public string swjg_dm = "";
+        public string tschbz = "";
+        public string url_lx = "";
+        public string xhf_dzdh = "";
+        public string xhf_nsrsbh = "";
+        public string xhf_yhzh = "";
+        public string xhfmc = "";
+        public string yfp_dm = "";
+        public string yfp_hm = "";
+        public List<FPCkpxx_mx> fpkjmx = new List<FPCkpxx_mx>();
+    }
+
+    public class FPCkpxx_mx
+    {
+        public string FPQQLSH = "";
+        public string FPHXZ = "";
+        public string fpmxxh = "";
+        public string xmmc = "";
+        public string xmdw = "";
+        public string GGXH = "";
+        public string XMSL = "";
+        public string HSBZ = "";
+        public string XMDJ = "";
+        public string spBM = "";
+        public string ZXBM = "";
+        public string yhzcbs = "";
+        public string LSLBS = "";
+        public string ZZSTSGL = "";
+        public string XMJE = "";
+        public string SL = "";
+        public string SE = "";
+        public string KCE = "";
+    }
+    #endregion
+
     public class bdEntMessage
     {
         /// <summary>
