@@ -670,10 +670,10 @@ namespace WinService
                         findDeviceRtn = new findDeviceRtn();
                     }
                     findDeviceRtn.data.qysh = qr["qysh"].ToString();
-                    isok = YcsSvrInft.getToken(ref token);
+                    isok = ObbezoSvrInft.getToken(ref token);
                     if (isok)
                     {
-                        isok = YcsSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entid, caid, findDeviceRtn.data.qysh, logtype, findDeviceRtn.data.fjh, findDeviceRtn.data.sbbh, ref outpublicinterfaceurl, ref EtaxCardId, ref EtaxPwd, ref key, ref devicepwd, ref DZSWJ_TGC, ref token);
+                        isok = ObbezoSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entid, caid, findDeviceRtn.data.qysh, logtype, findDeviceRtn.data.fjh, findDeviceRtn.data.sbbh, ref outpublicinterfaceurl, ref EtaxCardId, ref EtaxPwd, ref key, ref devicepwd, ref DZSWJ_TGC, ref token);
                         if (isok || !string.IsNullOrEmpty(devicepwd))
                         {
                             isok = JXloginless(findDeviceRtn, qr["qysh"].ToString().Trim(), EtaxCardId, EtaxPwd, devicepwd, ref token, "", dqbm);

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using InterfaceModel;
+using JX = InterfaceModel.JX;
 using System.Threading;
 using SelteNia;
 using FPCY_Interface;
@@ -126,12 +127,12 @@ namespace WinService
                     string fjh0 = "";
                     string Equip_Pwd0 = "";
                     string idtype = "3";
-                    bool bret = SelteNia.YcsSvrInft.getToken(ref error_sswjlogin);
+                    bool bret = SelteNia.ObbezoSvrInft.getToken(ref error_sswjlogin);
                     if (bret)
                     {
                         if (findDeviceRtn == null) findDeviceRtn = JsonConvert.DeserializeObject<findDeviceRtn>(findDevice(""));
 
-                        bret = SelteNia.YcsSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entId, userId, qysh, idtype, String.IsNullOrEmpty(fjh) ? findDeviceRtn.data.fjh : fjh, findDeviceRtn.data.sbbh, ref qyshzh, ref Etax_Id, ref Etax_Pwd, ref qymc, ref Equip_Pwd0, ref fjh0, ref error_sswjlogin);
+                        bret = SelteNia.ObbezoSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entId, userId, qysh, idtype, String.IsNullOrEmpty(fjh) ? findDeviceRtn.data.fjh : fjh, findDeviceRtn.data.sbbh, ref qyshzh, ref Etax_Id, ref Etax_Pwd, ref qymc, ref Equip_Pwd0, ref fjh0, ref error_sswjlogin);
                         if (String.IsNullOrEmpty(Equip_Pwd)) Equip_Pwd = Equip_Pwd0;
                     }
 

@@ -166,12 +166,12 @@ namespace WinService
                 if (!string.IsNullOrEmpty(entId) && !string.IsNullOrEmpty(userId))
                 {
                     string type = "3";
-                    if (!YcsSvrInft.getToken(ref token))
+                    if (!ObbezoSvrInft.getToken(ref token))
                     {
                         rtn.state.detail = token;
                         return JsonConvert.SerializeObject(rtn);
                     }
-                    bool ok = YcsSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entId, userId, findDeviceRtn.data.qysh, type, findDeviceRtn.data.fjh, findDeviceRtn.data.sbbh, ref settingInfo, ref etaxId, ref etaxPwd, ref settingExtra, ref openData.Equip_Pwd, ref outmsg, ref token);
+                    bool ok = ObbezoSvrInft.getSetting(findDeviceRtn.data.sblx, findDeviceRtn.data.sbbh, entId, userId, findDeviceRtn.data.qysh, type, findDeviceRtn.data.fjh, findDeviceRtn.data.sbbh, ref settingInfo, ref etaxId, ref etaxPwd, ref settingExtra, ref openData.Equip_Pwd, ref outmsg, ref token);
                     LogHelper.WriteLine("Etax_Id" + etaxId + ",outmsg" + outmsg);
                     if (!ok)
                     {

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Reflection;
 using QuaneTia.Tool;
 using PublicInterface;
+using UuidHelper = FaPiaoService.PellaTix.CommonBase.UuidHelper;
 
 namespace WinService
 {
@@ -61,7 +62,7 @@ namespace WinService
                 JObject o = JObject.Parse(data);
                 int interfaceCode = int.Parse(o["interfaceCode"].ToString());
                 string qysh = o["qysh"].ToString();
-                PublicInterface.EnterpriseInfo q = new PublicInterface.EnterpriseInfo();
+                PublicInterface.Qyxx q = new PublicInterface.Qyxx();
                 q.qymc = o["qyxx"]["qymc"].ToString();
                 q.qysh = o["qyxx"]["qysh"].ToString();
                 q.local = bool.Parse(o["qyxx"]["local"].ToString());

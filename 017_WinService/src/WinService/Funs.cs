@@ -786,12 +786,12 @@ namespace WinService
                     var entId = (JO["entId"] == null ? "" : JO["entId"].ToString());
                     var userId = (JO["userId"] == null ? "" : JO["userId"].ToString());
                     var otherUserType = "3"; var superSBBM = "";
-                    jxret = YcsSvrInft.getToken(ref err);
+                    jxret = ObbezoSvrInft.getToken(ref err);
                     if (jxret)
                     {
                         var outMess = "";
                         var settingEquipPwd = "";
-                        jxret = YcsSvrInft.getSetting(device.data.sblx, device.data.sbbh, entId, userId, device.data.qysh, otherUserType
+                        jxret = ObbezoSvrInft.getSetting(device.data.sblx, device.data.sbbh, entId, userId, device.data.qysh, otherUserType
                                     , device.data.fjh, device.data.sbbh, ref outMess, ref EtaxCardId, ref EtaxPwd, ref SBLayerSeq
                                     , ref settingEquipPwd, ref createTime, ref err);
                         LogHelper.WriteLine("Etax_Id" + EtaxCardId + ",outmsg" + createTime);
