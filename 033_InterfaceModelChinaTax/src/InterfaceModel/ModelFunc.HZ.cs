@@ -1,8 +1,8 @@
 /*
  * The monthly summaries that the FPC upload (SelteNia FPCService.addFphz) sends: the sales rows per
  * tax number, month and invoice kind (HZxx), and the purchase rows per month, selection state,
- * certification kind and state (HZjx). The same summaries as 035 OutApi FPCApiHelp
- * BuildXxSummary/BuildJxSummary, here where both parts reach them.
+ * certification kind and state (HZjx). Moved here from 035 OutApi FPCApiHelp.2.cs
+ * (BuildXxSummary/BuildJxSummary), where both 009 and 035 FPCApi reach them.
  */
 using System.Collections.Generic;
 using System.Linq;

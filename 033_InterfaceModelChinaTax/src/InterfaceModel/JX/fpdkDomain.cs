@@ -1,7 +1,7 @@
 /*
  * The tax bureaus' invoice-selection domains by region code (dqbm), for the parts below 035 that
- * take them from InterfaceModel.JX (015 InvoiceTaxBus, 017 Funs); the same table as 035
- * ExternalInterface/TaxationBureau/fpdkDomain.cs. isHeBei / isChongQing tell the region of a dqbm.
+ * take them from InterfaceModel.JX (015 InvoiceTaxBus, 017 Funs, 035 deviceLogin)
+ * (moved here from 035 ExternalInterface/TaxationBureau/fpdkDomain.cs, whose callers use this one). isHeBei / isChongQing tell the region of a dqbm.
  */
 using System.Collections.Generic;
 

@@ -406,7 +406,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
             if (ssqs.Contains("xx"))
             {
 
-                List<SummaryXxRow> hZFPXXxxs = FPCApiHelp.BuildXxSummary(fp, qysh, yf, sbxx);
+                List<SummaryXxRow> hZFPXXxxs = ModelFunc.HZxx(fp, qysh, yf, sbxx);
                 if (hZFPXXxxs.Count > 0)
                 {
                     resoult = HttpPost(urlxx, JsonConvert.SerializeObject(hZFPXXxxs), "", "", 900000, true);
@@ -427,7 +427,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
             }
             if (ssqs.Contains("jx"))
             {
-                List<SummaryJxRow> hZFPXXjxs = FPCApiHelp.BuildJxSummary(fp, qysh, yf, ssq);
+                List<SummaryJxRow> hZFPXXjxs = ModelFunc.HZjx(fp, qysh, yf, ssq);
                 if (hZFPXXjxs.Count > 0)
                 {
                     resoult = HttpPost(urlxg, JsonConvert.SerializeObject(hZFPXXjxs), "", "", 900000, true);

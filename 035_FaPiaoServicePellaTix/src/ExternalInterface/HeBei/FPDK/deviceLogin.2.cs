@@ -21,7 +21,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
             else
             {
                 string url;
-                if (!FaPiaoService.PellaTix.ExternalInterface.TaxationBureau.fpdkDomain.GetDomain(dqbm, out url))
+                if (!InterfaceModel.JX.fpdkDomain.GetDomain(dqbm, out url))
                 {
                     throw new Exception("获取河北综服域名失败！" + url);
                 }

@@ -52,7 +52,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
             var snapshot = UrlBase.Where(t =>  t.Key == dqbm).ToList();
             if (snapshot.Count() > 0) return snapshot[0].Value;
             string domain;
-            if (!ExternalInterface.TaxationBureau.fpdkDomain.GetDomain(dqbm, out domain))
+            if (!InterfaceModel.JX.fpdkDomain.GetDomain(dqbm, out domain))
             {
                 throw new Exception("获取河北综服域名失败！"+domain);
             }
@@ -408,7 +408,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 {
                     domainIps = new Dictionary<string, List<string>>();
                     string domain;
-                    if (!ExternalInterface.TaxationBureau.fpdkDomain.GetDomain("13", out domain))
+                    if (!InterfaceModel.JX.fpdkDomain.GetDomain("13", out domain))
                     {
                         throw new Exception("获取河北综服域名失败！" + domain);
                     }
