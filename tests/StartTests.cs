@@ -125,5 +125,30 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void ProgressSocketOn51618AnswersASubscription()
+        {
+            Type type = Assembly.Load("QuaneTia").GetType("WinService.WebSocketService");
+            type.GetMethod("StartWebSocketService").Invoke(null, null);
+            var server = (WebSocketSharp.Server.WebSocketServer)type.GetField("ws", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            try
+            {
+                using (var client = new WebSocketSharp.WebSocket("ws://127.0.0.1:51618/"))
+                {
+                    string got = null;
+                    var received = new ManualResetEvent(false);
+                    client.OnMessage += (s, e) => { got = e.Data; received.Set(); };
+                    client.Connect();
+                    client.Send("\"p1\"");
+                    Assert.True(received.WaitOne(5000));
+                    Assert.Equal("{\"id\":\"p1\",\"data\":200}", got);
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

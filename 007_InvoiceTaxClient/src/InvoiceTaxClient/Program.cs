@@ -117,12 +117,12 @@ namespace InvoiceTaxClient
         /// <param name="resoult"></param>
         private static void XXFPCX(ref string txtmsg, ref string resoult)
         {
-            InterfaceModel.InvoiceInfo fpxx = new InterfaceModel.InvoiceInfo();
+            InterfaceModel.FPXX fpxx = new InterfaceModel.FPXX();
             PublicVar.SetRunState(true);
             if (PublicVar.DeclarationType == "4")//税务ukey
             {             
                 InvoiceQueryResponse _fpcx = SWUkeyReadCard.QueryInvoices(PublicVar.CertKey, PublicVar.StartTime, PublicVar.EndTime,PublicVar.TaxNumber,PublicVar.CompanyName);
-                var fpxx2 = JsonConvert.DeserializeObject<InterfaceModel.InvoiceInfo>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(_fpcx), "swukey", "2"));
+                var fpxx2 = JsonConvert.DeserializeObject<InterfaceModel.FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(_fpcx), "swukey", "2"));
 
                 fpxx = ModelFunc.add(fpxx2, fpxx);
                 if (!string.IsNullOrEmpty(PublicVar.progress))
@@ -157,7 +157,7 @@ namespace InvoiceTaxClient
                 string resout = "";
                 //开始调用接口获取发票信息
                 Business.XFPXXSelectBack ws = Business.getInvXxFpQuery("0", PublicVar.StartTime.ToString("yyyy-MM-dd"), PublicVar.EndTime.ToString("yyyy-MM-dd"), "1", ref resout);
-                var fpxx2 = JsonConvert.DeserializeObject<InterfaceModel.InvoiceInfo>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ws), "YSPGJ", "2"));
+                var fpxx2 = JsonConvert.DeserializeObject<InterfaceModel.FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(ws), "YSPGJ", "2"));
                 if (!string.IsNullOrEmpty(PublicVar.progress))
                 {
                     Progress.addProgress(PublicVar.progress, PublicVar.TaxNumber, 2, 1, "已获取本地销项发票信息", 0,resout,new errorcode
@@ -280,7 +280,7 @@ namespace InvoiceTaxClient
         {
             string resout = "";
             string resout2 = "";
-            DeclarationInfo sbInfo = new DeclarationInfo();
+            SBXX sbInfo = new SBXX();
             try
             {
                 if (!PublicVar.openYSPGJ())
@@ -305,10 +305,10 @@ namespace InvoiceTaxClient
             //获取库存
             if (Business.stockInfoQuery(PublicVar.TaxNumber,PublicVar.DeviceNumber,PublicVar.CertKey, ref resout))
             {
-                var jsons = JsonConvert.DeserializeObject<List<stockInfo>>(resout);
-                foreach(stockInfo item in jsons)
+                var jsons = JsonConvert.DeserializeObject<List<InvStock>>(resout);
+                foreach(InvStock item in jsons)
                 {
-                    InvoiceTypeAuth pzsqxx = new InvoiceTypeAuth();
+                    pzsqxx pzsqxx = new pzsqxx();
                     pzsqxx.fpzl_dm = ModelFunc.fpzlToFPXX(item.fpzl_dm, "", "YSPGJ");
                     pzsqxx.fpzl_mc = ModelFunc.DictFpzl(pzsqxx.fpzl_dm, "FPXX");
                     pzsqxx.fpkc = item.zsyfs;
@@ -319,11 +319,11 @@ namespace InvoiceTaxClient
             {
                 txtmsg = resout;
             }
-            List<DeclarationInfo> ls = new List<DeclarationInfo>();
+            List<SBXX> ls = new List<SBXX>();
             if (Business.jsdisk_state(PublicVar.TaxNumber,PublicVar.DeviceNumber,PublicVar.CertKey, ref resout2))
             {
                 jsdisk py = JsonConvert.DeserializeObject<InterfaceModel.YSPGJ.jsdisk>(resout2);
-                ls = JsonConvert.DeserializeObject<List<DeclarationInfo>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(py), "YSPGJ"));
+                ls = JsonConvert.DeserializeObject<List<SBXX>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(py), "YSPGJ"));
             }
             else
             {

@@ -24,7 +24,7 @@ namespace FenteRio
             string postdatastr =
                 "{\"ptType\":\"" + ptType + "\"," +
                     "\"datagram\":" + datagram + "}";
-            string datagram_public = Common.PackRequset.Pack_NORVILIN(method, postdatastr);
+            string datagram_public = Common.PackRequset.Pack_EN365(method, postdatastr);
             File.WriteAllText(PublicVar.LogPath + method.Substring(1) + ".req", DateTime.Now.ToString("【yyyy-MM-dd HH:mm:ss】") + "\r\n" + postdatastr);
             string url = PublicVar.Url + method + "?" + datagram_public;
             string response = HttpHelper.Get(url, "");

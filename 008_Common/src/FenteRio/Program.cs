@@ -21,6 +21,7 @@ namespace FenteRio
 
             if (!Directory.Exists(PublicVar.LogPath))
                 Directory.CreateDirectory(PublicVar.LogPath);
+            PublicVar.ReadHeTaxCloudCfg();
 
             if (args[2] == PublicVar.READQYFROM_TJFILE)
             {

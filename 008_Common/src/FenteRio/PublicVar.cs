@@ -42,6 +42,7 @@ namespace FenteRio
             CAPrivatePwd = ini.ReadString("taxcloud", "PP", CAPrivatePwd);
             TaxCloudPtsbm = ini.ReadString("taxcloud", "ptsbm", TaxCloudPtsbm);
             TaxCloudPtszcm = ini.ReadString("taxcloud", "ptszcm", TaxCloudPtszcm);
+            Url = ini.ReadString("taxcloud", "url", Url);
         }
 
         public static void GetTeltaVanAPICfg(ref string prikey, ref string apiUser, ref string version)

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using InterfaceModel;
 using InterfaceModel.FPCModel;
+using res = InterfaceModel.FPCModel.ApiResult;
+using SaasFuncs = FaPiaoService.PellaTix.InternalInterface.OutApi.SaasFuncs;
 using Newtonsoft.Json;
 using Common;
 using System.Text;
@@ -120,7 +122,7 @@ namespace SelteNia
                     );
                 }
                 Task.WaitAll(tasks.ToArray());
-                resoult = errorFPC;
+                if (errorFPC != "") error = errorFPC;
             }
 
             if (fp.JDCFPC.fpxx.Count > 0 || fp.JDCFPC.jxdq.dqbz == "1")

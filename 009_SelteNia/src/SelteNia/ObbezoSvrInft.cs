@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Threading;
 using InterfaceModel;
+using devicePwd = FaPiaoService.PellaTix.StrategyFunction.OldFunction.devicePwd;
 namespace SelteNia
 {
     public class ObbezoSvrInft

@@ -191,6 +191,7 @@ namespace QuaneTia
             {
             }
             WinService.LogHelper.WriteLine("clearRunState");
+            try { WinService.WebSocketService.StartWebSocketService(); } catch (Exception ex) { WinService.LogHelper.WriteLine(ex.ToString()); }
             Task.Factory.StartNew(() =>
             {
                 try

@@ -1,4 +1,5 @@
 using InterfaceModel.FPCModel;
+using PublicInterface.InterfaceModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,12 @@
+/*
+ * TaxCloudCfg.ini, system.ini and TaxCloudKey.dll are read through the suite's shared INI class; this name is the one this part's files use.
+ */
+namespace Common
+{
+    class IniFile : FaPiaoService.PellaTix.CommonBase.Config.IniFile
+    {
+        public IniFile(string fileName) : base(fileName)
+        {
+        }
+    }
+}
