@@ -69,6 +69,30 @@ namespace WinService
                 case "SBXXCX":
                     a = new MyDelegate(SBXXCX);
                     break;
+                case "openrun":
+                    a = new MyDelegate(openrun);
+                    break;
+                case "GetQyxxList":
+                    a = new MyDelegate(GetQyxxList);
+                    break;
+                case "GetQyxxMx":
+                    a = new MyDelegate(GetQyxxMx);
+                    break;
+                case "GetSpxxList":
+                    a = new MyDelegate(GetSpxxList);
+                    break;
+                case "changeKHXX":
+                    a = new MyDelegate(changeKHXX);
+                    break;
+                case "changeSPXX":
+                    a = new MyDelegate(changeSPXX);
+                    break;
+                case "delKHXX":
+                    a = new MyDelegate(delKHXX);
+                    break;
+                case "delSPXX":
+                    a = new MyDelegate(delSPXX);
+                    break;
                 default:
                     outout = funError("未安装此功能");
                     return outout;

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WinService;
 using PublicInterface;
-using InterfaceModel.PublicFunction;
 using System.Threading;
 using SelteNia;
 using Upgrade;
@@ -51,12 +50,12 @@ namespace WinService
                     {
                         dq.rzlx += "1,";
                         dq.gxzt = dq.gxzt.Replace("1,", "") + "1,";
-                        isok = JxInterfaceChoose.WrzYgxDkFP(qysh, ref models, ref qbFpGxCxRtn.state.detail, fpzt);
+                        isok = JxInterfaceChoose.WrzYgxDkFP(qysh, out models, out qbFpGxCxRtn.state.detail, fpzt);
                     }
                     else
                     {
                         dq.gxzt = dq.gxzt.Replace("0,", "") + "0,";
-                        isok = JxInterfaceChoose.WrzWgxFP(qysh, ref models, ref qbFpGxCxRtn.state.detail, fpzt);
+                        isok = JxInterfaceChoose.WrzWgxFP(qysh, out models, out qbFpGxCxRtn.state.detail, fpzt);
                     }
                     if (isok)
                     {
@@ -77,7 +76,7 @@ namespace WinService
                         qbFpGxCxRtn.state.code = 900;
                         qbFpGxCxRtn.state.detail = "pageNums错误";
                     }
-                    isok = JxInterfaceChoose.WrzFP(qysh, gxzt, page, pageNums, fpzt, ref models, ref qbFpGxCxRtn.data.TotalNumber, ref qbFpGxCxRtn.state.detail);
+                    isok = JxInterfaceChoose.WrzFP(qysh, gxzt, page, pageNums, fpzt, out models, out qbFpGxCxRtn.data.TotalNumber, out qbFpGxCxRtn.state.detail);
 
                 }
 
@@ -115,13 +114,13 @@ namespace WinService
                 }
                 if (savemodel == "0")
                 {
-                    ThreadStart childref2 = new ThreadStart(() => { FPCService.addFpxx(FPxx, ref saveResout); });
+                    ThreadStart childref2 = new ThreadStart(() => { FPCService.addFpxx(FPxx, out saveResout); });
                     Thread childThread2 = new Thread(childref2);
                     childThread2.Start();
                 }
                 else
                 {
-                    FPCService.addFpxx(FPxx, ref saveResout);
+                    FPCService.addFpxx(FPxx, out saveResout);
 
                 }
 
@@ -169,12 +168,12 @@ namespace WinService
                     {
                         dq.rzlx += "1,";
                         dq.gxzt = dq.gxzt.Replace("1,", "") + "1,";
-                        isok = JxInterfaceChoose.WrzYgxDkFPEXT(qysh, ref models, ref qbFpGxCxRtn.state.detail, fpzt, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
+                        isok = JxInterfaceChoose.WrzYgxDkFPEXT(qysh, out models, out qbFpGxCxRtn.state.detail, fpzt, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
                     }
                     else
                     {
                         dq.gxzt = dq.gxzt.Replace("0,", "") + "0,";
-                        isok = JxInterfaceChoose.WrzWgxFPEXT(qysh, ref models, ref qbFpGxCxRtn.state.detail, fpzt, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
+                        isok = JxInterfaceChoose.WrzWgxFPEXT(qysh, out models, out qbFpGxCxRtn.state.detail, fpzt, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
                     }
                     if (isok)
                     {
@@ -195,7 +194,7 @@ namespace WinService
                         qbFpGxCxRtn.state.code = 900;
                         qbFpGxCxRtn.state.detail = "pageNums错误";
                     }
-                    isok = JxInterfaceChoose.WrzFPEXT(qysh, gxzt, page, pageNums, fpzt, ref models, ref qbFpGxCxRtn.data.TotalNumber, ref qbFpGxCxRtn.state.detail, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
+                    isok = JxInterfaceChoose.WrzFPEXT(qysh, gxzt, page, pageNums, fpzt, out models, out qbFpGxCxRtn.data.TotalNumber, out qbFpGxCxRtn.state.detail, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
 
                 }
 
@@ -233,13 +232,13 @@ namespace WinService
                 }
                 if (savemodel == "0")
                 {
-                    ThreadStart childref2 = new ThreadStart(() => { FPCService.addFpxx(FPxx, ref saveResout); });
+                    ThreadStart childref2 = new ThreadStart(() => { FPCService.addFpxx(FPxx, out saveResout); });
                     Thread childThread2 = new Thread(childref2);
                     childThread2.Start();
                 }
                 else
                 {
-                    FPCService.addFpxx(FPxx, ref saveResout);
+                    FPCService.addFpxx(FPxx, out saveResout);
 
                 }
                 return JsonConvert.SerializeObject(qbFpGxCxRtn);
@@ -273,7 +272,7 @@ namespace WinService
                     models.Add(fps[i]);
                     if ((i + 1) % 20 == 0) //每20次执行一次
                     {
-                        if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, ref stateRtn.state.detail))
+                        if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, out stateRtn.state.detail))
                         {
                             stateRtn.state.code = 900;
                             stateRtn.state.detail = "确认勾选失败:" + stateRtn.state.detail + ";";
@@ -285,7 +284,7 @@ namespace WinService
                 //列表中剩余状态更新
                 if (models.Count > 0)
                 {
-                    if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, ref stateRtn.state.detail))
+                    if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, out stateRtn.state.detail))
                     {
                         stateRtn.state.code = 900;
                         stateRtn.state.detail = "确认勾选失败:" + stateRtn.state.detail + ";";
@@ -353,7 +352,7 @@ namespace WinService
                                 break;
                         }
                     }
-                    if (!FPCService.addFpxx(qfpx, ref stateRtn.state.detail))
+                    if (!FPCService.addFpxx(qfpx, out stateRtn.state.detail))
                         stateRtn.state.code = 900;
                 }
                 return JsonConvert.SerializeObject(stateRtn);
@@ -382,7 +381,7 @@ namespace WinService
                     return JsonConvert.SerializeObject(stateRtn);
                 }
 
-                if (!JxInterfaceChoose.PLDKGX(gxfp.qysh, fps, ref stateRtn.state.detail))
+                if (!JxInterfaceChoose.PLDKGX(gxfp.qysh, fps, out stateRtn.state.detail))
                 {
                     stateRtn osr = JsonConvert.DeserializeObject<stateRtn>(ConfirmInvoiceSelection(ofdata));
                     if (osr.state.code != 200)
@@ -457,7 +456,7 @@ namespace WinService
                                     break;
                             }
                         }
-                        if (!FPCService.addFpxx(qfpx, ref stateRtn.state.detail))
+                        if (!FPCService.addFpxx(qfpx, out stateRtn.state.detail))
                             stateRtn.state.code = 900;
                     }
                 }
@@ -482,7 +481,7 @@ namespace WinService
                 string qysh = dataJson["qysh"].ToString();
                 string jzmxxx = null;
                 string zjmxxx = null;
-                if (JxInterfaceChoose.FPSQTJ(qysh, tjbz, ref Rtn.data.sqtjsj, ref jzmxxx, ref zjmxxx, ref Rtn.state.detail))
+                if (JxInterfaceChoose.FPSQTJ(qysh, tjbz, out Rtn.data.sqtjsj, out jzmxxx, out zjmxxx, out Rtn.state.detail))
                 {
                     if (!string.IsNullOrEmpty(jzmxxx))
                     {
@@ -523,7 +522,7 @@ namespace WinService
                     }
                     if (tjbz == "0")
                     {
-                        if (!FPCService.updateRzztByQysh(qysh, "0", ref Rtn.state.detail))
+                        if (!FPCService.updateRzztByQysh(qysh, "0", out Rtn.state.detail))
                             Rtn.state.code = 900;
                     }
                 }
@@ -579,7 +578,7 @@ namespace WinService
                 {
                     jzxx += item.fplx + "=" + item.fpfs + "=" + item.zje + "=" + item.zyxse + ";";
                 }
-                if (!JxInterfaceChoose.QRQM(gxfp.qysh, jzxx, gxfp.password, ref jzxx, ref stateRtn.state.detail))
+                if (!JxInterfaceChoose.QRQM(gxfp.qysh, jzxx, gxfp.password, out jzxx, out stateRtn.state.detail))
                 {
                     stateRtn.state.code = 900;
                     if (string.IsNullOrEmpty(stateRtn.state.detail))
@@ -587,7 +586,7 @@ namespace WinService
                 }
                 else
                 {
-                    FPCService.updateRzztByQysh(gxfp.qysh, "1", ref stateRtn.state.detail);
+                    FPCService.updateRzztByQysh(gxfp.qysh, "1", out stateRtn.state.detail);
                 }
                 return JsonConvert.SerializeObject(stateRtn);
             }
@@ -621,7 +620,7 @@ namespace WinService
                 }
 
                 string sfsjwbx = "";
-                if (JxInterfaceChoose.QRQMIsSet(qysh, ref sfsjwbx, ref stateRtn.state.detail))
+                if (JxInterfaceChoose.QRQMIsSet(qysh, out sfsjwbx, out stateRtn.state.detail))
                 {
                     if (sfsjwbx == "0")
                         stateRtn.state.code = 400;

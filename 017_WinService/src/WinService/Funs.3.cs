@@ -36,7 +36,7 @@ namespace WinService
                 bool logok = false;
                 if ((!string.IsNullOrEmpty(Etax_Id) && !string.IsNullOrEmpty(Etax_Pwd)) || !string.IsNullOrEmpty(DZSWJ_TGC))
                 {
-                    logok = JxInterfaceChoose.NoDeviceLogin(qysh, Etax_Id, Etax_Pwd, ref errormsg, DZSWJ_TGC, dqbm);
+                    logok = JxInterfaceChoose.NoDeviceLogin(qysh, Etax_Id, Etax_Pwd, out errormsg, DZSWJ_TGC, dqbm);
                 }
                 else
                 {
@@ -67,7 +67,7 @@ namespace WinService
                             catch
                             { }
                         }
-                        logok = JxInterfaceChoose.InitLogin(findDeviceRtn.data.qysh, "", Equip_Pwd, ref findDeviceRtn.data.qymc, ref message, ref onlineTime, ref BeginTime, ref EndTime, ref errormsg, "", dqbm);
+                        logok = JxInterfaceChoose.InitLogin(findDeviceRtn.data.qysh, "", Equip_Pwd, out findDeviceRtn.data.qymc, out message, out onlineTime, out BeginTime, out EndTime, out errormsg, "", dqbm);
                     }
                     if (!logok && errormsg == "未设置电子税务局账号密码" && string.IsNullOrEmpty(Equip_Pwd) && !string.IsNullOrEmpty(findDeviceRtn.data.sblx)) errormsg = errormsg + "且未设置设备密码";
                 }
@@ -93,12 +93,12 @@ namespace WinService
                 PeriodQueryResponse rtn = new PeriodQueryResponse();
                 JObject jObj = JObject.Parse(data);
                 string qysh = jObj["qysh"].ToString();
-                if (JxInterfaceChoose.WorkTimeQuery(qysh, ref rtn.data.ssq, ref dqjzrq, ref gxfwq, ref gxfwz, ref rtn.state.detail))
+                if (JxInterfaceChoose.WorkTimeQuery(qysh, out rtn.data.ssq, out dqjzrq, out gxfwq, out gxfwz, out rtn.state.detail))
                 {
                     rtn.data.dqjzrq = dqjzrq.ToString("yyyyMMdd");
                     rtn.data.gxfwq = gxfwq.ToString("yyyyMMdd"); ;
                     rtn.data.gxfwz = gxfwz.ToString("yyyyMMdd"); ;
-                    if (!FPCService.addQyxx(new FPCQyxx() { qysh = qysh, ssyf = rtn.data.ssq }, ref rtn.state.detail))
+                    if (!FPCService.addQyxx(new FPCQyxx() { qysh = qysh, ssyf = rtn.data.ssq }, out rtn.state.detail))
                     {
                         rtn.state.code = 900;
                     }
@@ -248,7 +248,7 @@ namespace WinService
                         else
                         {
                             //获取所属期
-                            if (JxInterfaceChoose.WorkTimeQuery(qysh, ref rtndata.ssq, ref dqjzrq, ref gxfwq, ref gxfwz, ref errormsg))
+                            if (JxInterfaceChoose.WorkTimeQuery(qysh, out rtndata.ssq, out dqjzrq, out gxfwq, out gxfwz, out errormsg))
                             {
                                 if (!string.IsNullOrEmpty(progress)) Progress.addProgress(progress, qysh, 1, 1, "已获取所属期");
                             }
@@ -260,7 +260,7 @@ namespace WinService
                         }
                         //获取状态
                         JxPublicInterface.InterfaceModel.WorkStateQuery WorkStateQuery = new JxPublicInterface.InterfaceModel.WorkStateQuery();
-                        if (JxInterfaceChoose.WorkStateQuery(qysh, ref WorkStateQuery, ref errormsg))
+                        if (JxInterfaceChoose.WorkStateQuery(qysh, out WorkStateQuery, out errormsg))
                         {
                             rtndata.tjFlag = WorkStateQuery.tjFlag;
                             rtndata.qmFlag = WorkStateQuery.qmFlag;
@@ -298,16 +298,16 @@ namespace WinService
                                     case "1":
                                         dq.rzlx = dq.rzlx + "1,";
                                         dq.gxzt = dq.gxzt.Replace("1,", "") + "1,";
-                                        rg = JxPublicInterface.JxInterfaceChoose.WrzYgxDkFP(qysh, ref fpResult, ref errormsg, fpzt);
+                                        rg = JxPublicInterface.JxInterfaceChoose.WrzYgxDkFP(qysh, out fpResult, out errormsg, fpzt);
                                         break;
                                     case "0":
                                         dq.gxzt = dq.gxzt.Replace("0,", "") + "0,";
-                                        rg = JxPublicInterface.JxInterfaceChoose.WrzWgxFP(qysh, ref fpResult, ref errormsg, fpzt);
+                                        rg = JxPublicInterface.JxInterfaceChoose.WrzWgxFP(qysh, out fpResult, out errormsg, fpzt);
                                         break;
                                     case "2":
                                         dq.rzlx = dq.rzlx + "2,";
                                         dq.gxzt = dq.gxzt.Replace("1,", "") + "1,";
-                                        rg = JxPublicInterface.JxInterfaceChoose.WrzYgxBdkFP(qysh, ref fpResult, ref errormsg, fpzt);
+                                        rg = JxPublicInterface.JxInterfaceChoose.WrzYgxBdkFP(qysh, out fpResult, out errormsg, fpzt);
                                         break;
                                     default:
                                         break;
@@ -387,7 +387,7 @@ namespace WinService
                         string message = "";
                         if (datamodel.Split(',').Contains("0"))
                         {
-                            if (!FPCService.addFpxx(FPXX, ref message))
+                            if (!FPCService.addFpxx(FPXX, out message))
                             {
                                 rtndata.state.detail += message;
                                 if (!string.IsNullOrEmpty(progress)) Progress.addProgress(progress, qysh, 1, 1, "", 1, "", new InterfaceModel.errorcode() { code = "26", msg = message });
@@ -397,14 +397,14 @@ namespace WinService
                         {
                             if (datamodel.Split(',').Contains("1"))
                             {
-                                if (!FPCService.addFphz(FPXX, qysh, DateTime.MinValue, DateTime.MinValue, "jx", ref message))
+                                if (!FPCService.addFphz(FPXX, qysh, DateTime.MinValue, DateTime.MinValue, "jx", out message))
                                 {
                                     rtndata.state.detail += message;
                                     if (!string.IsNullOrEmpty(progress)) Progress.addProgress(progress, qysh, 1, 1, "", 1, "", new InterfaceModel.errorcode() { code = "26", msg = message });
                                 }
                             }
                         }
-                        if (!FPCService.addQyxx(new FPCQyxx() { qysh = rtndata.qysh, ssyf = rtndata.ssq, jxzt = rtndata.workstate }, ref message))
+                        if (!FPCService.addQyxx(new FPCQyxx() { qysh = rtndata.qysh, ssyf = rtndata.ssq, jxzt = rtndata.workstate }, out message))
                         {
                             rtndata.state.detail += message;
                             if (!string.IsNullOrEmpty(progress)) Progress.addProgress(progress, qysh, 1, 1, "", 1, "", new InterfaceModel.errorcode() { code = "27", msg = message });

@@ -439,7 +439,7 @@ namespace WinService
                 if (!string.IsNullOrEmpty(qysh) && !string.IsNullOrEmpty(Equip_Pwd) && qysh == findDeviceRtn.data.qysh)
                 {
                     string loginMsg = "";
-                    success = JxPublicInterface.JxInterfaceChoose.InitLogin(findDeviceRtn.data.qysh, "", Equip_Pwd, ref findDeviceRtn.data.qymc, ref key, ref date1, ref date2, ref date3, ref loginMsg, "", dqbm);
+                    success = JxPublicInterface.JxInterfaceChoose.InitLogin(findDeviceRtn.data.qysh, "", Equip_Pwd, out findDeviceRtn.data.qymc, out key, out date1, out date2, out date3, out loginMsg, "", dqbm);
                     if (success)
                     {
                         isdevice = true;

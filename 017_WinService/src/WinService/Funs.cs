@@ -17,7 +17,6 @@ using nuonuo;
 using System.Web;
 using InvIntf_H5;
 using QuaneTia.Tool;
-using InterfaceModel.nuoNuoModel;
 using nuonuo.Business;
 using Upgrade;
 using System.Diagnostics;
@@ -831,7 +830,7 @@ namespace WinService
                 JObject JO = JObject.Parse(data);
                 var qysh = JO["qysh"].ToString();
                 JxPublicInterface.InterfaceModel.WorkStateQuery SelecVat = new JxPublicInterface.InterfaceModel.WorkStateQuery();
-                if (JxInterfaceChoose.WorkStateQuery(qysh, ref SelecVat, ref WorkStateQuery.state.detail))
+                if (JxInterfaceChoose.WorkStateQuery(qysh, out SelecVat, out WorkStateQuery.state.detail))
                 {
                     WorkStateQuery.data.tjFlag = SelecVat.tjFlag;
                     WorkStateQuery.data.qmFlag = SelecVat.qmFlag;
@@ -898,7 +897,7 @@ namespace WinService
                         qysh = qysh,
                         ssyf = WorkStateQuery.data.ssq,
                         jxzt = WorkStateQuery.data.workstate
-                    }, ref WorkStateQuery.state.detail))
+                    }, out WorkStateQuery.state.detail))
                     {
                         WorkStateQuery.state.code = (int)RetCode.NoUpdate;
                     }
