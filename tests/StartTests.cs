@@ -110,6 +110,16 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void GetQyxxListCommandRefusesATooShortSearch()
+        {
+            Type type = Assembly.Load("QuaneTia").GetType("WinService.Funs");
+            object funs = Activator.CreateInstance(type, true);
+            string data = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"interfaceCode\":\"1\",\"qysh\":\"\",\"cxtj\":\"a\"}"));
+            JObject rtn = JObject.Parse((string)type.GetMethod("main").Invoke(funs, new object[] { "GetQyxxList", data }));
+            Assert.Equal(400, (int)rtn["state"]["code"]);
+        }
+
         static string Get(int port, string path)
         {
             for (int i = 0; ; i++)

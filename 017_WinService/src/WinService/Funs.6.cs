@@ -410,7 +410,7 @@ namespace WinService
                         {
                             //抓发票的时候直接读内存，看情况要不要重新登陆
                             //提取发票的时候，要保证进项登陆信息时最新的，否则无法获取进项发票
-                            if (!JxPublicInterface.JxInterfaceChoose.setUsers(qyxx.qysh, qyxx.idcard, string.IsNullOrEmpty(qyxx.idcard) ? qyxx.device_pwd : qyxx.pwd, ref error_login, qyxx.DZSWJ_TGC, qyxx.token, qyxx.dqbm))
+                            if (!JxPublicInterface.JxInterfaceChoose.setUsers(qyxx.qysh, qyxx.idcard, string.IsNullOrEmpty(qyxx.idcard) ? qyxx.device_pwd : qyxx.pwd, out error_login, qyxx.DZSWJ_TGC, qyxx.token, qyxx.dqbm))
                             {
                                 jxerr = true;
                                 if (!string.IsNullOrEmpty(progress)) Progress.addProgress(progress, qysh, 1, 1, "进项缓存参数失败", 1, error_login);
@@ -642,7 +642,7 @@ namespace WinService
                     string getfpc_ret = "";
                     FPXX FPXX_jx = ModelFunc.find(FPXXs, "1");
                     FPXX ret = JsonConvert.DeserializeObject<FPXX>(JsonConvert.SerializeObject(FPXX_jx));
-                    if (!FPCService.searchMx(ref ret, ref getfpc_ret)) ret = FPXX_jx;
+                    if (!FPCService.searchMx(ref ret, out getfpc_ret)) ret = FPXX_jx;
 
                     foreach (fpxx fp in ret.FPC.fpxx)
                     {

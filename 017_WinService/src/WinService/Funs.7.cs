@@ -58,7 +58,7 @@ namespace WinService
             if (datamodel.Split(',').Contains("0"))
             {
                 LogHelper.WriteLine("FPXXsbak" + FPXXsbak.FPC.fpxx.Count);
-                if (!FPCService.addFpxx(FPXXsbak, ref msg))
+                if (!FPCService.addFpxx(FPXXsbak, out msg))
                 {
                     syncLog.status = "2";
                     error += msg;
@@ -72,7 +72,7 @@ namespace WinService
 
             if (stateall && datamodel.Split(',').Contains("1"))
             {
-                if (!FPCService.addFphz(FPXXsbak, qysh, DateTime.Parse(kssj), DateTime.Parse(jssj), OptID, ref msg))
+                if (!FPCService.addFphz(FPXXsbak, qysh, DateTime.Parse(kssj), DateTime.Parse(jssj), OptID, out msg))
                 {
                     syncLog.status = "2";
                     error += msg;
