@@ -286,7 +286,7 @@ namespace CylaTix
             if (PublicVar.G_Sblx == "4")
             {
                 string str = "{\"business\":\"SBKLJY\",\"sbkl\":\"" + PublicVar.Equip_Pwd + "\"}";
-                if (SwukeyFun.doFun(str, ref errormsg))
+                if (SeldaVik.SwukeyFun.doFun(str, ref errormsg))
                 {
                     JObject jobect = JObject.Parse(errormsg.Trim());
                     if (jobect["returncode"].ToString() != "0")

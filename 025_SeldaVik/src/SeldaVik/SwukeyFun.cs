@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace SeldaVik
 {
-    class SwukeyFun
+    public class SwukeyFun
     {
         [DllImport("UKEYC.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int UK_OperateDisk(String data, ref IntPtr retdata);
