@@ -9,6 +9,7 @@ namespace Tests
 {
     // 006 CylaTix as 017 calls it: Program.Main with the base64 request, plug-ins from FUNCTION\CylaTix\,
     // the device from the stand-in (stubs/Devices) through TAXDEVICE_FILE.
+    [Collection("TAXDEVICE_FILE")]
     public class CylaTixTests : IDisposable
     {
         readonly string file = Path.GetTempFileName();

@@ -10,6 +10,7 @@ namespace Tests
 {
     // 035's device and certificate routes over the stand-in device (stubs/Devices), one plugged in
     // per test through a copy of its description file.
+    [Collection("TAXDEVICE_FILE")]
     public class DeviceTests : IDisposable
     {
         readonly string file = Path.GetTempFileName();

@@ -1,6 +1,7 @@
 /*
  * Stand-in for the tax devices' native libraries: skpc.dll, SWUkeyC.dll (UKEYC.dll), JSPC.dll, JSPCDB.dll,
  * Sm2Clt.dll, decodecert.dll, the certificate calls of cryp_api.dll and the SetupAPI device list.
+ * JSPC and UKEYC requests may come AES-framed (see framed()), through libcrypto.so.3.
  * It is no driver: it answers as the one device described in a small text file (taxdevice.txt
  * beside this library, or the file TAXDEVICE_FILE names); no file means no device plugged in.
  * Password changes are written back to that file. Database queries run the caller's SQL on
@@ -9,6 +10,7 @@
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <iconv.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -32,11 +34,24 @@ const char *sqlite3_errmsg(sqlite3 *);
 #define SQLITE_ROW 100
 #define SQLITE_TRANSIENT ((void (*)(void *))-1)
 
+/* The few AES and base64 calls used, from libcrypto.so.3. */
+typedef struct evp_cipher_ctx_st EVP_CIPHER_CTX;
+typedef struct evp_cipher_st EVP_CIPHER;
+EVP_CIPHER_CTX *EVP_CIPHER_CTX_new(void);
+void EVP_CIPHER_CTX_free(EVP_CIPHER_CTX *);
+const EVP_CIPHER *EVP_aes_128_ecb(void);
+int EVP_CipherInit_ex(EVP_CIPHER_CTX *, const EVP_CIPHER *, void *, const unsigned char *, const unsigned char *, int);
+int EVP_CIPHER_CTX_set_padding(EVP_CIPHER_CTX *, int);
+int EVP_CipherUpdate(EVP_CIPHER_CTX *, unsigned char *, int *, const unsigned char *, int);
+int EVP_EncodeBlock(unsigned char *, const unsigned char *, int);
+int EVP_DecodeBlock(unsigned char *, const unsigned char *, int);
+
 /* ---- the device file ---- */
 #define MAXINV 200
 typedef struct {
     char kind[16], nsrsbh[64], nsrmc[256], sbbh[64], sbkl[64], zskl[64], swjgdm[64], swjgmc[256], bbh[32], fplxdm[128];
-    int ninv;
+    char zxbsrq[16], kpjzsj[16], aeskey[4][64];
+    int ninv, nkey;
     char inv[MAXINV][5][64]; /* fpdm, fphm, kprq, hjje, hjse */
 } device;
 
@@ -88,6 +103,9 @@ static int load(device *d)
         else if (!strcmp(line, "swjgmc")) set(d->swjgmc, sizeof d->swjgmc, v);
         else if (!strcmp(line, "bbh")) set(d->bbh, sizeof d->bbh, v);
         else if (!strcmp(line, "fplxdm")) set(d->fplxdm, sizeof d->fplxdm, v);
+        else if (!strcmp(line, "zxbsrq")) set(d->zxbsrq, sizeof d->zxbsrq, v);
+        else if (!strcmp(line, "kpjzsj")) set(d->kpjzsj, sizeof d->kpjzsj, v);
+        else if (!strcmp(line, "aeskey") && d->nkey < 4) set(d->aeskey[d->nkey++], 64, v);
         else if (!strcmp(line, "invoice") && d->ninv < MAXINV) {
             int i;
             for (i = 0; i < 5; i++) {
@@ -348,6 +366,8 @@ static void info_json(const device *d, buf *b)
     for (c = strtok(code, ","); c; c = strtok(NULL, ",")) {
         put(b, c != code ? ",{\"fplxmc\":" : "{\"fplxmc\":");
         put_json(b, fplx_name(c));
+        put_kv(b, "sccbrq", d->zxbsrq);
+        put_kv(b, "ssrq", d->kpjzsj);
         put(b, "}");
     }
     put(b, "]}");
@@ -362,9 +382,18 @@ static int operate(const char *kind, const char *req, char **out)
     /* the SWUkeyC library also serves an SKP when the request names it */
     if (!strcmp(kind, "SWUKEY") && json_get(req, "sblx", v1, sizeof v1) && !strcmp(v1, "SKP")) kind = "SKP";
     if (!load(&d) || strcmp(d.kind, kind)) error(&b, "-1", "未检测到设备");
-    else if (!strcmp(business, "SKSBXXCX")) {
+    else if (!strcmp(business, "SKSBXXCX") || !strcmp(business, "JKSJCX")) {
         if (json_get(req, "sbkl", v1, sizeof v1) && strcmp(v1, d.sbkl)) error(&b, "-2", "设备口令错误");
-        else info_json(&d, &b);
+        else if (!strcmp(business, "SKSBXXCX")) info_json(&d, &b);
+        else {
+            /* monitoring data: last report date and invoicing deadline, from the device file */
+            put(&b, "{\"returncode\":\"0\",\"returnmsg\":\"成功\"");
+            put_kv(&b, "zxbsrq", d.zxbsrq);
+            put_kv(&b, "bsqsrq", d.zxbsrq);
+            put_kv(&b, "kpjzsj", d.kpjzsj);
+            put_kv(&b, "bszzrq", d.kpjzsj);
+            put(&b, "}");
+        }
     } else if (!strcmp(business, "SBKLJY")) {
         json_get(req, "sbkl", v1, sizeof v1);
         error(&b, strcmp(v1, d.sbkl) ? "-2" : "0", strcmp(v1, d.sbkl) ? "设备口令错误" : "成功");
@@ -395,9 +424,76 @@ static int operate(const char *kind, const char *req, char **out)
     return (int)b.len;
 }
 
-int JSPC_OperateDisk(const char *mw, char **refMw) { return operate("JSP", mw, refMw); }
-int JSPCDB_OperateDisk(const char *mw, char **refMw) { return operate("JSP", mw, refMw); }
-int UK_OperateDisk(const char *data, char **retdata) { return operate("SWUKEY", data, retdata); }
+/* text from one encoding to another, in a new buffer */
+static char *convert(const char *to, const char *from, const char *in, size_t len)
+{
+    iconv_t cd = iconv_open(to, from);
+    size_t left = len * 4 + 4;
+    char *out = calloc(1, left), *o = out, *i = (char *)in;
+    if (cd != (iconv_t)-1) {
+        iconv(cd, &i, &len, &o, &left);
+        iconv_close(cd);
+    }
+    return out;
+}
+
+static void aes(const char *key, const unsigned char *in, int len, unsigned char *out, int enc)
+{
+    EVP_CIPHER_CTX *c = EVP_CIPHER_CTX_new();
+    int n;
+    EVP_CipherInit_ex(c, EVP_aes_128_ecb(), NULL, (const unsigned char *)key, NULL, enc);
+    EVP_CIPHER_CTX_set_padding(c, 0);
+    EVP_CipherUpdate(c, out, &n, in, len);
+    EVP_CIPHER_CTX_free(c);
+}
+
+/* A request that is no JSON text comes framed: base64 of AES-128-ECB (zero padded) over GB18030
+ * text, under one of the device file's aeskey lines; the reply goes back framed the same way.
+ * No device, or no key that opens the request, fails the call (-1, -2) as a device does. */
+static int framed(const char *kind, const char *req, char **out)
+{
+    device d;
+    int len = (int)strlen(req), k, n;
+    unsigned char *raw, *plain;
+    char *text, *reply, *gbk;
+    while (*req == ' ' || *req == '\r' || *req == '\n') req++;
+    if (*req == '{') return operate(kind, req, out);
+    *out = NULL;
+    if (!load(&d)) return -1;
+    raw = malloc(len + 4);
+    plain = calloc(1, len + 4);
+    n = EVP_DecodeBlock(raw, (const unsigned char *)req, len);
+    while (len > 0 && req[len - 1] == '=') len--, n--;
+    for (k = 0; n > 0 && n % 16 == 0 && k < d.nkey; k++) {
+        if (strlen(d.aeskey[k]) != 16) continue;
+        aes(d.aeskey[k], raw, n, plain, 0);
+        if (plain[0] == '{') break;
+    }
+    free(raw);
+    if (n <= 0 || n % 16 || k >= d.nkey) {
+        free(plain);
+        return -2;
+    }
+    text = convert("UTF-8", "GB18030", (char *)plain, strlen((char *)plain));
+    free(plain);
+    n = operate(kind, text, &reply);
+    free(text);
+    gbk = convert("GB18030", "UTF-8", reply, n);
+    free(reply);
+    n = ((int)strlen(gbk) + 15) / 16 * 16;
+    raw = calloc(1, n + 16);
+    memcpy(raw, gbk, strlen(gbk));
+    free(gbk);
+    aes(d.aeskey[k], raw, n, raw, 1);
+    *out = malloc(n * 4 / 3 + 8);
+    n = EVP_EncodeBlock((unsigned char *)*out, raw, n);
+    free(raw);
+    return n;
+}
+
+int JSPC_OperateDisk(const char *mw, char **refMw) { return framed("JSP", mw, refMw); }
+int JSPCDB_OperateDisk(const char *mw, char **refMw) { return framed("JSP", mw, refMw); }
+int UK_OperateDisk(const char *data, char **retdata) { return framed("SWUKEY", data, retdata); }
 
 static int free_memory(char **p)
 {
@@ -433,6 +529,13 @@ int OperateDisk(const char *xml, char *outXml)
     } else if (xml_get(xml, "skpkl", v1, sizeof v1) && strcmp(v1, d.sbkl)) {
         put_xml(&b, "returncode", "-2");
         put_xml(&b, "returnmsg", "税控盘口令错误");
+    } else if (strstr(xml, "id=\"JKSJCX\"")) {
+        put_xml(&b, "returncode", "0");
+        put_xml(&b, "returnmsg", "成功");
+        put_xml(&b, "zxbsrq", d.zxbsrq);
+        put_xml(&b, "bsqsrq", d.zxbsrq);
+        put_xml(&b, "kpjzsj", d.kpjzsj);
+        put_xml(&b, "bszzrq", d.kpjzsj);
     } else {
         char codes[128] = "", *c;
         set(v2, sizeof v2, d.fplxdm);
@@ -454,6 +557,17 @@ int OperateDisk(const char *xml, char *outXml)
     snprintf(outXml, 65536, "%s", b.s);
     free(b.s);
     return 0;
+}
+
+/* the byte-buffer form of the same call (SeldaVik and GetDeviceMsg import it so): GB18030 text, 1 once answered */
+int OperateDiskBytes(const char *xml, char *outXml)
+{
+    char *text;
+    OperateDisk(xml, outXml);
+    text = convert("GB18030", "UTF-8", outXml, strlen(outXml));
+    snprintf(outXml, 65536, "%s", text);
+    free(text);
+    return 1;
 }
 
 /* ---- certificate calls: cryp_api (JSP, SKP, UKEY) and Sm2Clt (SWUKEY) ---- */

@@ -159,7 +159,7 @@ namespace SeldaVik
                 Output.SaveMsg_Fail("税控设备信息查询：" + objback["returnmsg"].ToString(), ref txtmsg);
                 return;
             }
-            var arr = (JArray)objback["fplx"];
+            var arr = (JArray)objback["fplxdm"];
             foreach (var item in arr)
             {
                 req = "{\"business\":\"JKSJCX\",\"sksbkl\":\"" + PublicVar.ZSKL + "\",\"fplx\":\"" + item.ToString() + "\"}";
