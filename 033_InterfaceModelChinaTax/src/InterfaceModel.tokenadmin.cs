@@ -4,10 +4,16 @@
  * the tax period with its dates. The callers log in themselves and record the result with add; an
  * add with an empty token clears it, so the next caller logs in again. A null argument keeps the
  * value already recorded. Beside it, the device information (SBXX) last read for each company.
+ * checkpwd logs the e-tax account in (a post to the bureau's login address, EtaxHost in the host
+ * program's appSettings) and records the DZSWJ_TGC ticket it gets.
  */
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace InterfaceModel
 {
@@ -66,6 +72,40 @@ namespace InterfaceModel
                 if (dqbm != null) t.dqbm = dqbm;
             }
             return t;
+        }
+
+        /// <summary>
+        /// 电子税务局地址（appSettings EtaxHost，以 / 结尾）
+        /// </summary>
+        public static string EtaxHost = System.Configuration.ConfigurationManager.AppSettings["EtaxHost"] ?? "";
+
+        /// <summary>
+        /// 电子税务局账号密码校验：登录成功时记下账号、密码和 DZSWJ_TGC 票据
+        /// </summary>
+        public static bool checkpwd(string qysh, string idcard, string pwd, ref string error, string dqbm = "1300")
+        {
+            error = "";
+            try
+            {
+                using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+                {
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    JObject obj = JObject.Parse(client.UploadString(EtaxHost + "login", JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd })));
+                    string tgc = obj["success"] != null && (bool)obj["success"] ? (obj["value"]?["DZSWJ_TGC"] ?? obj["value"]?["dzswj_tgc"] ?? "").ToString() : "";
+                    if (tgc != "")
+                    {
+                        getqytoken(qysh, ref error, idcard, pwd, tgc, null, dqbm);
+                        return true;
+                    }
+                    error = (obj["message"] ?? "").ToString();
+                    if (error == "") error = "登录失败";
+                }
+            }
+            catch (Exception)
+            {
+                error = "网络繁忙，请稍后再试";
+            }
+            return false;
         }
 
         public static void setdqbm(string qysh, string dqbm)

@@ -72,6 +72,66 @@ namespace WinService
                 case "openrun":
                     a = new MyDelegate(openrun);
                     break;
+                case "downloadstate":
+                    a = new MyDelegate(downloadstate);
+                    break;
+                case "upversion":
+                    a = new MyDelegate(upversion);
+                    break;
+                case "upversionAll":
+                    a = new MyDelegate(upversionAll);
+                    break;
+                case "upverProgress":
+                    a = new MyDelegate(upverProgress);
+                    break;
+                case "pwdcheck":
+                    a = new MyDelegate(pwdcheck);
+                    break;
+                case "JXlogin":
+                    a = new MyDelegate(JXlogin);
+                    break;
+                case "WorkStateQuery":
+                    a = new MyDelegate(WorkStateQuery);
+                    break;
+                case "FPGXCX":
+                    a = new MyDelegate(QueryInvoiceUpdates);
+                    break;
+                case "FPGXCXEXT":
+                    a = new MyDelegate(QueryInvoiceUpdatesExt);
+                    break;
+                case "QRGX":
+                    a = new MyDelegate(ConfirmInvoiceSelection);
+                    break;
+                case "QXGX":
+                    a = new MyDelegate(ConfirmInvoiceSelection);
+                    break;
+                case "PLQRGX":
+                    a = new MyDelegate(BatchConfirmInvoiceSelection);
+                    break;
+                case "PLQXGX":
+                    a = new MyDelegate(BatchConfirmInvoiceSelection);
+                    break;
+                case "TJ":
+                    a = new MyDelegate(SummarizeInvoiceTotals);
+                    break;
+                case "QRQM":
+                    a = new MyDelegate(ConfirmSignature);
+                    break;
+                case "QRQMIsSet":
+                    a = new MyDelegate(QRQMIsSet);
+                    break;
+                case "CXTJQM":
+                    a = new MyDelegate(SummarizeInvoiceTotals);
+                    break;
+                case "PLFPTJCX":
+                    a = new MyDelegate(PLFPTJCX);
+                    break;
+                case "PLFPGX":
+                    a = new MyDelegate(PLFPGX);
+                    break;
+                case "UPssq":
+                    a = new MyDelegate(UPssq);
+                    break;
                 case "GetQyxxList":
                     a = new MyDelegate(GetQyxxList);
                     break;

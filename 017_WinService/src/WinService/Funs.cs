@@ -119,12 +119,7 @@ namespace WinService
                 var strPlan = AppDomain.CurrentDomain.BaseDirectory;
                 Thread th = new Thread(() =>
                 {
-                    var proreturn = prodownload(openrun.proname, strPlan);
-                    if (!proreturn.code)
-                    {
-                        errorstr = funError("更新失败");
-                        return;
-                    }
+                    RunDownLoad(strPlan, openrun.proname);
                 });
                 th.Start();
                 int TimeOut = 15;
@@ -197,7 +192,7 @@ namespace WinService
                     if (upver.Count > 0)
                     {
                         updateing = 2;
-                        if (!string.IsNullOrEmpty(SaveVersion)) upver = upver.Where(x => x.Version != SaveVersion).ToList();
+                        if (!string.IsNullOrEmpty(SaveVersion)) upver = upver.Where(x => x.verctrl != SaveVersion).ToList();
                         if (upver.Count > 0)
                         {
                             var strPlan = AppDomain.CurrentDomain.BaseDirectory;
@@ -205,7 +200,7 @@ namespace WinService
                             {
                                 for (int i = 0; i < upver.Count; i++)
                                 {
-                                    if (!upVer.DoUpGrade(upver[i].DownPath, upver[i].Version, strPlan, "server_winsev")) break;
+                                    if (!DoUpGrade(upver[i], "server_winsev")) break;
                                 }
                             });
                         }
@@ -420,14 +415,14 @@ namespace WinService
                 var upurl = GetIniHelpPath(strPlan + "ProDownload.INI", "url", "urlYSPGJ");
                 var uprtn = JsonConvert.DeserializeObject<UpdateInfo>(HttpHelper.HttpsGet(upurl));
 
-                var verYSPGJ = SettingAdmin.CheckKprjYSPGJ();
+                var verYSPGJ = SettingAdmin.CheckSocialInvoiceVersion();
                 if (verYSPGJ != uprtn.LastestVersion)
                 {
                     new Thread(() =>
                     {
                         var temp = strPlan + "temp"; if (!Directory.Exists(temp)) Directory.CreateDirectory(temp);
                         var rar = temp + "\\updateYSPGJInstall.zip";
-                        var code = HttpHelper.HttpDownloadFile(uprtn.DownloadUrl, rar);
+                        var code = HttpHelper.HttpDownload(out string downerr, uprtn.DownloadAddress, ref rar);
                         if (!code)
                         {
                             LogHelper.WriteLine("下载更新文件错误");
@@ -440,7 +435,7 @@ namespace WinService
                             return;
                         }
                         var settingAdmin = new SettingAdmin();
-                        runEXE(settingAdmin.ReadSetting(tools.Reg_functionPath, "") + "APP\\" + rar, "/S");
+                        ProcHelper.RunAsync(settingAdmin.ReadSetting(tools.Reg_functionPath, "") + "APP\\" + rar, "/S", null);
                     }).Start();
                     stateRtn.state.code = (int)RetCode.underway;
                     stateRtn.state.detail = "云税票管家正在升级";
@@ -483,7 +478,7 @@ namespace WinService
                     {
                         var rar = strPlan + "temp\\" + tools.tarTeltavanDCzip;
                         var url = GetIniHelpPath(strPlan + tools.ProDownload, tools.TeltavanDC, tools.url);
-                        var code = HttpHelper.HttpsDownloadFile(url, rar);
+                        var code = HttpHelper.HttpDownload(out string downerr, url, ref rar);
                         if (!code)
                         {
                             LogHelper.WriteLine("下载更新文件错误");
@@ -524,12 +519,12 @@ namespace WinService
                         }
                         var crcpath = functionPath + "APP\\05t.crc";
                         if (File.Exists(crcpath)) File.Delete(crcpath);
-                        if (!run) { run = true; ProcAdmin.runAsUser(installPath, ""); }
+                        if (!run) { run = true; ProcHelper.StartProcess(installPath, ""); }
                         while (true)
                         {
                             if (File.Exists(crcpath))
                             {
-                                if (!ProcHelper.AppExists2(tools.tarTeltavanDCName)) ProcHelper.RunExe(runpath);
+                                if (!ProcHelper.AppExists2(tools.tarTeltavanDCName)) ProcHelper.RunAsync(runpath, "", null);
                                 break;
                             }
                         }
@@ -600,7 +595,7 @@ namespace WinService
                                 {
                                     var procUP = Process.Start(new
                                     ProcessStartInfo(
-                                    strPlan + tools.server_Mini, "/Date=" + DateTime.Now.ToYmdHms()
+                                    strPlan + tools.server_Mini, "/Date=" + DateTime.Now.ToString("yyyyMMddHHmmss")
                                     )
                                     {
                                         WindowStyle = ProcessWindowStyle.Hidden,
