@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using LibCurlNet;
+using FaPiaoService.PellaTix.ExternalInterface.HeBei.Device;
 
 namespace DeviceLogin
 {

@@ -367,7 +367,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.Cert
         /// verifying the PIN. Any failing step stops the chain, and nsrsbh may already be set when
         /// a later step fails.
         /// </summary>
-        int ClientHello(string certPwd, out string nsrsbh, out string clientHello, out string errMsg)
+        internal int ClientHello(string certPwd, out string nsrsbh, out string clientHello, out string errMsg)
         {
             nsrsbh = null;
             clientHello = null;
@@ -411,7 +411,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.Cert
         /// <summary>
         /// Verifies the PIN and answers serverPacket in one open session.
         /// </summary>
-        int ClientAuth(string certPwd, string serverPacket, out string clientAuthCode, out string errMsg)
+        internal int ClientAuth(string certPwd, string serverPacket, out string clientAuthCode, out string errMsg)
         {
             clientAuthCode = null;
             errMsg = "";
