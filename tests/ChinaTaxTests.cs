@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("EtaxHost")]
     public class ChinaTaxTests
     {
         [Fact]

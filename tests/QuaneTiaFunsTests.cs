@@ -11,6 +11,7 @@ using Xunit;
 namespace Tests
 {
     // QuaneTia's 51617 commands of Funs.cs..Funs.4.cs, through Funs.main as the server hands them on.
+    [Collection("EtaxHost")]
     public class QuaneTiaFunsTests
     {
         [Fact]

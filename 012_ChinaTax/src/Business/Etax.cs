@@ -1,7 +1,7 @@
 /*
  * The e-tax bureau queries of this part besides the invoice list (FPInfo): invoice detail (Query),
  * taxpayer record and ticket approval (Nsrxx), agency-issue records and tax payments (fpweb).
- * Each posts its JSON request with the DZSWJ_TGC login ticket to the bureau address of FPInfo,
+ * Each posts its JSON request with the DZSWJ_TGC login ticket to the bureau address (EtaxHost setting),
  * logs in again when the bureau answers that the session is over, and reads the reply envelope.
  */
 using System;
@@ -13,7 +13,7 @@ namespace ChinaTax.Business
 {
     class EtaxPost
     {
-        public static string Host = "https://etax.hebei.chinatax.gov.cn/yhs-web/api/";
+        public static string Host = tokenadmin.EtaxHost != "" ? tokenadmin.EtaxHost : "https://etax.hebei.chinatax.gov.cn/yhs-web/api/";
 
         public static bool Post<T>(string path, object req, string qysh, ref string dzswjTgc, out string error, out T back) where T : etaxbase, new()
         {

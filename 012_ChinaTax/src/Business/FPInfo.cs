@@ -8,7 +8,7 @@ namespace ChinaTax.Business
     class FPInfo
     {
         //发票下载列表查询
-        private static string url = "https://etax.hebei.chinatax.gov.cn/yhs-web/api/nsrfp/query/fplbxx";
+        private static string url { get { return EtaxPost.Host + "nsrfp/query/fplbxx"; } }
 
         /**
         * 函数名称  :  fplbxx

@@ -153,6 +153,15 @@ namespace WinService
                 case "delSPXX":
                     a = new MyDelegate(delSPXX);
                     break;
+                case "getfpxx":
+                    a = new MyDelegate(GetInvoiceInfo);
+                    break;
+                case "openAlritecC51":
+                    a = new MyDelegate(openAlritecC51);
+                    break;
+                case "getpzxx":
+                    a = new MyDelegate(getpzxx);
+                    break;
                 default:
                     outout = funError("未安装此功能");
                     return outout;

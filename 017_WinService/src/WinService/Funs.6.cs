@@ -468,7 +468,7 @@ namespace WinService
                         {
 
                             #region 电子底账获取进项
-                            GetFPJXHelper.get_jxxx_jxpp(kssj, jssj, false, ref FPXX_dk_xx, ref error);
+                            GetFPJXHelper.get_jxxx_jxpp(qysh, kssj, jssj, false, ref FPXX_dk_xx, ref error);
                             if (!string.IsNullOrEmpty(error))
                             {
                                 FPXX_dk_xx = new FPXX();
@@ -499,7 +499,7 @@ namespace WinService
 
                             #region 电子底账pp获取进项
 
-                            GetFPJXHelper.get_jxxx_pp(kssj, jssj, ref FPXX_jxdzpp, ref error);
+                            GetFPJXHelper.get_jxxx_pp(qysh, kssj, jssj, ref FPXX_jxdzpp, ref error);
                             if (!string.IsNullOrEmpty(error))
                             {
                                 FPXX_jxdzpp = new FPXX();
@@ -574,7 +574,7 @@ namespace WinService
                         tasklist.Add(Task.Factory.StartNew(() =>
                         {
 
-                            GetFPXXHelper.get_xxxx_dzfp(kssj, jssj, 
+                            GetFPXXHelper.get_xxxx_dzfp(qysh, kssj, jssj, 
                                 ref FPXX_hb_xx, 
                                 ref FPXX_xx, 
                                 ref error);
@@ -592,7 +592,7 @@ namespace WinService
                             tasklist.Add(Task.Factory.StartNew(() =>
                             {
 
-                                FPXX_hb_xx = GetFPXXHelper.get_xxxx_skytb(kssj, jssj, ref error);
+                                FPXX_hb_xx = GetFPXXHelper.get_xxxx_skytb(qysh, kssj, jssj, ref error);
                                 if (!string.IsNullOrEmpty(error))
                                 {
                                     FPXX_hb_xx = new FPXX();
@@ -608,7 +608,7 @@ namespace WinService
                         tasklist.Add(Task.Factory.StartNew(() =>
                         {
 
-                            FPXX_xx = GetFPXXHelper.get_xxxx_kpfp(kssj, jssj, ref error);
+                            FPXX_xx = GetFPXXHelper.get_xxxx_kpfp(qysh, kssj, jssj, ref error);
                             if (!string.IsNullOrEmpty(error))
                             {
                                 FPXX_xx = new FPXX();

@@ -87,7 +87,7 @@ namespace WinService
             string ssq = tokenadmin.getssq(qysh);
             if (!string.IsNullOrEmpty(ssq))
             {
-                if (!FPCService.addQyxx(new FPCModel.FPCQyxx() { qysh = qysh, ssyf = ssq }, ref msg))
+                if (!FPCService.addQyxx(new InterfaceModel.FPCModel.FPCQyxx() { qysh = qysh, ssyf = ssq }, out msg))
                 {
                     syncLog.status = "2";
                     error += msg;
@@ -239,7 +239,7 @@ namespace WinService
                     {
                         new Thread(new ThreadStart(delegate ()
                         {
-                            getpzxx(q, findDeviceRtn);
+                            getpzxx_list(q, findDeviceRtn);
                         })).Start();
                     }
                 }

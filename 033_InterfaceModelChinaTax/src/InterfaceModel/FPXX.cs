@@ -4,6 +4,7 @@
  * its input-query state (jxdq). All fields are text and start empty.
  */
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace InterfaceModel
 {
@@ -13,6 +14,9 @@ namespace InterfaceModel
     public JDCFPC JDCFPC = new JDCFPC();
     public ESCFPC ESCFPC = new ESCFPC();
     public HYFPC HYFPC = new HYFPC();
+    /// <summary>已核对入账状态的发票（ModelFunc.getPP/put），不随接口数据传出</summary>
+    [JsonIgnore]
+    public List<fpxx> fpxx = new List<fpxx>();
   }
 
   public class FPC
@@ -90,6 +94,13 @@ namespace InterfaceModel
     public string fwjsbz = "";
     public string yclb = "";
     public string fpid = "";
+    public string cpybs = "";
+    public string djh = "";
+    public string fpztdm = "";
+    [JsonIgnore] public string fptype { get { return jxxbs; } set { jxxbs = value; } }
+    [JsonIgnore] public string gfsbh { get { return gfsh; } set { gfsh = value; } }
+    [JsonIgnore] public string je { get { return hjje; } set { hjje = value; } }
+    [JsonIgnore] public string se { get { return hjse; } set { hjse = value; } }
     public List<mxs> mxs = new List<mxs>();
   }
 

@@ -73,6 +73,7 @@ namespace InterfaceModel
                     src.HYFPC.fpxx.Add(item);
                 }
             }
+            match(src, newFPXX);
             return src;
         }
 
