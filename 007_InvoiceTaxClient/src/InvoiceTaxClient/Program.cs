@@ -75,6 +75,8 @@ namespace InvoiceTaxClient
                     {
                         Common.LogHelper.WriteLine("next=>XXTJCX()");
                         Program.XXTJCX(ref txtmsg, ref resoult);
+                        PublicVar.SetRunState(false);
+                        return;// XXTJCX writes its own answer
                     }
                     PublicVar.SetRunState(false);
                     LogHelper.WriteLine("结束运行");
@@ -121,7 +123,7 @@ namespace InvoiceTaxClient
             PublicVar.SetRunState(true);
             if (PublicVar.DeclarationType == "4")//税务ukey
             {             
-                InvoiceQueryResponse _fpcx = SWUkeyReadCard.QueryInvoices(PublicVar.CertKey, PublicVar.StartTime, PublicVar.EndTime,PublicVar.TaxNumber,PublicVar.CompanyName);
+                InterfaceModel.swukey.FPCX _fpcx = SWUkeyReadCard.QueryInvoices(PublicVar.CertKey, PublicVar.StartTime, PublicVar.EndTime,PublicVar.TaxNumber,PublicVar.CompanyName);
                 var fpxx2 = JsonConvert.DeserializeObject<InterfaceModel.FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(_fpcx), "swukey", "2"));
 
                 fpxx = ModelFunc.add(fpxx2, fpxx);

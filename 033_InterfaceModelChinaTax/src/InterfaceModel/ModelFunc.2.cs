@@ -88,9 +88,9 @@ namespace InterfaceModel
         private static FPXX XFPXXSelectBackToFPXX(XFPXXSelectBack XFPXXSelectBack, string jxxbs)
         {
             var result = new FPXX();
-            if (XFPXXSelectBack.Invoices != null)
+            if (XFPXXSelectBack.fpxx != null)
             {
-                foreach (var item in XFPXXSelectBack.Invoices)
+                foreach (var item in XFPXXSelectBack.fpxx)
                 {
                     switch (item.fpzl_dm)
                     {
