@@ -90,14 +90,11 @@ namespace InterfaceModel
                 using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
                 {
                     client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    JObject obj = JObject.Parse(client.UploadString(EtaxHost + "login", JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd })));
-                    string tgc = obj["success"] != null && (bool)obj["success"] ? (obj["value"]?["DZSWJ_TGC"] ?? obj["value"]?["dzswj_tgc"] ?? "").ToString() : "";
-                    if (tgc != "")
+                    if (readlogin(client.UploadString(EtaxHost + "login", JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd })), out string tgc, out error))
                     {
                         getqytoken(qysh, ref error, idcard, pwd, tgc, null, dqbm);
                         return true;
                     }
-                    error = (obj["message"] ?? "").ToString();
                     if (error == "") error = "登录失败";
                 }
             }
@@ -106,6 +103,17 @@ namespace InterfaceModel
                 error = "网络繁忙，请稍后再试";
             }
             return false;
+        }
+
+        /// <summary>
+        /// 电子税务局登录应答：成功时取 DZSWJ_TGC 票据，否则取应答的 message（没有时为“登录失败”）
+        /// </summary>
+        public static bool readlogin(string back, out string tgc, out string error)
+        {
+            JObject obj = JObject.Parse(back);
+            tgc = obj["success"] != null && (bool)obj["success"] ? (obj["value"]?["DZSWJ_TGC"] ?? obj["value"]?["dzswj_tgc"] ?? "").ToString() : "";
+            error = tgc != "" ? "" : (obj["message"] ?? "登录失败").ToString();
+            return tgc != "";
         }
 
         public static void setdqbm(string qysh, string dqbm)

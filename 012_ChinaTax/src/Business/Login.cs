@@ -7,7 +7,6 @@ using System;
 using ChinaTax.Common;
 using InterfaceModel;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace ChinaTax.Business
 {
@@ -44,13 +43,7 @@ namespace ChinaTax.Business
             }
             try
             {
-                JObject obj = JObject.Parse(back);
-                if (obj["success"] != null && (bool)obj["success"])
-                {
-                    tgc = (obj["value"]?["DZSWJ_TGC"] ?? obj["value"]?["dzswj_tgc"] ?? "").ToString();
-                    if (!string.IsNullOrEmpty(tgc)) return true;
-                }
-                error = (obj["message"] ?? "登录失败").ToString();
+                return tokenadmin.readlogin(back, out tgc, out error);
             }
             catch (Exception ex)
             {

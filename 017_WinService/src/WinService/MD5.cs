@@ -11,13 +11,7 @@ namespace WinService
         {
             public static string the32MD5(string text)
             {
-                using (var md5 = System.Security.Cryptography.MD5.Create())
-                {
-                    StringBuilder sb = new StringBuilder();
-                    foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(text)))
-                        sb.Append(b.ToString("x2"));
-                    return sb.ToString();
-                }
+                return LANVIREX.Common.MD5Helper.EncryptMD5(text, Encoding.UTF8);
             }
         }
     }
