@@ -12,7 +12,7 @@ namespace Tests
 {
     // QuaneTia's 51617 commands of Funs.cs..Funs.4.cs, through Funs.main as the server hands them on.
     [Collection("EtaxHost")]
-    public class QuaneTiaFunsTests
+    public partial class QuaneTiaFunsTests
     {
         [Fact]
         public void PwdcheckLogsInToEtaxAndKeepsTicket_WrongPasswordRefused()
