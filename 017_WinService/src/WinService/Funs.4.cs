@@ -31,12 +31,12 @@ namespace WinService
                     string key = "";
                     string gxcz = inv0["gxcz"] == null ? "1" : inv0["gxcz"].ToString();
                     string qysh = inv0["qysh"].ToString();
-                    string fpzt = (inv0[(JToken)"fpzt"] == null) ? "-1" : inv0[(JToken)"fpzt"].ToString();
-                    string EtaxCardId = (inv0[(JToken)"EtaxCardId"] == null) ? "" : inv0[(JToken)"EtaxCardId"].ToString();
-                    string EtaxPwd = (inv0[(JToken)"EtaxPwd"] == null) ? "" : inv0[(JToken)"EtaxPwd"].ToString();
-                    string DZSWJ_TGC = (inv0[(JToken)"DZSWJ_TGC"] == null) ? "" : inv0[(JToken)"DZSWJ_TGC"].ToString();
-                    string progress = (inv0[(JToken)"progress"] == null) ? "" : inv0[(JToken)"progress"].ToString();
-                    string password = (inv0[(JToken)"password"] == null) ? "" : inv0[(JToken)"password"].ToString();
+                    string fpzt = (inv0["fpzt"] == null) ? "-1" : inv0["fpzt"].ToString();
+                    string EtaxCardId = (inv0["EtaxCardId"] == null) ? "" : inv0["EtaxCardId"].ToString();
+                    string EtaxPwd = (inv0["EtaxPwd"] == null) ? "" : inv0["EtaxPwd"].ToString();
+                    string DZSWJ_TGC = (inv0["DZSWJ_TGC"] == null) ? "" : inv0["DZSWJ_TGC"].ToString();
+                    string progress = (inv0["progress"] == null) ? "" : inv0["progress"].ToString();
+                    string password = (inv0["password"] == null) ? "" : inv0["password"].ToString();
                     string gxmonth = inv0["gxmonth"] == null ? "" : inv0["gxmonth"].ToString();//勾选月份
                     bool qrqm = false;
                     string fs = "";
