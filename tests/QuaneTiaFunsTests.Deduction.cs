@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.Win32;
@@ -21,9 +24,11 @@ namespace Tests
         [Collection("Deduction")]
         public class Deduction : IDisposable
         {
+            const string Qysh = "91130100MA0TEST01X";
             readonly string file = Path.GetTempFileName();
             readonly Type type = Assembly.Load("QuaneTia").GetType("WinService.Funs");
             readonly object funs;
+            readonly DeductionPlatform.Server platform;
 
             [DllImport("libdl.so.2")]
             static extern IntPtr dlopen(string path, int flags);
@@ -32,15 +37,32 @@ namespace Tests
             {
                 // xunit runs a shadow copy of FaPiaoService.dll: load the stand-in from the test folder first
                 dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtaxdevice.so"), 0x102);
+                dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libpelteria_fpdk.so"), 0x102);
                 foreach (string key in new[] { @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\szzskey.exe", @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\NISEC_Tool.exe", @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\SWUKey_SafeToolkit" })
                     Registry.LocalMachine.CreateSubKey(key).Close();
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "taxdevice.txt"), file, true);
                 Environment.SetEnvironmentVariable("TAXDEVICE_FILE", file);
                 funs = Activator.CreateInstance(type, true);
+                // the deduction platform, the e-tax login and the invoice centre: one stand-in, its
+                // address where the program reads it (JxConfig.ini HbServiceUrl, EtaxHost, fpcurl)
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+                platform.Start(port);
+                // where the program looks: BaseDirectory + "JxFile\\", whatever the host's BaseDirectory ends with
+                Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "JxFile");
+                File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "JxFile/JxConfig.ini", "[JxHBToken]\nHbServiceUrl=" + platform.Url + "\n");
+                Type.GetType("Jx_HB_Interface.PublicVar, Jx_HB_Interface", true).GetField("HbServiceUrl").SetValue(null, platform.Url);
+                InterfaceModel.tokenadmin.fpdk_is_init = false;
+                InterfaceModel.tokenadmin.EtaxHost = platform.Url;
+                SelteNia.FPCService.urlbase = platform.Url + "fpc/";
             }
 
             public void Dispose()
             {
+                platform.Stop();
                 File.Delete(file);
                 Environment.SetEnvironmentVariable("TAXDEVICE_FILE", null);
             }
@@ -53,6 +75,16 @@ namespace Tests
             static string B64(string json)
             {
                 return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
+            }
+
+            JObject Call(string func, string json)
+            {
+                return Main(func, B64(json));
+            }
+
+            static string Invoices(string gxzt, params string[] fphm)
+            {
+                return "{\"qysh\":\"" + Qysh + "\",\"GxFp\":[" + string.Join(",", Array.ConvertAll(fphm, n => "{\"fpdm\":\"1300204130\",\"fphm\":\"" + n + "\",\"kprq\":\"2026-10-12\",\"gxzt\":\"" + gxzt + "\",\"se\":\"65.00\",\"yxse\":\"65.00\",\"fplx\":\"01\"}")) + "]}";
             }
 
             [Fact]
@@ -80,6 +112,65 @@ namespace Tests
                 Assert.Equal(400, (int)wrong["state"]["code"]);
                 Assert.Equal("设备口令错误", wrong["state"]["detail"].ToString());
                 Assert.Equal(400, (int)Main("SBXXCX", B64("{\"sblx\":\"0\"}"))["state"]["code"]);
+            }
+
+            [Fact]
+            public void JxloginWithDevicePassword_WrongPasswordRefused()
+            {
+                JObject wrong = Call("JXlogin", "{\"qysh\":\"" + Qysh + "\",\"Equip_Pwd\":\"11111111\"}");
+                Assert.Equal(900, (int)wrong["state"]["code"]);
+                Assert.StartsWith("密码错误", wrong["state"]["detail"].ToString());
+                Assert.Equal(200, (int)Call("JXlogin", "{\"qysh\":\"" + Qysh + "\",\"Equip_Pwd\":\"12345678\"}")["state"]["code"]);
+                JObject state = Call("WorkStateQuery", "{\"qysh\":\"" + Qysh + "\"}");
+                Assert.Equal(DateTime.Today.AddMonths(-1).ToString("yyyyMM"), state["data"]["ssq"].ToString());
+                Assert.Equal("1", state["data"]["workstate"].ToString());
+            }
+
+            [Fact]
+            public void SelectionStatisticsAndSignature()
+            {
+                Assert.Equal(200, (int)Call("JXlogin", "{\"qysh\":\"" + Qysh + "\",\"Equip_Pwd\":\"12345678\"}")["state"]["code"]);
+                Assert.Equal(3, (int)Call("FPGXCX", "{\"qysh\":\"" + Qysh + "\",\"gxzt\":\"0\",\"sjlx\":\"1\"}")["data"]["TotalNumber"]);
+                Assert.Equal(200, (int)Call("QRGX", Invoices("1", "20000001", "20000002"))["state"]["code"]);
+                Assert.Equal(200, (int)Call("QXGX", Invoices("0", "20000002"))["state"]["code"]);
+                JObject selected = Call("FPGXCX", "{\"qysh\":\"" + Qysh + "\",\"gxzt\":\"1\",\"sjlx\":\"1\"}");
+                Assert.Equal("20000001", selected["data"]["fpxx"].Single()["fphm"].ToString());
+                // an invoice the platform doesn't hold is refused
+                Assert.Equal(900, (int)Call("QRGX", Invoices("1", "99999999"))["state"]["code"]);
+
+                JObject tj = Call("TJ", "{\"qysh\":\"" + Qysh + "\",\"tjbz\":\"1\"}");
+                Assert.Equal("65.00", tj["data"]["qrqmtjjg"][0]["zyxse"].ToString());
+                Assert.Equal("密码不能为空", Call("QRQM", "{\"qysh\":\"" + Qysh + "\",\"password\":\"\"}")["state"]["detail"].ToString());
+                Assert.Equal("签名密码错误", Call("QRQM", "{\"qysh\":\"" + Qysh + "\",\"password\":\"000000\"}")["state"]["detail"].ToString());
+                Assert.Equal(200, (int)Call("QRQM", "{\"qysh\":\"" + Qysh + "\",\"password\":\"666666\"}")["state"]["code"]);
+                Assert.Equal("3", Call("WorkStateQuery", "{\"qysh\":\"" + Qysh + "\"}")["data"]["workstate"].ToString());
+                Assert.Equal(200, (int)Call("UPssq", "{\"qysh\":\"" + Qysh + "\"}")["state"]["code"]);
+                Assert.Contains(platform.Records, r => r.StartsWith("qyxx/addQyxx") && r.Contains(Qysh));
+            }
+
+            [Fact]
+            public void BatchCountThenSelectAllStatisticsAndSignature()
+            {
+                string qy = "\"qysh\":\"" + Qysh + "\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\",\"Equip_Pwd\":\"12345678\"";
+                JObject counted = Call("PLFPTJCX", "{\"runmodel\":\"1\",\"qy\":[{" + qy + ",\"gxzt\":\"0,1\"}]}");
+                Assert.Equal(3, (int)counted["data"]["qy"][0]["wgx"]["fs"]);
+                JObject done = Call("PLFPGX", "{\"runmodel\":\"1\",\"qy\":[{" + qy + ",\"gxcz\":\"1\",\"password\":\"666666\"}]}");
+                Assert.Equal(200, (int)done["data"]["qy"][0]["state"]["code"]);
+                JObject state = Call("WorkStateQuery", "{\"qysh\":\"" + Qysh + "\"}");
+                Assert.Equal("3", state["data"]["workstate"].ToString());
+                Assert.Equal("3", state["data"]["qrqmtjjg"][0]["fpfs"].ToString());
+            }
+
+            [Fact]
+            public void DeviceCommandsCheckThePluggedDevice()
+            {
+                string open = "{\"qysh\":\"91130100OTHER\",\"fjh\":\"539912345678\",\"Equip_Pwd\":\"12345678\"}";
+                Assert.Equal("请求的企业税号与插入的税控设备不相符", Call("openAlritecC51", open)["state"]["detail"].ToString());
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"1\",\"params\":{\"qysh\":\"91130100OTHER\",\"kssj\":\"2026-11\",\"jssj\":\"2026-11\",\"fjh\":\"0\"}}]}") + "\"}";
+                Assert.Equal("插入的税控设备与请求的不一致", Main("getfpxx", fpxx)["state"]["detail"].ToString());
+                File.Delete(file);
+                Assert.Equal("请先插入税控设备", Call("openAlritecC51", open)["state"]["detail"].ToString());
+                Assert.Equal("请插入税控设备", Main("getfpxx", fpxx)["state"]["detail"].ToString());
             }
         }
     }

@@ -21,8 +21,9 @@ namespace WinService
         public static DateTime getTime()
         {
             // The JSON reply from the bureau endpoint supplies the time. If key7 is missing, local
-            // time is returned. A failed request or unparsable reply is not caught here.
-            string jstr2 = HttpHelper.HttpsGet("https://fpdk.hebei.chinatax.gov.cn/NSbsqWW/test.do?id=testenv");
+            // time is returned. A failed request or unparsable reply is not caught here. The
+            // endpoint is on the deduction platform (JxFile\JxConfig.ini [JxHBToken] HbServiceUrl).
+            string jstr2 = HttpHelper.HttpsGet(new IniFile(AppDomain.CurrentDomain.BaseDirectory + "JxFile\\JxConfig.ini").ReadString("JxHBToken", "HbServiceUrl", "https://fpdk.hebei.chinatax.gov.cn/NSbsqWW/") + "test.do?id=testenv");
             JObject json2 = JObject.Parse(jstr2);
             if(json2["key7"]!=null)
             return DateTime.Parse(json2["key7"].ToString());

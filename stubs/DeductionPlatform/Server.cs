@@ -1,0 +1,289 @@
+/*
+ * Stand-in for the remote deduction platform that the native client (stubs/Devices/fpdk.c, in place
+ * of pelteria_fpdk_x86.dll) posts each call to, for the e-tax login (EtaxHost login) and for the
+ * deduction records the invoice centre (SelteNia FPCService) is sent. It answers on 127.0.0.1 only and
+ * keeps in memory, per taxpayer, the purchase invoices of platform.txt, their selection, the period
+ * (the month before the current one), the statistics and the signature, changed by what it is sent.
+ * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
+ * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
+ * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Web;
+using Newtonsoft.Json.Linq;
+using NPOI.HSSF.UserModel;
+
+namespace DeductionPlatform
+{
+    public class Server
+    {
+        class Invoice
+        {
+            public string fpdm, fphm, kprq, xfmc, xfsh, je, se, fplx, gxzt = "0", gxsj = "", yxse = "";
+            public bool bdk;
+        }
+
+        class Taxpayer
+        {
+            public string qrmm = "", tjzt = "", tjjg = "", qrqmtjjg = "", sqsj = "", qmsj = "";
+            public List<Invoice> invoices = new List<Invoice>();
+        }
+
+        readonly HttpListener listener = new HttpListener();
+        readonly Dictionary<string, Taxpayer> taxpayers = new Dictionary<string, Taxpayer>();
+        readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
+        readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
+        /// <summary>what the invoice centre was sent: path, then body</summary>
+        public readonly List<string> Records = new List<string>();
+
+        public string Url { get; private set; }
+
+        public static void Main(string[] args)
+        {
+            Server s = new Server(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            s.Start(args.Length > 0 ? int.Parse(args[0]) : 18390);
+            Console.WriteLine("listening on " + s.Url);
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        public Server(string dataFile)
+        {
+            foreach (string line in File.ReadAllLines(dataFile).Where(l => !l.StartsWith("#") && l.Contains("=")))
+            {
+                string key = line.Substring(0, line.IndexOf('='));
+                string[] v = line.Substring(key.Length + 1).Split('|');
+                if (key == "account")
+                    accounts[v[0] + "|" + v[1]] = v[2];
+                else if (key == "qrmm")
+                    Of(v[0]).qrmm = v[1];
+                else if (key == "invoice")
+                    Of(v[0]).invoices.Add(new Invoice { fpdm = v[1], fphm = v[2], kprq = v[3], xfmc = v[4], xfsh = v[5], je = v[6], se = v[7], fplx = v[8] });
+            }
+        }
+
+        public void Start(int port)
+        {
+            Url = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    MemoryStream body = new MemoryStream();
+                    ctx.Request.InputStream.CopyTo(body);
+                    string reply;
+                    lock (taxpayers)
+                        reply = ctx.Request.Url.AbsolutePath == "/upload" ? Upload(ctx.Request, body.ToArray()) : Answer(ctx.Request.Url.AbsolutePath, Encoding.UTF8.GetString(body.ToArray()));
+                    byte[] b = Encoding.UTF8.GetBytes(reply);
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+        }
+
+        Taxpayer Of(string nsrsbh)
+        {
+            if (!taxpayers.TryGetValue(nsrsbh, out Taxpayer t))
+                taxpayers[nsrsbh] = t = new Taxpayer();
+            return t;
+        }
+
+        static string Now()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        string Answer(string path, string body)
+        {
+            if (path == "/login")
+            {
+                // the e-tax login: JSON {nsrsbh, account, password}, a ticket for the right password
+                JObject req = JObject.Parse(body);
+                accounts.TryGetValue(req["nsrsbh"] + "|" + req["account"], out string password);
+                if (password == null || password != (string)req["password"])
+                    return "{\"success\":false,\"message\":\"用户名或密码错误\"}";
+                return new JObject { ["success"] = true, ["value"] = new JObject { ["DZSWJ_TGC"] = "TGC-" + Guid.NewGuid().ToString("N") } }.ToString();
+            }
+            if (path.StartsWith("/fpc/"))
+            {
+                // the invoice centre keeps the deduction records it is sent
+                Records.Add(path.Substring(5) + " " + body);
+                JToken sent = body.StartsWith("{") ? JObject.Parse(body)["fpxx"] : null;
+                return new JObject { ["code"] = "200", ["msg"] = "", ["data"] = new JObject { ["cgzs"] = (sent?.Count() ?? 0).ToString(), ["sbzs"] = "0" } }.ToString();
+            }
+            NameValueCollection p = HttpUtility.ParseQueryString(body);
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (name == "get_login")
+            {
+                string token = Guid.NewGuid().ToString("N");
+                sessions[token] = p["nsrsbh"];
+                return Encode(new JObject { ["token"] = token, ["qymc"] = p["nsrmc"] });
+            }
+            if (name == "test.do")
+                return new JObject { ["key1"] = "200", ["key7"] = Now() }.ToString();
+            // every other call works on the session's taxpayer: an unknown token has timed out
+            if (!sessions.TryGetValue(p["token"] ?? "", out string nsrsbh) || nsrsbh != p["cert"])
+                return "6";
+            Taxpayer t = Of(nsrsbh);
+            DateTime period = DateTime.Today.AddMonths(-1);
+            string ssq = period.ToString("yyyyMM");
+            switch (name)
+            {
+                case "get_index_msg":
+                    return Encode(Ok("key5", ssq + ";" + DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(1).AddDays(-1).ToString("yyyyMMdd"),
+                        "key6", "20170101-" + period.AddDays(1 - period.Day).AddMonths(1).AddDays(-1).ToString("yyyyMMdd")));
+                case "dkgxtj_dq_cx":
+                    return Encode(Ok("key3", t.tjjg, "key4", t.qrqmtjjg, "key5", t.sqsj, "key6", t.tjzt, "key7", t.qmsj, "key8", "", "key9", ssq,
+                        "key10", t.sqsj, "key11", t.qmsj, "key12", "", "key13", ""));
+                case "fpdkgxcx":
+                case "fpbdkgxcx":
+                    return Encode(Query(t, name == "fpbdkgxcx", p));
+                case "fpdkgxtj":
+                case "fpbdkgxtj":
+                    return Encode(Select(t, name == "fpbdkgxtj", p));
+                case "dq_sqtj":
+                    // statistics of the selected invoices by kind: deductible and not
+                    if (t.tjzt == "02")
+                        return Encode(Refuse("已确认签名"));
+                    t.tjjg = t.qrqmtjjg = "";
+                    foreach (var kind in t.invoices.Where(i => i.gxzt == "1").GroupBy(i => i.fplx))
+                    {
+                        var dk = kind.Where(i => !i.bdk).ToList();
+                        var bdk = kind.Where(i => i.bdk).ToList();
+                        t.tjjg += string.Join("=", kind.Key, dk.Count, Sum(dk, i => i.je), Sum(dk, i => i.yxse), bdk.Count, Sum(bdk, i => i.je), Sum(bdk, i => i.yxse)) + ";";
+                        t.qrqmtjjg += string.Join("=", kind.Key, dk.Count, Sum(dk, i => i.je), Sum(dk, i => i.yxse)) + ";";
+                    }
+                    t.tjzt = "01";
+                    t.sqsj = Now();
+                    return Encode(Ok("key3", t.sqsj));
+                case "dq_cxtj":
+                    // withdraws the statistics, unless they are signed
+                    if (t.tjzt == "02")
+                        return Encode(Refuse("已确认签名，不能撤销统计"));
+                    t.tjzt = t.tjjg = t.qrqmtjjg = t.sqsj = "";
+                    return Encode(Ok());
+                case "qrqm":
+                    // the signature of the statistics under the confirmation password
+                    if (p["password"] != t.qrmm)
+                        return Encode(Ok("key3", "0", "key4", "0"));
+                    if (t.tjzt != "01")
+                        return Encode(Ok("key3", "0", "key4", "1"));
+                    t.tjzt = "02";
+                    t.qmsj = Now();
+                    return Encode(Ok("key3", "1", "key4", "1"));
+                case "fppldkgxsc":
+                    // where the batch selection workbook goes
+                    return HttpUtility.UrlEncode(Url + "upload?token=" + p["token"]);
+                case "qydaxx":
+                    return Encode(Ok("key6", t.qrmm == "" ? "0" : "1"));
+            }
+            return Encode(Refuse("不支持的功能:" + name));
+        }
+
+        /// <summary>
+        /// The batch selection: a workbook (multipart upload) whose rows are 是否勾选, 发票代码, 发票号码,
+        /// 开票日期, 税额, 有效税额 under a header row, applied as fpdkgxtj applies a list.
+        /// </summary>
+        string Upload(HttpListenerRequest request, byte[] body)
+        {
+            if (!sessions.TryGetValue(request.QueryString["token"] ?? "", out string nsrsbh) || nsrsbh != request.Headers["nsrsbh"])
+                return Ok("key1", "6", "key2", "登录超时").ToString();
+            string text = Encoding.GetEncoding("ISO-8859-1").GetString(body);
+            string boundary = "--" + request.ContentType.Substring(request.ContentType.IndexOf("boundary=") + 9);
+            int start = text.IndexOf("\r\n\r\n") + 4, end = text.IndexOf("\r\n" + boundary, start);
+            var sheet = new HSSFWorkbook(new MemoryStream(body, start, end - start)).GetSheetAt(0);
+            NameValueCollection list = new NameValueCollection();
+            for (int r = 1; r <= sheet.LastRowNum; r++)
+            {
+                var row = sheet.GetRow(r);
+                list.Add("zt", row.GetCell(0).StringCellValue);
+                list.Add("fpdm", row.GetCell(1).StringCellValue);
+                list.Add("fphm", row.GetCell(2).StringCellValue);
+                list.Add("yxse", row.GetCell(5).StringCellValue);
+            }
+            if (list.Count == 0)
+                return Ok("key1", "000").ToString();
+            foreach (string key in list.AllKeys)
+                list[key] = list[key].Replace(',', '=');
+            return Select(Of(nsrsbh), false, list).ToString();
+        }
+
+        static string Sum(List<Invoice> invoices, Func<Invoice, string> amount)
+        {
+            return invoices.Sum(i => decimal.Parse(amount(i))).ToString("0.00");
+        }
+
+        /// <summary>one page (zero-based) of the taxpayer's invoices by selection state, dates, code and number</summary>
+        JObject Query(Taxpayer t, bool bdk, NameValueCollection p)
+        {
+            string rzzt = p["rzzt"], rq_q = p["rq_q"] ?? "", rq_z = p["rq_z"] ?? "";
+            var found = t.invoices.Where(i => (bdk ? rzzt != "1" || (i.gxzt == "1" && i.bdk) : rzzt == "1" ? i.gxzt == "1" && !i.bdk : rzzt != "0" || i.gxzt == "0")
+                && (rq_q == "" || string.CompareOrdinal(i.kprq, rq_q) >= 0) && (rq_z == "" || string.CompareOrdinal(i.kprq, rq_z) <= 0)
+                && (string.IsNullOrEmpty(p["fpdm"]) || i.fpdm == p["fpdm"]) && (string.IsNullOrEmpty(p["fphm"]) || i.fphm == p["fphm"])).ToList();
+            int size = int.Parse(p["pagNums"]), page = int.Parse(p["page"]);
+            JArray rows = new JArray();
+            foreach (Invoice i in found.Skip(page * size).Take(size))
+            {
+                JArray row = new JArray(rows.Count + 1, i.fpdm, i.fphm, i.kprq, i.xfmc, i.je, i.se);
+                if (!bdk)
+                    row.Add(i.xfsh + "=" + (i.gxzt == "1" ? i.yxse : i.se));
+                foreach (string v in new[] { "0", i.fplx, "0", i.gxzt, i.gxsj, "0" })
+                    row.Add(v);
+                rows.Add(row);
+            }
+            return Ok("key3", new JObject { ["aaData"] = rows }, "key4", found.Count.ToString());
+        }
+
+        /// <summary>selects (zt 1) or deselects (zt 0) the invoices listed '='-separated, before the statistics</summary>
+        JObject Select(Taxpayer t, bool bdk, NameValueCollection p)
+        {
+            if (t.tjzt != "")
+                return Refuse("已申请统计，不能勾选");
+            string[] fpdm = p["fpdm"].Split('='), fphm = p["fphm"].Split('='), zt = p["zt"].Split('='), yxse = (p["yxse"] ?? "").Split('=');
+            for (int n = 0; n < fpdm.Length; n++)
+            {
+                Invoice i = t.invoices.FirstOrDefault(o => o.fpdm == fpdm[n] && o.fphm == fphm[n]);
+                if (i == null)
+                    return Refuse("发票不存在:" + fpdm[n] + " " + fphm[n]);
+                i.gxzt = zt[n] == "1" ? "1" : "0";
+                i.bdk = bdk && i.gxzt == "1";
+                i.gxsj = i.gxzt == "1" ? Now() : "";
+                i.yxse = i.gxzt == "1" ? (n < yxse.Length && yxse[n] != "" ? yxse[n] : i.se) : "";
+            }
+            return Ok();
+        }
+
+        static JObject Ok(params object[] pairs)
+        {
+            JObject o = new JObject { ["key1"] = "200", ["key2"] = "" };
+            for (int n = 0; n < pairs.Length; n += 2)
+                o[(string)pairs[n]] = JToken.FromObject(pairs[n + 1]);
+            return o;
+        }
+
+        static JObject Refuse(string message)
+        {
+            return new JObject { ["key1"] = "400", ["key2"] = message };
+        }
+
+        static string Encode(JObject o)
+        {
+            return HttpUtility.UrlEncode(o.ToString(Newtonsoft.Json.Formatting.None), Encoding.UTF8);
+        }
+    }
+}
