@@ -84,6 +84,14 @@ static char *post(const char *name, const char *body)
     return reply;
 }
 
+/* a reply stays valid until the thread's next call, as the callers read it at once */
+static char *keep(char *reply)
+{
+    static __thread char *last;
+    free(last);
+    return last = reply;
+}
+
 /* one platform call: count name/value pairs after the export's name */
 static char *call(const char *name, int count, ...)
 {
@@ -103,7 +111,7 @@ static char *call(const char *name, int count, ...)
     va_end(ap);
     reply = post(name, body.s);
     free(body.s);
-    return reply;
+    return keep(reply);
 }
 
 static char *number(int n)
@@ -155,14 +163,14 @@ char *get_login(const char *sqm, const char *dqbm, const char *password)
     static int failures;
     char reply[4096], nsrsbh[64], nsrmc[256], sbbh[64];
     int code = device_info(password, reply, sizeof reply);
-    if (code == -1) return strdup("-5");
-    if (code == -2) return strdup(number(100 + (failures < 5 ? 5 - ++failures : 0)));
-    if (code) return strdup("2");
+    if (code == -1) return keep(strdup("-5"));
+    if (code == -2) return keep(strdup(number(100 + (failures < 5 ? 5 - ++failures : 0))));
+    if (code) return keep(strdup("2"));
     failures = 0;
     json_value(reply, "nsrsbh", nsrsbh, sizeof nsrsbh);
     json_value(reply, "nsrmc", nsrmc, sizeof nsrmc);
     json_value(reply, "sbbh", sbbh, sizeof sbbh);
-    if (strcmp(nsrsbh, sqm ? sqm : "")) return strdup("-30");
+    if (strcmp(nsrsbh, sqm ? sqm : "")) return keep(strdup("-30"));
     return call("get_login", 4, "nsrsbh", nsrsbh, "nsrmc", nsrmc, "sbbh", sbbh, "dqbm", dqbm);
 }
 
@@ -172,7 +180,7 @@ char *get_cert(void)
     char reply[4096], nsrsbh[64];
     device_info("", reply, sizeof reply);
     json_value(reply, "nsrsbh", nsrsbh, sizeof nsrsbh);
-    return strdup(nsrsbh);
+    return keep(strdup(nsrsbh));
 }
 
 #define SESSION "dqbm", dqbm, "token", token, "cert", cert
