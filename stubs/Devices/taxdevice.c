@@ -746,3 +746,26 @@ int SetupDiDestroyDeviceInfoList(devlist *l)
     free(l);
     return 1;
 }
+
+/* Also the stand-in for rpcrt4.dll's UuidCreateSequential (035 UuidHelper): a time-based (version 1)
+ * UUID from the 100 ns count since 1582-10-15, rising on every call, with a random clock sequence and
+ * node (multicast bit set, as for a node with no network card) fixed per process. Returns RPC_S_OK. */
+typedef struct { unsigned int data1; unsigned short data2, data3; unsigned char data4[8]; } UUID;
+
+int UuidCreateSequential(UUID *uuid)
+{
+    static unsigned long long last;
+    static unsigned char seqnode[8];
+    struct timespec ts;
+    unsigned long long t;
+    if (!last) { srand((unsigned)time(NULL) ^ (unsigned)clock()); for (int i = 0; i < 8; i++) seqnode[i] = (unsigned char)rand(); seqnode[0] = (seqnode[0] & 0x3f) | 0x80; seqnode[2] |= 0x01; }
+    clock_gettime(CLOCK_REALTIME, &ts);
+    t = (unsigned long long)ts.tv_sec * 10000000ULL + ts.tv_nsec / 100 + 0x01B21DD213814000ULL;
+    if (t <= last) t = last + 1;
+    last = t;
+    uuid->data1 = (unsigned int)t;
+    uuid->data2 = (unsigned short)(t >> 32);
+    uuid->data3 = (unsigned short)(((t >> 48) & 0x0fff) | 0x1000);
+    memcpy(uuid->data4, seqnode, 8);
+    return 0;
+}

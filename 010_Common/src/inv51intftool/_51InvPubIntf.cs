@@ -94,15 +94,20 @@ namespace inv51intftool
         /// </summary>
         public static void ReadConfig(string inifile)
         {
-            // Each key's current value is passed as the fallback argument, and DllPath, CAPath and
-            // a backslash are put in front of each of the three file names read.
+            // Each key's current value is the fallback; DllPath, CAPath and a backslash are put in
+            // front of each of the three file names read, and not again in front of a fallback.
             IniFile iniFile = new IniFile(inifile);
+            Func<string, string, string> caFile = (key, current) =>
+            {
+                string name = iniFile.ReadString("SPKH", key, null);
+                return name == null ? current : DllPath + CAPath + "\\" + name;
+            };
             SvrUrl = iniFile.ReadString("W", "Url", SvrUrl);
             SHAPwd = iniFile.ReadString("SPKH", "p", SHAPwd);
             CAPath = iniFile.ReadString("SPKH", "Pa", CAPath);
-            CATrustFile = DllPath + CAPath + "\\" + iniFile.ReadString("SPKH", "TF", CATrustFile);
-            CAPublicFile = DllPath + CAPath + "\\" + iniFile.ReadString("SPKH", "Pb", CAPublicFile);
-            CAPrivateFile = DllPath + CAPath + "\\" + iniFile.ReadString("SPKH", "Pr", CAPrivateFile);
+            CATrustFile = caFile("TF", CATrustFile);
+            CAPublicFile = caFile("Pb", CAPublicFile);
+            CAPrivateFile = caFile("Pr", CAPrivateFile);
             CAPrivatePwd = iniFile.ReadString("SPKH", "PP", CAPrivatePwd);
         }
         /// <summary>

@@ -33,7 +33,7 @@ namespace LANVIREX
         public static bool ReturnIntf_SjYzm(string phone, ref string strPhone_YZM, ref string dataMsg)
         {
             string strJson = "{\"sjh\":\"" + phone + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365("queryPhoneForLogin", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365("queryPhoneForLogin", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             if (resultObj["data"]["code"].ToString() == "0000")
@@ -54,7 +54,7 @@ namespace LANVIREX
         public static bool ReturnIntf_KhSpXX(string strQYSH, string FuncName, string Pagecount, ref JObject objList, ref string dataMsg, string kssj = "")
         {
             string strJson = "{\"qysh\":\"" + strQYSH + "\",\"pageNo\":\"1\",\"pageSize\":\"" + Pagecount + "\",\"kssj\":\"" + kssj + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             if (result.Trim() == "404")
                 result = Http.HttpGet(request[0], request[1]);
@@ -74,7 +74,7 @@ namespace LANVIREX
         public static bool ReturnIntf_KhSpXX_DataSet(string strQYSH, string FuncName, string Pagecount, out DataSet ds, ref string dataMsg, string kssj = "")
         {
             string strJson = "{\"qysh\":\"" + strQYSH + "\",\"pageNo\":\"1\",\"pageSize\":\"" + Pagecount + "\",\"kssj\":\"" + kssj + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             string code = resultObj["code"].ToString();
@@ -113,7 +113,7 @@ namespace LANVIREX
                 strJson = "{\"qysh\":\"" + strQYSH + "\",\"zsbz\":\"" + Zsbz + "\",\"ids\":["
                     + (items.Length > 0 ? items.Substring(0, items.Length - 1) : "") + "]}";
             }
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             if (result.Trim() == "404")
                 result = Http.HttpGet(request[0], request[1]);
@@ -142,7 +142,7 @@ namespace LANVIREX
                 strkhxxs = string.Format("[{0}]", strkhxxs);
             }
             string strJson = "{\"" + BWxx + "\":" + strkhxxs + "}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(strFunction ?? "", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(strFunction ?? "", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             if (result.Trim() == "404")
                 result = Http.HttpGet(request[0], request[1]);
@@ -163,7 +163,7 @@ namespace LANVIREX
         {
             string funcName = khFlag ? "getKhCountByQyshAndIssearchljs" : "getSpCountByQyshAndIssearchljs";
             string strJson = "{\"qysh\":\"" + strQYSH + "\",\"issearchljs\":\"" + (ContainsDelete ? "1" : "0") + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(funcName, strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(funcName, strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             if (result.Trim() == "404")
                 result = Http.HttpGet(request[0], request[1]);
@@ -184,7 +184,7 @@ namespace LANVIREX
         public static bool UpdateSSFLBM_ZXBB(ref string dataMsg, ref string strFilepath, ref string strmaxBBHVersion, ref string strXMLfilename)
         {
             string strJson = "";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365("getTaxClassificationCodeFilePathAndVersion", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365("getTaxClassificationCodeFilePathAndVersion", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             string code = resultObj["code"].ToString();
@@ -200,7 +200,7 @@ namespace LANVIREX
             // kssj and jssj are inserted as given, with no formatting. The call is POST only, and
             // objList keeps the whole reply whatever the result.
             string strJson = "{\"nsrsbh\":\"" + strQYSH + "\",\"kssj\":\"" + strkssj + "\",\"jssj\":\"" + strjssj + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(FuncName, strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             objList = JObject.Parse(result);
             string code = objList["code"].ToString();
@@ -216,7 +216,7 @@ namespace LANVIREX
             if (strkhxxs.Length > 1)
                 strkhxxs = strkhxxs.Substring(0, strkhxxs.Length - 1);
             string strJson = "{\"" + BWxx + "\":[" + strkhxxs + "]}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365(strFunction ?? "", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365(strFunction ?? "", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             string code = resultObj["code"].ToString();
@@ -227,7 +227,7 @@ namespace LANVIREX
         public static bool getZbPtsToken(string nsrsbh, ref string dataMsg, string strdlfs)
         {
             string strJson = "{\"dlfs\":\"" + strdlfs + "\",\"nsrsbh\":\"" + nsrsbh + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365("getZbPtsToken", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365("getZbPtsToken", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             string code = resultObj["code"].ToString();
@@ -247,7 +247,7 @@ namespace LANVIREX
         public static bool getZbPtsH5PageUrl(string nsrsbh, string ym, ref string dataMsg)
         {
             string strJson = "{\"nsrsbh\":\"" + nsrsbh + "\",\"ym\":\"" + ym + "\"}";
-            string[] request = LANVIREX.Common.PackRequset.Pack_EN365("getZbPtsH5PageUrl", strJson, 0).Split('?');
+            string[] request = global::Common.PackRequset.Pack_EN365("getZbPtsH5PageUrl", strJson, 0).Split('?');
             string result = Http.HttpPost(request[0], request[1]);
             JObject resultObj = JObject.Parse(result);
             string code = resultObj["code"].ToString();
@@ -268,7 +268,7 @@ namespace LANVIREX
             // later step fails.
             try
             {
-                string[] request = LANVIREX.Common.PackRequset.Pack_EN365("getUploadFileList", "", 0).Split('?');
+                string[] request = global::Common.PackRequset.Pack_EN365("getUploadFileList", "", 0).Split('?');
                 string result = Http.HttpPost(request[0], request[1]);
                 if (result.Trim() == "404")
                     result = Http.HttpGet(request[0], request[1]);

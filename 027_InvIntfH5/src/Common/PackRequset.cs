@@ -4,7 +4,7 @@ using System.Text;
 
 namespace Common
 {
-    static class PackRequset
+    public static class PackRequset
     {
         static string prikey = "YOUR_PRIVATE_KEY";
 
