@@ -315,7 +315,7 @@ namespace FaPiaoService
                                 break;
 
                             case "ShenBao_hlj":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeiLongJiang.hlj_etax_http.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeiLongJiang.hlj_etax_http.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "df_dwsbf":
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.dwsbf.df_dwsbf.main(data, out ModelBase.data, out ModelBase.msg);

@@ -16,7 +16,7 @@ using FaPiaoService.PellaTix.CommonBase.Crypto;
 //(not yet built) using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.InternalInterface;
-//(not yet built) using FaPiaoService.PellaTix.StrategyFunction.FaPiao;
+using FaPiaoService.PellaTix.StrategyFunction.FaPiao;
 using Microsoft.Win32.TaskScheduler;
 using Task = System.Threading.Tasks.Task;
 
@@ -656,7 +656,7 @@ namespace FaPiaoService
                         }
                         if (x % 6 == 0)
                         {
-                            //(not yet built) Browser.aout_login_ = "";
+                            Browser.aout_login_ = "";
                         }
                         JObject web_j = otherPro.web_config();
                         bool web_up = web_j["up"] != null && web_j["up"].ToString() == "1";

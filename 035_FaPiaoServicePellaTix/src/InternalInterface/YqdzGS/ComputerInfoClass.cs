@@ -1,11 +1,13 @@
 /*
  * This machine's identity as the platform logins and the device report send it: the MAC addresses
- * of the network cards and the BIOS serial number.
+ * of the network cards and the BIOS serial number; GetComputerInfo adds the machine's name, system
+ * and processors for the user's computer record.
  */
 using System;
 using System.Linq;
 using System.Management;
 using System.Net.NetworkInformation;
+using Newtonsoft.Json;
 
 namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
 {
@@ -46,6 +48,24 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
             {
             }
             return "";
+        }
+
+        /// <summary>
+        /// The computer record of user userid as JSON.
+        /// </summary>
+        public static string GetComputerInfo(string userid)
+        {
+            return JsonConvert.SerializeObject(new
+            {
+                userid,
+                computerName = Environment.MachineName,
+                userName = Environment.UserName,
+                os = Environment.OSVersion.VersionString,
+                is64Bit = Environment.Is64BitOperatingSystem,
+                processorCount = Environment.ProcessorCount,
+                mac = GetMac(),
+                biosSerialNumber = GetBIOSSerialNumber()
+            });
         }
     }
 }
