@@ -251,6 +251,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.YCSManger
         {
             get
             {
+                if (sbjt_ == "")
+                    sbjt_ = Https.http_cul_htxx_config(upLoadInfo.dqbmConfig("urlbase_config") + "/sbjt/sbjt.txt");
                 return Encoding.UTF8.GetString(Convert.FromBase64String(sbjt_));
             }
         }
@@ -284,7 +286,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.YCSManger
             respStr = "";
             try
             {
-                new ScreenshotWorker();
+                JObject Job = JObject.Parse(reqStr);
+                ScreenshotWorker worker = new ScreenshotWorker { Job = Job, JArr = (JArray)Job["picList"] };
+                Task.Factory.StartNew(worker.RunCapture);
                 return "10000";
             }
             catch
