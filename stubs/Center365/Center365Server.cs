@@ -1,0 +1,232 @@
+/*
+ * Stand-in for the remote 365 centre that QuaneTia's customer and product commands call, on 127.0.0.1
+ * only. It keeps the customers and products it is sent, in memory, and answers from them:
+ *   <url>/api/h51ykp/action (system.ini [LANVIREX] url, the requests 027 PackRequset.Pack_EN365 packs:
+ *        form fields apiNo, apiUser, checkSum, method, p, time, version; p is AES-CBC text under the
+ *        key the client holds, checkSum the MD5 of the fields with the key [LANVIREX] pk):
+ *        updateKhxxList {"khxxs":[..]} and updateSpxxList {"spxxs":[..]} add or replace customers
+ *        (by qysh and bm) and products (by qysh and id); plDeleteKhxxByQysh {"qysh","khxxtj":[{"bm"}]}
+ *        and plDeleteSpxxByIds {"qysh","ids":[{"id"}]} delete them and count what was deleted.
+ *   <url>/<interface code> (system.ini [W] Url, the signed envelopes of 010 _51InvPubIntf: datagram a
+ *        PKCS#7 signed-and-enveloped message through the SOFC stand-in, signature the HMAC-SHA256 with
+ *        [SPKH] p): gartevo.speedBilling.prefixQuery {"qymc"} lists the customers whose khmc holds the
+ *        text (qydm = khsh), queryByCode {"qydm"} gives that customer's khmc, khsh, dzdh and yhzh, and
+ *        gartevo.smartCoding.batchTaxCode [{"name"}] gives per item the products whose spmc holds the
+ *        name, with their spbm and slv. The reply is enveloped for the certificate that signed the request.
+ * Its own certificate and key are ca/center.pfx (password 123456) under the trust ca/ca.pem; the client
+ * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456).
+ * Start: mono Center365Server.exe <port> <apiUser> <signKey> (the same signKey as [LANVIREX] pk and [SPKH] p).
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Center365
+{
+    public class Center365Server
+    {
+        /// <summary>the AES key that the client's PackRequset shares with the centre</summary>
+        private const string AesKey = "YOUR_AES_KEY_16B";
+        private const string PfxPassword = "123456";
+
+        [DllImport("SOFC.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        private static extern int alritec_PKCS7_signedAndEnvelopedMulti(string pB64Trusts, string pEncB64Cert
+           , byte[] pSigPfx, int iSigPfxLen, string pPasswd, byte[] pInData, int iInDataLen, byte[] pOutData, ref int pIOutDataLen);
+
+        [DllImport("SOFC.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+        private static extern int alritec_PKCS7_unpackMulti(string pB64Trusts, byte[] pDecPfx, int iDecPfxLen, string pPasswd
+           , byte[] pInData, int iInDataLen, byte[] pSigCert, ref int pISigCertLen, byte[] pOutData, ref int pIOutDataLen
+           , byte[] pSubject, ref int pISubjectLen, byte[] pSerial, ref int pISerialLen);
+
+        private readonly HttpListener listener = new HttpListener();
+        private readonly string apiUser, signKey, trust;
+        private readonly byte[] pfx;
+        // qysh -> bm -> customer, qysh -> id -> product
+        private readonly Dictionary<string, Dictionary<string, JObject>> customers = new Dictionary<string, Dictionary<string, JObject>>();
+        private readonly Dictionary<string, Dictionary<string, JObject>> products = new Dictionary<string, Dictionary<string, JObject>>();
+
+        public string Url { get; private set; }
+
+        public Center365Server(int port, string apiUser, string signKey)
+        {
+            this.apiUser = apiUser;
+            this.signKey = signKey;
+            string ca = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ca");
+            trust = File.ReadAllText(Path.Combine(ca, "ca.pem"));
+            pfx = File.ReadAllBytes(Path.Combine(ca, "center.pfx"));
+            Url = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Url);
+        }
+
+        public static void Main(string[] args)
+        {
+            Center365Server server = new Center365Server(int.Parse(args[0]), args[1], args[2]);
+            server.Start();
+            Console.WriteLine("listening on " + server.Url);
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            listener.BeginGetContext(OnRequest, null);
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+        }
+
+        private void OnRequest(IAsyncResult ar)
+        {
+            HttpListenerContext ctx;
+            try { ctx = listener.EndGetContext(ar); listener.BeginGetContext(OnRequest, null); }
+            catch { return; }
+            string answer;
+            try
+            {
+                string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                string path = ctx.Request.Url.AbsolutePath;
+                lock (customers)
+                    answer = path.EndsWith("/action") ? Center(HttpUtility.ParseQueryString(body.Length > 0 ? body : ctx.Request.Url.Query.TrimStart('?')))
+                        : Envelope(path.Substring(path.LastIndexOf('/') + 1), JObject.Parse(body));
+            }
+            catch (Exception e)
+            {
+                answer = JsonConvert.SerializeObject(new { code = "1", msg = e.Message });
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            ctx.Response.ContentType = "application/json;charset=UTF-8";
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        }
+
+        private static string Reply(string code, string msg, object data)
+        {
+            return JsonConvert.SerializeObject(new { code, msg, data });
+        }
+
+        private string Center(System.Collections.Specialized.NameValueCollection form)
+        {
+            string method = form["method"];
+            string p = Aes(form["p"]);
+            string sum = Md5(string.Format("apiNo={0}&apiUser={1}&method={2}&p={3}&time={4}&version={5}&key={6}", form["apiNo"], form["apiUser"], method, p, form["time"], form["version"], signKey));
+            if (form["apiUser"] != apiUser || !string.Equals(sum, form["checkSum"], StringComparison.OrdinalIgnoreCase))
+                return Reply("1", "验签失败", null);
+            JObject req = JObject.Parse(p);
+            switch (method)
+            {
+                case "updateKhxxList": return Reply("0", "success", new { successCount = Keep(customers, req["khxxs"], "bm") });
+                case "updateSpxxList": return Reply("0", "success", new { successCount = Keep(products, req["spxxs"], "id") });
+                case "plDeleteKhxxByQysh": return Reply("0", "success", new { successCount = Delete(customers, req, "khxxtj", "bm") });
+                case "plDeleteSpxxByIds": return Reply("0", "success", new { successCount = Delete(products, req, "ids", "id") });
+                default: return Reply("1", "不支持的方法: " + method, null);
+            }
+        }
+
+        private static int Keep(Dictionary<string, Dictionary<string, JObject>> store, JToken items, string key)
+        {
+            int n = 0;
+            foreach (JObject item in items.Children<JObject>())
+            {
+                string qysh = (string)item["qysh"] ?? "";
+                if (!store.ContainsKey(qysh)) store[qysh] = new Dictionary<string, JObject>();
+                store[qysh][(string)item[key]] = item;
+                n++;
+            }
+            return n;
+        }
+
+        private static int Delete(Dictionary<string, Dictionary<string, JObject>> store, JObject req, string list, string key)
+        {
+            Dictionary<string, JObject> own;
+            if (!store.TryGetValue((string)req["qysh"] ?? "", out own)) return 0;
+            return req[list].Count(item => own.Remove((string)item[key]));
+        }
+
+        private string Envelope(string interfaceCode, JObject env)
+        {
+            string fields = (string)env["interfaceCode"] + (string)env["zipCode"] + (string)env["encryptCode"] + (string)env["access_token"] + (string)env["datagram"] + (string)env["signtype"];
+            string signature;
+            using (HMACSHA256 mac = new HMACSHA256(Encoding.UTF8.GetBytes(signKey)))
+                signature = BitConverter.ToString(mac.ComputeHash(Encoding.UTF8.GetBytes(fields))).Replace("-", "");
+            if (!string.Equals(signature, (string)env["signature"], StringComparison.OrdinalIgnoreCase))
+                return JsonConvert.SerializeObject(new { code = "1001", msg = "签名错误", datagram = (string)null, zipCode = "0" });
+            string datagram = (string)env["datagram"];
+            if ((string)env["zipCode"] == "1")
+                using (GZipStream zip = new GZipStream(new MemoryStream(Convert.FromBase64String(datagram)), CompressionMode.Decompress))
+                    datagram = new StreamReader(zip, Encoding.UTF8).ReadToEnd();
+            byte[] signer;
+            JToken req = JToken.Parse(Unpack(Convert.FromBase64String(datagram), out signer));
+            IEnumerable<JObject> all = customers.Values.SelectMany(c => c.Values);
+            object answer;
+            switch (interfaceCode)
+            {
+                case "gartevo.speedBilling.prefixQuery":
+                    answer = all.Where(c => ((string)c["khmc"] ?? "").Contains((string)req["qymc"])).Select(c => new { qymc = (string)c["khmc"], qydm = (string)c["khsh"] }).ToList();
+                    break;
+                case "gartevo.speedBilling.queryByCode":
+                    JObject found = all.FirstOrDefault(c => (string)c["khsh"] == (string)req["qydm"]);
+                    if (found == null) return JsonConvert.SerializeObject(new { code = "1001", msg = "未找到企业", datagram = (string)null, zipCode = "0" });
+                    answer = new { qymc = (string)found["khmc"], qysh = (string)found["khsh"], dzdh = (string)found["dzdh"], yhzh = (string)found["yhzh"] };
+                    break;
+                case "gartevo.smartCoding.batchTaxCode":
+                    answer = req.Select(item => new
+                    {
+                        name = (string)item["name"], dw = (string)item["dw"], ggxh = (string)item["ggxh"],
+                        codeList = products.Values.SelectMany(s => s.Values).Where(s => ((string)s["spmc"] ?? "").Contains((string)item["name"] ?? ""))
+                            .Select(s => new { code = (string)s["spbm"], name = (string)s["spmc"], slv = (string)s["slv"], percent = "100" }).ToList()
+                    }).ToList();
+                    break;
+                default:
+                    return JsonConvert.SerializeObject(new { code = "1001", msg = "不支持的接口: " + interfaceCode, datagram = (string)null, zipCode = "0" });
+            }
+            return JsonConvert.SerializeObject(new { code = "0000", msg = "success", zipCode = "0", datagram = Pack(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer)), signer) });
+        }
+
+        private string Unpack(byte[] data, out byte[] signer)
+        {
+            byte[] cert = new byte[20480], subject = new byte[20480], serial = new byte[20480], plain = new byte[data.Length];
+            int certLen = cert.Length, subjectLen = subject.Length, serialLen = serial.Length, outLen = plain.Length;
+            if (alritec_PKCS7_unpackMulti(trust, pfx, pfx.Length, PfxPassword, data, data.Length, cert, ref certLen, plain, ref outLen, subject, ref subjectLen, serial, ref serialLen) != 0)
+                throw new CryptographicException("数字信封错误");
+            signer = cert.Take(certLen).ToArray();
+            return Encoding.UTF8.GetString(plain, 0, outLen);
+        }
+
+        private string Pack(byte[] data, byte[] recipient)
+        {
+            string cert = Convert.ToBase64String(recipient);
+            int len = 0;
+            alritec_PKCS7_signedAndEnvelopedMulti(trust, cert, pfx, pfx.Length, PfxPassword, data, data.Length, null, ref len);
+            byte[] outData = new byte[len];
+            if (alritec_PKCS7_signedAndEnvelopedMulti(trust, cert, pfx, pfx.Length, PfxPassword, data, data.Length, outData, ref len) != 0)
+                throw new CryptographicException("加密错误");
+            return Convert.ToBase64String(outData, 0, len);
+        }
+
+        private static string Aes(string text)
+        {
+            using (RijndaelManaged aes = new RijndaelManaged { Key = Encoding.UTF8.GetBytes(AesKey), IV = Encoding.UTF8.GetBytes(AesKey), Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 })
+            {
+                byte[] data = Convert.FromBase64String(text);
+                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(data, 0, data.Length));
+            }
+        }
+
+        private static string Md5(string text)
+        {
+            using (MD5 md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "");
+        }
+    }
+}
