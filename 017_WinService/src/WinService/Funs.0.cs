@@ -162,6 +162,54 @@ namespace WinService
                 case "getpzxx":
                     a = new MyDelegate(getpzxx);
                     break;
+                case "devicecheck":
+                    a = new MyDelegate(devicecheck);
+                    break;
+                case "jsbykp":
+                    a = new MyDelegate(jsbykp);
+                    break;
+                case "getprogress":
+                    a = new MyDelegate(getprogress);
+                    break;
+                case "fpcy":
+                    a = new MyDelegate(fpcy);
+                    break;
+                case "openurl":
+                    a = new MyDelegate(openurl);
+                    break;
+                case "AddProgress":
+                    a = new MyDelegate(AddProgress);
+                    break;
+                case "IsRegister":
+                    a = new MyDelegate(IsRegister);
+                    break;
+                case "SBConnectStatic":
+                    a = new MyDelegate(SBConnectStatic);
+                    break;
+                case "Tax_ControlInfo":
+                    a = new MyDelegate(Tax_ControlInfo);
+                    break;
+                case "SurplusStockQuery":
+                    a = new MyDelegate(SurplusStockQuery);
+                    break;
+                case "FPKJ":
+                    a = new MyDelegate(FPKJ);
+                    break;
+                case "OrderStatus_Query":
+                    a = new MyDelegate(OrderStatus_Query);
+                    break;
+                case "Compute":
+                    a = new MyDelegate(Compute);
+                    break;
+                case "PrintInvoice":
+                    a = new MyDelegate(PrintInvoice);
+                    break;
+                case "PrintExsis":
+                    a = new MyDelegate(PrintExsis);
+                    break;
+                case "downloadPrint":
+                    a = new MyDelegate(downloadPrint);
+                    break;
                 default:
                     outout = funError("未安装此功能");
                     return outout;

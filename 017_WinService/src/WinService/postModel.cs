@@ -416,6 +416,13 @@ namespace WinService
     {
         public fpcy data = new fpcy();
     }
+    /// <summary>
+    /// 设备校验结果
+    /// </summary>
+    public class outcardcheck : InterfaceModel.state_base
+    {
+        public InterfaceModel.out_base data = new InterfaceModel.out_base();
+    }
 
     /// <summary>
     /// 电子发票：税控查询
