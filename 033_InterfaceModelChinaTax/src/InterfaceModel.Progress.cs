@@ -83,6 +83,17 @@ namespace InterfaceModel
         }
 
         /// <summary>
+        /// 进度 filename 的各类进度
+        /// </summary>
+        public static List<Progress> find(string filename)
+        {
+            lock (progressLock)
+            {
+                return !string.IsNullOrEmpty(filename) && progresses.TryGetValue(filename, out Dictionary<int, Progress> types) ? types.Values.ToList() : new List<Progress>();
+            }
+        }
+
+        /// <summary>
         /// 进度 src 是否还在进行
         /// </summary>
         public static bool sameProgressHave(string src)

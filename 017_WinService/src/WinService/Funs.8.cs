@@ -342,6 +342,11 @@ namespace WinService
                         }
                         //启动税务盘sever_app,检查是否正常 
                         Task.Factory.StartNew(run_serverapp);
+                        Task.Factory.StartNew(() =>
+                        {
+                            Funs fs = new Funs();
+                            fs.openrun("{\"proname\":\"Browser\",\"openkey\":\"" + Convert.ToBase64String(Encoding.UTF8.GetBytes(data)) + "\",\"hide\":\"0\",\"open\":\"1\"}");
+                        });
                         break;
                     default:
 

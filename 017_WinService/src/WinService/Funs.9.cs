@@ -86,11 +86,13 @@ namespace WinService
                 string resoutid = JObject.Parse(data)["id"].ToString();
                 FaPiaoService.PellaTix.StrategyFunction.Function.other other = new FaPiaoService.PellaTix.StrategyFunction.Function.other();
                 FaPiaoService.PellaTix.StrategyFunction.Function.other.getprogress_req reqmodel = new FaPiaoService.PellaTix.StrategyFunction.Function.other.getprogress_req();
+                reqmodel.id = resoutid;
                 string outout = other.getprogress(JsonConvert.SerializeObject(reqmodel));
 
                 JObject outdata1 = JObject.Parse(outout);
                 outdata.state.code = int.Parse(outdata1["code"].ToString());
                 outdata.state.detail = outdata1["msg"].ToString();
+                outdata.data = outdata1["data"].ToObject<getprogressdata>();
 
                 return JsonConvert.SerializeObject(outdata);
             }
@@ -115,6 +117,13 @@ namespace WinService
                 LogHelper.WriteLine("fpcy:" + data);
 
                 fpcyRtn outdata = new fpcyRtn();
+                outdata.data = JsonConvert.DeserializeObject<fpcy>(Encoding.UTF8.GetString(Convert.FromBase64String(keymodel(data))));
+                foreach (fpcy_fp fp in outdata.data.fps)
+                {
+                    FPCY_Interface.CheckModel model;
+                    if (!FPCY_Interface.CheckPublicInterfaceClass.FPCYInterface(fp.fpzl, fp.fpdm, fp.fphm, fp.kprq, fp.qysh, fp.fpje, fp.jym, out model, out fp.error) && string.IsNullOrEmpty(fp.error))
+                        fp.error = "查验失败";
+                }
                 return JsonConvert.SerializeObject(outdata);
             }
             catch (Exception ex)
@@ -539,6 +548,13 @@ namespace WinService
                 try
                 {
                     LogHelper.WriteLine("IsRegister:" + data);
+                    JObject jo = KPrequest(data);
+                    string error;
+                    if (!KPplatform(jo).IsRegister((string)jo["nsrsbh"], (string)jo["type"] ?? "", (string)jo["dqbm"] ?? "130100", out error))
+                    {
+                        outdata.state.code = 400;
+                        outdata.state.detail = string.IsNullOrEmpty(error) ? "企业未注册" : error;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -559,6 +575,9 @@ namespace WinService
                 try
                 {
                     LogHelper.WriteLine("SBConnectStatic:" + data);
+                    JObject jo = KPrequest(data);
+                    if (!KPplatform(jo).SBConnectStatic((string)jo["nsrsbh"], (string)jo["fjh"] ?? "", out outdata.state.detail))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -578,6 +597,10 @@ namespace WinService
                 Tax_ControlInfo outdata = new Tax_ControlInfo();
                 try
                 {
+                    LogHelper.WriteLine("Tax_ControlInfo:" + data);
+                    JObject jo = KPrequest(data);
+                    if (!KPplatform(jo).Tax_ControlInfo((string)jo["nsrsbh"], out outdata.TaxControlInfo, out outdata.state.detail))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -597,6 +620,10 @@ namespace WinService
                 SurplusStockQuery outdata = new SurplusStockQuery();
                 try
                 {
+                    LogHelper.WriteLine("SurplusStockQuery:" + data);
+                    JObject jo = KPrequest(data);
+                    if (!KPplatform(jo).SurplusStockQuery((string)jo["nsrsbh"], (string)jo["fjh"] ?? "", (string)jo["fpzl_dm"] ?? "", out outdata.SurplusStockInvoiceInfo, out outdata.state.detail))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -616,6 +643,11 @@ namespace WinService
                 FPKJ outdata = new FPKJ();
                 try
                 {
+                    LogHelper.WriteLine("FPKJ:" + data);
+                    JObject jo = KPrequest(data);
+                    outdata = jo.ToObject<FPKJ>();
+                    if (!KPplatform(jo).FPKJ_Submit(ref outdata.data, out outdata.state.detail))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -635,6 +667,11 @@ namespace WinService
                 OrderStatus_Query outdata = new OrderStatus_Query();
                 try
                 {
+                    LogHelper.WriteLine("OrderStatus_Query:" + data);
+                    JObject jo = KPrequest(data);
+                    outdata = jo.ToObject<OrderStatus_Query>();
+                    if (!KPplatform(jo).OrderStatus_Query(ref outdata.FPKJXXBack, outdata.counts, out outdata.state.detail))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -674,6 +711,11 @@ namespace WinService
                 stateRtn outdata = new stateRtn();
                 try
                 {
+                    LogHelper.WriteLine("PrintInvoice:" + data);
+                    JObject jo = KPrequest(data);
+                    if (!LANVIREX.Printer.QueryPrintData((string)jo["fpqqlsh"], KPplatform(jo), out outdata.state.detail, (string)jo["runmodel"] == "nono" ? 2 : 1, (string)jo["nsrsbh"], (string)jo["fjh"], (string)jo["fp_dm"], (string)jo["fp_hm"],
+                        jo["kprq"] == null ? DateTime.Now : (DateTime)jo["kprq"], (double?)jo["hjbhsje"] ?? 0, (double?)jo["kphjse"] ?? 0, (string)jo["fpzl_dm"], (string)jo["jym"]))
+                        outdata.state.code = 400;
                 }
 
                 catch (Exception ex)
@@ -691,6 +733,12 @@ namespace WinService
             stateRtn outdata = new stateRtn();
             try
             {
+                bool nono = (string)KPrequest(data)["runmodel"] == "nono";
+                if (!(nono ? LANVIREX.Printer.Exsis_NuoNuo() : LANVIREX.Printer.Exsis_saas()))
+                {
+                    outdata.state.code = 400;
+                    outdata.state.detail = "未安装发票打印工具";
+                }
             }
 
             catch (Exception ex)
@@ -707,6 +755,10 @@ namespace WinService
             stateRtn outdata = new stateRtn();
             try
             {
+                if ((string)KPrequest(data)["runmodel"] == "nono")
+                    LANVIREX.Printer.downloadNuoNuo();
+                else
+                    LANVIREX.Printer.downloadsaas();
             }
 
             catch (Exception ex)
@@ -716,6 +768,24 @@ namespace WinService
                 return funError("系统异常，请刷新重试或联系管理员");
             }
             return JsonConvert.SerializeObject(outdata);
+        }
+
+        /// <summary>
+        /// 开票请求：base64的json
+        /// </summary>
+        private JObject KPrequest(string data)
+        {
+            return JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(keymodel(data))));
+        }
+
+        /// <summary>
+        /// 开票平台：runmodel 为 nono 时是诺诺，否则是 SaaS
+        /// </summary>
+        private static PublicInterface.PublicInterfaceClass KPplatform(JObject jo)
+        {
+            if ((string)jo["runmodel"] == "nono")
+                return new NuoNuo_Http_Interface.NuoNuoClass();
+            return new Saas_H5_Interface.SaasClass();
         }
     }
 }

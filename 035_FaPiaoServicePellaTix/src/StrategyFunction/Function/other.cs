@@ -1,7 +1,9 @@
 /*
- * getprogress parses its input as a getprogress_res but replies by serializing a new
- * getprogress_req. The reply is therefore {"id":null} whatever the input holds.
+ * getprogress answers the progress of the job whose id it is given, as this process keeps it
+ * (InterfaceModel.Progress): the percent of steps done, the last remark and error codes.
  */
+using System;
+using System.Linq;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
@@ -31,9 +33,23 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
 
         public string getprogress(string data)
         {
-            getprogress_req req = new getprogress_req();
-            getprogress_res res = JsonConvert.DeserializeObject<getprogress_res>(data);
-            return JsonConvert.SerializeObject(req);
+            getprogress_req req = JsonConvert.DeserializeObject<getprogress_req>(data);
+            getprogress_res res = new getprogress_res();
+            List<InterfaceModel.Progress> progresses = InterfaceModel.Progress.find(req.id);
+            if (progresses.Count == 0)
+            {
+                res.code = "400";
+                res.msg = "未找到进度";
+                return JsonConvert.SerializeObject(res);
+            }
+            res.code = "200";
+            int now = progresses.Sum(t => t.now), sum = progresses.Sum(t => t.sum);
+            res.data.percent = (sum == 0 ? 0 : 100.0 * Math.Min(now, sum) / sum).ToString("0.00");
+            res.data.remark = progresses.Last().remark;
+            res.data.date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            foreach (InterfaceModel.Progress p in progresses.Where(t => !string.IsNullOrEmpty(t.error)))
+                res.data.errorcode.Add(new ModelBase { code = p.errorcode?.code ?? "900", msg = p.error });
+            return JsonConvert.SerializeObject(res);
         }
     }
 }
