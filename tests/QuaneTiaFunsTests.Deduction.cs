@@ -56,6 +56,9 @@ namespace Tests
                 File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "JxFile/JxConfig.ini", "[JxHBToken]\nHbServiceUrl=" + platform.Url + "\n");
                 Type.GetType("Jx_HB_Interface.PublicVar, Jx_HB_Interface", true).GetField("HbServiceUrl").SetValue(null, platform.Url);
                 InterfaceModel.tokenadmin.fpdk_is_init = false;
+                // a fresh platform knows no session: forget the company's token of an earlier test
+                string error = "";
+                InterfaceModel.tokenadmin.add(Qysh, ref error, "");
                 InterfaceModel.tokenadmin.EtaxHost = platform.Url;
                 SelteNia.FPCService.urlbase = platform.Url + "fpc/";
             }
@@ -121,6 +124,8 @@ namespace Tests
                 Assert.Equal(900, (int)wrong["state"]["code"]);
                 Assert.StartsWith("密码错误", wrong["state"]["detail"].ToString());
                 Assert.Equal(200, (int)Call("JXlogin", "{\"qysh\":\"" + Qysh + "\",\"Equip_Pwd\":\"12345678\"}")["state"]["code"]);
+                // the company's token is kept, so the signature password check needs no new login
+                Assert.Equal(200, (int)Call("QRQMIsSet", "{\"qysh\":\"" + Qysh + "\"}")["state"]["code"]);
                 JObject state = Call("WorkStateQuery", "{\"qysh\":\"" + Qysh + "\"}");
                 Assert.Equal(DateTime.Today.AddMonths(-1).ToString("yyyyMM"), state["data"]["ssq"].ToString());
                 Assert.Equal("1", state["data"]["workstate"].ToString());
@@ -164,6 +169,9 @@ namespace Tests
             [Fact]
             public void DeviceCommandsCheckThePluggedDevice()
             {
+                // devicecheck: any kind when sblx is empty, the tax number must match
+                Assert.Equal("200", Call("devicecheck", "{\"qysh\":\"" + Qysh + "\",\"sbbh\":\"539912345678\",\"sblx\":\"\"}")["data"]["code"].ToString());
+                Assert.Equal("400", Call("devicecheck", "{\"qysh\":\"91130100OTHER\",\"sblx\":\"4\"}")["data"]["code"].ToString());
                 string open = "{\"qysh\":\"91130100OTHER\",\"fjh\":\"539912345678\",\"Equip_Pwd\":\"12345678\"}";
                 Assert.Equal("请求的企业税号与插入的税控设备不相符", Call("openAlritecC51", open)["state"]["detail"].ToString());
                 string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"1\",\"params\":{\"qysh\":\"91130100OTHER\",\"kssj\":\"2026-11\",\"jssj\":\"2026-11\",\"fjh\":\"0\"}}]}") + "\"}";

@@ -132,7 +132,7 @@ namespace DeductionPlatform
             {
                 string token = Guid.NewGuid().ToString("N");
                 sessions[token] = p["nsrsbh"];
-                return Encode(new JObject { ["token"] = token, ["qymc"] = p["nsrmc"] });
+                return Encode(new JObject { ["token"] = token, ["cert"] = p["nsrsbh"], ["qymc"] = p["nsrmc"] });
             }
             if (name == "test.do")
                 return new JObject { ["key1"] = "200", ["key7"] = Now() }.ToString();

@@ -118,7 +118,9 @@ namespace Jx_HB_Interface.Jx_HB
             qymc = "";
             IntPtr p = PelteriaFpdkX86.get_login(qysh, dqbm, pwd);
             string data = HttpUtility.UrlDecode(Marshal.PtrToStringAnsi(p), Encoding.UTF8);
-            return LoginResult(data, out token, out qymc, out error);
+            if (!LoginResult(data, out token, out qymc, out error)) return false;
+            // the company's token, which the account mode and the token checks read
+            return InterfaceModel.tokenadmin.add(qysh, ref error, token);
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using FaPiaoService.PellaTix.ExternalInterface.HeBei.Device;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.Cert;
 using FaPiaoService.PellaTix.ExternalUse.Device;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -128,7 +129,11 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
         public string devicecheck(string data)
         {
             ModelBase res = new ModelBase();
-            devicecheck_req req = JsonConvert.DeserializeObject<devicecheck_req>(string.IsNullOrEmpty(data) ? "{}" : data);
+            // an empty sblx asks for any device, as SBXXCX takes it
+            JObject request = JObject.Parse(string.IsNullOrEmpty(data) ? "{}" : data);
+            if (request["sblx"] != null && request["sblx"].ToString() == "")
+                request["sblx"] = 1;
+            devicecheck_req req = request.ToObject<devicecheck_req>();
             SBXXCX_data device = new SBXXCX_data();
             res.code = query(req, device, out res.msg);
             if (res.code == "200" && (device.qysh != req.qysh || (!string.IsNullOrEmpty(req.sbbh) && req.sbbh != device.sbbh) || (!string.IsNullOrEmpty(req.fjh) && req.fjh != device.fjh)))
