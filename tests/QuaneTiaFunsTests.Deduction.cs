@@ -142,6 +142,8 @@ namespace Tests
                 Assert.Equal("20000001", selected["data"]["fpxx"].Single()["fphm"].ToString());
                 // an invoice the platform doesn't hold is refused
                 Assert.Equal(900, (int)Call("QRGX", Invoices("1", "99999999"))["state"]["code"]);
+                // the batch goes up as a workbook, which the platform reads and refuses the same way
+                Assert.Equal("批量确认勾选失败:发票不存在:1300204130 99999999;", Call("PLQRGX", Invoices("1", "99999999"))["state"]["detail"].ToString());
 
                 JObject tj = Call("TJ", "{\"qysh\":\"" + Qysh + "\",\"tjbz\":\"1\"}");
                 Assert.Equal("65.00", tj["data"]["qrqmtjjg"][0]["zyxse"].ToString());

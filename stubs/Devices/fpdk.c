@@ -114,11 +114,14 @@ static char *call(const char *name, int count, ...)
     return keep(reply);
 }
 
+/* an int argument as text; two may stand in one call */
 static char *number(int n)
 {
-    static __thread char s[16];
-    snprintf(s, sizeof s, "%d", n);
-    return s;
+    static __thread char s[2][16];
+    static __thread int i;
+    i = !i;
+    snprintf(s[i], sizeof s[i], "%d", n);
+    return s[i];
 }
 
 /* the value of "key":"value" in a flat JSON reply of the device */
@@ -214,3 +217,39 @@ char *fpbdkgxtj(const char *dqbm, const char *token, const char *cert, const cha
     return call("fpbdkgxtj", 8, SESSION, "fpdm", fpdm, "fphm", fphm, "kprq", kprq, "zt", zt, "yxse", se);
 }
 char *dkgxtj_lssq_tjcx(const char *dqbm, const char *token, const char *cert, const char *tjyf) { return call("dkgxtj_lssq_tjcx", 4, SESSION, "tjyf", tjyf); }
+char *fppldkgxsc(const char *dqbm, const char *token, const char *cert) { return call("fppldkgxsc", 3, SESSION); }
+char *checkPassword(const char *password) { return call("checkPassword", 1, "password", password); }
+char *dkgxtj_lssq_yc_tjcx(const char *dqbm, const char *token, const char *cert, const char *tjyf) { return call("dkgxtj_lssq_yc_tjcx", 4, SESSION, "tjyf", tjyf); }
+char *dkgxtj_lssq_fpqd_cx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *tjyf, const char *fpdm, const char *fphm, const char *qrrzrq_q, const char *qrrzrq_z, const char *xfsbh, const char *fply, const char *qt, const char *fplb, const char *fly)
+{
+    return call("dkgxtj_lssq_fpqd_cx", 15, SESSION, "page", page, "pagNums", number(pagNums), "tjyf", tjyf, "fpdm", fpdm, "fphm", fphm, "qrrzrq_q", qrrzrq_q, "qrrzrq_z", qrrzrq_z, "xfsbh", xfsbh, "fply", fply, "qt", qt, "fplb", fplb, "fly", fly);
+}
+char *dkgxtj_lssq_fpqd_yc_cx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *tjyf, const char *fpdm, const char *fphm, const char *kprq_q, const char *kprq_z, const char *qt, const char *fplb, const char *fply)
+{
+    return call("dkgxtj_lssq_fpqd_yc_cx", 13, SESSION, "page", page, "pagNums", number(pagNums), "tjyf", tjyf, "fpdm", fpdm, "fphm", fphm, "kprq_q", kprq_q, "kprq_z", kprq_z, "qt", qt, "fplb", fplb, "fply", fply);
+}
+char *fptsgxcx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *fpdm, const char *fphm, const char *rq_q, const char *rq_z, const char *xfsbh, const char *gxzt, const char *fplx, const char *glzt, const char *fpzt, const char *fply, const char *xxly, int isdb)
+{
+    return call("fptsgxcx", 17, SESSION, "page", page, "pagNums", number(pagNums), "fpdm", fpdm, "fphm", fphm, "rq_q", rq_q, "rq_z", rq_z, "xfsbh", xfsbh, "gxzt", gxzt, "fplx", fplx, "glzt", glzt, "fpzt", fpzt, "fply", fply, "xxly", xxly, "isdb", number(isdb));
+}
+char *fptsgxtj(const char *dqbm, const char *token, const char *cert, const char *fpdm, const char *fphm, const char *kprq, const char *zt, int isdb)
+{
+    return call("fptsgxtj", 8, SESSION, "fpdm", fpdm, "fphm", fphm, "kprq", kprq, "zt", zt, "isdb", number(isdb));
+}
+char *tsqrgxcx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *qrzt, const char *fply, int isdb)
+{
+    return call("tsqrgxcx", 8, SESSION, "page", page, "pagNums", number(pagNums), "qrzt", qrzt, "fply", fply, "isdb", number(isdb));
+}
+char *tsqrgxqr(const char *dqbm, const char *token, const char *cert, int isdb) { return call("tsqrgxqr", 4, SESSION, "isdb", number(isdb)); }
+char *tsgxtj_fpqd_cx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *fpdm, const char *fphm, const char *qrrzrq_q, const char *qrrzrq_z, const char *xfsbh, const char *tjyf, const char *fply, int isdb)
+{
+    return call("tsgxtj_fpqd_cx", 13, SESSION, "page", page, "pagNums", number(pagNums), "fpdm", fpdm, "fphm", fphm, "qrrzrq_q", qrrzrq_q, "qrrzrq_z", qrrzrq_z, "xfsbh", xfsbh, "tjyf", tjyf, "fply", fply, "isdb", number(isdb));
+}
+char *swszzh_cx(const char *dqbm, const char *token, const char *cert, const char *page, int pagNums, const char *fpdm, const char *fphm, const char *rq_q, const char *rq_z, const char *nsrsbhs, const char *zzhlx, const char *fplxs, const char *fpzt, const char *fply)
+{
+    return call("swszzh_cx", 14, SESSION, "page", page, "pagNums", number(pagNums), "fpdm", fpdm, "fphm", fphm, "rq_q", rq_q, "rq_z", rq_z, "nsrsbhs", nsrsbhs, "zzhlx", zzhlx, "fplxs", fplxs, "fpzt", fpzt, "fply", fply);
+}
+char *fpxz_fpcx(const char *dqbm, const char *token, const char *cert, const char *fply, const char *fpdm, const char *fphm, const char *kprq, const char *sjlx, const char *fplx)
+{
+    return call("fpxz_fpcx", 9, SESSION, "fply", fply, "fpdm", fpdm, "fphm", fphm, "kprq", kprq, "sjlx", sjlx, "fplx", fplx);
+}
