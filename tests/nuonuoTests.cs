@@ -13,6 +13,7 @@ using Xunit;
 namespace Tests
 {
     // The platform's base addresses are settings (nuonuo.Model.url); here they point at a listener on 127.0.0.1.
+    [Collection("nuonuo")]
     public class nuonuoTests
     {
         private static HttpListener Serve(Func<HttpListenerRequest, HttpListenerResponse, string> answer, out string baseUrl)
