@@ -84,6 +84,20 @@ namespace Tests
             }
 
             [Fact]
+            public void FpcyChecksAnIssuedInvoice_WrongAmountRefused()
+            {
+                typeof(FPCY_Interface.CheckPublicInterfaceClass).Assembly.GetType("FPCY_Interface.PublicVar").GetField("Url").SetValue(null, platform.Url + "/");
+                Login();
+                JObject issued = Main("FPKJ", Invoice("甲公司", "石家庄市 0311-1234567"));
+                JObject status = Main("OrderStatus_Query", "{\"runmodel\":\"nono\",\"FPKJXXBack\":{\"nsrsbh\":\"" + qysh + "\",\"fpqqlsh\":\"" + issued["data"]["fpqqlsh"] + "\"}}");
+                string fp = "{\"fpzl\":\"04\",\"fpdm\":\"" + status["FPKJXXBack"]["fp_dm"] + "\",\"fphm\":\"" + status["FPKJXXBack"]["fp_hm"] + "\",\"kprq\":\"20261218\",\"qysh\":\"" + qysh + "\",\"jym\":\"\",\"fpje\":";
+                JObject checkedfp = Main("fpcy", "{\"fps\":[" + fp + "\"100\"}," + fp + "\"99\"}]}");
+                Assert.Equal(200, (int)checkedfp["state"]["code"]);
+                Assert.Equal("", (string)checkedfp["data"]["fps"][0]["error"]);
+                Assert.Equal("发票信息不一致", (string)checkedfp["data"]["fps"][1]["error"]);
+            }
+
+            [Fact]
             public void TaxControlInfoStockAndDeviceStateComeFromThePlatform()
             {
                 Login();

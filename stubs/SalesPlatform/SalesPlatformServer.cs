@@ -4,7 +4,8 @@
  * what it holds: the companies of its data file (tax number, account and password, the device with
  * its extension number and online state, the invoice stock per invoice line), the sessions it hands
  * out at login, and the invoices it is sent. An issued invoice takes the next number of its line's
- * stock and is found again by its serial. A login with an account it does not hold answers that the
+ * stock and is found again by its serial; the invoice check platform's verify call (022 FPCY, its
+ * address FPCY.ini [FPCY] url) is answered here too, from the invoices issued. A login with an account it does not hold answers that the
  * company is not registered; Register adds a company, and only the tests call it.
  * Start: mono SalesPlatformServer.exe <port> [companies.json]
  */
@@ -53,6 +54,7 @@ namespace SalesPlatform
             public string fpdm;
             public string fphm;
             public string buyerName;
+            public string amount;
             public string addTime;
         }
 
@@ -124,7 +126,7 @@ namespace SalesPlatform
                     string cookie;
                     headers.TryGetValue("Cookie", out cookie);
                     cookie = (cookie ?? "").Split(';').Select(c => c.Trim()).Where(c => c.StartsWith("SCSESSIONID=")).Select(c => c.Substring(12)).FirstOrDefault();
-                    reply = Handle(path, form, cookie, out session);
+                    reply = path.StartsWith("/middleground/") ? Check(path, Encoding.UTF8.GetString(body)) : Handle(path, form, cookie, out session);
                 }
                 catch (Exception err)
                 {
@@ -248,12 +250,44 @@ namespace SalesPlatform
                 fpdm = stock.typeCode,
                 fphm = stock.invoiceNumStart,
                 buyerName = (string)order["buyername"],
+                amount = (string)order["bhtaxtotal"] ?? "0",
                 addTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
             };
             stock.invoiceNumStart = (long.Parse(stock.invoiceNumStart) + 1).ToString("00000000");
             stock.invoiceRemainNum--;
             invoices.Add(invoice);
             return Answer("200", "", invoice.id);
+        }
+
+        /// <summary>
+        /// 发票查验（查验平台）：请求与答复都是 AES 报文；查验的是本平台开出的发票，代码、号码和金额都对上才是真票
+        /// </summary>
+        private string Check(string path, string body)
+        {
+            JObject req = JObject.Parse(Aes(false, (string)JObject.Parse(body)["params"]));
+            object data;
+            lock (companies)
+            {
+                Invoice i = invoices.FirstOrDefault(t => t.fpdm == (string)req["fpdm"] && t.fphm == (string)req["fphm"] && decimal.Parse(t.amount) == decimal.Parse((string)req["je"] ?? "0"));
+                var info = i == null ? (object)new { resultCode = "0006", resultTip = "发票信息不一致" }
+                    : new { resultCode = "0001", resultTip = "查验成功", invoiceCode = i.fpdm, invoiceNo = i.fphm, salerTaxNo = i.taxNum, buyerName = i.buyerName, invoiceAmount = i.amount, invoiceDate = i.addTime };
+                data = new { code = "1000", datagram = new { invoiceList = new[] { new { invoiceInfo = info } } } };
+            }
+            return Aes(true, JsonConvert.SerializeObject(path.EndsWith("/invoiceVerify") ? new { code = "200", data } : (object)new { code = "404", msg = "不支持的接口" }));
+        }
+
+        private static string Aes(bool encrypt, string text)
+        {
+            using (var aes = new RijndaelManaged { Key = Encoding.UTF8.GetBytes("AES_KEY_16_BYTES"), IV = Encoding.UTF8.GetBytes("AES_IV_16_BYTES_"), Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 })
+            {
+                if (encrypt)
+                {
+                    byte[] plain = Encoding.UTF8.GetBytes(text);
+                    return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+                }
+                byte[] cipher = Convert.FromBase64String(text);
+                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
+            }
         }
 
         private static string Md5(string text)

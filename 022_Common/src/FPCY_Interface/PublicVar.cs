@@ -7,8 +7,8 @@ namespace FPCY_Interface
     {
         public static string AppPath = AppDomain.CurrentDomain.BaseDirectory;
         public static string LogPath = AppPath + "Log\\FPCYLogin";
-        public static string Url = "http://www.invoice-gateway.example/";
         public static IniFile Ini = new IniFile(AppPath + "FPCY.ini");
+        public static string Url = Ini.ReadString("FPCY", "url", "http://www.invoice-gateway.example/");
 
         private static string accessToken;
         public static string AccessToken
