@@ -4,12 +4,34 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
+}
+
 namespace Tests
 {
+    // Many 51617 commands reach the device library (openrun's state check asks findDevice), and Mono keeps a
+    // failed library lookup: load the stand-in from the test folder when the tests load, before any test runs.
+    static class DeviceLibrary
+    {
+        [DllImport("libdl.so.2")]
+        static extern IntPtr dlopen(string path, int flags);
+
+        [ModuleInitializer]
+        internal static void Load()
+        {
+            dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtaxdevice.so"), 0x102);
+        }
+    }
+
     public partial class QuaneTiaFunsTests
     {
         // The 51617 commands moved from 035's OldFunction Funs, through Funs.main, with the sales
