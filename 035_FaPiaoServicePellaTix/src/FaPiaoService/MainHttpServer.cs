@@ -400,7 +400,7 @@ namespace FaPiaoService
 
                             case "ClearChche":
                                 //给清楚浏览器缓存
-                                //(not yet built) ModelBase.code = ClearBrowser.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = ClearBrowser.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "test":
