@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class admin_funcTests
+    public partial class admin_funcTests
     {
         private static void Run(string exe, string arg)
         {
