@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -55,19 +54,10 @@ namespace Tests
                 return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
             }
 
-            static int FreePort()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                return port;
-            }
-
             [Fact]
             public void CustomersAndProductsAreKeptLookedUpAndDeletedAtTheCentre()
             {
-                var centre = new Center365.Center365Server(FreePort(), "local", "localsign");
+                var centre = new Center365.Center365Server(StartTests.FreePort(), "local", "localsign");
                 centre.Start();
                 string settings = "[LANVIREX]\r\nurl=" + centre.Url + "center\r\nusr=local\r\npk=localsign\r\n[W]\r\nUrl=" + centre.Url + "w/\r\n[SPKH]\r\np=localsign\r\n";
                 string certificates = "Pa=/ca\r\nTF=ca.pem\r\nPb=center.pem\r\nPr=client.pfx\r\nPP=123456\r\n";

@@ -34,7 +34,7 @@ namespace Tests
             return Encoding.UTF8.GetString(Convert.FromBase64String(t.ToString()));
         }
 
-        static int FreePort()
+        internal static int FreePort()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
