@@ -40,7 +40,7 @@ namespace ProDownload
             try
             {
                 Directory.CreateDirectory(PublicVar.AppPath + "temp");
-                Download(url, zip, PublicVar.LogPath + info.name + ".list");
+                Download(url, zip, PublicVar.LogPath + info.name + ".list", info.progress);
                 using (ZipArchive archive = ZipFile.OpenRead(zip))
                 {
                     foreach (ZipArchiveEntry entry in archive.Entries)
@@ -72,9 +72,9 @@ namespace ProDownload
         }
 
         /// <summary>
-        /// 下载到 path，进度（百分比）逐行写入 listFile
+        /// 下载到 path，进度（百分比）逐行写入 listFile，并以 progress 为名报给本地服务
         /// </summary>
-        private static void Download(string url, string path, string listFile)
+        private static void Download(string url, string path, string listFile, string progress)
         {
             HttpWebRequest request = HttpWebRequestExtension.Create(url);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
@@ -92,9 +92,27 @@ namespace ProDownload
                     if (percent != last)
                     {
                         File.AppendAllText(listFile, percent + "\r\n");
+                        Report(progress, percent);
                         last = percent;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// 下载进度报给本地服务的进度列表（51617 AddProgress，downloadstate 1：正在下载）
+        /// </summary>
+        private static void Report(string progress, int percent)
+        {
+            if (string.IsNullOrEmpty(progress)) return;
+            string data = JsonConvert.SerializeObject(new { name = progress, progress = percent.ToString(), downloadstate = "1" });
+            try
+            {
+                using (WebClient client = new WebClient())
+                    client.DownloadString("http://127.0.0.1:51617/?func=AddProgress&data=" + Uri.EscapeDataString(data));
+            }
+            catch (WebException)
+            {
             }
         }
     }
