@@ -98,6 +98,34 @@ namespace Tests
             }
 
             [Fact]
+            public void DownloadstateFollowsTheProgressProDownloadReports()
+            {
+                var server = (FaPiaoService.HttpRequestServer)Activator.CreateInstance(Assembly.Load("QuaneTia").GetType("WinService.MyHttpServer"), 51617);
+                new Thread(server.listen) { IsBackground = true }.Start();
+                var mem = new MemoryStream();
+                using (ZipArchive archive = new ZipArchive(mem, ZipArchiveMode.Create, true))
+                    using (var w = new StreamWriter(archive.CreateEntry("ToolP.exe").Open())) w.Write("x");
+                try
+                {
+                    using (var files = new LocalServer(new System.Collections.Generic.Dictionary<string, byte[]> { { "/ToolP.ZIP", mem.ToArray() } }))
+                    {
+                        Assert.Equal(400, (int)Main("downloadstate", "{\"proname\":\"ToolP\"}")["state"]["code"]);
+                        string arg = B64("{\"name\":\"ToolP\",\"exeplan\":\"" + files.Url + "ToolP.ZIP\",\"progress\":\"ToolP\"}");
+                        using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(BaseDir, "ProDownload.exe") + "\" " + arg) { UseShellExecute = false }))
+                            Assert.True(p.WaitForExit(60000));
+                    }
+                    JObject state = Main("downloadstate", "{\"proname\":\"ToolP\"}");
+                    Assert.Equal(200, (int)state["state"]["code"]);
+                    Assert.Equal("100.00", state["state"]["detail"].ToString());
+                }
+                finally
+                {
+                    server.Listener.Stop();
+                    if (Directory.Exists(Path.Combine(BaseDir, "FUNCTION/ToolP"))) Directory.Delete(Path.Combine(BaseDir, "FUNCTION/ToolP"), true);
+                }
+            }
+
+            [Fact]
             public void UpgradeFindsAndDownloadsANewerVersion_OpenrunNeedsTheToolsAddress()
             {
                 string root = Path.Combine(Path.GetTempPath(), "upg" + Guid.NewGuid().ToString("N"));
