@@ -87,22 +87,34 @@ namespace InterfaceModel
             error = "";
             try
             {
-                using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+                if (readlogin(postlogin(qysh, idcard, pwd, null), out string tgc, out error))
                 {
-                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    if (readlogin(client.UploadString(EtaxHost + "login", JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd })), out string tgc, out error))
-                    {
-                        getqytoken(qysh, ref error, idcard, pwd, tgc, null, dqbm);
-                        return true;
-                    }
-                    if (error == "") error = "登录失败";
+                    getqytoken(qysh, ref error, idcard, pwd, tgc, null, dqbm);
+                    return true;
                 }
+                if (error == "") error = "登录失败";
             }
             catch (Exception)
             {
                 error = "网络繁忙，请稍后再试";
             }
             return false;
+        }
+
+        /// <summary>
+        /// 向电子税务局登录地址（EtaxHost login）提交税号、账号、密码（及身份 type），返回应答；应答设下的 cookie 记入 cookies
+        /// </summary>
+        public static string postlogin(string qysh, string idcard, string pwd, CookieContainer cookies, string type = null)
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(EtaxHost + "login");
+            request.Method = "POST";
+            request.ContentType = "application/json";
+            request.CookieContainer = cookies ?? new CookieContainer();
+            byte[] body = Encoding.UTF8.GetBytes(type == null ? JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd }) : JsonConvert.SerializeObject(new { nsrsbh = qysh, account = idcard, password = pwd, type }));
+            using (System.IO.Stream stream = request.GetRequestStream()) stream.Write(body, 0, body.Length);
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                return reader.ReadToEnd();
         }
 
         /// <summary>
