@@ -355,15 +355,15 @@ namespace FaPiaoService
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YCSManger.YCSInterface.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "DengLu":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.InvokeLogin(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.InvokeLogin(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "PingTai":
                                 if (!HttpBase.Net4_5())
                                 {
-                                    //(not yet built) lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg); }
+                                    lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg); }
                                 }
-                                //(not yet built) else
-                                    //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                else
+                                    ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "get_fp_xq":
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
@@ -391,7 +391,7 @@ namespace FaPiaoService
                                 break;
 
                             case "jm":
-                                //(not yet built) ModelBase.code = JkkBridge.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = JkkBridge.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "DaiLi":
@@ -409,9 +409,9 @@ namespace FaPiaoService
 
                             case "loginxx":
                                 LogHelper.Log(LogFileName, data);
-                                //(not yet built) lock (FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.lock_local_llq_xx)
+                                lock (FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.lock_local_llq_xx)
                                 {
-                                    //(not yet built) FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.local_llq_xx.Add(data);
+                                    FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTIterface.local_llq_xx.Add(data);
                                 }
                                 break;
                             default:

@@ -699,6 +699,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             {
                 case "1":
                     {
+                        local_llq_xx_load();
                         lock (lock_GetQyxx)
                         {
                             if (logDic.Keys.Contains(id))
