@@ -56,7 +56,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
 
         /// <summary>
         /// The platform's address (config.ini [dqbm] qdpt_host); when set, every platform request goes
-        /// there, with the host it names sent as Host
+        /// there, its path kept
         /// </summary>
         public static string QdptHost { get { return upLoadInfo.dqbmConfig("qdpt_host"); } }
 
@@ -156,8 +156,6 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             request.Method = Method;
             request.Timeout = timeout;
             request.AllowAutoRedirect = allowRedirect;
-            if (QdptHost != "") request.Host = uri.Authority;
-            request.CookieContainer = new CookieContainer();
             foreach (KeyValuePair<string, string> h in headers)
             {
                 if (h.Key == "Content-Type") request.ContentType = h.Value;
@@ -175,7 +173,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                 {
                     outData = new StreamReader(response.GetResponseStream(), Encoding.UTF8).ReadToEnd();
                     if (cookies == null) cookies = new CookieCollection();
-                    foreach (Cookie c in response.Cookies) CookieHelperM.AddOrSet(cookies, c.Name, c.Value, uri.Host);
+                    foreach (string set in response.Headers.GetValues("Set-Cookie") ?? new string[0])
+                    {
+                        string pair = set.Split(';')[0];
+                        if (pair.Contains("=")) CookieHelperM.AddOrSet(cookies, pair.Substring(0, pair.IndexOf('=')).Trim(), pair.Substring(pair.IndexOf('=') + 1).Trim(), uri.Host);
+                    }
                 }
                 outCode = "10000";
                 return true;
@@ -416,6 +418,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             if (!changeUser(ref qyxx, out outCode, out outData, body))
             {
                 errMsg = kx_msg(outData);
+                outCode = kx_fail_code(outCode, outData);
                 return false;
             }
             qyxx.id = "";
@@ -441,6 +444,16 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             catch { return outData; }
         }
 
+        /// <summary>
+        /// The code of a refused platform call: 49001 when the login no longer stands, else 49002
+        /// (the transport's own code stays)
+        /// </summary>
+        private static string kx_fail_code(string outCode, string outData)
+        {
+            if (login_out_error(outData) || kx_code(outData) == "2101") return "49001";
+            return outCode == "10000" ? "49002" : outCode;
+        }
+
         private static bool region_check(ref LoginCache qyxx, out string outCode, out string errMsg)
         {
             errMsg = "";
@@ -457,7 +470,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             outData = "";
             if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
             bool s = createQRCode(ref qyxx, body, out outCode, out outData);
-            if (!s) errMsg = kx_msg(outData);
+            if (!s)
+            {
+                errMsg = kx_msg(outData);
+                outCode = kx_fail_code(outCode, outData);
+            }
             SaveLoginCache(qyxx, false, true);
             return s;
         }
@@ -472,6 +489,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             if (!verifyQRCode(ref qyxx, body, out outCode, out errMsg, out outData))
             {
                 errMsg = kx_msg(outData);
+                outCode = kx_fail_code(outCode, outData);
                 return false;
             }
             if (string.IsNullOrEmpty(qyxx.kxtxcatch.access_token))
@@ -489,7 +507,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             outData = "";
             if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
             bool s = getQrCode(ref qyxx, body, out outCode, out outData);
-            if (!s) errMsg = kx_msg(outData);
+            if (!s)
+            {
+                errMsg = kx_msg(outData);
+                outCode = kx_fail_code(outCode, outData);
+            }
             SaveLoginCache(qyxx, false, true);
             return s;
         }
@@ -515,6 +537,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             if (!verifyLogin(ref qyxx, out outCode, out outData, qyxx.redirect_uri))
             {
                 errMsg = kx_msg(outData);
+                outCode = kx_fail_code(outCode, outData);
                 return false;
             }
             outCode = "10000";
@@ -655,7 +678,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             if (!tpass_api(ref qyxx, out outCode, out outData, url_, body))
             {
                 errMsg = kx_msg(outData);
-                if (outCode == "10000") outCode = "49002";
+                outCode = kx_fail_code(outCode, outData);
                 return false;
             }
             outCode = "10000";
