@@ -15,6 +15,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("config.ini")]
     public class CommonBaseTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     // 035's migration route (yqdz_norderex): the checks it makes before any platform is called.
-    public class QdptTests
+    public partial class QdptTests
     {
         static JObject Route(string route, string data)
         {
