@@ -405,20 +405,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         /// </summary>
         public static bool changeUser(LoginCache qyxx, string dlfs, out string outCode, out string errMsg, out string outData, string qysh)
         {
-            errMsg = "";
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx) || string.IsNullOrEmpty(qyxx.kxtxcatch.access_token))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            ApplyRegionSettings(qyxx.RegionCode, ref qyxx);
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             string body = JsonConvert.SerializeObject(new { creditCode = qysh == "" ? qyxx.qysh : qysh, relatedType = qyxx.userinfo.relatedType, client_id = qyxx.X_APP_CLIENTID, redirect_uri = qyxx.redirect_uri });
             if (!changeUser(ref qyxx, out outCode, out outData, body))
             {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
+                errMsg = kx_refused(ref outCode, outData);
                 return false;
             }
             qyxx.id = "";
@@ -445,13 +437,25 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         }
 
         /// <summary>
-        /// The code of a refused platform call: 49001 when the login no longer stands, else 49002
-        /// (the transport's own code stays)
+        /// A refused platform call: outCode 49001 when the login no longer stands, else 49002 (the
+        /// transport's own code stays); the platform's message back
         /// </summary>
-        private static string kx_fail_code(string outCode, string outData)
+        private static string kx_refused(ref string outCode, string outData)
         {
-            if (login_out_error(outData) || kx_code(outData) == "2101") return "49001";
-            return outCode == "10000" ? "49002" : outCode;
+            if (login_out_error(outData) || kx_code(outData) == "2101") outCode = "49001";
+            else if (outCode == "10000") outCode = "49002";
+            return kx_msg(outData);
+        }
+
+        /// <summary>
+        /// The cached login of the company (qyxx.id), with its region's settings
+        /// </summary>
+        private static bool cached_login(ref LoginCache qyxx, out string outCode, out string errMsg)
+        {
+            if (GetQyxx_local_first(qyxx.id, ref qyxx)) return region_check(ref qyxx, out outCode, out errMsg);
+            outCode = "49001";
+            errMsg = "企业未登录";
+            return false;
         }
 
         private static bool region_check(ref LoginCache qyxx, out string outCode, out string errMsg)
@@ -470,11 +474,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             outData = "";
             if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
             bool s = createQRCode(ref qyxx, body, out outCode, out outData);
-            if (!s)
-            {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
-            }
+            if (!s) errMsg = kx_refused(ref outCode, outData);
             SaveLoginCache(qyxx, false, true);
             return s;
         }
@@ -488,8 +488,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
             if (!verifyQRCode(ref qyxx, body, out outCode, out errMsg, out outData))
             {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
+                errMsg = kx_refused(ref outCode, outData);
                 return false;
             }
             if (string.IsNullOrEmpty(qyxx.kxtxcatch.access_token))
@@ -507,11 +506,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             outData = "";
             if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
             bool s = getQrCode(ref qyxx, body, out outCode, out outData);
-            if (!s)
-            {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
-            }
+            if (!s) errMsg = kx_refused(ref outCode, outData);
             SaveLoginCache(qyxx, false, true);
             return s;
         }
@@ -527,17 +522,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         {
             errMsg = "";
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            ApplyRegionSettings(qyxx.RegionCode, ref qyxx);
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             if (!verifyLogin(ref qyxx, out outCode, out outData, qyxx.redirect_uri))
             {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
+                errMsg = kx_refused(ref outCode, outData);
                 return false;
             }
             outCode = "10000";
@@ -601,13 +589,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         public static bool verifyLogin_etax(LoginCache qyxx, out string outCode, out string errMsg, out string outData, bool real)
         {
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             if (!real && !string.IsNullOrEmpty(qyxx.etax_cookie_value) && qyxx.etax_cookie_qysh == qyxx.qysh)
             {
                 outData = JsonConvert.SerializeObject(new { name = qyxx.etax_cookie_name, value = qyxx.etax_cookie_value });
@@ -628,13 +610,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         public static bool verifyLogin_szzh(LoginCache qyxx, out string outCode, out string errMsg, out string outData)
         {
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             if (!tpass_sso(ref qyxx, qyxx.SZZHCache.client_id, "https://" + qyxx.etax_host + qyxx.SzcSzzhCache.redirect_uri, out outCode, out errMsg, out outData, out JObject site))
                 return false;
             qyxx.SZZHCache.etax_cookie_value = site["token"].ToString();
@@ -647,13 +623,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         public static bool verifyLogin_znhd(LoginCache qyxx, out string outCode, out string errMsg, out string outData)
         {
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            if (!region_check(ref qyxx, out outCode, out errMsg)) return false;
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             string host = qyxx.ZNHDCache.szzh_host == "" ? "znhd." + qyxx.RegionName + ".chinatax.gov.cn:8443" : qyxx.ZNHDCache.szzh_host;
             if (!tpass_sso(ref qyxx, qyxx.ZNHDCache.client_id, "https://" + host + "/znhd/tpass/code", out outCode, out errMsg, out outData, out JObject site))
                 return false;
@@ -668,17 +638,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         {
             errMsg = "";
             outData = "";
-            if (!GetQyxx_local_first(qyxx.id, ref qyxx))
-            {
-                outCode = "49001";
-                errMsg = "企业未登录";
-                return false;
-            }
-            ApplyRegionSettings(qyxx.RegionCode, ref qyxx);
+            if (!cached_login(ref qyxx, out outCode, out errMsg)) return false;
             if (!tpass_api(ref qyxx, out outCode, out outData, url_, body))
             {
-                errMsg = kx_msg(outData);
-                outCode = kx_fail_code(outCode, outData);
+                errMsg = kx_refused(ref outCode, outData);
                 return false;
             }
             outCode = "10000";
