@@ -48,7 +48,11 @@ namespace FaPiaoService.PellaTix.Common
         /// </summary>
         protected virtual string ReplacePath
         {
-            get { return AppDomain.CurrentDomain.BaseDirectory + "temp\\" + Path.GetFileName(InstallPath.TrimEnd('\\', '/')); }
+            get
+            {
+                string install = InstallPath.TrimEnd('\\', '/');
+                return AppDomain.CurrentDomain.BaseDirectory + "temp\\" + install.Substring(install.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            }
         }
 
         /// <summary>

@@ -633,6 +633,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                     progress = resp.getprogress();
                                     downloadpro = int.Parse((progress * 10000).ToString("#0"));
                                 }
+                                downloadpro = int.Parse((progress * 10000).ToString("#0"));
                                 if (request != null) request.Abort();
                                 if (resp != null) resp.Close();
                             });
