@@ -273,16 +273,16 @@ namespace FaPiaoService
                                 break;
 
                             case "hb_etax_ex":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.HeBeiETaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.HeBeiETaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "cq_etax_ex":
                                 //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.ChongQingEtaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "fpdk_ex":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.FpdkExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.FpdkExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "fpdk":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.pelteria_fpdk.InvokeFun(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.pelteria_fpdk.InvokeFun(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "server_main":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main.main(data, out ModelBase.data, out ModelBase.msg);

@@ -10,7 +10,7 @@ using FaPiaoService.PellaTix.CommonBase;
 using System.IO;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
 using System.Security.Cryptography;
-//(not yet built) using FaPiaoService.PellaTix.InternalInterface.FPDK;
+using FaPiaoService.PellaTix.InternalInterface.FPDK;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei;
 
@@ -117,13 +117,13 @@ namespace FaPiaoService
 
                                 break;
                             case "hb_etax_ex"://河北扩展接口
-                                //(not yet built) rdata.code = HeBeiETaxExt.Invoke(data, out rdata.data, out rdata.msg);
+                                rdata.code = HeBeiETaxExt.Invoke(data, out rdata.data, out rdata.msg);
                                 break;
                             case "fpdk_ex":
-                                //(not yet built) rdata.code = FpdkExt.Invoke(data, out rdata.data, out rdata.msg);
+                                rdata.code = FpdkExt.Invoke(data, out rdata.data, out rdata.msg);
                                 break;
                             case "fpdk":
-                                //(not yet built) rdata.code = pelteria_fpdk.InvokeFun(data, out rdata.data, out rdata.msg);
+                                rdata.code = pelteria_fpdk.InvokeFun(data, out rdata.data, out rdata.msg);
                                 break;
                             case "server_main":
                                 rdata.code = server_main.main(data, out rdata.data, out rdata.msg);

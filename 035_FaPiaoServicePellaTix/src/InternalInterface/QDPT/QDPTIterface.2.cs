@@ -320,7 +320,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     // in the tax number, account or password are escaped and the request stays
                     // valid JSON. A non-10000 result returns flag from the failed first pass, with
                     // the extension's outCode, outData and errMsg.
-                    //(not yet built) outCode = FPDK.HeBeiETaxExt.Invoke("{\"func\":\"login_etax\",\"params\":{\"nsrsbh\":" + JsonConvert.SerializeObject(qyxx.qysh) + ",\"username\":" + JsonConvert.SerializeObject(qyxx.account) + ",\"password\":" + JsonConvert.SerializeObject(qyxx.pwd) + ",\"real\":\"true\"}}", out outData, out errMsg);
+                    outCode = FPDK.HeBeiETaxExt.Invoke("{\"func\":\"login_etax\",\"params\":{\"nsrsbh\":" + JsonConvert.SerializeObject(qyxx.qysh) + ",\"username\":" + JsonConvert.SerializeObject(qyxx.account) + ",\"password\":" + JsonConvert.SerializeObject(qyxx.pwd) + ",\"real\":\"true\"}}", out outData, out errMsg);
                     if (outCode != "10000")
                         return flag;
 

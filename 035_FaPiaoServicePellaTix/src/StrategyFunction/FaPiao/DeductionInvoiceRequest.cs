@@ -16,6 +16,8 @@ using FaPiaoService.PellaTix.InternalInterface.ProgressAdmin;
 using System.Threading.Tasks;
 using FaPiaoService.PellaTix.InternalInterface.FPDK;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase;
+using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
+using static FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.DeductibleInvoices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -339,7 +341,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
             bool success = false;
             string errmsg = "";
 
-            success = DeductionList.dkxx_list(req.TaxpayerId, req.dzswj_token, begin, end, out errCode, out dkxx_main, req.AccountingFlag, req.DeductionInvoiceTypeCode);
+            success = DeductibleInvoices.dkxx_list(req.TaxpayerId, req.dzswj_token, begin, end, out errCode, out dkxx_main, req.AccountingFlag, req.DeductionInvoiceTypeCode);
             if (!success)
             {
                 if (errCode == "解析异常")
@@ -347,7 +349,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
                     // Login writes straight into req.dzswj_token and clears it first, so a failed
                     // re-login leaves the token empty; errCode then holds the login error message.
                     if (Login(req.TaxpayerId, req.acnt, req.Password, out req.dzswj_token, ref errCode))
-                        success = DeductionList.dkxx_list(req.TaxpayerId, req.dzswj_token, begin, end, out errCode, out dkxx_main, req.AccountingFlag, req.DeductionInvoiceTypeCode);
+                        success = DeductibleInvoices.dkxx_list(req.TaxpayerId, req.dzswj_token, begin, end, out errCode, out dkxx_main, req.AccountingFlag, req.DeductionInvoiceTypeCode);
                 }
             }
             if (!success)
@@ -370,7 +372,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
         private static bool saveDKFP(List<dkxx_value> dkfp_all, DeductionInvoiceRequest req, ref progress progress, string tablename = "")
         {
             bool success = false;
-            success = DeductionList.dkxx_list_save(req.TaxpayerId,out progress.errormsg, dkfp_all, tablename);
+            success = DeductibleInvoices.dkxx_list_save(req.TaxpayerId,out progress.errormsg, dkfp_all, tablename);
             if (!success)
             {
                 progress.error = true;
@@ -396,7 +398,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
                 return true;
             }
             dkxx_detail dkxx_detail;
-            bool success = DeductionList.dkxx_Detail(req.TaxpayerId, req.dzswj_token,
+            bool success = DeductibleInvoices.dkxx_Detail(req.TaxpayerId, req.dzswj_token,
                 r["dksquuid"].ToString(),
                 out errmsg,
                 out dkxx_detail,
@@ -413,7 +415,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
                     // The retry follows the same rule as getDKFP: one fresh login through Login,
                     // then a single repeat of the same call.
                     if (Login(req.TaxpayerId, req.acnt, req.Password, out req.dzswj_token, ref errmsg))
-                        success = DeductionList.dkxx_Detail(req.TaxpayerId, req.dzswj_token,
+                        success = DeductibleInvoices.dkxx_Detail(req.TaxpayerId, req.dzswj_token,
                             r["dksquuid"].ToString(),
                             out errmsg,
                             out dkxx_detail,
@@ -445,7 +447,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
         private static bool saveDKFPMX(List<dkxx_detail> dkfp_all, DeductionInvoiceRequest req, ref progress progress)
         {
             bool success = false;
-            success = DeductionList.dkxx_Detail_save(req.TaxpayerId, out progress.errormsg,dkfp_all);
+            success = DeductibleInvoices.dkxx_Detail_save(req.TaxpayerId, out progress.errormsg,dkfp_all);
             if (!success)
             {
                 progress.error = true;
