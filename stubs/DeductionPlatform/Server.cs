@@ -2,11 +2,14 @@
  * Stand-in for the remote deduction platform that the native client (stubs/Devices/fpdk.c, in place
  * of pelteria_fpdk_x86.dll) posts each call to, for the e-tax login (EtaxHost login) and for the
  * deduction records the invoice centre (SelteNia FPCService) is sent. It answers on 127.0.0.1 only and
- * keeps in memory, per taxpayer, the purchase invoices of platform.txt, their selection, the period
+ * keeps in memory, per taxpayer, the e-tax tickets it gave and the staff registered (platform.txt bsry,
+ * which /nsrxx/query/bsry lists for a ticket; /fpdk/goto turns a ticket into a platform token), the
+ * purchase invoices of platform.txt, their selection, the period
  * (the month before the current one), the statistics and the signature, changed by what it is sent.
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
- * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/.
+ * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
+ * Register.is_sq (config.ini [register] url = http://127.0.0.1:port/register), which always refuses.
  */
 using System;
 using System.Collections.Generic;
@@ -40,6 +43,9 @@ namespace DeductionPlatform
         readonly Dictionary<string, Taxpayer> taxpayers = new Dictionary<string, Taxpayer>();
         readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
         readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
+        /// <summary>e-tax tickets (DZSWJ_TGC) and their taxpayer; the staff each taxpayer registered</summary>
+        readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        readonly Dictionary<string, JArray> staff = new Dictionary<string, JArray>();
         /// <summary>what the invoice centre was sent: path, then body</summary>
         public readonly List<string> Records = new List<string>();
 
@@ -61,6 +67,11 @@ namespace DeductionPlatform
                 string[] v = line.Substring(key.Length + 1).Split('|');
                 if (key == "account")
                     accounts[v[0] + "|" + v[1]] = v[2];
+                else if (key == "bsry")
+                {
+                    if (!staff.ContainsKey(v[0])) staff[v[0]] = new JArray();
+                    staff[v[0]].Add(new JObject { ["bsrType"] = v[1], ["xm"] = v[2], ["sfzjhm"] = v[3], ["mobile"] = v[4], ["bdgxId"] = v[0] + v[3], ["showInfo"] = v[2] });
+                }
                 else if (key == "qrmm")
                     Of(v[0]).qrmm = v[1];
                 else if (key == "invoice")
@@ -83,7 +94,7 @@ namespace DeductionPlatform
                     ctx.Request.InputStream.CopyTo(body);
                     string reply;
                     lock (taxpayers)
-                        reply = ctx.Request.Url.AbsolutePath == "/upload" ? Upload(ctx.Request, body.ToArray()) : Answer(ctx.Request.Url.AbsolutePath, Encoding.UTF8.GetString(body.ToArray()));
+                        reply = ctx.Request.Url.AbsolutePath == "/upload" ? Upload(ctx.Request, body.ToArray()) : Answer(ctx.Request.Url.AbsolutePath, Encoding.UTF8.GetString(body.ToArray()), ctx.Request.Cookies["DZSWJ_TGC"]?.Value ?? "");
                     byte[] b = Encoding.UTF8.GetBytes(reply);
                     ctx.Response.OutputStream.Write(b, 0, b.Length);
                     ctx.Response.Close();
@@ -108,8 +119,21 @@ namespace DeductionPlatform
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        string Answer(string path, string body)
+        string Answer(string path, string body, string tgc)
         {
+            if (path == "/register")
+                return "{\"code\":\"1\",\"sq\":false,\"msg\":\"未授权\"}";
+            if (path == "/fpdk/goto" || path == "/nsrxx/query/bsry")
+            {
+                // the e-tax calls with a ticket of /login: the jump into this platform, the taxpayer's staff
+                if (!tickets.TryGetValue(tgc, out string owner))
+                    return "{\"success\":false,\"message\":\"TimeOut\"}";
+                if (path == "/nsrxx/query/bsry")
+                    return new JObject { ["success"] = true, ["value"] = staff.TryGetValue(owner, out JArray s) ? s : new JArray() }.ToString();
+                string token = Guid.NewGuid().ToString("N");
+                sessions[token] = owner;
+                return new JObject { ["success"] = true, ["value"] = new JObject { ["token"] = token } }.ToString();
+            }
             if (path == "/login")
             {
                 // the e-tax login: JSON {nsrsbh, account, password}, a ticket for the right password
@@ -117,7 +141,9 @@ namespace DeductionPlatform
                 accounts.TryGetValue(req["nsrsbh"] + "|" + req["account"], out string password);
                 if (password == null || password != (string)req["password"])
                     return "{\"success\":false,\"message\":\"用户名或密码错误\"}";
-                return new JObject { ["success"] = true, ["value"] = new JObject { ["DZSWJ_TGC"] = "TGC-" + Guid.NewGuid().ToString("N") } }.ToString();
+                string ticket = "TGC-" + Guid.NewGuid().ToString("N");
+                tickets[ticket] = (string)req["nsrsbh"];
+                return new JObject { ["success"] = true, ["value"] = new JObject { ["DZSWJ_TGC"] = ticket } }.ToString();
             }
             if (path.StartsWith("/fpc/"))
             {

@@ -2,7 +2,7 @@
  * Stand-in for pelteria_fpdk_x86.dll, the deduction platform's native client (021 PelteriaFpdkX86,
  * 015 NativeFpdkApi, 035 pelteria_fpdk_x86): built by gcc into libpelteria_fpdk.so and mapped by
  * dllmap (Jx_HB_Interface.dll.config, FaPiaoService.dll.config). fpdk_init keeps the platform's
- * address (JxFile/JxConfig.ini [JxHBToken] HbServiceUrl); get_login reads the plugged stand-in device
+ * address (JxFile/JxConfig.ini [JxHBToken] HbServiceUrl; FPDK_PLATFORM_URL when none is given); get_login reads the plugged stand-in device
  * (libtaxdevice.so) with the password it is given and, when it opens, posts the device's taxpayer
  * to the platform's get_login; every other call is posted to <address><export name> with its named
  * arguments, form-encoded, and answers the platform's reply as it comes (URL-encoded JSON or a
@@ -154,6 +154,8 @@ static int device_info(const char *password, char *reply, size_t n)
 
 void fpdk_init(const char *ymbb, const char *address, const char *proxy)
 {
+    /* no address given (035 passes none): the platform's own, here FPDK_PLATFORM_URL */
+    if (!(address && *address) && !*url) address = getenv("FPDK_PLATFORM_URL");
     if (address && *address) snprintf(url, sizeof url, "%s", address);
 }
 
