@@ -46,7 +46,7 @@ namespace DeductionPlatform
         /// <summary>e-tax tickets (DZSWJ_TGC) and their taxpayer; the staff each taxpayer registered</summary>
         readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
         readonly Dictionary<string, JArray> staff = new Dictionary<string, JArray>();
-        /// <summary>what the invoice centre was sent: path, then body</summary>
+        /// <summary>what the invoice centre and the licence server were sent: path, then body</summary>
         public readonly List<string> Records = new List<string>();
 
         public string Url { get; private set; }
@@ -122,7 +122,10 @@ namespace DeductionPlatform
         string Answer(string path, string body, string tgc)
         {
             if (path == "/register")
+            {
+                Records.Add("register " + body);
                 return "{\"code\":\"1\",\"sq\":false,\"msg\":\"未授权\"}";
+            }
             if (path == "/fpdk/goto" || path == "/nsrxx/query/bsry")
             {
                 // the e-tax calls with a ticket of /login: the jump into this platform, the taxpayer's staff
