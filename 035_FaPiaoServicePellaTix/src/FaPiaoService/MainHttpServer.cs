@@ -301,7 +301,7 @@ namespace FaPiaoService
                                 break;
 
                             case "ShenBao":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBao.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBao.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "ShenBaoQG":
@@ -318,7 +318,7 @@ namespace FaPiaoService
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeiLongJiang.hlj_etax_http.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "df_dwsbf":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.dwsbf.df_dwsbf.main(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.dwsbf.df_dwsbf.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "nuonuo":
@@ -352,7 +352,7 @@ namespace FaPiaoService
                                 break;
 
                             case "ycs":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YCSManger.YCSInterface.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YCSManger.YCSInterface.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "DengLu":
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.InvokeLogin(data, out ModelBase.data, out ModelBase.msg);
