@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
+using FaPiaoService.PellaTix.InternalInterface.QDPT;
 using FaPiaoService.PellaTix.StrategyFunction.FaPiao;
 using ICSharpCode.SharpZipLib.Zip;
 using FaPiaoService;
@@ -160,6 +161,32 @@ namespace Tests
             }
             finally
             {
+                portal.Stop();
+            }
+        }
+
+        [Fact]
+        public void DfDwsbfSendsOnTheFeeSessionOfTheCompanysLogin()
+        {
+            EtaxPortal.Portal portal = StartPortal("DW-S1", "91120000TEST0003X");
+            // the login the digital-invoice platform client keeps for the company, with its fee session
+            QDPTIterface.logDic["91120000TEST0003X" + "13800000003" + "98"] = new LoginCache { qysh = "91120000TEST0003X", account = "13800000003", type = "98",
+                RegionCode = "12", etax_host = "etax.tianjin.chinatax.gov.cn:8443", DwsbfSession = new dwsbf { JSESSIONID = "DW-S1", route = "r1" } };
+            QDPTIterface.logDic["91110000TEST0004X" + "13800000004" + "98"] = new LoginCache { qysh = "91110000TEST0004X", account = "13800000004", type = "98", RegionCode = "11" };
+            try
+            {
+                string req = "{\"type\":\"98\",\"headers\":{\"Method\":\"POST\"},\"func\":\"/sbzx/sb/submit\",\"body\":{\"sbzlDm\":\"10201\"},";
+                JObject sent = YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\",\"account\":\"13800000003\"}");
+                Assert.True((string)sent["code"] == "10000", sent.ToString());
+                Assert.Equal("91120000TEST0003X", (string)portal.Declarations.Single()["qysh"]);
+                Assert.Equal("49004", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\"}")["code"]);
+                Assert.Equal("49001", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\",\"account\":\"13800000009\"}")["code"]);
+                Assert.Equal("40404", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91110000TEST0004X\",\"account\":\"13800000004\"}")["code"]);
+            }
+            finally
+            {
+                QDPTIterface.logDic.Remove("91120000TEST0003X" + "13800000003" + "98");
+                QDPTIterface.logDic.Remove("91110000TEST0004X" + "13800000004" + "98");
                 portal.Stop();
             }
         }
