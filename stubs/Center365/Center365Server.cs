@@ -12,9 +12,13 @@
  *        [SPKH] p): gartevo.speedBilling.prefixQuery {"qymc"} lists the customers whose khmc holds the
  *        text (qydm = khsh), queryByCode {"qydm"} gives that customer's khmc, khsh, dzdh and yhzh, and
  *        gartevo.smartCoding.batchTaxCode [{"name"}] gives per item the products whose spmc holds the
- *        name, with their spbm and slv. The reply is enveloped for the certificate that signed the request.
+ *        name, with their spbm and slv; h5.invoicePrintData.query (027 Inv13_51_Intf, the SaaS printing of 017
+ *        LANVIREX.Printer, at appSettings UrlquanoVan) {"nsrsbh","fp_dm","fp_hm","kprq",..} gives the print data
+ *        of the invoice it names (fpdysj: the Base64 of that invoice's fields). The reply is enveloped for the
+ *        certificate that signed the request.
  * Its own certificate and key are ca/center.pfx (password 123456) under the trust ca/ca.pem; the client
- * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456).
+ * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456);
+ * 036 _51CaToken takes the same as ca/trust.txt, ca/quanovan.cer and ca/AXHPT001.pfx (under the password it holds).
  * Start: mono Center365Server.exe <port> <apiUser> <signKey> (the same signKey as [LANVIREX] pk and [SPKH] p).
  */
 using System;
@@ -186,6 +190,11 @@ namespace Center365
                         codeList = products.Values.SelectMany(s => s.Values).Where(s => ((string)s["spmc"] ?? "").Contains((string)item["name"] ?? ""))
                             .Select(s => new { code = (string)s["spbm"], name = (string)s["spmc"], slv = (string)s["slv"], percent = "100" }).ToList()
                     }).ToList();
+                    break;
+                case "h5.invoicePrintData.query":
+                    if (string.IsNullOrEmpty((string)req["fp_dm"]) || string.IsNullOrEmpty((string)req["fp_hm"]))
+                        return JsonConvert.SerializeObject(new { code = "1001", msg = "发票代码号码不能为空", datagram = (string)null, zipCode = "0" });
+                    answer = new { sjlx = "1", fpdysj = Convert.ToBase64String(Encoding.UTF8.GetBytes(req.ToString(Formatting.None))) };
                     break;
                 default:
                     return JsonConvert.SerializeObject(new { code = "1001", msg = "不支持的接口: " + interfaceCode, datagram = (string)null, zipCode = "0" });
