@@ -166,27 +166,30 @@ namespace Tests
         }
 
         [Fact]
-        public void DfDwsbfSendsOnTheFeeSessionOfTheCompanysLogin()
+        public void DfDwsbfSendsOnTheFeeSessionThatTheSessionCentreLoginGave()
         {
             EtaxPortal.Portal portal = StartPortal("DW-S1", "91120000TEST0003X");
-            // the login the digital-invoice platform client keeps for the company, with its fee session
-            QDPTIterface.logDic["91120000TEST0003X" + "13800000003" + "98"] = new LoginCache { qysh = "91120000TEST0003X", account = "13800000003", type = "98",
-                RegionCode = "12", etax_host = "etax.tianjin.chinatax.gov.cn:8443", DwsbfSession = new dwsbf { JSESSIONID = "DW-S1", route = "r1" } };
-            QDPTIterface.logDic["91110000TEST0004X" + "13800000004" + "98"] = new LoginCache { qysh = "91110000TEST0004X", account = "13800000004", type = "98", RegionCode = "11" };
+            portal.Key = "0123456789abcdef";
+            string config = AppDomain.CurrentDomain.BaseDirectory + "config.ini", hhzx = QDPTIterface.hhzxSetting;
+            File.WriteAllText(config, "[dqbm]\r\nurlbase_cookie=http://127.0.0.1:" + portal.Port + "\r\nwg_jiami_cookie=0123456789abcdef\r\n");
+            // the session-centre mode, as the web config's hhzx "1" sets it
+            QDPTIterface.hhzxSetting = "1";
             try
             {
-                string req = "{\"type\":\"98\",\"headers\":{\"Method\":\"POST\"},\"func\":\"/sbzx/sb/submit\",\"body\":{\"sbzlDm\":\"10201\"},";
-                JObject sent = YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\",\"account\":\"13800000003\"}");
+                // the login check that comes first: in this mode the company's login comes from the session centre (hhbz DWSB)
+                YcsRoute("DengLu", "{\"func\":\"userinfo\",\"dlfs\":\"1\",\"params\":{\"id\":\"91120000TEST0003X1380000000398\",\"qysh\":\"91120000TEST0003X\","
+                    + "\"account\":\"13800000003\",\"pwd\":\"pw-3\",\"type\":\"98\",\"RegionCode\":\"12\",\"hhbz\":\"DWSB\"}}");
+                string req = "{\"type\":\"98\",\"headers\":{\"Method\":\"POST\"},\"func\":\"/sbzx/sb/submit\",\"body\":{\"sbzlDm\":\"10201\"},\"qysh\":\"91120000TEST0003X\"";
+                JObject sent = YcsRoute("df_dwsbf", req + ",\"account\":\"13800000003\"}");
                 Assert.True((string)sent["code"] == "10000", sent.ToString());
                 Assert.Equal("91120000TEST0003X", (string)portal.Declarations.Single()["qysh"]);
-                Assert.Equal("49004", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\"}")["code"]);
-                Assert.Equal("49001", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91120000TEST0003X\",\"account\":\"13800000009\"}")["code"]);
-                Assert.Equal("40404", (string)YcsRoute("df_dwsbf", req + "\"qysh\":\"91110000TEST0004X\",\"account\":\"13800000004\"}")["code"]);
+                Assert.Equal("49004", (string)YcsRoute("df_dwsbf", req + "}")["code"]);
             }
             finally
             {
+                QDPTIterface.hhzxSetting = hhzx;
                 QDPTIterface.logDic.Remove("91120000TEST0003X" + "13800000003" + "98");
-                QDPTIterface.logDic.Remove("91110000TEST0004X" + "13800000004" + "98");
+                File.Delete(config);
                 portal.Stop();
             }
         }

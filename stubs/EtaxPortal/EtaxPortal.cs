@@ -8,10 +8,11 @@
  *                        number pzxh
  *   POST .../sb/query    the session's taxpayer's declarations (those of body.sbzlDm where given)
  *   POST /user/info/add  a computer record: kept by its userid, answers 1
+ * and, as the platform's session centre, the fee portal sessions it holds (SessionCenter.cs).
  * A portal call whose cookies hold no known session gets the portal's login page; other paths 404.
  * Point the code at it with etax_portal.ini [portal] <portal host>=http://127.0.0.1:<port> and
  * config.ini [dqbm] urlbase_cookie=http://127.0.0.1:<port> beside the program.
- * Start: mono EtaxPortal.exe [port] [session=qysh ...]   (port 8766 by default)
+ * Start: mono EtaxPortal.exe [port] [session=qysh ...] [wg_jiami_cookie=<key>]   (port 8766 by default)
  */
 using Newtonsoft.Json.Linq;
 using System;
@@ -25,7 +26,7 @@ using System.Threading;
 
 namespace EtaxPortal
 {
-    public class Portal
+    public partial class Portal
     {
         private readonly HttpListener listener = new HttpListener();
         public readonly int Port;
@@ -53,7 +54,8 @@ namespace EtaxPortal
         {
             Portal portal = new Portal(args.Length > 0 ? int.Parse(args[0]) : 8766);
             foreach (string s in args.Skip(1))
-                portal.Sessions[s.Split('=')[0]] = s.Split('=')[1];
+                if (s.StartsWith("wg_jiami_cookie=")) portal.Key = s.Substring(16);
+                else portal.Sessions[s.Split('=')[0]] = s.Split('=')[1];
             portal.Start();
             Console.WriteLine("EtaxPortal on 127.0.0.1:" + portal.Port);
             Thread.Sleep(Timeout.Infinite);
@@ -99,6 +101,7 @@ namespace EtaxPortal
                 ComputerRecords[(string)JObject.Parse(body)["userid"]] = body;
                 return "1";
             }
+            if (path == "/V1.0/jszt/sessionCenter/getSessionInfo" || path == "/user/enterpriseInfoOpen/queryCookie") return SessionCenter(path, body);
             bool submit = path.EndsWith("/sb/submit"), query = path.EndsWith("/sb/query");
             if (!submit && !query) return null;
             string qysh = cookie.Split(';').Select(c => c.Split(new[] { '=' }, 2)).Where(c => c.Length == 2 && Sessions.ContainsKey(c[1].Trim()))
