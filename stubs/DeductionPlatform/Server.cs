@@ -10,6 +10,9 @@
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
  * Register.is_sq (config.ini [register] url = http://127.0.0.1:port/register), which always refuses.
+ * Over TLS on a second port (third argument, else port + 1; FpdkHost = 127.0.0.1:that port) it answers the
+ * device's web login of 035 deviceLogin (/NSbsqWW/test.do, /NSbsqWW/login.do) for the devices of platform.txt,
+ * with the certificate tls.pem / tls.pvk, which the client trusts once it is in Mono's store (cert-sync --user tls.pem).
  */
 using System;
 using System.Collections.Generic;
@@ -48,14 +51,21 @@ namespace DeductionPlatform
         readonly Dictionary<string, JArray> staff = new Dictionary<string, JArray>();
         /// <summary>what the invoice centre and the licence server were sent: path, then body</summary>
         public readonly List<string> Records = new List<string>();
+        /// <summary>the registered devices (device number to tax number) and the server packets given to their CLIENT-HELLO, by serverRandom</summary>
+        readonly Dictionary<string, string> devices = new Dictionary<string, string>();
+        readonly Dictionary<string, string> packets = new Dictionary<string, string>();
+        /// <summary>the login page's version (test.do key3); a login must name it without its last part</summary>
+        const string PageVersion = "80.0000493.1";
 
         public string Url { get; private set; }
+        public string TlsHost { get; private set; }
 
         public static void Main(string[] args)
         {
             Server s = new Server(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            s.Start(args.Length > 0 ? int.Parse(args[0]) : 18390);
-            Console.WriteLine("listening on " + s.Url);
+            int port = args.Length > 0 ? int.Parse(args[0]) : 18390;
+            s.Start(port, args.Length > 2 ? int.Parse(args[2]) : port + 1);
+            Console.WriteLine("listening on " + s.Url + " and https://" + s.TlsHost + "/");
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -72,6 +82,8 @@ namespace DeductionPlatform
                     if (!staff.ContainsKey(v[0])) staff[v[0]] = new JArray();
                     staff[v[0]].Add(new JObject { ["bsrType"] = v[1], ["xm"] = v[2], ["sfzjhm"] = v[3], ["mobile"] = v[4], ["bdgxId"] = v[0] + v[3], ["showInfo"] = v[2] });
                 }
+                else if (key == "device")
+                    devices[v[1]] = v[0];
                 else if (key == "qrmm")
                     Of(v[0]).qrmm = v[1];
                 else if (key == "invoice")
@@ -79,10 +91,20 @@ namespace DeductionPlatform
             }
         }
 
-        public void Start(int port)
+        public void Start(int port, int tlsPort = 0)
         {
             Url = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Url);
+            if (tlsPort > 0)
+            {
+                // Mono's HttpListener serves an https port with the certificate and key it finds as ~/.config/.mono/httplistener/<port>.cer and .pvk
+                string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+                Directory.CreateDirectory(dir);
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tls.pem"), Path.Combine(dir, tlsPort + ".cer"), true);
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tls.pvk"), Path.Combine(dir, tlsPort + ".pvk"), true);
+                TlsHost = "127.0.0.1:" + tlsPort;
+                listener.Prefixes.Add("https://" + TlsHost + "/");
+            }
             listener.Start();
             new Thread(() =>
             {
@@ -92,10 +114,12 @@ namespace DeductionPlatform
                     try { ctx = listener.GetContext(); } catch { return; }
                     MemoryStream body = new MemoryStream();
                     ctx.Request.InputStream.CopyTo(body);
-                    string reply;
+                    string reply, path = ctx.Request.Url.AbsolutePath;
                     lock (taxpayers)
-                        reply = ctx.Request.Url.AbsolutePath == "/upload" ? Upload(ctx.Request, body.ToArray()) : Answer(ctx.Request.Url.AbsolutePath, Encoding.UTF8.GetString(body.ToArray()), ctx.Request.Cookies["DZSWJ_TGC"]?.Value ?? "");
-                    byte[] b = Encoding.UTF8.GetBytes(reply);
+                        reply = path == "/upload" ? Upload(ctx.Request, body.ToArray()) : path == "/NSbsqWW/login.do" ? DeviceLogin(ctx.Request.QueryString["callback"], HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body.ToArray())))
+                            : Answer(path, Encoding.UTF8.GetString(body.ToArray()), ctx.Request.Cookies["DZSWJ_TGC"]?.Value ?? "");
+                    // the device login's pages are read as GB18030
+                    byte[] b = Encoding.GetEncoding(path.StartsWith("/NSbsqWW/") ? "GB18030" : "UTF-8").GetBytes(reply);
                     ctx.Response.OutputStream.Write(b, 0, b.Length);
                     ctx.Response.Close();
                 }
@@ -164,7 +188,7 @@ namespace DeductionPlatform
                 return Encode(new JObject { ["token"] = token, ["cert"] = p["nsrsbh"], ["qymc"] = p["nsrmc"] });
             }
             if (name == "test.do")
-                return new JObject { ["key1"] = "200", ["key7"] = Now() }.ToString();
+                return new JObject { ["key1"] = "200", ["key3"] = PageVersion, ["key7"] = Now() }.ToString();
             // every other call works on the session's taxpayer: an unknown token has timed out
             if (!sessions.TryGetValue(p["token"] ?? "", out string nsrsbh) || nsrsbh != p["cert"])
                 return "6";
@@ -222,6 +246,66 @@ namespace DeductionPlatform
                     return Encode(Ok("key6", t.qrmm == "" ? "0" : "1"));
             }
             return Encode(Refuse("不支持的功能:" + name));
+        }
+
+        /// <summary>
+        /// The device's web login, answered as JSONP under callback. CLIENT-HELLO (the device's hex hello "HELLO|device number|nonce")
+        /// of a registered device under the page version gets a fresh server packet (key2) kept under a serverRandom (key3).
+        /// CLIENT-AUTH must bring that serverRandom, the device's answer to the packet (the stand-in device's "AUTH|device number|"
+        /// and the packet's hash) and the device's tax number as cert; it gets a session token "tax number~id" (key2).
+        /// </summary>
+        string DeviceLogin(string callback, NameValueCollection p)
+        {
+            JObject reply = new JObject { ["key1"] = "00", ["key2"] = "不支持的请求" };
+            if (p["type"] == "CLIENT-HELLO")
+            {
+                string[] hello = Text(p["clientHello"]).Split('|');
+                if (p["ymbb"] != PageVersion.Remove(PageVersion.LastIndexOf('.')))
+                    reply["key2"] = "页面版本已更新，请刷新页面";
+                else if (hello[0] != "HELLO" || hello.Length < 3 || !devices.ContainsKey(hello[1]))
+                    reply["key2"] = "证书未在本平台登记";
+                else
+                {
+                    string packet = Guid.NewGuid().ToString("N").ToUpper(), random = Guid.NewGuid().ToString("N");
+                    packets[random] = hello[1] + "|" + packet;
+                    reply = new JObject { ["key1"] = "01", ["key2"] = packet, ["key3"] = random };
+                }
+            }
+            else if (p["type"] == "CLIENT-AUTH")
+            {
+                if (!packets.TryGetValue(p["serverRandom"] ?? "", out string sent))
+                    reply["key2"] = "身份认证失败！原因：验证随机数有误";
+                else
+                {
+                    packets.Remove(p["serverRandom"]);
+                    string sbbh = sent.Substring(0, sent.IndexOf('|'));
+                    uint sum = 0;
+                    foreach (byte b in Bytes(sent.Substring(sbbh.Length + 1)))
+                        sum = unchecked(sum * 31 + b);
+                    if (Text(p["clientAuthCode"]) != "AUTH|" + sbbh + "|" + sum.ToString("x8"))
+                        reply["key2"] = "身份认证失败！原因：签名验证失败";
+                    else if (devices[sbbh] != p["cert"])
+                        reply["key2"] = "证书与税号不符";
+                    else
+                    {
+                        string token = devices[sbbh] + "~" + Guid.NewGuid().ToString("N");
+                        sessions[token] = devices[sbbh];
+                        reply = new JObject { ["key1"] = "03", ["key2"] = token, ["key3"] = null };
+                    }
+                }
+            }
+            return callback + "(" + reply.ToString(Newtonsoft.Json.Formatting.None) + ")";
+        }
+
+        static byte[] Bytes(string hex)
+        {
+            hex = hex ?? "";
+            return Enumerable.Range(0, hex.Length / 2).Select(n => Convert.ToByte(hex.Substring(n * 2, 2), 16)).ToArray();
+        }
+
+        static string Text(string hex)
+        {
+            return Encoding.ASCII.GetString(Bytes(hex));
         }
 
         /// <summary>

@@ -9,6 +9,10 @@ namespace InterfaceModel.JX
 {
     public class fpdkDomain
     {
+        /// <summary>
+        /// 发票勾选平台地址（appSettings FpdkHost，如 127.0.0.1:18391）：设置时各地区都用它，不查下表
+        /// </summary>
+        public static string FpdkHost = System.Configuration.ConfigurationManager.AppSettings["FpdkHost"] ?? "";
         private static object _lock = new object();
         private static Dictionary<string, string> domains;
 
@@ -78,6 +82,11 @@ namespace InterfaceModel.JX
             {
                 domain = "地区编码长度不能小于2！";
                 return false;
+            }
+            if (FpdkHost != "")
+            {
+                domain = FpdkHost;
+                return true;
             }
             if (dqbm.Length >= 4)
             {
