@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using FaPiaoService;
@@ -20,6 +21,7 @@ namespace Tests
             const string Login = "{\"nsrsbh\":\"" + Qysh + "\",\"username\":\"130100199001010011\",\"password\":\"Etax1234\"}";
             readonly DeductionPlatform.Server platform;
             readonly string configIni = AppDomain.CurrentDomain.BaseDirectory + "config.ini";
+            readonly string device = Path.GetTempFileName();
 
             [DllImport("libdl.so.2")]
             static extern IntPtr dlopen(string path, int flags);
@@ -27,7 +29,8 @@ namespace Tests
             public Fpdk()
             {
                 platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-                platform.Start(StartTests.FreePort());
+                // its TLS side on 443: the client sends its cookies with the Host header as their domain, which a port makes invalid
+                platform.Start(StartTests.FreePort(), 443);
                 InterfaceModel.tokenadmin.EtaxHost = platform.Url;
                 // the native client's address, as 021 gives it (JxConfig.ini HbServiceUrl); 035 gives none
                 dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libpelteria_fpdk.so"), 0x102);
@@ -41,6 +44,9 @@ namespace Tests
             {
                 platform.Stop();
                 File.Delete(configIni);
+                File.Delete(device);
+                Environment.SetEnvironmentVariable("TAXDEVICE_FILE", null);
+                InterfaceModel.JX.fpdkDomain.FpdkHost = "";
             }
 
             static JObject Route(string route, string data)
@@ -76,6 +82,31 @@ namespace Tests
                 JArray rows = (JArray)JObject.Parse((string)query["data"])["key3"]["aaData"];
                 Assert.Equal("20000002", (string)Assert.Single(rows)[2]);
                 // the answer was put to the licence check of its device, and refused
+                Assert.Contains("register {\"sq\":\"" + Qysh + "\"}", platform.Records);
+            }
+
+            [Fact]
+            public void FpdkExLogsTheDeviceInOverTlsAndFpdkQueriesWithItsToken()
+            {
+                // the stand-in device plugged in (its SM2 key's driver counted as installed); the platform's
+                // certificate trusted as a machine trusts the real one's, and FpdkHost at its TLS port
+                dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libtaxdevice.so"), 0x102);
+                Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\SWUKey_SafeToolkit").Close();
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "taxdevice.txt"), device, true);
+                Environment.SetEnvironmentVariable("TAXDEVICE_FILE", device);
+                Process.Start("cert-sync", "--user \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tls.pem") + "\"").WaitForExit();
+                InterfaceModel.JX.fpdkDomain.FpdkHost = platform.TlsHost;
+
+                JObject login = Route("fpdk_ex", "{\"func\":\"login\",\"params\":{\"dqbm\":\"1300\",\"cert\":\"" + Qysh + "\",\"password\":\"88888888\"}}");
+                Assert.Equal("10000", (string)login["code"]);
+                JObject reply = JObject.Parse((string)login["data"]);
+                Assert.True((string)reply["code"] == "0", (string)reply["msg"]);
+                Assert.StartsWith(Qysh + "~", (string)reply["token"]);
+
+                // fpdk without a token takes the one fpdk_ex kept for the company
+                JObject query = Route("fpdk", "{\"func\":\"fpdkgxcx\",\"params\":{\"Cert\":\"" + Qysh + "\",\"dqbm\":\"1300\",\"page\":\"0\",\"pagNums\":10,\"fpdm\":\"\",\"fphm\":\"20000003\",\"rq_q\":\"2026-01-01\",\"rq_z\":\"2026-12-31\",\"xfsbh\":\"\",\"rzzt\":\"0\",\"fplx\":\"-1\",\"glzt\":\"-1\",\"fpzt\":\"-1\",\"sjly\":\"-1\",\"fply\":\"-1\"}}");
+                Assert.Equal("10000", (string)query["code"]);
+                Assert.Equal("20000003", (string)Assert.Single((JArray)JObject.Parse((string)query["data"])["key3"]["aaData"])[2]);
                 Assert.Contains("register {\"sq\":\"" + Qysh + "\"}", platform.Records);
             }
 
