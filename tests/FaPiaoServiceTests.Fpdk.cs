@@ -29,8 +29,7 @@ namespace Tests
             public Fpdk()
             {
                 platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-                // its TLS side on 443: the client sends its cookies with the Host header as their domain, which a port makes invalid
-                platform.Start(StartTests.FreePort(), 443);
+                platform.Start(StartTests.FreePort(), StartTests.FreePort());
                 InterfaceModel.tokenadmin.EtaxHost = platform.Url;
                 // the native client's address, as 021 gives it (JxConfig.ini HbServiceUrl); 035 gives none
                 dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libpelteria_fpdk.so"), 0x102);

@@ -10,10 +10,9 @@
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
  * Register.is_sq (config.ini [register] url = http://127.0.0.1:port/register), which always refuses.
- * Over TLS on a second port (third argument, else 443; FpdkHost = 127.0.0.1) it answers the device's web login of
+ * Over TLS on a second port (third argument, else 18391; FpdkHost = 127.0.0.1:<that port>) it answers the device's web login of
  * 035 deviceLogin (/NSbsqWW/test.do, /NSbsqWW/login.do) for the devices of platform.txt, with the certificate
  * tls.pem / tls.pvk (for 127.0.0.1 alone), which the client trusts once it is in Mono's store (cert-sync --user tls.pem).
- * 443, because the client gives its cookies the Host header as their domain, which a port makes invalid.
  */
 using System;
 using System.Collections.Generic;
@@ -65,7 +64,7 @@ namespace DeductionPlatform
         {
             Server s = new Server(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
             int port = args.Length > 0 ? int.Parse(args[0]) : 18390;
-            s.Start(port, args.Length > 2 ? int.Parse(args[2]) : 443);
+            s.Start(port, args.Length > 2 ? int.Parse(args[2]) : 18391);
             Console.WriteLine("listening on " + s.Url + " and https://" + s.TlsHost + "/");
             Thread.Sleep(Timeout.Infinite);
         }
@@ -103,7 +102,7 @@ namespace DeductionPlatform
                 Directory.CreateDirectory(dir);
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tls.pem"), Path.Combine(dir, tlsPort + ".cer"), true);
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tls.pvk"), Path.Combine(dir, tlsPort + ".pvk"), true);
-                TlsHost = "127.0.0.1" + (tlsPort == 443 ? "" : ":" + tlsPort);
+                TlsHost = "127.0.0.1:" + tlsPort;
                 listener.Prefixes.Add("https://127.0.0.1:" + tlsPort + "/");
             }
             listener.Start();

@@ -75,7 +75,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             request.CookieContainer = new CookieContainer();
             foreach (Cookie cookie in responseEX.Cookies)
             {
-                if (string.IsNullOrEmpty(cookie.Domain)) cookie.Domain = request.Host;
+                if (string.IsNullOrEmpty(cookie.Domain)) cookie.Domain = request.RequestUri.Host;
                 request.CookieContainer.Add(cookie);
             }
         }
@@ -91,7 +91,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             {
                 foreach (Cookie cookie in Cookies)
                 {
-                    if (string.IsNullOrEmpty(cookie.Domain)) cookie.Domain = request.Host;
+                    if (string.IsNullOrEmpty(cookie.Domain)) cookie.Domain = request.RequestUri.Host;
                     request.CookieContainer.Add(cookie);
                 }
             }
