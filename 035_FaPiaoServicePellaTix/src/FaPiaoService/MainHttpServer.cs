@@ -266,7 +266,7 @@ namespace FaPiaoService
                         switch (methodname)
                         {
                             case "getFP":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiao.getFP.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiao.getFP.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "sql":
                                 ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke(data, out ModelBase.data, out ModelBase.msg);
@@ -366,7 +366,7 @@ namespace FaPiaoService
                                     ModelBase.code = FaPiaoService.PellaTix.InternalInterface.QDPT.QDPTAPI.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "get_fp_xq":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                ModelBase.code = FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress.YGetFPXQ.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "yqdz_norderex":
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);

@@ -97,7 +97,7 @@ namespace FaPiaoService
             //流程提醒启动
             if(!test1399)
                 SslTcpClient.star();
-            //(not yet built) getFP.clear();
+            getFP.clear();
         }
 
         /// <summary>
