@@ -5,7 +5,8 @@
  * keeps in memory, per taxpayer, the e-tax tickets it gave and the staff registered (platform.txt bsry,
  * which /nsrxx/query/bsry lists for a ticket; /fpdk/goto turns a ticket into a platform token), the
  * purchase invoices of platform.txt, their selection, the period
- * (the month before the current one), the statistics and the signature, changed by what it is sent.
+ * (the month before the current one), the statistics and the signature, changed by what it is sent;
+ * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
@@ -25,7 +26,7 @@ using NPOI.HSSF.UserModel;
 
 namespace DeductionPlatform
 {
-    public class Server
+    public partial class Server
     {
         class Invoice
         {
@@ -220,6 +221,9 @@ namespace DeductionPlatform
                     return HttpUtility.UrlEncode(Url + "upload?token=" + p["token"]);
                 case "qydaxx":
                     return Encode(Ok("key6", t.qrmm == "" ? "0" : "1"));
+                case "swszzh_cx":
+                case "fpxz_fpcx":
+                    return Encode(Invoices(name, nsrsbh, p));
             }
             return Encode(Refuse("不支持的功能:" + name));
         }

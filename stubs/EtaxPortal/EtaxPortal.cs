@@ -82,6 +82,7 @@ namespace EtaxPortal
             string path = context.Request.Url.AbsolutePath;
             string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
             Console.WriteLine(context.Request.HttpMethod + " " + path);
+            if (Gsxt.Login(this, context, path, body)) return;
             string reply;
             lock (Declarations)
                 reply = Answer(path, context.Request.Headers["Cookie"] ?? "", body);

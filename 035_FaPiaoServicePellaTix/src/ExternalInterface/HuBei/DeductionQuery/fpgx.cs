@@ -348,6 +348,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
         public string StatusName;
         public string TypeName;
         public string ExtraInfoMarker = "";
+        public string jxxbs;
 
         public TaxBureauInvoiceQuery(string[] aaData) : base(aaData)
         {
@@ -388,36 +389,37 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
     /// </summary>
     public class VatInvoiceRecord
     {
-        public string InvoiceCode = "";
-        public string InvoiceNumber = "";
-        public string ReviewerName = "";
-        public string Remark = "";
-        public string CipherArea = "";
-        public string PayeeName = "";
-        public string StatusText = "";
-        public string LinkStatusText = "";
-        public string BuyerTaxId = "";
-        public string BuyerAddressPhone = "";
-        public string SellerBankAccount = "";
-        public string CheckCode = "";
-        public string IssuerName = "";
-        public string SellerTaxId = "";
-        public string BuyerName = "";
-        public string SellerAddressPhone = "";
-        public string BuyerBankAccount = "";
-        public string TotalAmountWithTax = "";
-        public string SellerName = "";
-        public string TaxAmount = "";
-        public string Amount = "";
-        public string IssueDate = "";
-        public string StatusCode = "";
-        public string LinkStatusCode = "";
-        public string DeviceNumber = "";
-        public string MachineNumber = "";
+        [Newtonsoft.Json.JsonProperty("fpdm")] public string InvoiceCode = "";
+        [Newtonsoft.Json.JsonProperty("fphm")] public string InvoiceNumber = "";
+        [Newtonsoft.Json.JsonProperty("fhr")] public string ReviewerName = "";
+        [Newtonsoft.Json.JsonProperty("bz")] public string Remark = "";
+        [Newtonsoft.Json.JsonProperty("mmq")] public string CipherArea = "";
+        [Newtonsoft.Json.JsonProperty("skr")] public string PayeeName = "";
+        [Newtonsoft.Json.JsonProperty("fpzt")] public string StatusText = "";
+        [Newtonsoft.Json.JsonProperty("glzt")] public string LinkStatusText = "";
+        [Newtonsoft.Json.JsonProperty("gfsh")] public string BuyerTaxId = "";
+        [Newtonsoft.Json.JsonProperty("gfdzdh")] public string BuyerAddressPhone = "";
+        [Newtonsoft.Json.JsonProperty("xfyhzh")] public string SellerBankAccount = "";
+        [Newtonsoft.Json.JsonProperty("jym")] public string CheckCode = "";
+        [Newtonsoft.Json.JsonProperty("kpr")] public string IssuerName = "";
+        [Newtonsoft.Json.JsonProperty("xfsh")] public string SellerTaxId = "";
+        [Newtonsoft.Json.JsonProperty("gfmc")] public string BuyerName = "";
+        [Newtonsoft.Json.JsonProperty("xfdzdh")] public string SellerAddressPhone = "";
+        [Newtonsoft.Json.JsonProperty("gfyhzh")] public string BuyerBankAccount = "";
+        [Newtonsoft.Json.JsonProperty("jshj")] public string TotalAmountWithTax = "";
+        [Newtonsoft.Json.JsonProperty("xfmc")] public string SellerName = "";
+        [Newtonsoft.Json.JsonProperty("se")] public string TaxAmount = "";
+        [Newtonsoft.Json.JsonProperty("je")] public string Amount = "";
+        [Newtonsoft.Json.JsonProperty("kprq")] public string IssueDate = "";
+        [Newtonsoft.Json.JsonProperty("fpzt_dm")] public string StatusCode = "";
+        [Newtonsoft.Json.JsonProperty("glzt_dm")] public string LinkStatusCode = "";
+        [Newtonsoft.Json.JsonProperty("sbbh")] public string DeviceNumber = "";
+        [Newtonsoft.Json.JsonProperty("jqbh")] public string MachineNumber = "";
         /// <summary>
         /// 1：有 0：无
         /// </summary>
         public string ExtraInfoMarker = "";
+        public string jxxbs = "";
     }
 
     /// <summary>
@@ -653,6 +655,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
 
     public class gxqueryResponse<T> : ResponseBase
     {
+        [Newtonsoft.Json.JsonProperty("key3")]
         public gxqueryKey3<T> Page;
         public int StatusFlag;
     }

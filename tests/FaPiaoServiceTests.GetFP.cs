@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using FaPiaoService;
+using FaPiaoService.PellaTix.InternalInterface;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public partial class FaPiaoServiceTests
+    {
+        // The 61617 routes getFP and get_fp_xq: their invoice queries log in through the e-tax jump and ask the
+        // deduction platform stand-in through the native client, as the FPDK routes do (same collection).
+        [Collection("Deduction")]
+        public class GetFP : IDisposable
+        {
+            const string Qysh = "91130100MA0TEST01X";
+            readonly DeductionPlatform.Server platform;
+
+            [DllImport("libdl.so.2")]
+            static extern IntPtr dlopen(string path, int flags);
+
+            public GetFP()
+            {
+                platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+                platform.Start(StartTests.FreePort());
+                InterfaceModel.tokenadmin.EtaxHost = platform.Url;
+                dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libpelteria_fpdk.so"), 0x102);
+                Type.GetType("Jx_HB_Interface.PublicVar, Jx_HB_Interface", true).GetField("HbServiceUrl").SetValue(null, platform.Url);
+                InterfaceModel.tokenadmin.fpdk_is_init = false;
+                Type.GetType("Jx_HB_Interface.Jx_HB.HB_Login, Jx_HB_Interface", true).GetMethod("InitProgram").Invoke(null, new object[] { Qysh, null });
+                // the template of each company's local database
+                string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Local.dll");
+                if (!File.Exists(template)) File.WriteAllBytes(template, new byte[0]);
+            }
+
+            public void Dispose()
+            {
+                platform.Stop();
+                // the e-tax tickets of this platform mean nothing to the next one
+                ((System.Collections.IList)typeof(FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ETaxLogin)
+                    .GetField("tgcs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            }
+
+            static JObject Route(string route, string data)
+            {
+                return JObject.Parse(analys.funcSelect_("/" + route, data, analys.not_need_token, "", false));
+            }
+
+            static string Query(string qysh, string month, bool details)
+            {
+                return "{\"func\":\"getFPXX\",\"params\":{\"qysh\":\"" + qysh + "\",\"acnt\":\"130100199001010011\",\"pwd\":\"Etax1234\",\"dqbm\":\"1300\",\"rq_q\":\"" + month
+                    + "\",\"rq_z\":\"2026-11-01\",\"zzhlx\":\"0\",\"fplxs\":[\"01\"],\"fpzt\":\"-1\",\"fply\":\"-1\",\"fpmx\":" + (details ? "true" : "false") + ",\"real\":\"1\"}}";
+            }
+
+            // Starts the query on the route, then asks the route for its progress until the run is over.
+            static JObject Run(string route, string query)
+            {
+                JObject start = Route(route, query);
+                Assert.True((string)start["code"] == "10000", start.ToString());
+                string ask = "{\"func\":\"getProgress\",\"params\":{\"progress_id\":\"" + (string)JObject.Parse((string)start["data"])["progress_id"] + "\"}}";
+                JObject p = null;
+                for (int i = 0; i < 120 && (p == null || (int)p["proNow"] < (int)p["proSum"]); i++, Thread.Sleep(250))
+                    p = JObject.Parse((string)Route(route, ask)["data"]);
+                return p;
+            }
+
+            static JToken Node(JObject progress, string id)
+            {
+                return progress.SelectToken("$..pros[?(@.proId=='" + id + "')]");
+            }
+
+            [Fact]
+            public void GetFPListsTheTaxpayersInvoicesAndRefusesAWrongTaxNumber()
+            {
+                JObject run = Run("getFP", Query(Qysh, "2026-10-01", false));
+                Assert.False((bool)run["error"], run.ToString());
+                Assert.Equal(new[] { "20000001", "20000002", "20000003" }, Node(run, "5.1")["data"].Select(r => (string)r["fphm"]).OrderBy(h => h));
+
+                JObject wrong = Run("getFP", Query("91130100MA0WRONG0X", "2026-10-01", false));
+                Assert.True((bool)wrong["error"]);
+                Assert.Equal("40002", (string)Node(wrong, "3")["errorcode"]);
+            }
+
+            [Fact]
+            public void GetFpXqGivesTheDetailOfTheInvoice()
+            {
+                // details kept by an earlier run are not asked again
+                FaPiaoService.PellaTix.ExternalInterface.HeBei.LocalDataBase.SQLAdmin.Invoke("{\"qysh\":\"" + Qysh + "\",\"sql\":\"delete from fpxz_fpcx\"}", out string data, out string msg);
+                JObject run = Run("get_fp_xq", Query(Qysh, "2026-11-01", true));
+                Assert.False((bool)run["error"], run.ToString());
+                JToken main = Assert.Single(Node(run, "5.2")["data"]["fp"]["main"]);
+                Assert.Equal("20000003", (string)main["fphm"]);
+                Assert.Equal("Supplier Two Co.", (string)main["xfmc"]);
+                Assert.Equal("2260.00", (string)main["jshj"]);
+                Assert.Equal("1", (string)main["jxxbs"]);
+            }
+
+            [Fact]
+            public void GsxtLoginAnswersTheSitesCookiesForACompanyOfTheAgentOnly()
+            {
+                EtaxPortal.Portal portal = new EtaxPortal.Portal(0);
+                portal.Sessions["S1"] = Qysh;
+                portal.Start();
+                string config = AppDomain.CurrentDomain.BaseDirectory + "config.ini";
+                File.WriteAllText(config, "[dqbm]\r\ngsxt_login=http://127.0.0.1:" + portal.Port + "/gsxt/login\r\n");
+                try
+                {
+                    string status = "", remark = "";
+                    Assert.Equal("10000", gsxt.Login("{\"qysh\":\"" + Qysh + "\"}", ref status, ref remark));
+                    JObject login = JObject.Parse(status);
+                    Assert.Equal(Qysh, portal.Sessions[(string)login["cookies"].Single(c => (string)c["Name"] == "SESSION")["Value"]]);
+                    Assert.False(string.IsNullOrEmpty((string)login["data"]["loginId"]));
+                    Assert.Equal("40000", gsxt.Login("{\"qysh\":\"91130100MA0OTHER0X\"}", ref status, ref remark));
+                    Assert.Equal("企业不在代理名下", remark);
+                }
+                finally
+                {
+                    File.Delete(config);
+                    portal.Stop();
+                }
+            }
+        }
+    }
+}
