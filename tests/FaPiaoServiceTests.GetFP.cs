@@ -79,6 +79,7 @@ namespace Tests
                 JObject run = Run("getFP", Query(Qysh, "2026-10-01", false));
                 Assert.False((bool)run["error"], run.ToString());
                 Assert.Equal(new[] { "20000001", "20000002", "20000003" }, Node(run, "5.1")["data"].Select(r => (string)r["fphm"]).OrderBy(h => h));
+                Assert.Equal("增值税专用发票", (string)Node(run, "5.1")["data"][0]["fplx"]);
 
                 JObject wrong = Run("getFP", Query("91130100MA0WRONG0X", "2026-10-01", false));
                 Assert.True((bool)wrong["error"]);

@@ -345,8 +345,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
         /// StatusName and TypeName keep the raw texts of entries 6 and 7; ParseData turns them into
         /// fpzt_dm and fplx_dm, so both forms stay available.
         /// </summary>
-        public string StatusName;
-        public string TypeName;
+        [Newtonsoft.Json.JsonProperty("fpzt")] public string StatusName;
+        [Newtonsoft.Json.JsonProperty("fplx")] public string TypeName;
         public string ExtraInfoMarker = "";
         public string jxxbs;
 
