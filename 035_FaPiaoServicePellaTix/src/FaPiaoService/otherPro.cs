@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using FaPiaoService.PellaTix.CommonBase;
 using FaPiaoService.PellaTix.CommonBase.Config;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
-//(not yet built) using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
+using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
 using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.InternalInterface;
 using FaPiaoService.PellaTix.StrategyFunction.FaPiao;
