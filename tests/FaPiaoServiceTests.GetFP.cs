@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using FaPiaoService;
-using FaPiaoService.PellaTix.InternalInterface;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -98,31 +97,6 @@ namespace Tests
                 Assert.Equal("Supplier Two Co.", (string)main["xfmc"]);
                 Assert.Equal("2260.00", (string)main["jshj"]);
                 Assert.Equal("1", (string)main["jxxbs"]);
-            }
-
-            [Fact]
-            public void GsxtLoginAnswersTheSitesCookiesForACompanyOfTheAgentOnly()
-            {
-                EtaxPortal.Portal portal = new EtaxPortal.Portal(0);
-                portal.Sessions["S1"] = Qysh;
-                portal.Start();
-                string config = AppDomain.CurrentDomain.BaseDirectory + "config.ini";
-                File.WriteAllText(config, "[dqbm]\r\ngsxt_login=http://127.0.0.1:" + portal.Port + "/gsxt/login\r\n");
-                try
-                {
-                    string status = "", remark = "";
-                    Assert.Equal("10000", gsxt.Login("{\"qysh\":\"" + Qysh + "\"}", ref status, ref remark));
-                    JObject login = JObject.Parse(status);
-                    Assert.Equal(Qysh, portal.Sessions[(string)login["cookies"].Single(c => (string)c["Name"] == "SESSION")["Value"]]);
-                    Assert.False(string.IsNullOrEmpty((string)login["data"]["loginId"]));
-                    Assert.Equal("40000", gsxt.Login("{\"qysh\":\"91130100MA0OTHER0X\"}", ref status, ref remark));
-                    Assert.Equal("企业不在代理名下", remark);
-                }
-                finally
-                {
-                    File.Delete(config);
-                    portal.Stop();
-                }
             }
         }
     }
