@@ -15,7 +15,7 @@ namespace Tests
         // also answers the e-tax login (EtaxHost) and the licence server (config.ini [register] url).
         // They share the native client's address and config.ini, so they run with the Deduction collection.
         [Collection("Deduction")]
-        public class Fpdk : IDisposable
+        public partial class Fpdk : IDisposable
         {
             const string Qysh = "91130100MA0TEST01X";
             const string Login = "{\"nsrsbh\":\"" + Qysh + "\",\"username\":\"130100199001010011\",\"password\":\"Etax1234\"}";
@@ -24,7 +24,7 @@ namespace Tests
             readonly string device = Path.GetTempFileName();
 
             [DllImport("libdl.so.2")]
-            static extern IntPtr dlopen(string path, int flags);
+            internal static extern IntPtr dlopen(string path, int flags);
 
             public Fpdk()
             {
@@ -37,6 +37,9 @@ namespace Tests
                 InterfaceModel.tokenadmin.fpdk_is_init = false;
                 Type.GetType("Jx_HB_Interface.Jx_HB.HB_Login, Jx_HB_Interface", true).GetMethod("InitProgram").Invoke(null, new object[] { Qysh, null });
                 File.WriteAllText(configIni, "[register]\r\nurl=" + platform.Url + "register\r\n");
+                // the template of each company's local database
+                string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Local.dll");
+                if (!File.Exists(template)) File.WriteAllBytes(template, new byte[0]);
             }
 
             public void Dispose()
@@ -46,6 +49,9 @@ namespace Tests
                 File.Delete(device);
                 Environment.SetEnvironmentVariable("TAXDEVICE_FILE", null);
                 InterfaceModel.JX.fpdkDomain.FpdkHost = "";
+                // the e-tax tickets of this platform mean nothing to the next one
+                ((System.Collections.IList)typeof(FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ETaxLogin)
+                    .GetField("tgcs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             }
 
             static JObject Route(string route, string data)

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using FaPiaoService;
 using Newtonsoft.Json.Linq;
@@ -12,43 +10,9 @@ namespace Tests
     public partial class FaPiaoServiceTests
     {
         // The 61617 routes getFP and get_fp_xq: their invoice queries log in through the e-tax jump and ask the
-        // deduction platform stand-in through the native client, as the FPDK routes do (same collection).
-        [Collection("Deduction")]
-        public class GetFP : IDisposable
+        // deduction platform stand-in through the native client, as the FPDK routes do.
+        public partial class Fpdk
         {
-            const string Qysh = "91130100MA0TEST01X";
-            readonly DeductionPlatform.Server platform;
-
-            [DllImport("libdl.so.2")]
-            static extern IntPtr dlopen(string path, int flags);
-
-            public GetFP()
-            {
-                platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-                platform.Start(StartTests.FreePort());
-                InterfaceModel.tokenadmin.EtaxHost = platform.Url;
-                dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libpelteria_fpdk.so"), 0x102);
-                Type.GetType("Jx_HB_Interface.PublicVar, Jx_HB_Interface", true).GetField("HbServiceUrl").SetValue(null, platform.Url);
-                InterfaceModel.tokenadmin.fpdk_is_init = false;
-                Type.GetType("Jx_HB_Interface.Jx_HB.HB_Login, Jx_HB_Interface", true).GetMethod("InitProgram").Invoke(null, new object[] { Qysh, null });
-                // the template of each company's local database
-                string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Local.dll");
-                if (!File.Exists(template)) File.WriteAllBytes(template, new byte[0]);
-            }
-
-            public void Dispose()
-            {
-                platform.Stop();
-                // the e-tax tickets of this platform mean nothing to the next one
-                ((System.Collections.IList)typeof(FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ETaxLogin)
-                    .GetField("tgcs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-            }
-
-            static JObject Route(string route, string data)
-            {
-                return JObject.Parse(analys.funcSelect_("/" + route, data, analys.not_need_token, "", false));
-            }
-
             static string Query(string qysh, string month, bool details)
             {
                 return "{\"func\":\"getFPXX\",\"params\":{\"qysh\":\"" + qysh + "\",\"acnt\":\"130100199001010011\",\"pwd\":\"Etax1234\",\"dqbm\":\"1300\",\"rq_q\":\"" + month
