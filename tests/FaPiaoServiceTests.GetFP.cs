@@ -27,7 +27,11 @@ namespace Tests
                 string ask = "{\"func\":\"getProgress\",\"params\":{\"progress_id\":\"" + (string)JObject.Parse((string)start["data"])["progress_id"] + "\"}}";
                 JObject p = null;
                 for (int i = 0; i < 120 && (p == null || (int)p["proNow"] < (int)p["proSum"]); i++, Thread.Sleep(250))
-                    p = JObject.Parse((string)Route(route, ask)["data"]);
+                {
+                    // a poll that meets the tree while the job is adding to it answers 40000 with no data: poll again
+                    string data = (string)Route(route, ask)["data"];
+                    if (data != "") p = JObject.Parse(data);
+                }
                 return p;
             }
 
