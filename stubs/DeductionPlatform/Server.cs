@@ -121,8 +121,6 @@ namespace DeductionPlatform
                             : Answer(path, Encoding.UTF8.GetString(body.ToArray()), ctx.Request.Cookies["DZSWJ_TGC"]?.Value ?? "");
                     // the device login's pages are read as GB18030
                     byte[] b = Encoding.GetEncoding(path.StartsWith("/NSbsqWW/") ? "GB18030" : "UTF-8").GetBytes(reply);
-                    // no connection is kept open (a TLS one would outlive the test that made it)
-                    ctx.Response.KeepAlive = false;
                     ctx.Response.OutputStream.Write(b, 0, b.Length);
                     ctx.Response.Close();
                 }
