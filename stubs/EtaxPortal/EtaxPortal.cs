@@ -84,10 +84,9 @@ namespace EtaxPortal
             string path = context.Request.Url.AbsolutePath;
             string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
             Console.WriteLine(context.Request.HttpMethod + " " + path);
-            if (Gsxt.Login(this, context, path, body)) return;
             string reply;
             lock (Declarations)
-                reply = Answer(path, context.Request.Headers["Cookie"] ?? "", body);
+                reply = path == "/gsxt/login" ? GsxtLogin(body, context.Response) : Answer(path, context.Request.Headers["Cookie"] ?? "", body);
             byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
             context.Response.StatusCode = reply == null ? 404 : 200;
             context.Response.ContentType = reply != null && reply.StartsWith("<") ? "text/html; charset=utf-8" : "application/json; charset=utf-8";

@@ -7,37 +7,20 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Net;
-using System.Text;
 
 namespace EtaxPortal
 {
-    static class Gsxt
+    public partial class Portal
     {
-        /// <summary>
-        /// Answers /gsxt/login; false for any other path.
-        /// </summary>
-        public static bool Login(Portal portal, HttpListenerContext context, string path, string body)
+        private string GsxtLogin(string body, HttpListenerResponse response)
         {
-            if (path != "/gsxt/login") return false;
             string qysh = (string)JObject.Parse(body)["qysh"];
-            JObject reply;
-            lock (portal.Declarations)
-            {
-                if (string.IsNullOrEmpty(qysh) || !portal.Sessions.ContainsValue(qysh))
-                    reply = new JObject { { "code", "40000" }, { "msg", "企业不在代理名下" } };
-                else
-                {
-                    string session = "GSXT-" + Guid.NewGuid().ToString("N");
-                    portal.Sessions[session] = qysh;
-                    context.Response.AppendCookie(new Cookie("SESSION", session, "/"));
-                    reply = new JObject { { "code", "10000" }, { "msg", "" }, { "data", new JObject { { "loginId", Guid.NewGuid().ToString("N") } } } };
-                }
-            }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString());
-            context.Response.ContentType = "application/json; charset=utf-8";
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-            return true;
+            if (string.IsNullOrEmpty(qysh) || !Sessions.ContainsValue(qysh))
+                return new JObject { { "code", "40000" }, { "msg", "企业不在代理名下" } }.ToString();
+            string session = "GSXT-" + Guid.NewGuid().ToString("N");
+            Sessions[session] = qysh;
+            response.AppendCookie(new Cookie("SESSION", session, "/"));
+            return new JObject { { "code", "10000" }, { "msg", "" }, { "data", new JObject { { "loginId", Guid.NewGuid().ToString("N") } } } }.ToString();
         }
     }
 }
