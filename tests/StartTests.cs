@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using FaPiaoService;
+using FaPiaoService.PellaTix.InternalInterface.ProgressAdmin;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -157,6 +158,39 @@ namespace Tests
             }
             finally
             {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void ProgressSocketOn9100PushesAFollowedJob()
+        {
+            // as MainForm's start: progress goes to the 9100 socket, whose client names the jobs it follows
+            progressAdmin.Send = QDProgress.SendAll;
+            QDWebSocketService.StartQdWebSocket();
+            var server = (WebSocketSharp.Server.WebSocketServer)typeof(QDWebSocketService).GetField("ws", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            try
+            {
+                using (var client = new WebSocketSharp.WebSocket("ws://127.0.0.1:" + server.Port + "/"))
+                {
+                    var got = new System.Collections.Concurrent.BlockingCollection<string>();
+                    client.OnMessage += (s, e) => got.Add(e.Data);
+                    client.Connect();
+                    progress followed = progressAdmin.new_progress(out string id);
+                    progress other = progressAdmin.new_progress(out string otherId);
+                    client.Send("\"" + id + ",unknown-id\"");
+                    Thread.Sleep(500);
+                    other.proNow = 1;
+                    followed.proSum = 2;
+                    followed.over();
+                    Assert.True(got.TryTake(out string pushed, 5000));
+                    Assert.Equal(2, (int)JObject.Parse(pushed)["proNow"]);
+                    Assert.False(got.TryTake(out pushed, 500));
+                }
+            }
+            finally
+            {
+                progressAdmin.Send = null;
                 server.Stop();
             }
         }

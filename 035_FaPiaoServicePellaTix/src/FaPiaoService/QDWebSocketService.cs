@@ -202,6 +202,8 @@ namespace FaPiaoService
                 else
                     ProgressArray_func_list[this.ID] = fun_list;
             }
+            else
+                ProgressIds.AddRange(data.Trim('"').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Where(o => !ProgressIds.Contains(o)));
 
             //一旦接收到信息，就会调用OnMessage
             if (MyOnMessage1 != null)
