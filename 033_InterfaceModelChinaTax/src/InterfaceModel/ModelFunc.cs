@@ -11,8 +11,8 @@ namespace InterfaceModel
     public partial class ModelFunc
     {
         /// <summary>
-        /// The sources whose models are not in this assembly yet (YSPGJ, FPCY; IXTADOR out) are
-        /// converted in ModelFunc.2.cs; without it these calls do nothing.
+        /// The sources YSPGJ and FPCY (and IXTADOR, FPC and HYFPC out) are converted in
+        /// ModelFunc.2.cs, the rest of this class.
         /// </summary>
         static partial void changeToFPXX(string t, string name, string jxxbs, ref FPXX result);
         static partial void FPXXTochange(FPXX FPXX, string name, ref string result);

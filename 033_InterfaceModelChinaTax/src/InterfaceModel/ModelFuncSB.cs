@@ -9,8 +9,7 @@ namespace InterfaceModel
     public partial class ModelFuncSB
     {
         /// <summary>
-        /// YSPGJ and swukey device data are converted in ModelFuncSB.2.cs, whose models are not in
-        /// this assembly yet; without it this call does nothing.
+        /// YSPGJ and swukey device data are converted in ModelFuncSB.2.cs, the rest of this class.
         /// </summary>
         static partial void changeToSBXX(string t, string name, ref List<SBXX> SBCX);
 

@@ -276,7 +276,7 @@ namespace FaPiaoService
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.HeBeiETaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "cq_etax_ex":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.ChongQingEtaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.ChongQingEtaxExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "fpdk_ex":
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.FPDK.FpdkExt.Invoke(data, out ModelBase.data, out ModelBase.msg);
@@ -289,15 +289,15 @@ namespace FaPiaoService
                                 break;
 
                             case "server_main_new":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main_new.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HuBei.server_main_new.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "EtaxGS":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.EtaxGS.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.EtaxGS.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "GeShui":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.GeShui.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.Sqlite.GeShui.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "ShenBao":
@@ -307,10 +307,10 @@ namespace FaPiaoService
                             case "ShenBaoQG":
                                 if (!HttpBase.Net4_5())
                                 {
-                                    //(not yet built) lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg); }
+                                    //(unsupported) lock (lock_net) { ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg); }
                                 }
-                                //(not yet built) else
-                                    //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) else
+                                    //(unsupported) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax.ShenBaoQG.main(data, out ModelBase.data, out ModelBase.msg);
 
                                 break;
 
@@ -322,7 +322,7 @@ namespace FaPiaoService
                                 break;
 
                             case "nuonuo":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
 
                             case "Cert":
@@ -372,7 +372,7 @@ namespace FaPiaoService
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "Download":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.CommonDownloadClass.FileDownloadFun(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.CommonDownloadClass.FileDownloadFun(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "TopMost":
                                 //其他程序窗口置顶服务
@@ -381,7 +381,7 @@ namespace FaPiaoService
                                 break;
 
                             case "gsxt":
-                                //(not yet built) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.gsxt.main(data, out ModelBase.data, out ModelBase.msg);
+                                //(unsupported) ModelBase.code = FaPiaoService.PellaTix.InternalInterface.gsxt.main(data, out ModelBase.data, out ModelBase.msg);
                                 break;
                             case "openrun":
                                 ModelBase.code = FaPiaoService.PellaTix.InternalInterface.openrun_new.main(data, out ModelBase.data, out ModelBase.msg);

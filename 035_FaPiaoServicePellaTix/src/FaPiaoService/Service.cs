@@ -129,13 +129,13 @@ namespace FaPiaoService
                                 rdata.code = server_main.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "EtaxGS":
-                                //(not yet built) rdata.code = EtaxGS.HandleRequest(data, out rdata.data, out rdata.msg);
+                                //(unsupported) rdata.code = EtaxGS.HandleRequest(data, out rdata.data, out rdata.msg);
                                 break;
                             case "init_progress":
                                 rdata.code = init.main(data, out rdata.data, out rdata.msg);
                                 break;
                             case "nuonuo":
-                                //(not yet built) rdata.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out rdata.data, out rdata.msg);
+                                //(unsupported) rdata.code = FaPiaoService.PellaTix.ExternalInterface.HeBei.nuonuo.main(data, out rdata.data, out rdata.msg);
                                 break;
                         }
                     }

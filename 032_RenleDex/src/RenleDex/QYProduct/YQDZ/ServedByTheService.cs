@@ -1,7 +1,8 @@
 /*
- * Stand-in for the yqdz, yqzs and yzf product clients, which this part does not hold: the service
- * (FaPiaoService YqdzGS) moves those products with its own clients and hands only nnydz to
- * NORDEREXClass. Reached here, such a product asks no captcha and refuses the login.
+ * The yqdz, yqzs and yzf products that NORDEREXClass names, whose clients this part does not hold.
+ * No caller reaches them: the service (FaPiaoService YqdzGS) moves those products with its own
+ * clients and hands only nnydz to NORDEREXClass. Reached here, such a product asks no captcha and
+ * refuses the login.
  */
 using System;
 using System.Collections.Generic;
