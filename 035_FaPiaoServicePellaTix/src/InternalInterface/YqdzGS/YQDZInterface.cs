@@ -1,9 +1,10 @@
 /*
  * The yqdz / yqzs platform client that YQDZAPI, LoginHttp and YQDZGSSJQY call. HTTPRequest is the
- * real transport (headers, shared cookie jar, the status the caller expects). The platform's own
- * endpoints (login, captcha, company and declaration lists) belong to a remote vendor platform
- * that is not rebuilt here: they stand in for it and answer that the platform can't be reached,
- * so the migration jobs run to their error path.
+ * real transport (headers, shared cookie jar, the status the caller expects). The yqzs login,
+ * captcha, company list and customer login go to LoginHttp. The platform's other endpoints
+ * (the yqdz login, company and declaration lists) belong to a remote vendor platform that is not
+ * rebuilt here: they stand in for it and answer that the platform can't be reached, so the
+ * migration jobs run to their error path.
  */
 using System;
 using System.Collections.Generic;
@@ -70,7 +71,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
         public static bool authImageServlet(out string outData) { return Unreachable(out outData); }
         public static bool checkVerCode(string verCode, out string outData) { return Unreachable(out outData); }
         public static bool CustomerLogin(string companyId, string customerId, string period, out string outData) { return Unreachable(out outData); }
-        public static bool CustomerLoginYQZS(string companyId, string customerId, string period, out string outData) { return Unreachable(out outData); }
+        public static bool CustomerLoginYQZS(string companyId, string customerId, string period, out string outData) { return Login.LoginHttp.customer_login(companyId, customerId, period, out outData); }
         public static bool getGroup(out string outData) { return Unreachable(out outData); }
         public static bool queryList(string period, string areaCode, int page, out string outData) { return Unreachable(out outData); }
         public static bool queryCustomerDeclaration(string period, string companyId, int page, out string outData) { return Unreachable(out outData); }
@@ -84,10 +85,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
         public static bool queryDeclarationStatistic(string period, string customerId, string periodStart, string periodEnd, int page, out string outData) { return Unreachable(out outData); }
         public static bool DeclarationRecordDownload(string customerId, string periodStart, string periodEnd, out string outData) { return Unreachable(out outData); }
         public static bool YQZSGetCustomerInfo(string companyId, string customerId, string period, out string outData) { return Unreachable(out outData); }
-        public static bool v1_oauth2_doLogin(string username, string pwd, out string outData) { return Unreachable(out outData); }
-        public static bool login_callback(string code, out string outData) { return Unreachable(out outData); }
-        public static bool win_authImageServlet(out string outData) { return Unreachable(out outData); }
-        public static bool win_checkVerCode(string verCode, out string outData) { return Unreachable(out outData); }
-        public static bool relation_company_platform(out string outData, out string accountId) { accountId = ""; return Unreachable(out outData); }
+        public static bool v1_oauth2_doLogin(string username, string pwd, out string outData) { return Login.LoginHttp.oauth2_doLogin(username, pwd, out outData); }
+        public static bool login_callback(string code, out string outData) { return Login.LoginHttp.doLoginCallback(code, out outData); }
+        public static bool win_authImageServlet(out string outData) { return Login.LoginHttp.zs_authImageServlet(out outData); }
+        public static bool win_checkVerCode(string verCode, out string outData) { return Login.LoginHttp.zs_checkVerCode(verCode, out outData); }
+        public static bool relation_company_platform(out string outData, out string accountId) { bool ok = Login.LoginHttp.company_platform("", out outData); accountId = Login.LoginHttp.accountId; return ok; }
     }
 }

@@ -269,7 +269,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.Login
         /// </summary>
         static string appId = "YOUR_APP_ID";
         static string id = "null";
-        static string accountId = "";
+        internal static string accountId = "";
         static string mac = "";
         static string traceId = "";
         static string xsrf_token = "";
