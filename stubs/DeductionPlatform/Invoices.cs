@@ -2,7 +2,10 @@
  * Part of the deduction platform stand-in (Server.cs): the tax bureau's invoice list of a taxpayer
  * (swszzh_cx: zzhlx 0 the invoices it bought, 1 those it sold, of the given types, between rq_q and
  * rq_z, one page of pagNums from page) and one invoice's detail (fpxz_fpcx, by fpdm and fphm; sjlx 1
- * bought, 2 sold), both from the invoices of platform.txt.
+ * bought, 2 sold), both from the invoices of platform.txt; and the e-tax ledgers of a ticket's taxpayer:
+ * nsrfp/query/fplbxx (cxsf 00 sold, 01 bought, 02 both; fplb 00 all VAT kinds, 3 e-special, 4 e-plain;
+ * kprqq..kprqz, fpdm, fphm, page pageIndex of pageSize), fpdk/query/dkxx (the invoices the tax office
+ * issued on its behalf, sqrqq..sqrqz) and nsrxx/query/pzhd (its approved invoice kinds, platform.txt pzhd).
  */
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -16,6 +19,12 @@ namespace DeductionPlatform
         static readonly Dictionary<string, string> TypeNames = new Dictionary<string, string>
         {
             ["01"] = "增值税专用发票", ["04"] = "增值税普通发票", ["08"] = "增值税电子专用发票", ["10"] = "增值税普通发票（电子）"
+        };
+
+        static readonly string[] Ledgers = { "/nsrfp/query/fplbxx", "/fpdk/query/dkxx", "/nsrxx/query/pzhd" };
+        static readonly Dictionary<string, string[]> Kinds = new Dictionary<string, string[]>
+        {
+            ["00"] = new[] { "01", "04", "08", "10" }, ["3"] = new[] { "08" }, ["4"] = new[] { "10" }
         };
 
         /// <summary>the invoices with their buyer, bought (or sold) by nsrsbh</summary>
@@ -46,6 +55,48 @@ namespace DeductionPlatform
             JArray rows = new JArray(found.Skip(page * size).Take(size).Select(i => new JArray(i.fpdm, i.fphm, i.kprq, i.xfmc, i.je, i.se, "正常",
                 TypeNames.TryGetValue(i.fplx, out string type) ? type : i.fplx, "0")));
             return Ok("key3", new JObject { ["iTotalRecords"] = found.Count, ["iTotalDisplayRecords"] = rows.Count, ["aaData"] = rows });
+        }
+
+        static string Name(string fplx)
+        {
+            return TypeNames.TryGetValue(fplx, out string type) ? type : fplx;
+        }
+
+        static bool Between(string date, JObject req, string from, string to)
+        {
+            return string.CompareOrdinal(date, (string)req[from] ?? "") >= 0 && (string.IsNullOrEmpty((string)req[to]) || string.CompareOrdinal(date, (string)req[to]) <= 0);
+        }
+
+        /// <summary>the e-tax ledgers of the ticket's taxpayer, in the e-tax envelope (success, message, value)</summary>
+        JObject Ledger(string path, string nsrsbh, JObject req)
+        {
+            JToken value;
+            if (path == "/nsrxx/query/pzhd")
+                value = new JArray(Of(nsrsbh).pzhd.Select(k => new JObject { ["fpzlmc"] = Name(k[1]), ["pzrq"] = k[2], ["dffpzgkpxe"] = k[3] }));
+            else if (path == "/fpdk/query/dkxx")
+                value = new JArray(Traded(nsrsbh, false).Where(b => b.Value.dk && Between(b.Value.kprq, req, "sqrqq", "sqrqz")).Select(b => new JObject
+                {
+                    ["dksquuid"] = b.Value.fpdm + b.Value.fphm, ["dkfplbmc"] = Name(b.Value.fplx), ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm,
+                    ["xfsh"] = nsrsbh, ["sqrxm"] = b.Value.xfmc, ["ghfnsrsbh"] = b.Key, ["ghfnsrmc"] = "",
+                    ["kpje"] = (decimal.Parse(b.Value.je) + decimal.Parse(b.Value.se)).ToString("0.00"), ["ybsfe"] = b.Value.se, ["sqrq"] = b.Value.kprq, ["sqzt"] = "08"
+                }));
+            else
+            {
+                string cxsf = (string)req["cxsf"] ?? "", fplb = (string)req["fplb"] ?? "", fpdm = (string)req["fpdm"] ?? "", fphm = (string)req["fphm"] ?? "";
+                var found = (cxsf == "01" ? Traded(nsrsbh, true) : cxsf == "00" ? Traded(nsrsbh, false) : Traded(nsrsbh, true).Concat(Traded(nsrsbh, false)))
+                    .Where(b => (fplb == "" || Kinds.TryGetValue(fplb, out string[] kinds) && kinds.Contains(b.Value.fplx)) && Between(b.Value.kprq, req, "kprqq", "kprqz")
+                        && (fpdm == "" || b.Value.fpdm == fpdm) && (fphm == "" || b.Value.fphm == fphm)).ToList();
+                int size = int.TryParse((string)req["pageSize"], out int n) && n > 0 ? n : 10, page = int.TryParse((string)req["pageIndex"], out n) && n > 0 ? n : 1;
+                JArray rows = new JArray(found.Skip((page - 1) * size).Take(size).Select(b => new JObject
+                {
+                    ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm, ["kprq"] = b.Value.kprq, ["fpzlmc"] = Name(b.Value.fplx), ["fpzt"] = "正常",
+                    ["xfmc"] = b.Value.xfmc, ["xfsbh"] = b.Value.xfsh, ["gfsbh"] = b.Key, ["je"] = b.Value.je, ["se"] = b.Value.se,
+                    ["jshj"] = (decimal.Parse(b.Value.je) + decimal.Parse(b.Value.se)).ToString("0.00"),
+                    ["slv"] = decimal.Parse(b.Value.je) == 0 ? "0" : (decimal.Parse(b.Value.se) / decimal.Parse(b.Value.je)).ToString("0.##")
+                }));
+                value = new JObject { ["result"] = rows, ["total"] = found.Count.ToString() };
+            }
+            return new JObject { ["success"] = true, ["message"] = "", ["value"] = value };
         }
     }
 }

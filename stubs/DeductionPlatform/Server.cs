@@ -6,7 +6,8 @@
  * which /nsrxx/query/bsry lists for a ticket; /fpdk/goto turns a ticket into a platform token), the
  * purchase invoices of platform.txt, their selection, the period
  * (the month before the current one), the statistics and the signature, changed by what it is sent;
- * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx).
+ * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx) and, for a
+ * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, nsrxx/query/pzhd).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
@@ -34,13 +35,16 @@ namespace DeductionPlatform
         class Invoice
         {
             public string fpdm, fphm, kprq, xfmc, xfsh, je, se, fplx, gxzt = "0", gxsj = "", yxse = "";
-            public bool bdk;
+            /// <summary>bdk: selected as not deductible; dk: issued by the tax office on the seller's behalf</summary>
+            public bool bdk, dk;
         }
 
         class Taxpayer
         {
             public string qrmm = "", tjzt = "", tjjg = "", qrqmtjjg = "", sqsj = "", qmsj = "";
             public List<Invoice> invoices = new List<Invoice>();
+            /// <summary>the invoice kinds approved (platform.txt pzhd: tax number, fplx, date, single-invoice limit)</summary>
+            public List<string[]> pzhd = new List<string[]>();
         }
 
         readonly HttpListener listener = new HttpListener();
@@ -88,7 +92,9 @@ namespace DeductionPlatform
                 else if (key == "qrmm")
                     Of(v[0]).qrmm = v[1];
                 else if (key == "invoice")
-                    Of(v[0]).invoices.Add(new Invoice { fpdm = v[1], fphm = v[2], kprq = v[3], xfmc = v[4], xfsh = v[5], je = v[6], se = v[7], fplx = v[8] });
+                    Of(v[0]).invoices.Add(new Invoice { fpdm = v[1], fphm = v[2], kprq = v[3], xfmc = v[4], xfsh = v[5], je = v[6], se = v[7], fplx = v[8], dk = v.Length > 9 && v[9] == "1" });
+                else if (key == "pzhd")
+                    Of(v[0]).pzhd.Add(v);
             }
         }
 
@@ -151,11 +157,13 @@ namespace DeductionPlatform
                 Records.Add("register " + body);
                 return "{\"code\":\"1\",\"sq\":false,\"msg\":\"未授权\"}";
             }
-            if (path == "/fpdk/goto" || path == "/nsrxx/query/bsry")
+            if (path == "/fpdk/goto" || path == "/nsrxx/query/bsry" || Ledgers.Contains(path))
             {
-                // the e-tax calls with a ticket of /login: the jump into this platform, the taxpayer's staff
+                // the e-tax calls with a ticket of /login: the jump into this platform, the taxpayer's staff, its ledgers
                 if (!tickets.TryGetValue(tgc, out string owner))
                     return "{\"success\":false,\"message\":\"TimeOut\"}";
+                if (Ledgers.Contains(path))
+                    return Ledger(path, owner, body.StartsWith("{") ? JObject.Parse(body) : new JObject()).ToString();
                 if (path == "/nsrxx/query/bsry")
                     return new JObject { ["success"] = true, ["value"] = staff.TryGetValue(owner, out JArray s) ? s : new JArray() }.ToString();
                 string token = Guid.NewGuid().ToString("N");
