@@ -56,5 +56,35 @@ namespace Tests
                 listener.Close();
             }
         }
+
+        [Fact]
+        public void LedgerQueriesAnswerTheStandInsInvoicesAndKinds()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            platform.Start(port);
+            try
+            {
+                string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");
+                string tgc = (string)Newtonsoft.Json.Linq.JObject.Parse(login)["value"]["DZSWJ_TGC"];
+                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
+                object[] args = { "91130100MA0TEST01X", tgc, "01", "00", "2026-10-01", "2026-10-31", "1", "40", null, null, "", "" };
+                Assert.True((bool)Type.GetType("ChinaTax.Business.FPInfo, ChinaTax", true).GetMethod("fplbxx").Invoke(null, args));
+                var bought = (InterfaceModel.fplbxx)args[9];
+                Assert.Equal("2", bought.value.total);
+                Assert.Equal(new[] { "20000001", "20000002" }, bought.value.result.ConvertAll(r => r.fphm));
+
+                args = new object[] { "91130100MA0TEST01X", tgc, null, null };
+                Assert.True((bool)Type.GetType("ChinaTax.Business.Nsrxx, ChinaTax", true).GetMethod("getpzhd").Invoke(null, args));
+                Assert.Equal(new[] { "增值税专用发票", "增值税普通发票（电子）" }, ((InterfaceModel.ChinaTax.pzhd)args[3]).value.ConvertAll(k => k.fpzlmc));
+            }
+            finally
+            {
+                platform.Stop();
+            }
+        }
     }
 }
