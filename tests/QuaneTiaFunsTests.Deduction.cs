@@ -161,6 +161,8 @@ namespace Tests
                 string qy = "\"qysh\":\"" + Qysh + "\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\",\"Equip_Pwd\":\"12345678\"";
                 JObject counted = Call("PLFPTJCX", "{\"runmodel\":\"1\",\"qy\":[{" + qy + ",\"gxzt\":\"0,1\"}]}");
                 Assert.Equal(3, (int)counted["data"]["qy"][0]["wgx"]["fs"]);
+                Assert.Equal("3500.00", counted["data"]["qy"][0]["wgx"]["je"].ToString());
+                Assert.Equal("455.00", counted["data"]["qy"][0]["wgx"]["se"].ToString());
                 JObject done = Call("PLFPGX", "{\"runmodel\":\"1\",\"qy\":[{" + qy + ",\"gxcz\":\"1\",\"password\":\"666666\"}]}");
                 Assert.Equal(200, (int)done["data"]["qy"][0]["state"]["code"]);
                 JObject state = Call("WorkStateQuery", "{\"qysh\":\"" + Qysh + "\"}");

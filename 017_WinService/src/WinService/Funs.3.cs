@@ -317,6 +317,8 @@ namespace WinService
                                 {
                                     InterfaceModel.FPXX fpxx11 = JsonConvert.DeserializeObject<InterfaceModel.FPXX>(InterfaceModel.ModelFunc.changeToFPXX(JsonConvert.SerializeObject(fpResult), "JX", "1"));
                                     FPXX = InterfaceModel.ModelFunc.add(FPXX, fpxx11);
+                                    je = fpResult.Sum(f => Convert.ToDouble(f.fpje));
+                                    se = fpResult.Sum(f => Convert.ToDouble(f.fpse));
                                     switch (item)
                                     {
                                         case "1":

@@ -366,6 +366,7 @@ namespace WinService
                     {
                         ssqerr = true;
                         jxerror += "获取所属期失败";
+                        xxerror += "获取所属期失败";
                         if (!string.IsNullOrEmpty(progress))
                         {
                             Progress.addProgress(progress, qysh, 1, 1, "", 1, "", new errorcode() { code = "5", msg = "获取所属期失败" });
@@ -566,7 +567,7 @@ namespace WinService
                 }
 
                 #region 销项结束的地方
-                if (new List<string>(OptID.Split(',')).Contains("xx"))
+                if (new List<string>(OptID.Split(',')).Contains("xx") && ssqerr == false)
                 {
                     if (new List<string>(getmodel.Split(',')).Contains("2") && !xxstate && !string.IsNullOrEmpty(DZSWJ_TGC) && 
                         tgcnopwd == false && qynotdzdd == false)

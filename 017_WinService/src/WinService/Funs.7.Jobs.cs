@@ -38,6 +38,7 @@ namespace WinService
         {
             ProDownloadExd proDown = new ProDownloadExd();
             proDown.name = "AlritecC51";
+            proDown.exeplan = GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "Web_url");
             proDown.sh = openData.qysh;
             proDown.fjh = openData.fjh;
             proDown.openkey = openData.openkey;
@@ -67,6 +68,7 @@ namespace WinService
                     {
                         ProDownload proDown = new ProDownload();
                         proDown.name = "AlritecC51";
+                        proDown.exeplan = GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "Web_url");
                         if (PublicVar.openAlritecC51 != null)
                             proDown.hide = PublicVar.openAlritecC51.hide == "1";
                         proDown.usingenuoyun = usingenuoyun ? "1" : "";
@@ -148,6 +150,7 @@ namespace WinService
                             if (!FPCService.addSbxx(sbxx, out uperr)) err += uperr;
                         }
                         else err += TaxError + SaasError;
+                        if (!got && string.IsNullOrEmpty(err)) err = "获取票种信息失败";
                         if (!got || !string.IsNullOrEmpty(err)) ok = false;
                         sk.state.code = string.IsNullOrEmpty(err) ? 200 : 900;
                         sk.state.detail = err;
