@@ -90,7 +90,8 @@ namespace CylaTix
         /// <summary>One JSON answer: for each requested task its plug-in's reply or why it did not run.</summary>
         public static void TaskDoResultReturn(ref PublicVar PublicVar, ref string Retstring)
         {
-            JObject r = new JObject();
+            JObject r = new JObject { ["res"] = "" };
+            JArray list = new JArray();
             ObbezoTask task = PublicVar.ObbezoTask;
             for (int i = 0; i < Tasks.GetLength(0); i++)
             {
@@ -101,7 +102,12 @@ namespace CylaTix
                 else continue;
                 try { r[code] = JToken.Parse(txtmsg); }
                 catch { r[code] = txtmsg; }
+                JObject o = r[code] as JObject;
+                string ok = o == null ? txtmsg : (string)o["code"] == "200" ? "成功" : (string)o["message"];
+                if (code != "cbqk") list.Add(new JObject { ["item"] = code == "jx" ? "进项" : "销项", ["msg"] = ok });
+                if (code == "xx" && o != null && ok == "成功") r["res"] = (string)o["data"];
             }
+            r["msg"] = new JObject { ["list"] = list }.ToString(Newtonsoft.Json.Formatting.None);
             Retstring = r.ToString(Newtonsoft.Json.Formatting.None);
         }
     }

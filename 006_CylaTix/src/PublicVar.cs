@@ -11,7 +11,7 @@ namespace CylaTix
 {
   class PublicVar
     {
-        public string AppPath = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\";
+        public string AppPath = (AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\").Replace('\\', Path.DirectorySeparatorChar);
         public string LogPath = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\Log\\"; 
         public string DataPath = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\Data\\"+ DateTime.Now.ToString("yyyyMMdd") + "\\";
         public string DataPathFileRlt = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\Data\\";

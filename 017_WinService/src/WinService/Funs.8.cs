@@ -316,7 +316,7 @@ namespace WinService
                         }
 
                         String[] args = new String[2] { "", data };
-                        String m_CylaTix = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\CylaTix.dll";
+                        String m_CylaTix = (AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\CylaTix\\CylaTix.dll").Replace('\\', Path.DirectorySeparatorChar);
                         if (!File.Exists(m_CylaTix))
                         {
                             errorstr = funError("不支持此服务");
