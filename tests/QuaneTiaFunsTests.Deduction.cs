@@ -169,6 +169,24 @@ namespace Tests
             }
 
             [Fact]
+            public void GetfpxxGetmodel1ReadsTheDevicesInvoicesThroughCylaTix()
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION/CylaTix";
+                Directory.CreateDirectory(dir);
+                foreach (string dll in new[] { "CylaTix.dll", "InvoiceTaxClient.dll" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dir, dll), true);
+                string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backup", "h22.json");
+                File.Delete(backup);
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"1\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\",\"Equip_Pwd\":\"12345678\","
+                    + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-12\",\"jssj\":\"2026-12\",\"fjh\":\"0\",\"bookId\":\"h22\"}}]}") + "\"}";
+                JObject answer = Main("getfpxx", fpxx);
+                Assert.True(200 == (int)answer["state"]["code"], answer.ToString());
+                for (int i = 0; i < 50 && !File.Exists(backup); i++) System.Threading.Thread.Sleep(100);
+                Assert.Contains("00000001", File.ReadAllText(backup));
+                Assert.Contains("00000002", File.ReadAllText(backup));
+            }
+
+            [Fact]
             public void DeviceCommandsCheckThePluggedDevice()
             {
                 // devicecheck: any kind when sblx is empty, the tax number must match
