@@ -72,5 +72,34 @@ namespace Tests
                 if (http.IsListening) http.Stop();
             }
         }
+
+        [Fact]
+        public void CompaniesAreLookedUpAtTheDeductionPlatform()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            platform.Start(port);
+            try
+            {
+                FPCService.jzkpurl = platform.Url;
+                Assert.True(FPCService.khmhcx("91130100MA0TEST01X", "supplier two", out List<bdEntMessage> qys, out string error), error);
+                Assert.Single(qys);
+                Assert.Equal("91130300MA0SUPP02X", qys[0].qysh);
+                Assert.Equal("Supplier Two Co.", qys[0].qymc);
+                Assert.False(string.IsNullOrEmpty(qys[0].yhzh));
+                Assert.True(FPCService.khmhcx("91130100MA0TEST01X", "MA0SUPP", out qys, out error), error);
+                Assert.Equal(2, qys.Count);
+                Assert.True(FPCService.khmhcx("91130100MA0TEST01X", "No Such Co.", out qys, out error), error);
+                Assert.Empty(qys);
+            }
+            finally
+            {
+                platform.Stop();
+                FPCService.jzkpurl = null;
+            }
+        }
     }
 }

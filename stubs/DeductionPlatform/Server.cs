@@ -10,7 +10,9 @@
  * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, nsrxx/query/pzhd).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
- * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. It also stands in for the licence server of 035
+ * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. For the invoice centre's company look-up
+ * (SelteNia FPCService.khmhcx, jzkpurl = http://127.0.0.1:port/) it lists the companies of platform.txt qy
+ * whose name or tax number contains the text asked. It also stands in for the licence server of 035
  * Register.is_sq (config.ini [register] url = http://127.0.0.1:port/register), which always refuses.
  * Over TLS on a second port (third argument, else 18391; FpdkHost = 127.0.0.1:<that port>) it answers the device's web login of
  * 035 deviceLogin (/NSbsqWW/test.do, /NSbsqWW/login.do) for the devices of platform.txt, with the certificate
@@ -22,6 +24,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -54,6 +57,10 @@ namespace DeductionPlatform
         /// <summary>e-tax tickets (DZSWJ_TGC) and their taxpayer; the staff each taxpayer registered</summary>
         readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
         readonly Dictionary<string, JArray> staff = new Dictionary<string, JArray>();
+        /// <summary>the companies the look-up knows (platform.txt qy: tax number, name, address and phone, bank and account)</summary>
+        readonly List<string[]> companies = new List<string[]>();
+        /// <summary>the key (and IV) under which the invoice centre's client encrypts its look-up</summary>
+        const string JzkpKey = "YOUR_16_CHAR_KEY";
         /// <summary>what the invoice centre and the licence server were sent: path, then body</summary>
         public readonly List<string> Records = new List<string>();
         /// <summary>the registered devices (device number to tax number) and the server packets given to their CLIENT-HELLO, by serverRandom</summary>
@@ -95,6 +102,8 @@ namespace DeductionPlatform
                     Of(v[0]).invoices.Add(new Invoice { fpdm = v[1], fphm = v[2], kprq = v[3], xfmc = v[4], xfsh = v[5], je = v[6], se = v[7], fplx = v[8], dk = v.Length > 9 && v[9] == "1" });
                 else if (key == "pzhd")
                     Of(v[0]).pzhd.Add(v);
+                else if (key == "qy")
+                    companies.Add(v);
             }
         }
 
@@ -181,6 +190,8 @@ namespace DeductionPlatform
                 tickets[ticket] = (string)req["nsrsbh"];
                 return new JObject { ["success"] = true, ["value"] = new JObject { ["DZSWJ_TGC"] = ticket } }.ToString();
             }
+            if (path == "/jzkp/appXxkp/bdEntMessage")
+                return Companies(body);
             if (path.StartsWith("/fpc/"))
             {
                 // the invoice centre keeps the deduction records it is sent
@@ -258,6 +269,31 @@ namespace DeductionPlatform
                     return Encode(Invoices(name, nsrsbh, p));
             }
             return Encode(Refuse("不支持的功能:" + name));
+        }
+
+        /// <summary>
+        /// The company look-up: {"data": percent-encoded AES (CBC, PKCS7) of {"qysh": the asker's tax number, "qymc": the text}},
+        /// answered with the companies whose name or tax number contains the text (all for none), as a list of dzdh, qymc, qysh, yhzh.
+        /// </summary>
+        string Companies(string body)
+        {
+            JObject req;
+            try
+            {
+                byte[] data = Convert.FromBase64String(HttpUtility.UrlDecode((string)JObject.Parse(body)["data"], Encoding.UTF8));
+                using (RijndaelManaged aes = new RijndaelManaged { Key = Encoding.UTF8.GetBytes(JzkpKey), IV = Encoding.UTF8.GetBytes(JzkpKey), Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 })
+                    req = JObject.Parse(Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(data, 0, data.Length)));
+            }
+            catch (Exception)
+            {
+                return "{\"code\":\"400\",\"message\":\"请求数据有误\"}";
+            }
+            Records.Add("jzkp/appXxkp/bdEntMessage " + req.ToString(Newtonsoft.Json.Formatting.None));
+            string text = ((string)req["qymc"] ?? "").Trim();
+            JArray found = new JArray();
+            foreach (string[] c in companies.Where(c => c[0].IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 || c[1].IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
+                found.Add(new JObject { ["dzdh"] = c[2], ["qymc"] = c[1], ["qysh"] = c[0], ["yhzh"] = c[3] });
+            return found.ToString(Newtonsoft.Json.Formatting.None);
         }
 
         /// <summary>
