@@ -60,12 +60,8 @@ namespace Tests
         [Fact]
         public void LedgerQueriesAnswerTheStandInsInvoicesAndKinds()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            platform.Start(port);
+            platform.Start(StartTests.FreePort());
             try
             {
                 string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");

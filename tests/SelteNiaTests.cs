@@ -76,12 +76,8 @@ namespace Tests
         [Fact]
         public void CompaniesAreLookedUpAtTheDeductionPlatform()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            platform.Start(port);
+            platform.Start(StartTests.FreePort());
             try
             {
                 FPCService.jzkpurl = platform.Url;
