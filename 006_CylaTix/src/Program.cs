@@ -42,7 +42,7 @@ namespace CylaTix
             string Tipmsg = "";
             try
             {
-                string File = System.IO.Directory.GetParent(PublicVar.AppPath).Parent.FullName + "\\Device\\GetDeviceMsg.dll";
+                string File = (System.IO.Directory.GetParent(PublicVar.AppPath).Parent.FullName + "\\Device\\GetDeviceMsg.dll").Replace('\\', Path.DirectorySeparatorChar);
                 PublicVar.G_EquipConnect= Envirment.CheckEquipInfo(ref PublicVar, File);
             }
             catch (Exception e)
