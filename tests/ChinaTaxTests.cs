@@ -76,6 +76,10 @@ namespace Tests
                 args = new object[] { "91130100MA0TEST01X", tgc, null, null };
                 Assert.True((bool)Type.GetType("ChinaTax.Business.Nsrxx, ChinaTax", true).GetMethod("getpzhd").Invoke(null, args));
                 Assert.Equal(new[] { "增值税专用发票", "增值税普通发票（电子）" }, ((InterfaceModel.ChinaTax.pzhd)args[3]).value.ConvertAll(k => k.fpzlmc));
+
+                args = new object[] { "91130100MA0TEST01X", tgc, "130020413030000002", null, null, "" };
+                Assert.True((bool)Type.GetType("ChinaTax.Business.fpweb, ChinaTax", true).GetMethod("dkxx_detail").Invoke(null, args));
+                Assert.Equal("309.00", ((InterfaceModel.ChinaTax.dkxx_detail)args[4]).value.jshj);
             }
             finally
             {

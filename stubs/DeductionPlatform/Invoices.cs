@@ -5,7 +5,8 @@
  * bought, 2 sold), both from the invoices of platform.txt; and the e-tax ledgers of a ticket's taxpayer:
  * nsrfp/query/fplbxx (cxsf 00 sold, 01 bought, 02 both; fplb 00 all VAT kinds, 3 e-special, 4 e-plain;
  * kprqq..kprqz, fpdm, fphm, page pageIndex of pageSize), fpdk/query/dkxx (the invoices the tax office
- * issued on its behalf, sqrqq..sqrqz) and nsrxx/query/pzhd (its approved invoice kinds, platform.txt pzhd).
+ * issued on its behalf, sqrqq..sqrqz), fpdk/query/dkxxmx (one of them by its dksquuid, the buyer from
+ * platform.txt qy) and nsrxx/query/pzhd (its approved invoice kinds, platform.txt pzhd).
  */
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -21,7 +22,7 @@ namespace DeductionPlatform
             ["01"] = "增值税专用发票", ["04"] = "增值税普通发票", ["08"] = "增值税电子专用发票", ["10"] = "增值税普通发票（电子）"
         };
 
-        static readonly string[] Ledgers = { "/nsrfp/query/fplbxx", "/fpdk/query/dkxx", "/nsrxx/query/pzhd" };
+        static readonly string[] Ledgers = { "/nsrfp/query/fplbxx", "/fpdk/query/dkxx", "/fpdk/query/dkxxmx", "/nsrxx/query/pzhd" };
         static readonly Dictionary<string, string[]> Kinds = new Dictionary<string, string[]>
         {
             ["00"] = new[] { "01", "04", "08", "10" }, ["3"] = new[] { "08" }, ["4"] = new[] { "10" }
@@ -80,6 +81,20 @@ namespace DeductionPlatform
                     ["xfsh"] = nsrsbh, ["sqrxm"] = b.Value.xfmc, ["ghfnsrsbh"] = b.Key, ["ghfnsrmc"] = "",
                     ["kpje"] = (decimal.Parse(b.Value.je) + decimal.Parse(b.Value.se)).ToString("0.00"), ["ybsfe"] = b.Value.se, ["sqrq"] = b.Value.kprq, ["sqzt"] = "08"
                 }));
+            else if (path == "/fpdk/query/dkxxmx")
+            {
+                var one = Traded(nsrsbh, false).Where(b => b.Value.dk && b.Value.fpdm + b.Value.fphm == (string)req["dksquuid"]).ToList();
+                if (one.Count == 0)
+                    return new JObject { ["success"] = false, ["message"] = "代开申请不存在", ["value"] = null };
+                Invoice i = one[0].Value;
+                string[] buyer = companies.FirstOrDefault(c => c[0] == one[0].Key) ?? new[] { one[0].Key, "", "", "" };
+                value = new JObject
+                {
+                    ["dksquuid"] = i.fpdm + i.fphm, ["dkfplbmc"] = Name(i.fplx), ["lzfpdm"] = i.fpdm, ["lzfphm"] = i.fphm, ["kjrq"] = i.kprq, ["sqzt"] = "08",
+                    ["xhfnsrsbh"] = nsrsbh, ["xhfnsrmc"] = i.xfmc, ["jehj"] = i.je, ["sehj"] = i.se, ["jshj"] = (decimal.Parse(i.je) + decimal.Parse(i.se)).ToString("0.00"), ["bz"] = "",
+                    ["ghfxxDto"] = new JObject { ["ghfnsrsbh"] = buyer[0], ["ghfnsrmc"] = buyer[1], ["ghfdz"] = buyer[2], ["ghfyhyywdmc"] = buyer[3] }
+                };
+            }
             else
             {
                 string cxsf = (string)req["cxsf"] ?? "", fplb = (string)req["fplb"] ?? "", fpdm = (string)req["fpdm"] ?? "", fphm = (string)req["fphm"] ?? "";

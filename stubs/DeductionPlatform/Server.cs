@@ -7,7 +7,7 @@
  * purchase invoices of platform.txt, their selection, the period
  * (the month before the current one), the statistics and the signature, changed by what it is sent;
  * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx) and, for a
- * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, nsrxx/query/pzhd).
+ * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, fpdk/query/dkxxmx, nsrxx/query/pzhd).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. For the invoice centre's company look-up
