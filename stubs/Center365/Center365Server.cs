@@ -14,8 +14,12 @@
  *        gartevo.smartCoding.batchTaxCode [{"name"}] gives per item the products whose spmc holds the
  *        name, with their spbm and slv; h5.invoicePrintData.query (027 Inv13_51_Intf, the SaaS printing of 017
  *        LANVIREX.Printer, at appSettings UrlquanoVan) {"nsrsbh","fp_dm","fp_hm","kprq",..} gives the print data
- *        of the invoice it names (fpdysj: the Base64 of that invoice's fields). The reply is enveloped for the
- *        certificate that signed the request.
+ *        of the invoice it names (fpdysj: the Base64 of that invoice's fields); lanvirex.invoiceData.query
+ *        (019 H5_Invoice.InvoiceData_Query, getfpxx getmodel 3) {"nsrsbh","fjh","fpzl_dm","kprqq","kprqz","cxys","ts"}
+ *        gives {"fpzs","fpxx":[..]}: the invoices of invoices.json (beside the exe, a JSON array of invoices in the
+ *        reply's fields; kprq yyyy-MM-dd HH:mm:ss) whose nsrsbh is the company's, kprq within kprqq..kprqz
+ *        (yyyyMMddHHmmss) and fjh, fpzl_dm as asked when given, ts of them from the cxys-th; past the last it
+ *        answers 1001, which ends the client's paging. The reply is enveloped for the certificate that signed the request.
  * Its own certificate and key are ca/center.pfx (password 123456) under the trust ca/ca.pem; the client
  * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456);
  * 036 _51CaToken takes the same as ca/trust.txt, ca/quanovan.cer and ca/AXHPT001.pfx (under the password it holds).
@@ -57,6 +61,7 @@ namespace Center365
         // qysh -> bm -> customer, qysh -> id -> product
         private readonly Dictionary<string, Dictionary<string, JObject>> customers = new Dictionary<string, Dictionary<string, JObject>>();
         private readonly Dictionary<string, Dictionary<string, JObject>> products = new Dictionary<string, Dictionary<string, JObject>>();
+        private readonly List<JObject> invoices = new List<JObject>();
 
         public string Url { get; private set; }
 
@@ -67,6 +72,8 @@ namespace Center365
             string ca = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ca");
             trust = File.ReadAllText(Path.Combine(ca, "ca.pem"));
             pfx = File.ReadAllBytes(Path.Combine(ca, "center.pfx"));
+            string store = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "invoices.json");
+            if (File.Exists(store)) invoices = JArray.Parse(File.ReadAllText(store, Encoding.UTF8)).Children<JObject>().ToList();
             Url = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Url);
         }
@@ -196,10 +203,26 @@ namespace Center365
                         return JsonConvert.SerializeObject(new { code = "1001", msg = "发票代码号码不能为空", datagram = (string)null, zipCode = "0" });
                     answer = new { sjlx = "1", fpdysj = Convert.ToBase64String(Encoding.UTF8.GetBytes(req.ToString(Formatting.None))) };
                     break;
+                case "lanvirex.invoiceData.query":
+                    List<JObject> held = invoices.Where(f => (string)f["nsrsbh"] == (string)req["nsrsbh"]
+                        && string.Compare(Digits(f["kprq"]), Digits(req["kprqq"])) >= 0 && string.Compare(Digits(f["kprq"]), Digits(req["kprqz"])) <= 0
+                        && (string.IsNullOrEmpty((string)req["fjh"]) || (string)f["fjh"] == (string)req["fjh"])
+                        && (string.IsNullOrEmpty((string)req["fpzl_dm"]) || (string)f["fpzl_dm"] == (string)req["fpzl_dm"])).ToList();
+                    int from = (int?)req["cxys"] ?? 0, size = (int?)req["ts"] ?? 50;
+                    if (from >= held.Count)
+                        return JsonConvert.SerializeObject(new { code = "1001", msg = "查询条件下无发票数据", datagram = (string)null, zipCode = "0" });
+                    answer = new { fpzs = held.Count.ToString(), fpxx = held.Skip(from).Take(size).ToList() };
+                    break;
                 default:
                     return JsonConvert.SerializeObject(new { code = "1001", msg = "不支持的接口: " + interfaceCode, datagram = (string)null, zipCode = "0" });
             }
             return JsonConvert.SerializeObject(new { code = "0000", msg = "success", zipCode = "0", datagram = Pack(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer)), signer) });
+        }
+
+        private static string Digits(JToken date)
+        {
+            string d = new string(((string)date ?? "").Where(char.IsDigit).ToArray());
+            return d.Length >= 14 ? d.Substring(0, 14) : d.PadRight(14, '0');
         }
 
         private string Unpack(byte[] data, out byte[] signer)
