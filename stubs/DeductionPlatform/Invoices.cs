@@ -44,7 +44,7 @@ namespace DeductionPlatform
                     return new JObject { ["fpxx"] = Refuse("发票不存在") };
                 Invoice i = one[0].Value;
                 JObject fpxx = Ok("fpdm", i.fpdm, "fphm", i.fphm, "kprq", i.kprq, "xfmc", i.xfmc, "xfsh", i.xfsh, "gfsh", one[0].Key, "je", i.je, "se", i.se,
-                    "jshj", (decimal.Parse(i.je) + decimal.Parse(i.se)).ToString("0.00"), "fpzt", "正常", "glzt", "正常");
+                    "jshj", i.Jshj(), "fpzt", "正常", "glzt", "正常");
                 return new JObject { ["fpxx"] = fpxx };
             }
             string rq_q = p["rq_q"] ?? "", rq_z = p["rq_z"] ?? "";
@@ -54,7 +54,7 @@ namespace DeductionPlatform
                 && (string.IsNullOrEmpty(p["fpdm"]) || i.fpdm == p["fpdm"]) && (string.IsNullOrEmpty(p["fphm"]) || i.fphm == p["fphm"])).ToList();
             int size = int.Parse(p["pagNums"]), page = int.Parse(p["page"]);
             JArray rows = new JArray(found.Skip(page * size).Take(size).Select(i => new JArray(i.fpdm, i.fphm, i.kprq, i.xfmc, i.je, i.se, "正常",
-                TypeNames.TryGetValue(i.fplx, out string type) ? type : i.fplx, "0")));
+                Name(i.fplx), "0")));
             return Ok("key3", new JObject { ["iTotalRecords"] = found.Count, ["iTotalDisplayRecords"] = rows.Count, ["aaData"] = rows });
         }
 
@@ -79,7 +79,7 @@ namespace DeductionPlatform
                 {
                     ["dksquuid"] = b.Value.fpdm + b.Value.fphm, ["dkfplbmc"] = Name(b.Value.fplx), ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm,
                     ["xfsh"] = nsrsbh, ["sqrxm"] = b.Value.xfmc, ["ghfnsrsbh"] = b.Key, ["ghfnsrmc"] = "",
-                    ["kpje"] = (decimal.Parse(b.Value.je) + decimal.Parse(b.Value.se)).ToString("0.00"), ["ybsfe"] = b.Value.se, ["sqrq"] = b.Value.kprq, ["sqzt"] = "08"
+                    ["kpje"] = b.Value.Jshj(), ["ybsfe"] = b.Value.se, ["sqrq"] = b.Value.kprq, ["sqzt"] = "08"
                 }));
             else if (path == "/fpdk/query/dkxxmx")
             {
@@ -91,7 +91,7 @@ namespace DeductionPlatform
                 value = new JObject
                 {
                     ["dksquuid"] = i.fpdm + i.fphm, ["dkfplbmc"] = Name(i.fplx), ["lzfpdm"] = i.fpdm, ["lzfphm"] = i.fphm, ["kjrq"] = i.kprq, ["sqzt"] = "08",
-                    ["xhfnsrsbh"] = nsrsbh, ["xhfnsrmc"] = i.xfmc, ["jehj"] = i.je, ["sehj"] = i.se, ["jshj"] = (decimal.Parse(i.je) + decimal.Parse(i.se)).ToString("0.00"), ["bz"] = "",
+                    ["xhfnsrsbh"] = nsrsbh, ["xhfnsrmc"] = i.xfmc, ["jehj"] = i.je, ["sehj"] = i.se, ["jshj"] = i.Jshj(), ["bz"] = "",
                     ["ghfxxDto"] = new JObject { ["ghfnsrsbh"] = buyer[0], ["ghfnsrmc"] = buyer[1], ["ghfdz"] = buyer[2], ["ghfyhyywdmc"] = buyer[3] }
                 };
             }
@@ -106,7 +106,7 @@ namespace DeductionPlatform
                 {
                     ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm, ["kprq"] = b.Value.kprq, ["fpzlmc"] = Name(b.Value.fplx), ["fpzt"] = "正常",
                     ["xfmc"] = b.Value.xfmc, ["xfsbh"] = b.Value.xfsh, ["gfsbh"] = b.Key, ["je"] = b.Value.je, ["se"] = b.Value.se,
-                    ["jshj"] = (decimal.Parse(b.Value.je) + decimal.Parse(b.Value.se)).ToString("0.00"),
+                    ["jshj"] = b.Value.Jshj(),
                     ["slv"] = decimal.Parse(b.Value.je) == 0 ? "0" : (decimal.Parse(b.Value.se) / decimal.Parse(b.Value.je)).ToString("0.##")
                 }));
                 value = new JObject { ["result"] = rows, ["total"] = found.Count.ToString() };

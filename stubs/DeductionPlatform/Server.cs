@@ -40,6 +40,8 @@ namespace DeductionPlatform
             public string fpdm, fphm, kprq, xfmc, xfsh, je, se, fplx, gxzt = "0", gxsj = "", yxse = "";
             /// <summary>bdk: selected as not deductible; dk: issued by the tax office on the seller's behalf</summary>
             public bool bdk, dk;
+            /// <summary>the amount with tax</summary>
+            public string Jshj() { return (decimal.Parse(je) + decimal.Parse(se)).ToString("0.00"); }
         }
 
         class Taxpayer
