@@ -116,16 +116,15 @@ namespace FaPiaoService.PellaTix.CommonBase
                 request.Timeout = 1000 * nTimeout;
                 request.Method = post ? "POST" : "GET";
                 // Set before setHeader, so a ContentLength entry in the header list overrides it.
-                // The body is written with ASCII encoding, so for ASCII text this length matches
-                // the bytes sent.
-                request.ContentLength = postDataStr.Length;                                  //请求长度
+                // The body is written as UTF-8, so the length is its byte count.
+                request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr ?? "");      //请求长度
 
                 setHeader(ref request, listRequestHeader);
                 setCookie(ref request, responseEX);
 
                 if (!string.IsNullOrEmpty(postDataStr))
                 {
-                    StreamWriter requestWriter = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                    StreamWriter requestWriter = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                     //写出请求
                     requestWriter.Write(postDataStr);
                     requestWriter.Flush();
