@@ -126,5 +126,18 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void YzfMovesACompanyListedOnlyInAnEarlierMonthOfTheRange()
+        {
+            using (Migration m = new Migration())
+            {
+                // C1002 is served until 202402: the list of 2024-01..2024-03 names it, the last month's does not
+                Assert.Equal("10000", Invoke("getQYList", new { productType = "yzf", account = "yzf001", pwd = "Yzf12345", qyrqq = "2024-01", qyrqz = "2024-03" }, out string respStr, out string errMsg));
+                Assert.Contains(C1002, ((JArray)JObject.Parse(respStr)["datagram"]["customerList"]).Select(c => (string)c["nsrsbh"]));
+
+                Invoke("getQYXX", new { productType = "yzf", uuid = "u2", qyrqq = "202401", qyrqz = "202403", qyxx = new[] { new { qysh = C1002 } } }, out respStr, out errMsg);
+                Assert.Equal(C1002, (string)m.WaitForFinish()["success"]["List"].Single()["qysh"]);
+            }
+        }
     }
 }

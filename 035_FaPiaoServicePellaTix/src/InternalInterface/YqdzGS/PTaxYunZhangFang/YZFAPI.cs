@@ -104,6 +104,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
                         }
                      }
                     
+                    // GetQYXX searches the companies of the whole range, not only the last
+                    // month's list that GetQyListAll left.
+                    YZFInterFace.CustomTaxInfoList = customTaxInfoList1;
                     // Succeeds only if at least one company was gathered across all months. The
                     // list is placed under datagram.customerList in the response.
                     if (customTaxInfoList1.Count > 0)
