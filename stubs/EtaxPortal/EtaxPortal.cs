@@ -8,7 +8,8 @@
  *                        number pzxh
  *   POST .../sb/query    the session's taxpayer's declarations (those of body.sbzlDm where given)
  *   POST /user/info/add  a computer record: kept by its userid, answers 1
- * and, as the platform's session centre, the fee portal sessions it holds (SessionCenter.cs).
+ * and, as the platform's session centre, the fee portal sessions it holds (SessionCenter.cs), and
+ * the bulk migration of payroll-tax data (Migration.cs: uploads are written under ./migration).
  * A portal call whose cookies hold no known session gets the portal's login page; other paths 404.
  * Point the code at it with etax_portal.ini [portal] <portal host>=http://127.0.0.1:<port> and
  * config.ini [dqbm] urlbase_cookie=http://127.0.0.1:<port> beside the program.
@@ -53,6 +54,7 @@ namespace EtaxPortal
         static void Main(string[] args)
         {
             Portal portal = new Portal(args.Length > 0 ? int.Parse(args[0]) : 8766);
+            portal.SaveTo = "migration";
             foreach (string s in args.Skip(1))
                 if (s.StartsWith("wg_jiami_cookie=")) portal.Key = s.Substring(16);
                 else portal.Sessions[s.Split('=')[0]] = s.Split('=')[1];
@@ -82,11 +84,15 @@ namespace EtaxPortal
         private void Handle(HttpListenerContext context)
         {
             string path = context.Request.Url.AbsolutePath;
-            string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            MemoryStream raw = new MemoryStream();
+            context.Request.InputStream.CopyTo(raw);
+            string body = Encoding.UTF8.GetString(raw.ToArray());
             Console.WriteLine(context.Request.HttpMethod + " " + path);
             string reply;
             lock (Declarations)
-                reply = path == "/gsxt/login" ? GsxtLogin(body, context.Response) : Answer(path, context.Request.Headers["Cookie"] ?? "", body);
+                reply = path == "/gsxt/login" ? GsxtLogin(body, context.Response)
+                    : path.StartsWith(MigrationPath) ? Migration(path, context.Request.ContentType, raw.ToArray())
+                    : Answer(path, context.Request.Headers["Cookie"] ?? "", body);
             byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
             context.Response.StatusCode = reply == null ? 404 : 200;
             context.Response.ContentType = reply != null && reply.StartsWith("<") ? "text/html; charset=utf-8" : "application/json; charset=utf-8";

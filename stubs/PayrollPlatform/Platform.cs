@@ -28,7 +28,7 @@ namespace PayrollPlatform
         public static void Main(string[] args)
         {
             Platform p = new Platform(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
-            p.Start(args.Length > 0 ? int.Parse(args[0]) : 18420);
+            p.Start(args.Length > 0 ? int.Parse(args[0]) : 18520);
             Console.WriteLine("listening on " + p.Url);
             Thread.Sleep(Timeout.Infinite);
         }

@@ -131,7 +131,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
             try
             {
                 bool result = false;
-                if (productType == "0")
+                if (productType != "yqzs")
                     result = YQDZInterface.CustomerLogin(companyId, customerId, Period, out outData);
                 else
                 {

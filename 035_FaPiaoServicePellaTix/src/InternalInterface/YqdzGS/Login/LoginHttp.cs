@@ -22,10 +22,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.Login
     class LoginHttp
     {
         /// <summary>
-        /// Shared jar for every request in the class; after their requests, oauth2_doLogin and
-        /// doLoginCallback scan it for the ucAccountId and xsrf-token cookies.
+        /// Shared jar for every request in the class and YQDZInterface's own; after their requests,
+        /// oauth2_doLogin and doLoginCallback scan it for the ucAccountId and xsrf-token cookies.
         /// </summary>
-        static CookieCollection cookies = new CookieCollection();
+        internal static CookieCollection cookies = new CookieCollection();
 
         /// <summary>
         /// The account host serves the captcha, code check and password login; the service host
