@@ -4,7 +4,7 @@
  * /nnydz, /upload for 032 QyUploadUrl). It keeps the accounts, companies, staff and declarations of
  * payroll.txt (lines key=field|field..., a key per platform) and answers what the clients send,
  * computed from what it holds; captchas and sessions it hands out stay in memory.
- * Run: mono PayrollPlatform.exe [port] [data file]; README tells which setting points each client here.
+ * Run: mono PayrollPlatform.exe [port, 18520 by default] [data file]; README tells which setting points each client here.
  */
 using System;
 using System.Collections.Generic;
