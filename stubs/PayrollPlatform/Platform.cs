@@ -4,7 +4,7 @@
  * /nnydz, /upload for 032 QyUploadUrl). It keeps the accounts, companies, staff and declarations of
  * payroll.txt (lines key=field|field..., a key per platform) and answers what the clients send,
  * computed from what it holds; captchas and sessions it hands out stay in memory.
- * Run: mono PayrollPlatform.exe [port] [data file]; README tells which setting points each client here.
+ * Run: mono PayrollPlatform.exe [port, 18520 by default] [data file]; README tells which setting points each client here.
  */
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace PayrollPlatform
         public static void Main(string[] args)
         {
             Platform p = new Platform(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
-            p.Start(args.Length > 0 ? int.Parse(args[0]) : 18420);
+            p.Start(args.Length > 0 ? int.Parse(args[0]) : 18520);
             Console.WriteLine("listening on " + p.Url);
             Thread.Sleep(Timeout.Infinite);
         }
