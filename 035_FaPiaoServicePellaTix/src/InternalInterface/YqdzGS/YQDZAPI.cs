@@ -805,7 +805,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
 
                 if (jo["head"]["code"].ToString() != "00000000")
                 {
-                    errorMsg = jo["msg"].ToString();
+                    errorMsg = jo["head"]["msg"].ToString();
                     return false;
                 }
 
