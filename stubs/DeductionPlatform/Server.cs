@@ -8,6 +8,7 @@
  * (the month before the current one), the statistics and the signature, changed by what it is sent;
  * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx) and, for a
  * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, fpdk/query/dkxxmx, nsrxx/query/pzhd).
+ * Remote.cs answers the remote platforms of 017 RemotePlatforms.cs (HB registration, postal tax platform, SaaS ledger, BaiWan).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
  * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. For the invoice centre's company look-up
@@ -163,6 +164,8 @@ namespace DeductionPlatform
 
         string Answer(string path, string body, string tgc)
         {
+            if (RemoteCalls.Contains(path))
+                return Remote(path, body);
             if (path == "/register")
             {
                 Records.Add("register " + body);

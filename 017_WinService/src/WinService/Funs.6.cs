@@ -101,6 +101,7 @@ namespace WinService
                 FPXX FPXX_jxesc = new FPXX();//进项二手车
                 FPXX FPXX_hb_xx = new FPXX();//湖北专票
                 FPXX FPXX_hb_jx = new FPXX();//湖北专票
+                FPXX FPXX_skytb_xx = new FPXX();//税邮通销项
 
                 bool xxstate = false;
                 bool jxstate = false;
@@ -434,11 +435,11 @@ namespace WinService
                         {
 
                             #region 【2018-11-01】税邮通获取进项发票
-                            if (HBPT.isZalverel())
+                            if (HBPT.isZalverel(qysh))
                             {
                                 //【2018-11-01】税邮通获取进项发票
                                 string jx_skytb_error = "";
-                                FPXX FPXX_tmp = skytb.getDkfp(kssj, jssj, dayonly, Jssj, "04;11;13;14", ref jx_skytb_error);
+                                FPXX FPXX_tmp = skytb.getDkfp(qysh, kssj, jssj, dayonly, Jssj, "04;11;13;14", ref jx_skytb_error);
 
                                 if (string.IsNullOrEmpty(jx_skytb_error))
                                 {
@@ -485,7 +486,7 @@ namespace WinService
                             #region 取全量底账
 
                             string jx_skytb_error = "";
-                            FPXX_saas_xx = isv_saas.getAllSaasFPXX(kssj, jssj, "03,04,11,12,13,14", ref jx_skytb_error);//01 增值税专业发票抵扣联  03 机动车销售统一发票 04究竟统一发票  11 卷票  12 通行费发票  13 二手车销售统一发票  14 区块链发票  15 数电专票  16 数电普票
+                            FPXX_saas_xx = isv_saas.getAllSaasFPXX(qysh, kssj, jssj, "03,04,11,12,13,14", ref jx_skytb_error);//01 增值税专业发票抵扣联  03 机动车销售统一发票 04究竟统一发票  11 卷票  12 通行费发票  13 二手车销售统一发票  14 区块链发票  15 数电专票  16 数电普票
                             if (!string.IsNullOrEmpty(jx_skytb_error))
                             {
                                 FPXX_saas_xx = new FPXX();
@@ -593,10 +594,11 @@ namespace WinService
                             tasklist.Add(Task.Factory.StartNew(() =>
                             {
 
-                                FPXX_hb_xx = GetFPXXHelper.get_xxxx_skytb(qysh, kssj, jssj, ref error);
-                                if (!string.IsNullOrEmpty(error))
+                                string xx_skytb_error = "";
+                                FPXX_skytb_xx = GetFPXXHelper.get_xxxx_skytb(qysh, kssj, jssj, ref xx_skytb_error);
+                                if (!string.IsNullOrEmpty(xx_skytb_error))
                                 {
-                                    FPXX_hb_xx = new FPXX();
+                                    FPXX_skytb_xx = new FPXX();
                                     //税邮通获取失败不用再提示
                                 }
 
@@ -760,6 +762,7 @@ namespace WinService
                 #endregion
                  
                 FPXXs = ModelFunc.add(FPXXs, FPXX_hb_xx);
+                FPXXs = ModelFunc.add(FPXXs, FPXX_skytb_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_hb_jx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_dk_xx);
