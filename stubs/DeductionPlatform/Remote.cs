@@ -3,8 +3,8 @@
  * from the invoices of platform.txt. The HB platform's registration (hbRegisterVerify, hbRegisterAuthority) is an
  * authorisation: always refused. The postal tax platform (skytb/getDkfp: the invoices a company bought of the kinds
  * fpzls; skytb/getXxfp: those it sold) and the SaaS full ledger (saas/getAllSaasFPXX: bought, of the kinds fpzls)
- * answer the invoices of the months kssj..jssj as an FPXX in {"code":"200","msg","data"}; a company platform.txt
- * doesn't name is refused. BaiWan's entry-state service (baiwan: gfsbh, fpdm, fphm of a bought invoice) answers
+ * answer the invoices of the months kssj..jssj as an FPXX (fpzl as the program keeps it: 1, 4, 10, 11) in
+ * {"code":"200","msg","data"}; a company platform.txt doesn't name is refused. BaiWan's entry-state service (baiwan: gfsbh, fpdm, fphm of a bought invoice) answers
  * {code, msg, YLZD2: the invoice's selection state (gxzt), cpybs: 0, for platform.txt holds no refined oil}.
  */
 using System;
@@ -39,7 +39,7 @@ namespace DeductionPlatform
                 && string.CompareOrdinal(b.Value.kprq, kssj) >= 0 && string.CompareOrdinal(b.Value.kprq.Substring(0, 7), jssj.Length > 7 ? jssj.Substring(0, 7) : jssj) <= 0)
                 .Select(b => new JObject
                 {
-                    ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm, ["kprq"] = DateTime.Parse(b.Value.kprq).ToString("yyyyMMddHHmmss"), ["fpzl"] = b.Value.fplx,
+                    ["fpdm"] = b.Value.fpdm, ["fphm"] = b.Value.fphm, ["kprq"] = DateTime.Parse(b.Value.kprq).ToString("yyyyMMddHHmmss"), ["fpzl"] = b.Value.fplx.TrimStart('0'),
                     ["xfsh"] = b.Value.xfsh, ["xfmc"] = b.Value.xfmc, ["gfsh"] = b.Key, ["hjje"] = b.Value.je, ["hjse"] = b.Value.se, ["jshj"] = b.Value.Jshj(),
                     ["fpzt"] = "0", ["jxxbs"] = bought ? "1" : "2"
                 }));
