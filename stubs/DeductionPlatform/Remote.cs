@@ -4,8 +4,9 @@
  * authorisation: always refused. The postal tax platform (skytb/getDkfp: the invoices a company bought of the kinds
  * fpzls; skytb/getXxfp: those it sold) and the SaaS full ledger (saas/getAllSaasFPXX: bought, of the kinds fpzls)
  * answer the invoices of the months kssj..jssj as an FPXX (fpzl as the program keeps it: 1, 4, 10, 11) in
- * {"code":"200","msg","data"}; a company platform.txt doesn't name is refused. BaiWan's entry-state service (baiwan: gfsbh, fpdm, fphm of a bought invoice) answers
- * {code, msg, YLZD2: the invoice's selection state (gxzt), cpybs: 0, for platform.txt holds no refined oil}.
+ * {"code":"200","msg","data"}; a company platform.txt doesn't name is refused. BaiWan's entry-state service
+ * (baiwan: gfsbh, fpdm, fphm of a bought invoice) answers {code, msg, YLZD2: the invoice's selection state (gxzt),
+ * cpybs: 0, for platform.txt holds no refined oil}.
  */
 using System;
 using System.Linq;
