@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using RenleDex;
@@ -121,6 +122,44 @@ namespace Tests
             Assert.Equal("甲公司", (string)list[0]["qyName"]);
             Assert.Equal("T1", (string)list[0]["jcfwCompanyId"]);
             Assert.Contains("allow/login check/login_resfunc sso/newLogin company/listTeam company/changeDzCompany customer/export.do user/getToken swch/ssoYdzLogin", asked);
+        }
+
+        /// <summary>a 61617 yqdz_norderex call of productType nnydz: func and body</summary>
+        static string Norderex(string func, object body, out string resp, out string err)
+        {
+            JObject b = JObject.FromObject(body);
+            b["productType"] = "nnydz";
+            return FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(new JObject { ["func"] = func, ["body"] = b }.ToString(), out resp, out err);
+        }
+
+        [Fact]
+        public void NnydzCompaniesAreListedAfterTheCaptchaAndTheirMonthsUploaded()
+        {
+            var platform = new PayrollPlatform.Platform(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
+            platform.Start(0);
+            RenleDex.CommonBase.PublicVar.NnydzUrl = platform.Url + "/nnydz/";
+            RenleDex.CommonBase.PublicVar.QyUploadUrl = platform.Url + "/upload";
+            try
+            {
+                Assert.Equal("31000", Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123" }, out string resp, out string err));
+                Assert.StartsWith("iVBORw0KGgo", resp);
+                Assert.Equal("10000", Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123", captcha = platform.LastCaptcha }, out resp, out err));
+                var list = JArray.Parse(resp);
+                Assert.Equal(new[] { "91130100MA0NNY001X", "91130100MA0NNY002X", "91130600MA0NNY003X" }, list.Select(q => (string)q["qysh"]));
+                Assert.Equal("T200", (string)list[2]["jcfwCompanyId"]);
+                var qy = new JObject { ["qysh"] = list[0]["qysh"], ["qyName"] = list[0]["qyName"], ["jcfwQyId"] = list[0]["jcfwQyId"], ["jcfwCompanyId"] = list[0]["jcfwCompanyId"], ["id"] = "1", ["jysdBz"] = "N", ["nsqxDm"] = "06", ["zrwLsh"] = "Z1" };
+                Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F1", qyrqq = "202402", qyrqz = "202403", qyxx = new JArray(qy) }, out resp, out err));
+                string month = null;
+                for (int i = 0; i < 300 && month == null; i++, System.Threading.Thread.Sleep(100))
+                    month = platform.Uploaded("91130100MA0NNY001X_F1_Z1_202403_BUSINESS");
+                Assert.Equal(3, JObject.Parse(platform.Uploaded("91130100MA0NNY001X_F1_Z1_BASE"))["nsrjcxx"].Count());
+                var zhsd = JObject.Parse(month)["zhsd"].Single(z => (string)z["zjhm"] == "130102198503151234");
+                Assert.Equal(new[] { "66000.00", "330.00", "324.00", "2024-04" }, new[] { (string)zhsd["ljsre"], (string)zhsd["skjsYjne"], (string)zhsd["skjsYbtse"], (string)zhsd["sbyf"] });
+            }
+            finally
+            {
+                platform.Stop();
+            }
         }
     }
 }

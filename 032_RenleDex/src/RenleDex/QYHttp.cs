@@ -18,7 +18,7 @@ namespace RenleDex
             try
             {
                 string boundary = "----" + Guid.NewGuid().ToString("N");
-                var req = (HttpWebRequest)WebRequest.Create(PublicVar.QyUploadUrl.TrimEnd('/') + path);
+                var req = WebRequest.CreateHttp(PublicVar.QyUploadUrl.TrimEnd('/') + path);
                 req.Method = "POST";
                 req.ContentType = "multipart/form-data; boundary=" + boundary;
                 byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + fileName + "\"\r\nContent-Type: application/json\r\n\r\n");

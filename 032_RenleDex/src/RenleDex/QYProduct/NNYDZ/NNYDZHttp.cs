@@ -78,7 +78,7 @@ namespace RenleDex.QYProduct.NNYDZ
                 var body = new StringBuilder();
                 for (int i = 0; i + 1 < fields.Length; i += 2)
                     body.Append(i == 0 ? "" : "&").Append(fields[i]).Append('=').Append(HttpUtility.UrlEncode(Convert.ToString(fields[i + 1])));
-                var req = (HttpWebRequest)WebRequest.Create(path.StartsWith("http") ? path : PublicVar.NnydzUrl.TrimEnd('/') + "/" + path);
+                var req = WebRequest.CreateHttp(path.StartsWith("http") ? path : PublicVar.NnydzUrl.TrimEnd('/') + "/" + path);
                 req.CookieContainer = cookies;
                 req.Method = "POST";
                 req.ContentType = "application/x-www-form-urlencoded; charset=UTF-8";
