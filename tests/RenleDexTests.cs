@@ -161,5 +161,23 @@ namespace Tests
                 platform.Stop();
             }
         }
+
+        [Fact]
+        public void AnUnsetPortalAddressIsToldAsNoHttpAddress()
+        {
+            RenleDex.CommonBase.PublicVar.NnydzUrl = "";
+            Assert.Equal("41000", Norderex("getQYList", new { account = "a", pwd = "p" }, out string resp, out string err));
+            Assert.Equal("验证码获取失败：The URI prefix is not recognized.", err);
+        }
+
+        [Fact]
+        public void AFailedCompanyListTellsThePortalsReason()
+        {
+            string resp = null, err = null, code = null;
+            Portal(new Dictionary<string, object> { { "company/listTeam", "{\"code\":500,\"msg\":\"团队列表获取失败\"}" } }, () =>
+                code = Norderex("getQYList", new { account = "a", pwd = "p", captcha = "1234" }, out resp, out err));
+            Assert.Equal("41000", code);
+            Assert.Equal("企业信息获取失败：团队列表获取失败", err);
+        }
     }
 }

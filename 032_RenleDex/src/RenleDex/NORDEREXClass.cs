@@ -160,7 +160,7 @@ namespace RenleDex
                 else
                 {
                     status = 41000;
-                    errMsg = "企业信息获取失败：" + rs;
+                    errMsg = "企业信息获取失败：" + errMsg;
                     return status.ToString();
                 }
             }
