@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NnydzCompaniesAreListedAfterTheCaptchaAndTheirMonthsUploaded()
+        public void NnydzCompaniesAreListedAfterTheCaptchaAndTheirWagesAndBusinessIncomeUploaded()
         {
             var platform = new PayrollPlatform.Platform(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
             platform.Start(0);
@@ -147,14 +147,16 @@ namespace Tests
                 var list = JArray.Parse(resp);
                 Assert.Equal(new[] { "91130100MA0NNY001X", "91130100MA0NNY002X", "91130600MA0NNY003X" }, list.Select(q => (string)q["qysh"]));
                 Assert.Equal("T200", (string)list[2]["jcfwCompanyId"]);
-                var qy = new JObject { ["qysh"] = list[0]["qysh"], ["qyName"] = list[0]["qyName"], ["jcfwQyId"] = list[0]["jcfwQyId"], ["jcfwCompanyId"] = list[0]["jcfwCompanyId"], ["id"] = "1", ["jysdBz"] = "N", ["nsqxDm"] = "06", ["zrwLsh"] = "Z1" };
-                Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F1", qyrqq = "202402", qyrqz = "202403", qyxx = new JArray(qy) }, out resp, out err));
-                string month = null;
-                for (int i = 0; i < 300 && month == null; i++, System.Threading.Thread.Sleep(100))
-                    month = platform.Uploaded("91130100MA0NNY001X_F1_Z1_202403_BUSINESS");
+                JArray qyxx = new JArray(list.Take(2).Select((q, i) => new JObject { ["qysh"] = q["qysh"], ["qyName"] = q["qyName"], ["jcfwQyId"] = q["jcfwQyId"], ["jcfwCompanyId"] = q["jcfwCompanyId"], ["id"] = i, ["jysdBz"] = i == 0 ? "N" : "Y", ["nsqxDm"] = "08", ["zrwLsh"] = "Z1" }));
+                Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F1", qyrqq = "202403", qyrqz = "202406", qyxx }, out resp, out err));
+                string last = null;
+                for (int i = 0; i < 300 && last == null; i++, System.Threading.Thread.Sleep(100))
+                    last = platform.Uploaded("91130100MA0NNY002X_F1_Z1_202406_BUSINESS");
                 Assert.Equal(3, JObject.Parse(platform.Uploaded("91130100MA0NNY001X_F1_Z1_BASE"))["nsrjcxx"].Count());
-                var zhsd = JObject.Parse(month)["zhsd"].Single(z => (string)z["zjhm"] == "130102198503151234");
+                var zhsd = JObject.Parse(platform.Uploaded("91130100MA0NNY001X_F1_Z1_202403_BUSINESS"))["zhsd"].Single(z => (string)z["zjhm"] == "130102198503151234");
                 Assert.Equal(new[] { "66000.00", "330.00", "324.00", "2024-04" }, new[] { (string)zhsd["ljsre"], (string)zhsd["skjsYjne"], (string)zhsd["skjsYbtse"], (string)zhsd["sbyf"] });
+                var jysd = JObject.Parse(last)["jysd"].Single(j => (string)j["zjhm"] == "130103197902023456");
+                Assert.Equal(new[] { "110100.00", "3105.00", "8415.00" }, new[] { (string)jysd["ynssde"], (string)jysd["hxzgyjse"], (string)jysd["ybtse"] });
             }
             finally
             {

@@ -2,8 +2,9 @@
  * Stand-in for the nnydz accounting portal (032 NNYDZHttp, NnydzUrl = <this>/nnydz/) and the
  * migration platform the results go to (032 QYHttp, QyUploadUrl = <this>/upload). The portal keeps
  * a session per cookie: the captcha it drew, the login steps passed, the team and the customer
- * chosen. Its accounts, teams, customers, staff, monthly wages and declarations are the nnydz.*
- * lines of payroll.txt; the wage export's cumulative figures and tax are computed from the wages.
+ * chosen. Its accounts, teams, customers, staff, monthly wages, wage and business-income declarations
+ * and the investors sharing that income are the nnydz.* lines of payroll.txt; the cumulative figures
+ * and tax withheld of the wage export and of each investor's business income are computed from them.
  * The upload platform keeps every file it was sent (GET /upload/sjqy/files[?name=] shows them).
  */
 using System;
@@ -103,7 +104,7 @@ namespace PayrollPlatform
                     return NnydzOk("");
             }
             if (!s.Tax) return NnydzFail(401, "个税未登录");
-            string month = f["skssq"], sbb = f["sbbId"] ?? "";
+            string sbb = f["sbbId"] ?? "", month = f["skssq"] ?? (sbb.Length > 6 ? sbb.Substring(sbb.Length - 6, 4) + "-" + sbb.Substring(sbb.Length - 2) : null);
             string[] customer = customers.FirstOrDefault(c => c[1] == (sbb.Contains("-") ? sbb.Substring(0, sbb.LastIndexOf('-')) : f["customerId"]));
             switch (path)
             {
@@ -135,8 +136,8 @@ namespace PayrollPlatform
                 case "swch/staff/export":
                     return NnydzXls("人员信息", new[] { "工号", "*姓名", "*证件类型", "*证件号码", "*国籍(地区)", "*性别", "*出生日期", "人员状态", "*任职受雇从业类型", "手机号码", "*任职受雇从业日期", "离职日期", "是否扣除减除费用", "学历", "出生国家(地区)", "是否股东、投资者" },
                         staff.Select(p => new[] { p[1], p[2], "居民身份证", p[3], "中国", (p[3][16] - '0') % 2 == 1 ? "男" : "女", p[3].Substring(6, 4) + "-" + p[3].Substring(10, 2) + "-" + p[3].Substring(12, 2), p[6] == "" ? "在职" : "离职", p[7], p[4], p[5], p[6], "是", p[8], "中国", p[9] }));
-                case "incometax/getGsNewSbbId":
                 case "swch/incometax/getGsNewSbbId":
+                case "businessIncome/switchMonth":
                     return NnydzOk(new { sbbId = customer[1] + "-" + month.Replace("-", "") });
             }
             if (month == null) return null;
@@ -150,6 +151,22 @@ namespace PayrollPlatform
                 case "swch/incometax/exportZcgzxj":
                     return NnydzXls(null, new[] { "工号", "姓名", "证件类型", "证件号码", "本期收入", "免税收入", "基本养老保险费", "基本医疗保险费", "失业保险费", "住房公积金", "企业(职业)年金", "商业健康保险", "其他", "累计收入", "累计免税收入", "累计减除费用", "累计专项扣除", "子女教育", "继续教育", "住房贷款利息", "住房租金", "赡养老人", "3岁以下婴幼儿照护", "累计其他扣除", "应纳税所得额", "税率（%）", "速算扣除数", "应纳税额", "已缴税额", "应补（退）税额", "备注" },
                         wages.Select(g => NnydzWageRow(staff.First(p => p[3] == g.Key), g.OrderBy(w => w[2]).ToList())));
+                case "businessIncome/list":
+                    // the business income declared for the month, and each investor's share of it, prepaid cumulatively
+                    Func<decimal, string> A = v => v.ToString("0.00");
+                    List<string[]> periods = Lines("nnydz.jysd").Where(j => j[0] == customer[1] && j[1].StartsWith(month.Substring(0, 4)) && string.CompareOrdinal(j[1], month) <= 0).ToList();
+                    string[] jysd = periods.FirstOrDefault(j => j[1] == month);
+                    var investors = jysd == null ? new List<object>() : Lines("nnydz.investor").Where(v => v[0] == customer[1]).Select(v =>
+                    {
+                        decimal[] now = NnydzBusinessTax(jysd, v), before = periods.Count > 1 ? NnydzBusinessTax(periods[periods.Count - 2], v) : new decimal[8];
+                        return (object)new
+                        {
+                            id = customer[1] + "-" + month.Replace("-", "") + "-" + v[1], sbzt = jysd[5], kkzt = jysd[6], jysdJmxzs = new object[0],
+                            wageStatisticsDto = new { idNumber = v[1], month = month.Replace("-", ""), fpbl = v[2], endowmentInsurance = A(now[0]), medicalInsurance = A(now[1]), workInsurance = A(now[2]), housingFund = A(now[3]), jcfy = A(now[4]), taxableIncome = A(now[5]), rate = "0", sl = A(now[6]), quickCalculation = A(NnydzBrackets(now[5], true)[2]), taxableAmount = A(now[7]), taxSavings = "0.00", taxPrepaid = A(before[7]), taxDue = A(now[7] - before[7]), donationDeducted = "0.00", otherMoney = "0.00" }
+                        };
+                    }).ToList();
+                    int size = int.Parse(f["pageSize"]), page = int.Parse(f["pageNum"]);
+                    return NnydzOk(new { taxWageJysd = new { totalIncome = jysd?[2] ?? "0", cost = jysd?[3] ?? "0", totalProfit = A(NnydzAmount(jysd?[2]) - NnydzAmount(jysd?[3])), mbyqndks = jysd?[4] ?? "0" }, wages = new { list = investors.Skip((page - 1) * size).Take(size), total = investors.Count } });
             }
             return null;
         }
@@ -179,12 +196,35 @@ namespace PayrollPlatform
                 t[10] += NnydzAmount(w[9]) + NnydzAmount(w[10]) + NnydzAmount(w[11]);
             }
             t[11] = Math.Max(0, t[0] - t.Skip(1).Take(10).Sum());
-            decimal[][] brackets = { new decimal[] { 36000, 3, 0 }, new decimal[] { 144000, 10, 2520 }, new decimal[] { 300000, 20, 16920 }, new decimal[] { 420000, 25, 31920 }, new decimal[] { 660000, 30, 52920 }, new decimal[] { 960000, 35, 85920 }, new decimal[] { decimal.MaxValue, 45, 181920 } };
-            decimal[] b = brackets.First(x => t[11] <= x[0]);
+            decimal[] b = NnydzBrackets(t[11], false);
             t[12] = b[1];
             t[13] = b[2];
             t[14] = Math.Round(t[11] * b[1] / 100 - b[2], 2);
             return t;
+        }
+
+        /// <summary>the year's business income of an investor up to a declared period: social insurance and housing fund (养老, 医疗,
+        /// 失业, 公积金), 5000 a month, taxable income (the profit less past losses, shared), tax rate, tax</summary>
+        static decimal[] NnydzBusinessTax(string[] jysd, string[] investor)
+        {
+            int months = int.Parse(jysd[1].Substring(5));
+            decimal[] t = new decimal[8];
+            for (int i = 0; i < 4; i++) t[i] = NnydzAmount(investor[3 + i]) * months;
+            t[4] = 5000 * months;
+            t[5] = Math.Max(0, (NnydzAmount(jysd[2]) - NnydzAmount(jysd[3]) - NnydzAmount(jysd[4])) * NnydzAmount(investor[2]) / 100 - t.Take(5).Sum());
+            decimal[] b = NnydzBrackets(t[5], true);
+            t[6] = b[1];
+            t[7] = Math.Round(t[5] * b[1] / 100 - b[2], 2);
+            return t;
+        }
+
+        /// <summary>the bracket (up to, rate %, quick deduction) a year's taxable income falls in: wages or business income</summary>
+        static decimal[] NnydzBrackets(decimal taxable, bool business)
+        {
+            decimal[][] brackets = business
+                ? new[] { new decimal[] { 30000, 5, 0 }, new decimal[] { 90000, 10, 1500 }, new decimal[] { 300000, 20, 10500 }, new decimal[] { 500000, 30, 40500 }, new decimal[] { decimal.MaxValue, 35, 65500 } }
+                : new[] { new decimal[] { 36000, 3, 0 }, new decimal[] { 144000, 10, 2520 }, new decimal[] { 300000, 20, 16920 }, new decimal[] { 420000, 25, 31920 }, new decimal[] { 660000, 30, 52920 }, new decimal[] { 960000, 35, 85920 }, new decimal[] { decimal.MaxValue, 45, 181920 } };
+            return brackets.First(x => taxable <= x[0]);
         }
 
         static decimal NnydzAmount(string v)
