@@ -293,7 +293,7 @@ namespace CylaTix
                     {
                         jobect = JObject.Parse(PublicVar.QycxParams);
                         str = "(\"entId\":\"{0}\", \"userId\":\"{1}\", \"qysh\":\"{2}\", \"quip\":[(\"sbid\":\"{3}\",\"fjh\":\"\",\"password\":\"\",\"quip_no\":\"\",\"is_verify\":\"9\")])";
-                        str = String.Format(str, jobect["entId"].ToString(), jobect["userId"].ToString(), jobect["qysh"].ToString(), PublicVar.Equip_Id)
+                        str = String.Format(str, (string)jobect["entId"], (string)jobect["userId"], jobect["qysh"].ToString(), PublicVar.Equip_Id)
                             .Replace("(", "{").Replace(")", "}");
                         ObbezoSvrInft.settingSave(str, ref errormsg);
                         Tipmsg = "税务UKey口令错误";

@@ -22,8 +22,10 @@
  *        answers 1001, which ends the client's paging. The reply is enveloped for the certificate that signed the request.
  * Its own certificate and key are ca/center.pfx (password 123456) under the trust ca/ca.pem; the client
  * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456);
- * 036 _51CaToken takes the same as ca/trust.txt, ca/quanovan.cer and ca/AXHPT001.pfx (under the password it holds).
- * Start: mono Center365Server.exe <port> <apiUser> <signKey> (the same signKey as [LANVIREX] pk and [SPKH] p).
+ * 036 _51CaToken takes the same as ca/trust.txt, ca/quanovan.cer and ca/AXHPT001.pfx, or ca/HBPT0001.pfx for a company
+ * whose token comes from the HB platform (each under the password it holds); it signs with that platform's key.
+ * Start: mono Center365Server.exe <port> <apiUser> <signKey> (the same signKey as [LANVIREX] pk and [SPKH] p, or the
+ * platform key 036 signs with); the invoices.json beside this file holds the stand-in device company's two SaaS invoices.
  */
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@
  *        client replaces by ProDownload.INI [url] urlupdate)
  *   POST .../netMonitor/getNetStatus, .../productUp/user/addUserUpInfo  {"code":"200","data":true}
  *   GET  /<path>  the file <root>/<path>
+ *        (e.g. <root>/C51InvoiceAssist.ZIP, a package of the C51 invoice assistant's stand-in C51InvoiceAssist.exe)
  * Requests may come in proxy form (absolute URL), so clients can reach the fixed host names in the
  * code through http_proxy=http://127.0.0.1:<port>.
  * Start: mono UpgradeServer.exe <root> [port]   (port 8765 by default)

@@ -57,7 +57,7 @@ namespace WinService
             if (PublicVar.AlritecC51State == "正在下载")
                 return;
             bool downloading = !C51Exists(strPlan);
-            if (!downloading && GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "prostate") == "")
+            if (!downloading && GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "prostate") != "downloding")
                 return;
             PublicVar.AlritecC51State = "正在下载";
             Task.Factory.StartNew(() =>
@@ -75,7 +75,7 @@ namespace WinService
                         RunProDownload(strPlan, proDown);
                         usingenuoyun = !usingenuoyun;
                     }
-                    while (!downloading && GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "prostate") != "")
+                    while (!downloading && GetIniHelpPath(strPlan + "ProDownload.INI", "AlritecC51", "prostate") == "downloding")
                         Thread.Sleep(1000);
                     PublicVar.AlritecC51State = "";
                     if (!C51Exists(strPlan))

@@ -62,10 +62,10 @@ namespace ProDownload
             }
             if (info.open)
             {
-                ProcessStartInfo start = new ProcessStartInfo(PublicVar.filePlan + Path.GetFileNameWithoutExtension(file) + ".exe", info.openkey);
+                ProcessStartInfo start = new ProcessStartInfo((PublicVar.filePlan + Path.GetFileNameWithoutExtension(file) + ".exe").Replace('\\', Path.DirectorySeparatorChar), info.openkey);
                 start.UseShellExecute = false;
                 start.CreateNoWindow = info.hide;
-                start.WorkingDirectory = PublicVar.filePlan;
+                start.WorkingDirectory = PublicVar.filePlan.Replace('\\', Path.DirectorySeparatorChar);
                 Process.Start(start);
             }
             return true;
