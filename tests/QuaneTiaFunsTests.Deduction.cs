@@ -60,6 +60,8 @@ namespace Tests
                 string error = "";
                 InterfaceModel.tokenadmin.add(Qysh, ref error, "");
                 InterfaceModel.tokenadmin.EtaxHost = platform.Url;
+                // the e-tax ledgers' client takes its address once
+                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
                 SelteNia.FPCService.urlbase = platform.Url + "fpc/";
             }
 
@@ -188,6 +190,89 @@ namespace Tests
                 Assert.Contains("00000002", File.ReadAllText(backup));
             }
 
+            static void WaitFor(string file, string text)
+            {
+                for (int i = 0; i < 600 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++) System.Threading.Thread.Sleep(100);
+            }
+
+            [Fact]
+            public void GetfpxxGetmodel2ReadsThePlatformsPurchaseInvoices()
+            {
+                string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backup", "h22g2.json");
+                File.Delete(backup);
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"jx\",\"getmodel\":\"2\",\"jxpp\":\"0\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
+                    + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-10\",\"jssj\":\"2026-11\",\"fjh\":\"0\",\"bookId\":\"h22g2\"}}]}") + "\"}";
+                Main("getfpxx", fpxx);
+                WaitFor(backup, "20000003");
+                Assert.Contains("20000001", File.ReadAllText(backup));
+                Assert.Contains("20000003", File.ReadAllText(backup));
+            }
+
+            [Fact]
+            public void GetpzxxAnswersTheEtaxInvoiceKinds()
+            {
+                // the e-tax login the program keeps for the company (pwdcheck), then the kinds of nsrxx/query/pzhd
+                Assert.Equal(200, (int)Main("pwdcheck", "{\"openkey\":\"" + B64("{\"qysh\":\"" + Qysh + "\",\"idcard\":\"130100199001010011\",\"pwd\":\"Etax1234\"}") + "\"}")["state"]["code"]);
+                Assert.Equal(200, (int)Call("getpzxx", "{\"qy\":[{\"progress\":\"h22pz\",\"qysh\":\"" + Qysh + "\",\"sksb\":[{\"sbbh\":\"539912345678\",\"fjh\":\"0\",\"sblx\":\"4\"}]}]}")["state"]["code"]);
+                JObject progress = null;
+                for (int i = 0; i < 300 && (progress == null || (string)progress["data"]["percent"] != "100.00"); i++, System.Threading.Thread.Sleep(100))
+                    progress = Call("getprogress", "{\"id\":\"h22pz\"}");
+                JToken device = JObject.Parse((string)progress["data"]["remark"])["sksb"][0];
+                Assert.Equal(200, (int)device["state"]["code"]);
+                Assert.Equal(new[] { "1", "10" }, device["fpzlxx"].Select(k => (string)k["fpzldm"]));
+                Assert.Equal("100000.00", (string)device["fpzlxx"][0]["fpxe"]);
+            }
+
+            [Fact]
+            public void OpenAlritecC51DownloadsAndStartsTheAssistant_EmptyPasswordRefused()
+            {
+                // the command finds ProDownload and its settings at BaseDirectory + name: run it where that ends with a separator
+                string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/", root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                string opened = baseDir + "FUNCTION/AlritecC51/opened.log";
+                if (Directory.Exists(Path.GetDirectoryName(opened))) Directory.Delete(Path.GetDirectoryName(opened), true);
+                Directory.CreateDirectory(root);
+                using (var zip = System.IO.Compression.ZipFile.Open(Path.Combine(root, "C51InvoiceAssist.ZIP"), System.IO.Compression.ZipArchiveMode.Create))
+                    System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, baseDir + "C51InvoiceAssist.exe", "C51InvoiceAssist.exe");
+                var server = new UpgradeServer.Server(root, StartTests.FreePort());
+                server.Start();
+                AppDomain domain = AppDomain.CreateDomain("QuaneTiaFunsTests.C51", null, new AppDomainSetup { ApplicationBase = baseDir });
+                try
+                {
+                    var commands = (Print.Commands)domain.CreateInstanceAndUnwrap(typeof(Print.Commands).Assembly.FullName, typeof(Print.Commands).FullName);
+                    var ini = new FaPiaoService.PellaTix.CommonBase.Config.IniFile(baseDir + "ProDownload.INI");
+                    ini.WriteString("AlritecC51", "Web_url", "http://127.0.0.1:" + server.Port + "/C51InvoiceAssist.ZIP");
+                    ini.WriteString("AlritecC51", "prostate", "");
+                    string open = "{\"qysh\":\"" + Qysh + "\",\"fjh\":\"539912345678\",\"Equip_Pwd\":\"";
+                    Func<string, JObject> call = pwd => JObject.Parse(commands.Main("openAlritecC51", B64(open + pwd + "\"}")));
+                    Assert.Equal("请先设置设备口令", call("")["state"]["detail"].ToString());
+                    Assert.Equal(200, (int)call("12345678")["state"]["code"]);
+                    // downloaded, then started with the password as its key; once there, it is started again
+                    WaitFor(opened, B64("12345678"));
+                    Assert.Equal(200, (int)call("12345678")["state"]["code"]);
+                    WaitFor(opened, B64("12345678") + Environment.NewLine + B64("12345678"));
+                    Assert.Equal(2, File.ReadAllLines(opened).Length);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    server.Stop();
+                    Directory.Delete(root, true);
+                    File.Delete(baseDir + "ProDownload.INI");
+                }
+            }
+
+            [Fact]
+            public void GetfpxxGetmodel1WrongUkeyPasswordAnswersIt()
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION/CylaTix";
+                Directory.CreateDirectory(dir);
+                foreach (string dll in new[] { "CylaTix.dll", "InvoiceTaxClient.dll" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dir, dll), true);
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"1\",\"dayonly\":\"0\",\"Equip_Pwd\":\"11111111\","
+                    + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-12\",\"jssj\":\"2026-12\",\"fjh\":\"0\"}}]}") + "\"}";
+                Assert.Equal("销项获取失败:税务UKey口令错误;", Main("getfpxx", fpxx)["state"]["detail"].ToString());
+            }
+
             [Fact]
             public void DeviceCommandsCheckThePluggedDevice()
             {
@@ -201,6 +286,68 @@ namespace Tests
                 File.Delete(file);
                 Assert.Equal("请先插入税控设备", Call("openAlritecC51", open)["state"]["detail"].ToString());
                 Assert.Equal("请插入税控设备", Main("getfpxx", fpxx)["state"]["detail"].ToString());
+            }
+        }
+
+        // 51617 getfpxx getmodel 3: the invoicing system's invoices of a company registered at the token platform
+        // (stubs/CaToken; getpzxx with a SaaS account registers it, as its users do) come from the 365 centre's
+        // stand-in (stubs/Center365, its invoices.json). The token library reads its settings once: its own domain.
+        [Collection("Deduction")]
+        public class Saas : IDisposable
+        {
+            const string Qysh = "91130100MA0TEST01X";
+            readonly string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            readonly CaToken.CaTokenServer tokens;
+            readonly Center365.Center365Server centre;
+            readonly AppDomain domain;
+            readonly Print.Commands commands;
+
+            public Saas()
+            {
+                tokens = new CaToken.CaTokenServer(StartTests.FreePort(), "0123456789abcdef");
+                tokens.Start();
+                // the key 036 _51CaToken signs with for a company whose token comes from the HB platform
+                centre = new Center365.Center365Server(StartTests.FreePort(), "local", "<HB_HMAC_PASSWORD>");
+                centre.Start();
+                string config = Path.Combine(baseDir, "QuaneTiaFunsTests.Saas.config");
+                File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"UrlquanoVan\" value=\"" + centre.Url + "w/\"/>"
+                    + "<add key=\"HbPtsUrl\" value=\"" + tokens.HbUrl + "\"/><add key=\"HbPtsKey\" value=\"0123456789abcdef\"/>"
+                    + "<add key=\"ZbPtsUrl\" value=\"" + tokens.ZbUrl + "\"/><add key=\"ZbPtsPublicKey\" value=\"" + tokens.PublicKey + "\"/></appSettings></configuration>");
+                domain = AppDomain.CreateDomain("QuaneTiaFunsTests.Saas", null, new AppDomainSetup { ApplicationBase = baseDir, ConfigurationFile = config });
+                string ca = domain.BaseDirectory + "ca";
+                Directory.CreateDirectory(ca);
+                foreach (string name in new[] { "trust.txt", "quanovan.cer", "HBPT0001.pfx" })
+                    if (!File.Exists(Path.Combine(ca, name)))
+                        File.Copy(Path.Combine(baseDir, "ca", name), Path.Combine(ca, name));
+                commands = (Print.Commands)domain.CreateInstanceAndUnwrap(typeof(Print.Commands).Assembly.FullName, typeof(Print.Commands).FullName);
+            }
+
+            public void Dispose()
+            {
+                AppDomain.Unload(domain);
+                centre.Stop();
+                tokens.Stop();
+            }
+
+            static string B64(string json)
+            {
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
+            }
+
+            [Fact]
+            public void GetfpxxGetmodel3ReadsTheInvoicingSystemsInvoices()
+            {
+                Assert.Equal("200", (string)JObject.Parse(commands.Main("getpzxx", B64("{\"qy\":[{\"progress\":\"h22saas\",\"qysh\":\"" + Qysh + "\",\"qymc\":\"Test Company Co.\","
+                    + "\"saasaccount\":\"saasuser\",\"saaspwd\":\"saaspwd\",\"sksb\":[{\"sbbh\":\"539912345678\",\"fjh\":\"0\",\"sblx\":\"4\"}]}]}")))["state"]["code"]);
+                for (int i = 0; i < 300 && (string)JObject.Parse(commands.Main("getprogress", B64("{\"id\":\"h22saas\"}")))["data"]["percent"] != "100.00"; i++)
+                    System.Threading.Thread.Sleep(100);
+                string backup = Path.Combine(baseDir, "backup", "h22g3.json");
+                File.Delete(backup);
+                commands.Main("getfpxx", "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"3\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
+                    + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-12\",\"jssj\":\"2026-12\",\"fjh\":\"0\",\"bookId\":\"h22g3\"}}]}") + "\"}");
+                for (int i = 0; i < 100 && !File.Exists(backup); i++) System.Threading.Thread.Sleep(100);
+                Assert.Contains("40000001", File.ReadAllText(backup));
+                Assert.Contains("40000002", File.ReadAllText(backup));
             }
         }
     }
