@@ -10,8 +10,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -64,7 +62,7 @@ namespace PayrollPlatform
             {
                 case "allow/createVCode":
                     s.Captcha = LastCaptcha = new string(Enumerable.Range(0, 4).Select(i => "23456789ABCDEFGHJKLMNPQRSTUVWXYZ"[random.Next(32)]).ToArray());
-                    return new Reply { Bytes = NnydzCaptcha(s.Captcha), ContentType = "image/png" };
+                    return new Reply { Bytes = CaptchaPng(s.Captcha), ContentType = "image/png" };
                 case "allow/login":
                     bool right = s.Captcha != null && string.Equals(s.Captcha, f["captcha"], StringComparison.OrdinalIgnoreCase);
                     s.Captcha = null;
@@ -257,24 +255,6 @@ namespace PayrollPlatform
             {
                 book.Write(ms);
                 return new Reply { Bytes = ms.ToArray(), ContentType = "application/vnd.ms-excel" };
-            }
-        }
-
-        /// <summary>the code drawn with a few crossing lines, as a PNG</summary>
-        byte[] NnydzCaptcha(string code)
-        {
-            using (Bitmap bmp = new Bitmap(90, 32))
-            using (Graphics g = Graphics.FromImage(bmp))
-            using (Font font = new Font(FontFamily.GenericMonospace, 18, FontStyle.Bold))
-            using (MemoryStream ms = new MemoryStream())
-            {
-                g.Clear(Color.White);
-                for (int i = 0; i < 4; i++)
-                    g.DrawLine(Pens.LightGray, random.Next(90), random.Next(32), random.Next(90), random.Next(32));
-                for (int i = 0; i < code.Length; i++)
-                    g.DrawString(code[i].ToString(), font, Brushes.DarkBlue, 4 + i * 21, random.Next(1, 6));
-                bmp.Save(ms, ImageFormat.Png);
-                return ms.ToArray();
             }
         }
 

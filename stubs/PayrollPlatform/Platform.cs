@@ -8,6 +8,8 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -129,6 +131,24 @@ namespace PayrollPlatform
             public byte[] Bytes;
             public string ContentType = "application/json;charset=UTF-8";
             public List<KeyValuePair<string, string>> Headers = new List<KeyValuePair<string, string>>();
+        }
+
+        /// <summary>the code drawn with a few crossing lines, as a PNG</summary>
+        byte[] CaptchaPng(string code)
+        {
+            using (Bitmap bmp = new Bitmap(8 + code.Length * 21, 32))
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (Font font = new Font(FontFamily.GenericMonospace, 18, FontStyle.Bold))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                g.Clear(Color.White);
+                for (int i = 0; i < 4; i++)
+                    g.DrawLine(Pens.LightGray, random.Next(bmp.Width), random.Next(32), random.Next(bmp.Width), random.Next(32));
+                for (int i = 0; i < code.Length; i++)
+                    g.DrawString(code[i].ToString(), font, Brushes.DarkBlue, 4 + i * 21, random.Next(1, 6));
+                bmp.Save(ms, ImageFormat.Png);
+                return ms.ToArray();
+            }
         }
 
         string NewId(int n = 32)

@@ -21,8 +21,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -159,18 +157,7 @@ namespace PayrollPlatform
             if (string.IsNullOrEmpty(id)) return new Reply { Status = 400, Text = "id" };
             string code = new string(Enumerable.Range(0, 4).Select(i => "23456789ABCDEFGHJKLMNPQRSTUVWXYZ"[random.Next(32)]).ToArray());
             captchas[id] = code;
-            using (Bitmap image = new Bitmap(120, 40))
-            using (Graphics g = Graphics.FromImage(image))
-            using (Font font = new Font(FontFamily.GenericSansSerif, 20, FontStyle.Bold))
-            using (MemoryStream png = new MemoryStream())
-            {
-                g.Clear(Color.White);
-                for (int i = 0; i < 6; i++)
-                    g.DrawLine(Pens.LightGray, random.Next(120), random.Next(40), random.Next(120), random.Next(40));
-                g.DrawString(code, font, Brushes.DarkBlue, 12, 3);
-                image.Save(png, ImageFormat.Png);
-                return new Reply { Text = Convert.ToBase64String(png.ToArray()), ContentType = "text/plain" };
-            }
+            return new Reply { Text = Convert.ToBase64String(CaptchaPng(code)), ContentType = "text/plain" };
         }
 
         Reply CheckCaptcha(NameValueCollection form)
