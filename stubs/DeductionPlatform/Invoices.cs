@@ -22,7 +22,7 @@ namespace DeductionPlatform
             ["01"] = "增值税专用发票", ["04"] = "增值税普通发票", ["08"] = "增值税电子专用发票", ["10"] = "增值税普通发票（电子）"
         };
 
-        static readonly string[] Ledgers = { "/nsrfp/query/fplbxx", "/fpdk/query/dkxx", "/fpdk/query/dkxxmx", "/nsrxx/query/pzhd" };
+        static readonly string[] Ledgers = { "/nsrfp/query/fplbxx", "/fpdk/query/dkxx", "/fpdk/query/dkxxmx", "/nsrxx/query/pzhd", "/sbjk/query/jkzt" };
         static readonly Dictionary<string, string[]> Kinds = new Dictionary<string, string[]>
         {
             ["00"] = new[] { "01", "04", "08", "10" }, ["3"] = new[] { "08" }, ["4"] = new[] { "10" }
@@ -81,6 +81,15 @@ namespace DeductionPlatform
                     ["xfsh"] = nsrsbh, ["sqrxm"] = b.Value.xfmc, ["ghfnsrsbh"] = b.Key, ["ghfnsrmc"] = "",
                     ["kpje"] = b.Value.Jshj(), ["ybsfe"] = b.Value.se, ["sqrq"] = b.Value.kprq, ["sqzt"] = "08"
                 }));
+            else if (path == "/sbjk/query/jkzt")
+            {
+                // the VAT paid on the invoices the tax office issued for the taxpayer, in their month
+                JArray paid = new JArray(Traded(nsrsbh, false).Where(b => b.Value.dk && Between(b.Value.kprq, req, "skssqq", "skssqz")).Select(b => new JObject
+                {
+                    ["skssqQ"] = b.Value.kprq, ["skssqZ"] = b.Value.kprq, ["zsxmMc"] = "增值税", ["zspmMc"] = "增值税", ["sjje"] = b.Value.se
+                }));
+                value = new JObject { ["result"] = paid, ["total"] = paid.Count.ToString() };
+            }
             else if (path == "/fpdk/query/dkxxmx")
             {
                 var one = Traded(nsrsbh, false).Where(b => b.Value.dk && b.Value.fpdm + b.Value.fphm == (string)req["dksquuid"]).ToList();

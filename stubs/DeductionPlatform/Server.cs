@@ -7,11 +7,11 @@
  * purchase invoices of platform.txt, their selection, the period
  * (the month before the current one), the statistics and the signature, changed by what it is sent;
  * Invoices.cs answers the invoice lists and details of those invoices (swszzh_cx, fpxz_fpcx) and, for a
- * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, fpdk/query/dkxxmx, nsrxx/query/pzhd).
+ * ticket, the e-tax ledgers (nsrfp/query/fplbxx, fpdk/query/dkxx, fpdk/query/dkxxmx, nsrxx/query/pzhd, sbjk/query/jkzt: the VAT paid on the invoices the tax office issued).
  * Remote.cs answers the remote platforms of 017 RemotePlatforms.cs (HB registration, postal tax platform, SaaS ledger, BaiWan).
  * Run: mono DeductionPlatform.exe [port] [data file]; then point JxFile/JxConfig.ini [JxHBToken]
  * HbServiceUrl at http://127.0.0.1:port/, EtaxHost (QuaneTia.exe.config) at the same address and
- * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/. For the invoice centre's company look-up
+ * SelteNia.ini [config] fpcurl at http://127.0.0.1:port/fpc/ (it keeps what it is sent and answers the detail state of invoices asked). For the invoice centre's company look-up
  * (SelteNia FPCService.khmhcx, jzkpurl = http://127.0.0.1:port/) it lists the companies of platform.txt qy
  * whose name or tax number contains the text asked. It also stands in for the licence server of 035
  * Register.is_sq (config.ini [register] url = http://127.0.0.1:port/register), which always refuses.
@@ -66,6 +66,8 @@ namespace DeductionPlatform
         const string JzkpKey = "YOUR_16_CHAR_KEY";
         /// <summary>what the invoice centre and the licence server were sent: path, then body</summary>
         public readonly List<string> Records = new List<string>();
+        /// <summary>the invoices (fpdm + fphm) whose details the invoice centre has been sent</summary>
+        readonly HashSet<string> detailed = new HashSet<string>();
         /// <summary>the registered devices (device number to tax number) and the server packets given to their CLIENT-HELLO, by serverRandom</summary>
         readonly Dictionary<string, string> devices = new Dictionary<string, string>();
         readonly Dictionary<string, string> packets = new Dictionary<string, string>();
@@ -202,6 +204,14 @@ namespace DeductionPlatform
                 // the invoice centre keeps the deduction records it is sent
                 Records.Add(path.Substring(5) + " " + body);
                 JToken sent = body.StartsWith("{") ? JObject.Parse(body)["fpxx"] : null;
+                // the detail state of the invoices asked: 1 when their details have been sent here before
+                if (path.EndsWith("/searchMxztByFpdmAndFphm"))
+                    return new JObject { ["code"] = "200", ["msg"] = "", ["data"] = new JArray((sent ?? new JArray()).Select(f => new JObject
+                    {
+                        ["fpdm"] = f["fpdm"], ["fphm"] = f["fphm"], ["mxzt"] = detailed.Contains((string)f["fpdm"] + (string)f["fphm"]) ? "1" : "0"
+                    })) }.ToString();
+                foreach (JToken f in (sent ?? new JArray()).Where(f => f["mxs"] != null && f["mxs"].HasValues))
+                    detailed.Add((string)f["fpdm"] + (string)f["fphm"]);
                 return new JObject { ["code"] = "200", ["msg"] = "", ["data"] = new JObject { ["cgzs"] = (sent?.Count() ?? 0).ToString(), ["sbzs"] = "0" } }.ToString();
             }
             NameValueCollection p = HttpUtility.ParseQueryString(body);
