@@ -196,16 +196,18 @@ namespace Tests
             }
 
             [Fact]
-            public void GetfpxxGetmodel2ReadsThePlatformsPurchaseInvoices()
+            public void GetfpxxGetmodel2ReadsThePlatformsPurchaseAndSalesInvoices()
             {
                 string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backup", "h22g2.json");
                 File.Delete(backup);
-                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"jx\",\"getmodel\":\"2\",\"jxpp\":\"0\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"jx,xx\",\"getmodel\":\"2\",\"jxpp\":\"0\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
                     + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-10\",\"jssj\":\"2026-11\",\"fjh\":\"0\",\"bookId\":\"h22g2\"}}]}") + "\"}";
                 Main("getfpxx", fpxx);
                 WaitFor(backup, "20000003");
                 Assert.Contains("20000001", File.ReadAllText(backup));
-                Assert.Contains("20000003", File.ReadAllText(backup));
+                // the e-tax ledger's sales: the invoice centre is asked their detail state, the e-tax the tax paid
+                Assert.Contains("30000001", File.ReadAllText(backup));
+                Assert.Contains("30000002", File.ReadAllText(backup));
             }
 
             [Fact]

@@ -57,7 +57,7 @@ namespace Tests
                 Directory.CreateDirectory(dir);
                 foreach (string dll in new[] { "CylaTix.dll", "InvoiceTaxClient.dll" })
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dir, dll), true);
-                var (answer, _) = Getfpxx("91130100MA0TEST01X", "\"OptID\":\"jx\",\"getmodel\":\"4\",\"dqbm\":\"1301\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\",\"Equip_Pwd\":\"12345678\"", "h22a4");
+                var (answer, _) = Getfpxx("91130100MA0TEST01X", "\"OptID\":\"jx\",\"getmodel\":\"4\",\"dqbm\":\"1301\",\"Equip_Pwd\":\"12345678\"", "h22a4");
                 Assert.True(remote.Records.Any(r => r.StartsWith("hbRegisterVerify") && r.Contains("91130100MA0TEST01X")), answer.ToString());
                 // the platform refuses, so the postal tax platform holding the company's invoices is not asked
                 Assert.DoesNotContain(remote.Records, r => r.StartsWith("skytb/"));
