@@ -160,7 +160,7 @@ namespace PayrollPlatform
                         return (object)new
                         {
                             id = customer[1] + "-" + month.Replace("-", "") + "-" + v[1], sbzt = jysd[5], kkzt = jysd[6], jysdJmxzs = new object[0],
-                            wageStatisticsDto = new { idNumber = v[1], month = month.Replace("-", ""), fpbl = v[2], endowmentInsurance = A(now[0]), medicalInsurance = A(now[1]), workInsurance = A(now[2]), housingFund = A(now[3]), jcfy = A(now[4]), taxableIncome = A(now[5]), rate = "0", sl = A(now[6]), quickCalculation = A(NnydzBrackets(now[5], true)[2]), taxableAmount = A(now[7]), taxSavings = "0.00", taxPrepaid = A(before[7]), taxDue = A(now[7] - before[7]), donationDeducted = "0.00", otherMoney = "0.00" }
+                            wageStatisticsDto = new { idNumber = v[1], month = month.Replace("-", ""), fpbl = v[2], endowmentInsurance = A(now[0]), medicalInsurance = A(now[1]), workInsurance = A(now[2]), housingFund = A(now[3]), jcfy = A(now[4]), taxableIncome = A(now[5]), rate = "0", sl = A(now[6]), quickCalculation = A(Brackets(now[5], true)[2]), taxableAmount = A(now[7]), taxSavings = "0.00", taxPrepaid = A(before[7]), taxDue = A(now[7] - before[7]), donationDeducted = "0.00", otherMoney = "0.00" }
                         };
                     }).ToList();
                     int size = int.Parse(f["pageSize"]), page = int.Parse(f["pageNum"]);
@@ -194,7 +194,7 @@ namespace PayrollPlatform
                 t[10] += NnydzAmount(w[9]) + NnydzAmount(w[10]) + NnydzAmount(w[11]);
             }
             t[11] = Math.Max(0, t[0] - t.Skip(1).Take(10).Sum());
-            decimal[] b = NnydzBrackets(t[11], false);
+            decimal[] b = Brackets(t[11], false);
             t[12] = b[1];
             t[13] = b[2];
             t[14] = Math.Round(t[11] * b[1] / 100 - b[2], 2);
@@ -210,19 +210,10 @@ namespace PayrollPlatform
             for (int i = 0; i < 4; i++) t[i] = NnydzAmount(investor[3 + i]) * months;
             t[4] = 5000 * months;
             t[5] = Math.Max(0, (NnydzAmount(jysd[2]) - NnydzAmount(jysd[3]) - NnydzAmount(jysd[4])) * NnydzAmount(investor[2]) / 100 - t.Take(5).Sum());
-            decimal[] b = NnydzBrackets(t[5], true);
+            decimal[] b = Brackets(t[5], true);
             t[6] = b[1];
             t[7] = Math.Round(t[5] * b[1] / 100 - b[2], 2);
             return t;
-        }
-
-        /// <summary>the bracket (up to, rate %, quick deduction) a year's taxable income falls in: wages or business income</summary>
-        static decimal[] NnydzBrackets(decimal taxable, bool business)
-        {
-            decimal[][] brackets = business
-                ? new[] { new decimal[] { 30000, 5, 0 }, new decimal[] { 90000, 10, 1500 }, new decimal[] { 300000, 20, 10500 }, new decimal[] { 500000, 30, 40500 }, new decimal[] { decimal.MaxValue, 35, 65500 } }
-                : new[] { new decimal[] { 36000, 3, 0 }, new decimal[] { 144000, 10, 2520 }, new decimal[] { 300000, 20, 16920 }, new decimal[] { 420000, 25, 31920 }, new decimal[] { 660000, 30, 52920 }, new decimal[] { 960000, 35, 85920 }, new decimal[] { decimal.MaxValue, 45, 181920 } };
-            return brackets.First(x => taxable <= x[0]);
         }
 
         static decimal NnydzAmount(string v)

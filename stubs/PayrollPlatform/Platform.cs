@@ -151,6 +151,15 @@ namespace PayrollPlatform
             }
         }
 
+        /// <summary>the bracket (up to, rate %, quick deduction) a year's taxable income falls in: wages or business income</summary>
+        static decimal[] Brackets(decimal taxable, bool business)
+        {
+            decimal[][] brackets = business
+                ? new[] { new decimal[] { 30000, 5, 0 }, new decimal[] { 90000, 10, 1500 }, new decimal[] { 300000, 20, 10500 }, new decimal[] { 500000, 30, 40500 }, new decimal[] { decimal.MaxValue, 35, 65500 } }
+                : new[] { new decimal[] { 36000, 3, 0 }, new decimal[] { 144000, 10, 2520 }, new decimal[] { 300000, 20, 16920 }, new decimal[] { 420000, 25, 31920 }, new decimal[] { 660000, 30, 52920 }, new decimal[] { 960000, 35, 85920 }, new decimal[] { decimal.MaxValue, 45, 181920 } };
+            return brackets.First(x => taxable <= x[0]);
+        }
+
         string NewId(int n = 32)
         {
             return new string(Enumerable.Range(0, n).Select(i => "0123456789abcdef"[random.Next(16)]).ToArray());

@@ -301,28 +301,21 @@ namespace PayrollPlatform
             else
             {
                 taxable = Math.Max(0, income - 5000 - deduction);
-                tax = Rate(taxable, new[] { 3000m, 12000, 25000, 35000, 55000, 80000 }, new[] { 0m, 210, 1410, 2660, 4410, 7160, 15160 });
+                // the monthly brackets are the year's over 12
+                decimal[] b = Brackets(taxable * 12, false);
+                tax = taxable * b[1] / 100 - b[2] / 12;
             }
             return new JObject { { "employeeNumber", l[2] }, { "name", staff[2] }, { "licenseNumber", staff[3] }, { "incomeItemCode", l[3] }, { "income", income },
                 { "specialDeduction", deduction }, { "taxableIncome", taxable }, { "tax", Math.Round(tax, 2) } };
-        }
-
-        /// <summary>the tax of taxable by the brackets' upper limits and quick deductions (3%, 10%, 20% ... 45%)</summary>
-        static decimal Rate(decimal taxable, decimal[] limits, decimal[] deductions)
-        {
-            decimal[] rates = { 0.03m, 0.1m, 0.2m, 0.25m, 0.3m, 0.35m, 0.45m };
-            int i = limits.TakeWhile(x => taxable > x).Count();
-            return Math.Max(0, taxable * rates[i] - deductions[i]);
         }
 
         /// <summary>a business-income line: income less costs, taxed by the business-income brackets</summary>
         static JObject BusinessIncome(string[] l)
         {
             decimal income = decimal.Parse(l[5]), cost = decimal.Parse(l[6]), taxable = Math.Max(0, income - cost);
-            decimal[] limits = { 30000m, 90000, 300000, 500000 }, deductions = { 0m, 1500, 10500, 40500, 65500 }, rates = { 0.05m, 0.1m, 0.2m, 0.3m, 0.35m };
-            int i = limits.TakeWhile(x => taxable > x).Count();
+            decimal[] b = Brackets(taxable, true);
             return new JObject { { "periodStart", Month(l[1]) }, { "periodEnd", Month(l[2]) }, { "licenseNumber", l[3] }, { "name", l[4] }, { "income", income },
-                { "cost", cost }, { "taxableIncome", taxable }, { "tax", Math.Round(taxable * rates[i] - deductions[i], 2) } };
+                { "cost", cost }, { "taxableIncome", taxable }, { "tax", Math.Round(taxable * b[1] / 100 - b[2], 2) } };
         }
     }
 }
