@@ -72,12 +72,12 @@ namespace Tests
                 Environment.SetEnvironmentVariable("TAXDEVICE_FILE", null);
             }
 
-            JObject Main(string func, string data)
+            internal JObject Main(string func, string data)
             {
                 return JObject.Parse((string)type.GetMethod("main").Invoke(funs, new object[] { func, data }));
             }
 
-            static string B64(string json)
+            internal static string B64(string json)
             {
                 return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
             }
@@ -331,21 +331,16 @@ namespace Tests
                 tokens.Stop();
             }
 
-            static string B64(string json)
-            {
-                return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
-            }
-
             [Fact]
             public void GetfpxxGetmodel3ReadsTheInvoicingSystemsInvoices()
             {
-                Assert.Equal("200", (string)JObject.Parse(commands.Main("getpzxx", B64("{\"qy\":[{\"progress\":\"h22saas\",\"qysh\":\"" + Qysh + "\",\"qymc\":\"Test Company Co.\","
+                Assert.Equal("200", (string)JObject.Parse(commands.Main("getpzxx", Deduction.B64("{\"qy\":[{\"progress\":\"h22saas\",\"qysh\":\"" + Qysh + "\",\"qymc\":\"Test Company Co.\","
                     + "\"saasaccount\":\"saasuser\",\"saaspwd\":\"saaspwd\",\"sksb\":[{\"sbbh\":\"539912345678\",\"fjh\":\"0\",\"sblx\":\"4\"}]}]}")))["state"]["code"]);
-                for (int i = 0; i < 300 && (string)JObject.Parse(commands.Main("getprogress", B64("{\"id\":\"h22saas\"}")))["data"]["percent"] != "100.00"; i++)
+                for (int i = 0; i < 300 && (string)JObject.Parse(commands.Main("getprogress", Deduction.B64("{\"id\":\"h22saas\"}")))["data"]["percent"] != "100.00"; i++)
                     System.Threading.Thread.Sleep(100);
                 string backup = Path.Combine(baseDir, "backup", "h22g3.json");
                 File.Delete(backup);
-                commands.Main("getfpxx", "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"3\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
+                commands.Main("getfpxx", "{\"runmodel\":\"1\",\"openkey\":\"" + Deduction.B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"3\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
                     + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-12\",\"jssj\":\"2026-12\",\"fjh\":\"0\",\"bookId\":\"h22g3\"}}]}") + "\"}");
                 for (int i = 0; i < 100 && !File.Exists(backup); i++) System.Threading.Thread.Sleep(100);
                 Assert.Contains("40000001", File.ReadAllText(backup));

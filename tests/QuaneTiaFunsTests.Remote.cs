@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -19,7 +17,6 @@ namespace Tests
             readonly Deduction setup = new Deduction();
             // a second stand-in for the remote platforms (the HB registration at JxConfig.ini HbServiceUrl too), whose records tell what they were asked
             readonly DeductionPlatform.Server remote = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            readonly Type type = Assembly.Load("QuaneTia").GetType("WinService.Funs");
 
             public Remote()
             {
@@ -43,8 +40,7 @@ namespace Tests
                 string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backup", book + ".json");
                 File.Delete(backup);
                 string qy = "{\"qy\":[{" + fields + ",\"dayonly\":\"0\",\"params\":{\"qysh\":\"" + qysh + "\",\"kssj\":\"2026-10\",\"jssj\":\"2026-11\",\"fjh\":\"0\",\"bookId\":\"" + book + "\"}}]}";
-                string data = "{\"runmodel\":\"1\",\"openkey\":\"" + Convert.ToBase64String(Encoding.UTF8.GetBytes(qy)) + "\"}";
-                JObject answer = JObject.Parse((string)type.GetMethod("main").Invoke(Activator.CreateInstance(type, true), new object[] { "getfpxx", data }));
+                JObject answer = setup.Main("getfpxx", "{\"runmodel\":\"1\",\"openkey\":\"" + Deduction.B64(qy) + "\"}");
                 for (int i = 0; i < 50 && !File.Exists(backup); i++) System.Threading.Thread.Sleep(100);
                 return (answer, File.Exists(backup) ? File.ReadAllText(backup) : "");
             }
