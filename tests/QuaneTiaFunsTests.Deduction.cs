@@ -332,12 +332,17 @@ namespace Tests
             }
 
             [Fact]
-            public void GetfpxxGetmodel3ReadsTheInvoicingSystemsInvoices()
+            public void GetpzxxWithASaasAccountAnswersTheStock_ThenGetmodel3ReadsTheInvoicingSystemsInvoices()
             {
                 Assert.Equal("200", (string)JObject.Parse(commands.Main("getpzxx", Deduction.B64("{\"qy\":[{\"progress\":\"h22saas\",\"qysh\":\"" + Qysh + "\",\"qymc\":\"Test Company Co.\","
                     + "\"saasaccount\":\"saasuser\",\"saaspwd\":\"saaspwd\",\"sksb\":[{\"sbbh\":\"539912345678\",\"fjh\":\"0\",\"sblx\":\"4\"}]}]}")))["state"]["code"]);
-                for (int i = 0; i < 300 && (string)JObject.Parse(commands.Main("getprogress", Deduction.B64("{\"id\":\"h22saas\"}")))["data"]["percent"] != "100.00"; i++)
-                    System.Threading.Thread.Sleep(100);
+                JObject progress = null;
+                for (int i = 0; i < 300 && (progress == null || (string)progress["data"]["percent"] != "100.00"); i++, System.Threading.Thread.Sleep(100))
+                    progress = JObject.Parse(commands.Main("getprogress", Deduction.B64("{\"id\":\"h22saas\"}")));
+                // the stock of the centre's rolls.json less the invoices of invoices.json: special (1) 1 + 25 - 1, plain (4) 9 - 1
+                JToken device = JObject.Parse((string)progress["data"]["remark"])["sksb"][0];
+                Assert.Equal("25", (string)device["fpzlxx"].FirstOrDefault(k => (string)k["fpzldm"] == "1")?["kcsl"]);
+                Assert.Equal("8", (string)device["fpzlxx"].FirstOrDefault(k => (string)k["fpzldm"] == "4")?["kcsl"]);
                 string backup = Path.Combine(baseDir, "backup", "h22g3.json");
                 File.Delete(backup);
                 commands.Main("getfpxx", "{\"runmodel\":\"1\",\"openkey\":\"" + Deduction.B64("{\"qy\":[{\"OptID\":\"xx\",\"getmodel\":\"3\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","

@@ -19,13 +19,21 @@
  *        gives {"fpzs","fpxx":[..]}: the invoices of invoices.json (beside the exe, a JSON array of invoices in the
  *        reply's fields; kprq yyyy-MM-dd HH:mm:ss) whose nsrsbh is the company's, kprq within kprqq..kprqz
  *        (yyyyMMddHHmmss) and fjh, fpzl_dm as asked when given, ts of them from the cxys-th; past the last it
- *        answers 1001, which ends the client's paging. The reply is enveloped for the certificate that signed the request.
+ *        answers 1001, which ends the client's paging; lanvirex.invoiceInventory.query (019 H5_Invoice_Operate.SurplusStockQuery,
+ *        the stock of getpzxx with a SaaS account) {"nsrsbh","fjh","fpzl_dm"} gives [{"fpzl_dm","dqfpdm","dqfphm","zsyfs"}]
+ *        from rolls.json (beside the exe, a JSON array of rolls {"nsrsbh","fjh","fpzl_dm","fpdm","qshm","fs"}: code, first
+ *        number, count): the company's rolls of that fjh and, when given, that fpzl_dm, less the invoices of invoices.json in
+ *        them (same nsrsbh, fjh, fpzl_dm, fp_dm the roll's code, fp_hm within its numbers). One element per kind, as 016
+ *        XxInterfaceChoose.FPZL makes one kind of each element: dqfpdm/dqfphm the lowest unused number of the kind's first roll
+ *        not used up ("" when all are), zsyfs what all its rolls have left; no rolls, an empty array.
+ *        The reply is enveloped for the certificate that signed the request.
  * Its own certificate and key are ca/center.pfx (password 123456) under the trust ca/ca.pem; the client
  * takes ca/ca.pem, ca/center.pem and ca/client.pfx ([SPKH] Pa=ca TF=ca.pem Pb=center.pem Pr=client.pfx PP=123456);
  * 036 _51CaToken takes the same as ca/trust.txt, ca/quanovan.cer and ca/AXHPT001.pfx, or ca/HBPT0001.pfx for a company
  * whose token comes from the HB platform (each under the password it holds); it signs with that platform's key.
  * Start: mono Center365Server.exe <port> <apiUser> <signKey> (the same signKey as [LANVIREX] pk and [SPKH] p, or the
- * platform key 036 signs with); the invoices.json beside this file holds the stand-in device company's two SaaS invoices.
+ * platform key 036 signs with); the invoices.json beside this file holds the stand-in device company's two SaaS invoices,
+ * rolls.json its rolls on extension 0.
  */
 using System;
 using System.Collections.Generic;
@@ -64,6 +72,7 @@ namespace Center365
         private readonly Dictionary<string, Dictionary<string, JObject>> customers = new Dictionary<string, Dictionary<string, JObject>>();
         private readonly Dictionary<string, Dictionary<string, JObject>> products = new Dictionary<string, Dictionary<string, JObject>>();
         private readonly List<JObject> invoices = new List<JObject>();
+        private readonly List<JObject> rolls = new List<JObject>();
 
         public string Url { get; private set; }
 
@@ -76,6 +85,8 @@ namespace Center365
             pfx = File.ReadAllBytes(Path.Combine(ca, "center.pfx"));
             string store = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "invoices.json");
             if (File.Exists(store)) invoices = JArray.Parse(File.ReadAllText(store, Encoding.UTF8)).Children<JObject>().ToList();
+            store = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "rolls.json");
+            if (File.Exists(store)) rolls = JArray.Parse(File.ReadAllText(store, Encoding.UTF8)).Children<JObject>().ToList();
             Url = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Url);
         }
@@ -215,10 +226,29 @@ namespace Center365
                         return JsonConvert.SerializeObject(new { code = "1001", msg = "查询条件下无发票数据", datagram = (string)null, zipCode = "0" });
                     answer = new { fpzs = held.Count.ToString(), fpxx = held.Skip(from).Take(size).ToList() };
                     break;
+                case "lanvirex.invoiceInventory.query":
+                    answer = rolls.Where(r => (string)r["nsrsbh"] == (string)req["nsrsbh"] && (string)r["fjh"] == (string)req["fjh"]
+                        && (string.IsNullOrEmpty((string)req["fpzl_dm"]) || (string)r["fpzl_dm"] == (string)req["fpzl_dm"]))
+                        .GroupBy(r => (string)r["fpzl_dm"]).Select(kind =>
+                        {
+                            List<string[]> left = kind.SelectMany(r => Unused(r).Select(n => new[] { (string)r["fpdm"], n })).ToList();
+                            return new { fpzl_dm = kind.Key, dqfpdm = left.Count > 0 ? left[0][0] : "", dqfphm = left.Count > 0 ? left[0][1] : "", zsyfs = left.Count.ToString() };
+                        }).ToList();
+                    break;
                 default:
                     return JsonConvert.SerializeObject(new { code = "1001", msg = "不支持的接口: " + interfaceCode, datagram = (string)null, zipCode = "0" });
             }
             return JsonConvert.SerializeObject(new { code = "0000", msg = "success", zipCode = "0", datagram = Pack(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer)), signer) });
+        }
+
+        /// <summary>the numbers of a roll that no invoice of invoices.json holds, in order, as many digits as its first number</summary>
+        private IEnumerable<string> Unused(JObject roll)
+        {
+            string first = (string)roll["qshm"];
+            HashSet<long> used = new HashSet<long>(invoices.Where(f => (string)f["nsrsbh"] == (string)roll["nsrsbh"] && (string)f["fjh"] == (string)roll["fjh"]
+                && (string)f["fpzl_dm"] == (string)roll["fpzl_dm"] && (string)f["fp_dm"] == (string)roll["fpdm"]).Select(f => long.Parse((string)f["fp_hm"])));
+            for (long n = long.Parse(first), end = n + long.Parse((string)roll["fs"]); n < end; n++)
+                if (!used.Contains(n)) yield return n.ToString().PadLeft(first.Length, '0');
         }
 
         private static string Digits(JToken date)
