@@ -196,11 +196,15 @@ namespace Tests
             }
 
             [Fact]
-            public void GetfpxxGetmodel2ReadsThePlatformsPurchaseAndSalesInvoices()
+            public void GetfpxxGetmodel23KeepsTheEtaxInvoicesWhenTheInvoicingSystemFails()
             {
+                // getmodel 3 asks the token platforms, which the tests' config puts at a closed port: that source fails
                 string backup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backup", "h22g2.json");
                 File.Delete(backup);
-                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"jx,xx\",\"getmodel\":\"2\",\"jxpp\":\"0\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
+                // the e-tax client's list of logged-in companies is not safe for the parallel sources' first logins
+                // (a fault apart from this one): the company is logged in to it before
+                Type.GetType("ChinaTax.PublicVar, ChinaTax", true).GetMethod("getUsers").Invoke(null, new object[] { Qysh, null, "130100199001010011", "Etax1234", "" });
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[{\"OptID\":\"jx,xx\",\"getmodel\":\"2,3\",\"jxpp\":\"0\",\"dayonly\":\"0\",\"EtaxCardId\":\"130100199001010011\",\"EtaxPwd\":\"Etax1234\","
                     + "\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-10\",\"jssj\":\"2026-11\",\"fjh\":\"0\",\"bookId\":\"h22g2\"}}]}") + "\"}";
                 Main("getfpxx", fpxx);
                 WaitFor(backup, "20000003");

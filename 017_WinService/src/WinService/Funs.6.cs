@@ -102,6 +102,7 @@ namespace WinService
                 FPXX FPXX_hb_xx = new FPXX();//湖北专票
                 FPXX FPXX_hb_jx = new FPXX();//湖北专票
                 FPXX FPXX_skytb_xx = new FPXX();//税邮通销项
+                FPXX FPXX_kpfp_xx = new FPXX();//开票系统销项
 
                 bool xxstate = false;
                 bool jxstate = false;
@@ -470,8 +471,9 @@ namespace WinService
                         {
 
                             #region 电子底账获取进项
-                            GetFPJXHelper.get_jxxx_jxpp(qysh, kssj, jssj, false, ref FPXX_dk_xx, ref error);
-                            if (!string.IsNullOrEmpty(error))
+                            string jx_dk_error = "";
+                            GetFPJXHelper.get_jxxx_jxpp(qysh, kssj, jssj, false, ref FPXX_dk_xx, ref jx_dk_error);
+                            if (!string.IsNullOrEmpty(jx_dk_error))
                             {
                                 FPXX_dk_xx = new FPXX();
                                 //电子底账获取失败不用再提示，发票获取失败会提示给前台
@@ -501,8 +503,9 @@ namespace WinService
 
                             #region 电子底账pp获取进项
 
-                            GetFPJXHelper.get_jxxx_pp(qysh, kssj, jssj, ref FPXX_jxdzpp, ref error);
-                            if (!string.IsNullOrEmpty(error))
+                            string jx_dzpp_error = "";
+                            GetFPJXHelper.get_jxxx_pp(qysh, kssj, jssj, ref FPXX_jxdzpp, ref jx_dzpp_error);
+                            if (!string.IsNullOrEmpty(jx_dzpp_error))
                             {
                                 FPXX_jxdzpp = new FPXX();
                                 //自动匹配失败不用再提示，发票获取失败会提示给前台
@@ -576,11 +579,12 @@ namespace WinService
                         tasklist.Add(Task.Factory.StartNew(() =>
                         {
 
+                            string xx_dzfp_error = "";
                             GetFPXXHelper.get_xxxx_dzfp(qysh, kssj, jssj, 
                                 ref FPXX_hb_xx, 
                                 ref FPXX_xx, 
-                                ref error);
-                            if (!string.IsNullOrEmpty(error))
+                                ref xx_dzfp_error);
+                            if (!string.IsNullOrEmpty(xx_dzfp_error))
                             {
                                 FPXX_hb_xx = new FPXX();
                                 FPXX_xx = new FPXX();
@@ -611,10 +615,11 @@ namespace WinService
                         tasklist.Add(Task.Factory.StartNew(() =>
                         {
 
-                            FPXX_xx = GetFPXXHelper.get_xxxx_kpfp(qysh, kssj, jssj, ref error);
-                            if (!string.IsNullOrEmpty(error))
+                            string xx_kpfp_error = "";
+                            FPXX_kpfp_xx = GetFPXXHelper.get_xxxx_kpfp(qysh, kssj, jssj, ref xx_kpfp_error);
+                            if (!string.IsNullOrEmpty(xx_kpfp_error))
                             {
-                                FPXX_xx = new FPXX();
+                                FPXX_kpfp_xx = new FPXX();
                                 //开票系统获取失败不用再提示，发票获取失败会提示给前台
                             }
 
@@ -765,6 +770,7 @@ namespace WinService
                 FPXXs = ModelFunc.add(FPXXs, FPXX_skytb_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_hb_jx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_xx);
+                FPXXs = ModelFunc.add(FPXXs, FPXX_kpfp_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_dk_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_saas_xx);
                 FPXXs = ModelFunc.add(FPXXs, FPXX_jxpp);
