@@ -17,6 +17,17 @@ namespace Tests
     [CollectionDefinition("Deduction", DisableParallelization = true)]
     public class DeductionCollection { }
 
+    // Once a command uses Mono's System.Web, it takes over the settings and Tests.dll.config is no longer read:
+    // the token library reads its addresses (app.config: a closed local port) when the tests load.
+    static class TokenPlatforms
+    {
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Read()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PublicInterface._51CaToken).TypeHandle);
+        }
+    }
+
     public partial class QuaneTiaFunsTests
     {
         // 51617 device commands (findDevice, SBXXCX) and the deduction workflow, through Funs.main,
