@@ -184,7 +184,7 @@ public class ShellLinkHelper
             }
 
             // 保存快捷方式
-            file.Save(shortcutPath, true);
+            Marshal.ThrowExceptionForHR(file.Save(shortcutPath, true));
 
             Console.WriteLine($"快捷方式创建成功: {shortcutPath}");
             Console.WriteLine($"目标程序: {exePath}");
@@ -282,7 +282,7 @@ public class ShellLinkHelper
             file = link as IPersistFile;
 
             // 加载快捷方式
-            file.Load(shortcutPath, 0);
+            Marshal.ThrowExceptionForHR(file.Load(shortcutPath, 0));
 
             ShortcutInfo info = new ShortcutInfo();
             info.ShortcutPath = shortcutPath;
@@ -353,7 +353,7 @@ public class ShellLinkHelper
             // 先读取现有快捷方式
             link = new ShellLink() as IShellLink;
             file = link as IPersistFile;
-            file.Load(shortcutPath, 0);
+            Marshal.ThrowExceptionForHR(file.Load(shortcutPath, 0));
 
             // 更新参数
             if (!string.IsNullOrEmpty(newExePath))
@@ -387,7 +387,7 @@ public class ShellLinkHelper
             }
 
             // 保存更新
-            file.Save(shortcutPath, true);
+            Marshal.ThrowExceptionForHR(file.Save(shortcutPath, true));
 
             Console.WriteLine($"快捷方式更新成功: {shortcutPath}");
             return true;
