@@ -26,6 +26,8 @@ namespace CAEncrypt2
 
         public bool CAEncrytp(string TrustFile, string PublicFile, string PrivateFile, string PrivatePwd, string textSrc, out StringBuilder rltText)
         {
+            lock (m_sig)
+            {
             
 
             // The trust file is decoded with the system's default ANSI code page, while the public
@@ -68,10 +70,13 @@ namespace CAEncrypt2
             }
             rltText = new StringBuilder(System.Convert.ToBase64String(cipher));
             return true;
+            }
         }
 
         public bool CADecrytp(string TrustFile, string PublicFile, string PrivateFile, string PrivatePwd, string textSrc, out StringBuilder rltText, bool UnZip = false, bool Check = false)
         {
+            lock (m_dec)
+            {
             
             byte[] trustfileData = FileHelper.szReadFile(TrustFile);
             bool retval = m_dec.setTrusts(System.Text.Encoding.Default.GetString(trustfileData));
@@ -132,6 +137,7 @@ namespace CAEncrypt2
             }
             rltText = new StringBuilder(System.Text.Encoding.UTF8.GetString(plain));
             return true;
+            }
         }
     }
 }
