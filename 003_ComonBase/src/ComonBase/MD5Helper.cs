@@ -10,14 +10,14 @@ namespace ComonBase
 
         public static string ComputeUTF8HashHex(string sText)
         {
-            return md5.ComputeHashHex(Encoding.UTF8.GetBytes(sText));
+            lock (md5) return md5.ComputeHashHex(Encoding.UTF8.GetBytes(sText));
         }
 
         public static string ComputeFileHashHex(string fileName)
         {
             using (var file = File.OpenRead(fileName))
             {
-                return md5.ComputeHashHex(file);
+                lock (md5) return md5.ComputeHashHex(file);
             }
         }
     }
