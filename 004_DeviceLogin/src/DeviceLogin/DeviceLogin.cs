@@ -172,7 +172,7 @@ namespace DeviceLogin
                         jQueryCallBack = jQueryCallBack.Remove(26);
                         jQueryCallBack = jQueryCallBack + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000);
                         url = "https://" + urlBase + "/NSbsqWW/login.do?callback=" + jQueryCallBack;
-                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + sbh + "&serverRandom=" + serverrand + "&alg=0&password=" + password + "&cert=" + cert +
+                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + WebUtility.UrlEncode(sbh) + "&serverRandom=" + serverrand + "&alg=0&password=" + WebUtility.UrlEncode(password) + "&cert=" + cert +
                             "&ymbb=" + ymbb + "&sbh=" + "" + "&currdate=" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000;
 
                         if (http(url, postDataStr, ref hwr, ref error))
