@@ -289,12 +289,14 @@ namespace AppUpgradeFrm
                                     break;
                                 }
                                 else if (outMsg.verinfo[i].dskey == "1" || outMsg.verinfo[i].shkey == "1")
-                                {//市可用或区可用
-                                    string[] containarg = outMsg.verinfo[i].dsvalue.Split(',');
-                                    string contain = Array.IndexOf(containarg, PublicVar.areaNumber).ToString();
-
-                                    ret = true;
-                                    break;
+                                {//市可用或税号可用
+                                    string[] containarg = (outMsg.verinfo[i].dskey == "1" ? outMsg.verinfo[i].dsvalue : outMsg.verinfo[i].shvalue).Split(',');
+                                    string contain = Array.IndexOf(containarg, outMsg.verinfo[i].dskey == "1" ? PublicVar.areaNumber : PublicVar.taxNumber).ToString();
+                                    if (contain != "-1")
+                                    {
+                                        ret = true;
+                                        break;
+                                    }
                                 }
                             }
                         }
@@ -631,7 +633,8 @@ namespace AppUpgradeFrm
             }
             DirectoryInfo sDir = new DirectoryInfo(sPath);
             DirectoryInfo[] dirArr = sDir.GetDirectories();
-            CopyFile(sDir, dPath);
+            if (!CopyFile(sDir, dPath))
+                return false;
             if (dirArr.Length > 0)
             {
                 foreach (DirectoryInfo item in dirArr)
@@ -705,7 +708,8 @@ namespace AppUpgradeFrm
         {
             List<string> ret = new List<string>();
             string t = "0";
-            using (RegistryKey ndpKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "").OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\"))
+            using (RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ""))
+            using (RegistryKey ndpKey = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\"))
             {
                 foreach (String versionKeyName in ndpKey.GetSubKeyNames())
                 {
@@ -713,24 +717,28 @@ namespace AppUpgradeFrm
                     {
                         if (versionKeyName.StartsWith("v"))
                         {
-                            RegistryKey versionKey = ndpKey.OpenSubKey(versionKeyName);
-                            //版本号
-                            string name = (string)versionKey.GetValue("Version", "");
-                            if (!string.IsNullOrEmpty(name))
+                            using (RegistryKey versionKey = ndpKey.OpenSubKey(versionKeyName))
                             {
-                                ret.Add(name);
-                                continue;
-                            }
-
-                            foreach (String subKeyName in versionKey.GetSubKeyNames())
-                            {
-                                RegistryKey subKey = versionKey.OpenSubKey(subKeyName);
-                                name = (string)subKey.GetValue("Version", "");
+                                //版本号
+                                string name = (string)versionKey.GetValue("Version", "");
                                 if (!string.IsNullOrEmpty(name))
                                 {
                                     ret.Add(name);
+                                    continue;
                                 }
 
+                                foreach (String subKeyName in versionKey.GetSubKeyNames())
+                                {
+                                    using (RegistryKey subKey = versionKey.OpenSubKey(subKeyName))
+                                    {
+                                        name = (string)subKey.GetValue("Version", "");
+                                        if (!string.IsNullOrEmpty(name))
+                                        {
+                                            ret.Add(name);
+                                        }
+                                    }
+
+                                }
                             }
                         }
                     }
