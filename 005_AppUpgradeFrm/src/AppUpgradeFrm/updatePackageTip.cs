@@ -14,6 +14,7 @@ namespace AppUpgradeFrm
     {
         HttpDownloadHelper dh = new HttpDownloadHelper();
         verinfoResp outMsg;
+        bool upFailed = false;
         public updatePackageTip()
         {
             InitializeComponent();
@@ -60,12 +61,14 @@ namespace AppUpgradeFrm
                         rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
                         if (rs == false)
                         {
+                            upFailed = true;
                             srartApp();
                             Thread.Sleep(100);
                             this.Invoke(new EventHandler((object o, EventArgs ep) =>
                             {
                                 Close();
                             }));
+                            return;
                         }
                     }
                     else
@@ -76,32 +79,41 @@ namespace AppUpgradeFrm
                             string[] dsArray = outMsg.verinfo[i].dsvalue.Split(',');
                             //判断地市编码是否在其中，如果在，则是返回数组下角标
                             string dsold = Array.IndexOf(dsArray, PublicVar.areaNumber).ToString();
-                            rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
-                            if (rs == false)
+                            if (dsold != "-1")
                             {
-                                srartApp();
-                                Thread.Sleep(100);
-                                this.Invoke(new EventHandler((object o, EventArgs ep) =>
+                                rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
+                                if (rs == false)
                                 {
-                                    Close();
-                                }));
+                                    upFailed = true;
+                                    srartApp();
+                                    Thread.Sleep(100);
+                                    this.Invoke(new EventHandler((object o, EventArgs ep) =>
+                                    {
+                                        Close();
+                                    }));
+                                    return;
+                                }
                             }
                         }
                         else if (outMsg.verinfo[i].dskey == "1" && outMsg.verinfo[i].shkey == "0")
                         {
-                            //此次不进行判断
                             string[] dsArray = outMsg.verinfo[i].dsvalue.Split(',');
                             //判断地市编码是否在其中，如果在，则是返回数组下角标
                             string dsold = Array.IndexOf(dsArray, PublicVar.areaNumber).ToString();
-                            rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
-                            if (rs == false)
+                            if (dsold != "-1")
                             {
-                                srartApp();
-                                Thread.Sleep(100);
-                                this.Invoke(new EventHandler((object o, EventArgs ep) =>
+                                rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
+                                if (rs == false)
                                 {
-                                    Close();
-                                }));
+                                    upFailed = true;
+                                    srartApp();
+                                    Thread.Sleep(100);
+                                    this.Invoke(new EventHandler((object o, EventArgs ep) =>
+                                    {
+                                        Close();
+                                    }));
+                                    return;
+                                }
                             }
                         }
                         else if (outMsg.verinfo[i].dskey == "0" && outMsg.verinfo[i].shkey == "1")
@@ -113,12 +125,14 @@ namespace AppUpgradeFrm
                                 rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
                                 if (rs == false)
                                 {
+                                    upFailed = true;
                                     srartApp();
                                     Thread.Sleep(100);
                                     this.Invoke(new EventHandler((object o, EventArgs ep) =>
                                     {
                                         Close();
                                     }));
+                                    return;
                                 }
                             }
                         }
@@ -133,6 +147,11 @@ namespace AppUpgradeFrm
 
             t.ContinueWith((Task tc) =>
             {
+                if (upFailed)
+                {
+                    PublicVar.upOver = true;
+                    return;
+                }
                 //启动应用
                 srartApp();
                 Thread.Sleep(100);
@@ -255,12 +274,16 @@ namespace AppUpgradeFrm
 
         private void pBClose_MouseEnter(object sender, EventArgs e)
         {
+            Image oldImg = this.pBClose.BackgroundImage;
             this.pBClose.BackgroundImage = Image.FromFile(PublicVar.AppPath + "\\Res\\update\\btn_JiaZaiguanbia_down.png");
+            if (oldImg != null) oldImg.Dispose();
         }
 
         private void pBClose_MouseLeave(object sender, EventArgs e)
         {
+            Image oldImg = this.pBClose.BackgroundImage;
             this.pBClose.BackgroundImage = Image.FromFile(PublicVar.AppPath + "\\Res\\update\\btn_JiaZaiguanbi_normal.png");
+            if (oldImg != null) oldImg.Dispose();
         }
 
         private void updatePackageTip_FormClosing(object sender, FormClosingEventArgs e)
