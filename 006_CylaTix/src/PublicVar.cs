@@ -62,6 +62,7 @@ namespace CylaTix
 
             if (!File.Exists(AppPath + "RunSate.dll"))
             {
+                Directory.CreateDirectory(AppPath);
                 creatINI(AppPath + "RunSate.dll");
             }
             if (!Directory.Exists(AppPath + "Log"))
@@ -99,7 +100,7 @@ namespace CylaTix
                 jssj = jObject22["jssj"] == null ? "" : jObject22["jssj"].ToString() +  "-" + days(jObject22["jssj"].ToString());
                  bookId = jObject22["bookId"] == null ? "" : jObject22["bookId"].ToString();
                 resoutid = jObject22["resoutid"] == null ? "" : jObject22["resoutid"].ToString();
-                LogPath = AppPath + "Log\\" + G_Qysh+"\\";
+                LogPath = AppPath + "Log\\" + qysh+"\\";
                 ObbezoTask.TaskInit(OptID);
                 return true;
             }
@@ -118,8 +119,8 @@ namespace CylaTix
             }
             int year = 2020;
             int month = 1;
-            int.TryParse(month_timeArray[0], out year);
-            int.TryParse(month_timeArray[1], out month);
+            if (!int.TryParse(month_timeArray[0], out year)) year = 2020;
+            if (!int.TryParse(month_timeArray[1], out month)) month = 1;
             return DateTime.DaysInMonth(year, month);
         }
         public static void deleteLogFile(string AppPath,string fileType)
