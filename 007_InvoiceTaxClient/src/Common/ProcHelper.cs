@@ -42,10 +42,12 @@ namespace Common
               ProcessStartInfo info = new ProcessStartInfo(filename,argument);
               info.WindowStyle=ProcessWindowStyle.Normal;
               info.UseShellExecute=false;
-              Process proc= new Process();
+              using (Process proc= new Process())
+              {
               proc.StartInfo=info;
               proc.Start();
               proc.WaitForExit();    //等待进程结束
+              }
             
               return true;
            }
@@ -102,10 +104,13 @@ namespace Common
                 proc.Kill();
             }
         }
+        private static Mutex s_appMutex;
+
         public static bool AppRunMutex(string GuidApp)
         {
             bool newApp;
             Mutex MutexApp = new Mutex(true,GuidApp,out newApp);
+            s_appMutex = MutexApp;
             return newApp;
         }
         /// <summary>
