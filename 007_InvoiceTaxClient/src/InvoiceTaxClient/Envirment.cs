@@ -17,7 +17,7 @@ namespace InvoiceTaxClient
         {
             try
             {
-                Microsoft.Win32.RegistryKey localAppName = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(kprj_yspgj);
+                using (Microsoft.Win32.RegistryKey localAppName = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(kprj_yspgj))
                 if (localAppName != null)
                 {
                     String filePath = localAppName.GetValue("DisplayIcon").ToString();
