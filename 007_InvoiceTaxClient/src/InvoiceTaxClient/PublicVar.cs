@@ -38,7 +38,7 @@ namespace InvoiceTaxClient
         {
             if (args.Length < 2)
                 return false;
-            LogHelper.WriteLine("启动参数:" + string.Join(" ", args));
+            LogHelper.WriteLine("启动参数:" + string.Join(" ", args.Where((a, i) => i != 1)));
             try
             {
                 
@@ -138,6 +138,11 @@ namespace InvoiceTaxClient
                         {
                             Common.ProcHelper.RunAsync(downloadProcessPath, "", null);
                         }
+                    }
+                    else if (!isDK)
+                    {
+                        Envirment.YSPGJInstalled();
+                        return false;
                     }
                 }
             }
