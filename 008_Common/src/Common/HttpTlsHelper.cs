@@ -28,22 +28,22 @@ namespace Common
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
             request.Method = "POST";
             request.ContentType = "application/json";
-            request.ContentLength = postDataStr.Length;
+            request.ContentLength = new UTF8Encoding(false).GetByteCount(postDataStr);
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
             request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
 
-            StreamWriter myWriter = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+            StreamWriter myWriter = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
             myWriter.Write(postDataStr);
             myWriter.Flush();
+            myWriter.Close();
 
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            string contentCharSet = response.ContentEncoding;
-            if (contentCharSet == null || contentCharSet.Length < 1)
-            {
-                contentCharSet = "UTF-8";
-            }
-            StreamReader myReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(contentCharSet));
+            // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+            StreamReader myReader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
             string ret = myReader.ReadToEnd();
+            myReader.Close();
+            response.Close();
             return ret;
         }
     }
