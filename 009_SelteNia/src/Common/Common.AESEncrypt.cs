@@ -8,7 +8,7 @@ namespace Common
     {
         public static string AesEncrypt(string str, string key, string iv)
         {
-            LogHelper.WriteLine("加密前：" + str);
+            LogHelper.WriteLine("加密前：" + (str == null ? 0 : str.Length));
             if (string.IsNullOrEmpty(str)) return null;
             Byte[] toEncryptArray = Encoding.UTF8.GetBytes(str);
 
