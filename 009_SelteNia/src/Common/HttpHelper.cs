@@ -54,13 +54,15 @@ namespace Common
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
             request.Method = "GET";
             ServicePointManager.ServerCertificateValidationCallback = CheckValidationResult;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream myResponseStream = response.GetResponseStream();
-            StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
-            string retString = myStreamReader.ReadToEnd();
-            myStreamReader.Close();
-            myResponseStream.Close();
-            return retString;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream myResponseStream = response.GetResponseStream())
+            using (StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8")))
+            {
+                string retString = myStreamReader.ReadToEnd();
+                myStreamReader.Close();
+                myResponseStream.Close();
+                return retString;
+            }
         }
 
         /// <summary>
@@ -141,16 +143,21 @@ namespace Common
                 request.Timeout = Timeout;
 
                 //写入请求数据
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(requestData, 0, requestData.Length);
-                requestStream.Close();
+                using (Stream requestStream = request.GetRequestStream())
+                {
+                    requestStream.Write(requestData, 0, requestData.Length);
+                    requestStream.Close();
+                }
 
                 //获取返回数据
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                string retString = reader.ReadToEnd();
-                reader.Close();
-                response.Close();
+                string retString;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    retString = reader.ReadToEnd();
+                    reader.Close();
+                    response.Close();
+                }
                 if (fpc)
                     LogHelper.WriteLineFPC("返回：" + retString, qysh);
                 else
@@ -174,7 +181,10 @@ namespace Common
                         LogHelper.WriteLine("发送：" + Url + "\r\n" + postDataStr);
                     if (Delphi_ClientPost(Url, postDataStr, header, ref utf8, ""))
                     {
-                        LogHelper.WriteLineFPC("返回：" + utf8, qysh);
+                        if (fpc)
+                            LogHelper.WriteLineFPC("返回：" + utf8, qysh);
+                        else
+                            LogHelper.WriteLine("返回：" + utf8);
                         return utf8;
                     }
                     else
@@ -233,28 +243,33 @@ namespace Common
 
             try
             {
-                FileStream fs = new FileStream(tempPath, FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
-                HttpWebRequest req = null;
-                HttpWebResponse resp = null;
-                req = WebRequest.Create(url) as HttpWebRequest;
-                resp = req.GetResponse() as HttpWebResponse;
-                Stream stream = resp.GetResponseStream();
-
-                byte[] bytes = new byte[1024];
-                int size = stream.Read(bytes, 0, bytes.Length);//读取一个字节
-                while (size > 0)
+                using (FileStream fs = new FileStream(tempPath, FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite))
                 {
-                    fs.Write(bytes, 0, size);//写入一个字节
-                    size = stream.Read(bytes, 0, bytes.Length);//读取一个字节
+                    HttpWebRequest req = null;
+                    HttpWebResponse resp = null;
+                    req = WebRequest.Create(url) as HttpWebRequest;
+                    resp = req.GetResponse() as HttpWebResponse;
+                    using (resp)
+                    using (Stream stream = resp.GetResponseStream())
+                    {
+                        byte[] bytes = new byte[1024];
+                        int size = stream.Read(bytes, 0, bytes.Length);//读取一个字节
+                        while (size > 0)
+                        {
+                            fs.Write(bytes, 0, size);//写入一个字节
+                            size = stream.Read(bytes, 0, bytes.Length);//读取一个字节
+                        }
+                        fs.Close();
+                        stream.Close();
+                        File.Copy(tempPath, filename, true);
+                        File.Delete(tempPath);
+                        return filename;
+                    }
                 }
-                fs.Close();
-                stream.Close();
-                File.Copy(tempPath, filename, true);
-                File.Delete(tempPath);
-                return filename;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.WriteLine("LoadFile执行异常:" + url + "\r\n" + ex);
                 return "";
             }
 
