@@ -37,8 +37,15 @@ namespace SelteNia
                 {
                     Directory.CreateDirectory(PublicVar.LogPath);
                 }
-                File.WriteAllText(PublicVar.LogPath + fileName, "请求报文：\r\n" + reqLog + "\r\n应答报文：\r\n" + respLog, Encoding.UTF8);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd_") + fileName + ".list", "【" + DateTime.Now.ToLongTimeString() + "】请求报文：\r\n" + reqLog + "\r\n应答报文：\r\n" + respLog + "\r\n", Encoding.UTF8);
+                try
+                {
+                    File.WriteAllText(PublicVar.LogPath + fileName, "请求报文：\r\n" + reqLog + "\r\n应答报文：\r\n" + respLog, Encoding.UTF8);
+                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd_") + fileName + ".list", "【" + DateTime.Now.ToLongTimeString() + "】请求报文：\r\n" + reqLog + "\r\n应答报文：\r\n" + respLog + "\r\n", Encoding.UTF8);
+                }
+                catch (IOException logEx)
+                {
+                    Common.LogHelper.WriteLine("异常： 【CommonPost】 写日志 Url：" + url + " Message:" + logEx.Message);
+                }
 
                 return true;
             }
