@@ -50,24 +50,24 @@ namespace Common
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
             request.Method = "POST";
             request.ContentType = "application/json";
-            // The length counts characters, and it matches the bytes sent only because ASCII
-            // writes one byte per character; any non-ASCII character is sent as ?.
-            request.ContentLength = postDataStr.Length;
+            // The length counts the UTF-8 bytes that the writer below sends.
+            request.ContentLength = new UTF8Encoding(false).GetByteCount(postDataStr);
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
 
-            StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+            StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
             writer.Write(postDataStr);
-            // The writer is flushed but not closed; GetResponse below completes the request once
+            // The writer is flushed and closed; GetResponse below completes the request once
             // all the declared bytes are written.
             writer.Flush();
+            writer.Close();
 
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            string encoding = response.ContentEncoding;
-            // When the Content-Encoding header is missing or empty, the body is decoded as UTF-8.
-            if (encoding == null || encoding.Length < 1)
-                encoding = "UTF-8";
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
+            // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
             string respText = reader.ReadToEnd();
+            reader.Close();
+            response.Close();
             return respText;
         }
     }
