@@ -127,6 +127,11 @@ namespace inv51intftool
             ReadConfig(DllPath + "system.ini");
             //获取完整请求报文
             string RequestText = PackRequest(token, interfaceCode, ReqParams);
+            if (RequestText == "")
+            {
+                ErrorMsg = new StringBuilder("请求报文加密失败");
+                return false;
+            }
             // Every occurrence of the token in the envelope is replaced by ****** for the log, and
             // an empty or null token skips the replace, which would otherwise throw on an empty
             // search string; the inner request is logged unmasked.
@@ -145,8 +150,8 @@ namespace inv51intftool
             // interface code.
             LogHelper.Rewrite(LogPath + interfaceCode + ".resp", logstr);
 
-            // True means only that the service's status code was accepted; network and JSON errors
-            // surface as exceptions instead.
+            // True means that the service's status code was accepted and any datagram decrypted;
+            // network and JSON errors surface as exceptions instead.
             return ret;
         }
         /// <summary>
@@ -243,12 +248,17 @@ namespace inv51intftool
 
             //解析内层返回数据
             if (jsonRes["datagram"].Type != JTokenType.Null)
-                ParseDatagram(jsonRes["datagram"].ToString(), jsonRes["zipCode"].ToString(), ref ErrorMsg);
+            {
+                if (ParseDatagram(jsonRes["datagram"].ToString(), jsonRes["zipCode"].ToString(), ref ErrorMsg) == false)
+                {
+                    ErrorMsg = new StringBuilder("应答报文解密失败");
+                    return false;
+                }
+            }
             else
                 ErrorMsg = new StringBuilder(jsonRes["msg"].ToString());
-            // True is returned once the code is accepted, even if decryption fails, in which case
-            // ErrorMsg keeps what the caller passed in; a null datagram puts the msg text there
-            // instead.
+            // True is returned once the code is accepted and any datagram is decrypted; a null
+            // datagram puts the msg text in ErrorMsg instead.
             return true;
         }
 
