@@ -50,7 +50,14 @@ namespace UninstallSoldeRioServer
                 //设置启动动作,确保以管理员身份运行  
                 processInfo.Verb = "runas";
                 //如果不是管理员，则启动UAC  
-                System.Diagnostics.Process.Start(processInfo);
+                try
+                {
+                    System.Diagnostics.Process.Start(processInfo);
+                }
+                catch (System.ComponentModel.Win32Exception ex)
+                {
+                    LogHelper.WriteLine(ex.ToString());
+                }
                 //退出  
                 Application.Exit();
             }
@@ -88,11 +95,12 @@ namespace UninstallSoldeRioServer
                 try
                 {
                     // Kills the process still listening on the service's port, together with its
-                    // children. Exceptions here are swallowed without logging.
+                    // children. Exceptions here are logged.
                     closeall();
                 }
                 catch(Exception ex)
                 {
+                    LogHelper.WriteLine(ex.ToString());
                 }
                 LogHelper.WriteLine("closeall()执行完成");
                 try
@@ -169,7 +177,7 @@ namespace UninstallSoldeRioServer
                 string subKeyName = @"Software\Alritec\AlritecService";
                 try
                 {
-                    Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKeyName, true);
+                    using (Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKeyName, true)) { }
                     // With the second argument true, DeleteSubKeyTree throws when the key is
                     // absent. On a repeat uninstall that exception is logged here.
                     Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(subKeyName, true);//删除键对应的子项
@@ -186,7 +194,7 @@ namespace UninstallSoldeRioServer
                 #region 删除网页重启调用
                 try
                 {
-                    Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("QuaneTia", true);
+                    using (Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("QuaneTia", true)) { }
 
                     // Removes the HKEY_CLASSES_ROOT key of that name with all of its subkeys.
                     Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("QuaneTia", true);//删除键对应的子项
@@ -308,11 +316,11 @@ namespace UninstallSoldeRioServer
             string puid = cmd("netstat -aon|findstr \"51617\"");//得到当前进程
             LogHelper.WriteLine("puid：" + puid);
             // An empty string from cmd on failure splits into one element and returns here. Fewer
-            // than five lines counts as no match; otherwise element 4 is taken as the first
-            // matching netstat row.
+            // than five lines counts as no match; otherwise the netstat rows from element 4 on
+            // are searched for the listening one.
             if (puid.ToUpper().Split('\n').Length < 5)
                 return;
-            puid = puid.ToUpper().Split('\n')[4];
+            puid = puid.ToUpper().Split('\n').Skip(4).FirstOrDefault(r => r.Contains("LISTENING")) ?? "";
             string fatherp;//父进程
             if (puid.Contains("LISTENING") && puid.Split('G').Length > 1)
             {
@@ -390,24 +398,26 @@ namespace UninstallSoldeRioServer
         /// </summary>
         public static void KillProcessAndChildren(int pid)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
-            ManagementObjectCollection moc = searcher.Get();
-            foreach (ManagementObject mo in moc)
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid))
+            using (ManagementObjectCollection moc = searcher.Get())
             {
-                // Each child's ProcessID is converted to int and becomes the pid of a nested call,
-                // so the whole process tree under the original pid is walked.
-                KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
+                foreach (ManagementObject mo in moc)
+                {
+                    // Each child's ProcessID is converted to int and becomes the pid of a nested call,
+                    // so the whole process tree under the original pid is walked.
+                    KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
+                }
             }
             try
             {
                 // If the process has already gone, GetProcessById throws ArgumentException, which
-                // is only logged. Other exceptions from Kill, such as access being denied, pass to
-                // the caller.
+                // is only logged. Other exceptions from Kill, such as access being denied, are
+                // logged too, so the rest of the tree is still handled.
                 Process proc = Process.GetProcessById(pid);
                 Console.WriteLine(pid);
                 proc.Kill();
             }
-            catch (ArgumentException ex)
+            catch (Exception ex)
             {
                 LogHelper.WriteLine(ex.ToString());
                 // Process already exited.
