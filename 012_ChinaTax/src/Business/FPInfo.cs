@@ -146,7 +146,7 @@ namespace ChinaTax.Business
             {
 
                 if (sd.AddMonths(3) < DateTime.Parse(kprqz))
-                    mj = sd.AddMonths(3);
+                    mj = sd.AddMonths(3).AddDays(-1);
                 else
                     mj = DateTime.Parse(kprqz);
 
@@ -205,11 +205,13 @@ namespace ChinaTax.Business
                     total = int.Parse(fp.value.total);
                     fpout = fp;
                     total -= pageSize;
+                    string pageError = null;
                     while (total > 0)
                     {
                         pageIndex++;
                         if(!fplbxx(qysh, ref dzswjTgc, cxsf, fplb, kprqq, kprqz, pageIndex.ToString(), pageSize.ToString(), out error,out fp ))
                             {
+                                pageError = error;
                             }
 
                         total -= pageSize;
@@ -222,6 +224,11 @@ namespace ChinaTax.Business
                         }
                     }
                     fpout.value.total = fpout.value.result.Count.ToString();
+                    if (pageError != null)
+                    {
+                        error = pageError;
+                        return false;
+                    }
                 }
                 return true;
             }
