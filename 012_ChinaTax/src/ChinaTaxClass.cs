@@ -318,14 +318,6 @@ namespace ChinaTax
                                                     hl.Add(tjpjCxJg);
                                                 }
                                             }
-                                            if (!((fpout3.HYFPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0) && (fpout3.HYFPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0)))  //似乎这张需要补充到查询结果里面去
-                                            {
-                                                b = ChinaTax.Business.Query.fpxxcxAll(qysh, ref dzswjTgc, cxsf, fplb, f, out error, out tjpjCxJg);
-                                                if (b)
-                                                {
-                                                    fps.Add(tjpjCxJg);
-                                                }
-                                            }
                                             if (f.fpzlmc.Contains("车"))    //规避汽车发票问题
                                             {
                                                 b = ChinaTax.Business.Query.fpxxcxAll(qysh, ref dzswjTgc, cxsf, fplb, f, out error, out tjpjCxJg);
@@ -420,13 +412,6 @@ namespace ChinaTax
                         {
                             InterfaceModel.ChinaTax.fpxxcx tjpjCxJg = new InterfaceModel.ChinaTax.fpxxcx();
                             if (!((fps_hb.FPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0) && (fps_hb.HYFPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0)))  //似乎这张需要补充到查询结果里面去
-                            {
-                                if (ChinaTax.Business.Query.fpxxcxAll(qysh, ref dzswjTgc, cxsf, fplb, f, out error, out tjpjCxJg))
-                                {
-                                    hl.Add(tjpjCxJg);
-                                }
-                            }
-                            if (!((fps_hb.HYFPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0) && (fps_hb.HYFPC.fpxx.Where(t => t.fpdm == f.fpdm && t.fphm == f.fphm).ToList().Count() <= 0)))  //似乎这张需要补充到查询结果里面去
                             {
                                 if (ChinaTax.Business.Query.fpxxcxAll(qysh, ref dzswjTgc, cxsf, fplb, f, out error, out tjpjCxJg))
                                 {
@@ -577,6 +562,7 @@ namespace ChinaTax
                 else error = "";
                 InterfaceModel.ChinaTax.dkxx dkxx = new InterfaceModel.ChinaTax.dkxx();
                 bool b = ChinaTax.Business.fpweb.dkxx_list(qysh, ref dzswjTgc, sqrqq, sqrqz, out error, out dkxx, kjbz);
+                if (!b) return false;
                 if (b)
                 {
                     foreach (var item in dkxx.value)
