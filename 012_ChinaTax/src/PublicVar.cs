@@ -157,6 +157,7 @@ namespace ChinaTax
                         {
                             return false;
                         }
+                        dzswjTgc = qytoken.DZSWJ_TGC;
                     }
                     else
                         return false;
