@@ -31,7 +31,9 @@ namespace Common
         #region 写入文本
         public static void Write(string text)
         {
-            using (StreamWriter sw = new StreamWriter(logFile, true, System.Text.Encoding.UTF8))
+            if (!Directory.Exists(logFile))
+                Directory.CreateDirectory(logFile);
+            using (StreamWriter sw = new StreamWriter(logFile + @"\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true, System.Text.Encoding.UTF8))
             {
                 sw.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text);
             }
@@ -90,9 +92,10 @@ namespace Common
             {
                 if (!Directory.Exists(logFile))
                     Directory.CreateDirectory(logFile);
-                StreamWriter writer = new StreamWriter(logFile + @"\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-                writer.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                writer.Dispose();
+                using (StreamWriter writer = new StreamWriter(logFile + @"\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    writer.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch (System.Exception)
             {
