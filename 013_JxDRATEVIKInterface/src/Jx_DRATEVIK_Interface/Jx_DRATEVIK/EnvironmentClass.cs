@@ -244,8 +244,9 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK
                             File.Delete(urlnewpath);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        LogHelper.WriteLine("下载安装云税票管家失败：" + ex.ToString());
                     }
                     isdownloading = false;
                 });
@@ -262,13 +263,13 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK
         {
             //先检查esc_nt3key_win32证书 -调用AisinoCSP2.0.exe(要传参/S)，提升安装过程的静默度
 
-            if (CheckJspInstalled())
+            if (!CheckJspInstalled())
             {
                 EnvironmentClass.ShellExecute(IntPtr.Zero, "open", PublicVar.AppHJJC + "AlritecCSP2.0.exe", @" /S", "", ShowCommands.SW_SHOWNORMAL);
             }
 
             //检查瑞电通真伪查验卡驱动
-            if (CheckSkpInstalled())
+            if (!CheckSkpInstalled())
             {
                 EnvironmentClass.ShellExecute(IntPtr.Zero, "open", PublicVar.AppHJJC + "03.SkpQd.v1.0.8.7.exe", @" /S", "", ShowCommands.SW_SHOWNORMAL);
             }
