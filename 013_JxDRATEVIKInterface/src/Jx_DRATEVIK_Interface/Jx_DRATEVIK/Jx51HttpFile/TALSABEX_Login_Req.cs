@@ -67,7 +67,7 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
         {
             msg = new StringBuilder();
 
-            string _sendJson = "{\"area\":\"11300000000\",\"typeOfService\":\"01\",\"data\":{\"password\":\"" + Pwd + "\"}}";
+            string _sendJson = "{\"area\":\"11300000000\",\"typeOfService\":\"01\",\"data\":{\"password\":" + JsonConvert.ToString(Pwd) + "}}";
 
             bool _s = RequestHttpData.HttpResponseData("jx/client/immed/login", _sendJson, out msg, false);
 
@@ -77,7 +77,7 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
         public static bool NoDeviceLogin(string account, string Pwd, out StringBuilder msg)
         {
             msg = new StringBuilder();
-            string _sendJson = "{\"area\":\"11300000000\",\"typeOfService\":\"14\",\"data\":{\"account\":\"" + account + "\",\"password\":\"" + Pwd + "\"}}";
+            string _sendJson = "{\"area\":\"11300000000\",\"typeOfService\":\"14\",\"data\":{\"account\":" + JsonConvert.ToString(account) + ",\"password\":" + JsonConvert.ToString(Pwd) + "}}";
 
             bool _s = RequestHttpData.HttpResponseData("jx/client/immed/noDisklogin", _sendJson, out msg, false);
 
