@@ -477,19 +477,20 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
                         if (agian)
                         {
                             string error;
+                            bool blnRelogin;
                             TALSABEX_Login.IsRegionProgram(QyxxInfo.Qysh, out error);
                             if (string.IsNullOrEmpty(QyxxInfo.Account))
                             {
                                 string qymc;
-                                blnReturn = new Jx51YSClass().DeviceLogin(QyxxInfo.Pwd, out qymc, out error);
+                                blnRelogin = new Jx51YSClass().DeviceLogin(QyxxInfo.Pwd, out qymc, out error);
                             }
                             else
                             {
                                 string qymc;
-                                blnReturn = new Jx51YSClass().NoDeviceLogin(QyxxInfo.Account, QyxxInfo.Pwd, out qymc, out error);
+                                blnRelogin = new Jx51YSClass().NoDeviceLogin(QyxxInfo.Account, QyxxInfo.Pwd, out qymc, out error);
                             }
 
-                            if (!blnReturn)
+                            if (!blnRelogin)
                             {
                                 Msg = new StringBuilder(error);
                             }
