@@ -39,7 +39,7 @@ namespace Saas_H5_Interface.Comm
         {
             if (!KeyExist(rootkey, subkey))
             {
-                rootkey.CreateSubKey(subkey);
+                using (rootkey.CreateSubKey(subkey)) { }
             }
         }
 
@@ -55,6 +55,8 @@ namespace Saas_H5_Interface.Comm
          public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey key = rootkey.OpenSubKey(subkey);
+            if (key == null)
+                return false;
             try
             {
                 object o = key.GetValue(name);
@@ -79,10 +81,13 @@ namespace Saas_H5_Interface.Comm
          public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey key = rootkey.OpenSubKey(subkey);
+            if (key == null)
+                return null;
             try
             {
                
-                string sponsor = key.GetValue(name).ToString();
+                object o = key.GetValue(name);
+                string sponsor = o == null ? null : o.ToString();
                 return sponsor;
             }
             finally
@@ -131,17 +136,27 @@ namespace Saas_H5_Interface.Comm
 
                 foreach (string temp in strArr)
                 {
-                    r_main = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + temp);
-                    string[] strArr1 = r_main.GetValueNames();
-                    if (strArr1.Contains(ValueName))
+                    try
                     {
-                        string r_name = r_main.GetValue(ValueName).ToString();
-                        r_main.Close();
-                        if (Value == r_name)
+                        r_main = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + temp);
+                        string[] strArr1 = r_main.GetValueNames();
+                        if (strArr1.Contains(ValueName))
                         {
-                            flag = true;
-                            break;
+                            string r_name = r_main.GetValue(ValueName).ToString();
+                            if (Value == r_name)
+                            {
+                                flag = true;
+                                break;
+                            }
                         }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    finally
+                    {
+                        if (r_main != null)
+                            r_main.Close();
                     }
                 }
 
