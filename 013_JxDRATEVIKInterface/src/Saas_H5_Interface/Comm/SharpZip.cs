@@ -99,10 +99,15 @@ namespace Saas_H5_Interface.Comm
             if (!string.IsNullOrEmpty(password))
                 zipStream.Password = password;
 
-            result = ZipDirectory(folderToZip, zipStream, "");
-
-            zipStream.Finish();
-            zipStream.Close();
+            try
+            {
+                result = ZipDirectory(folderToZip, zipStream, "");
+            }
+            finally
+            {
+                zipStream.Finish();
+                zipStream.Close();
+            }
 
             return result;
         }
@@ -266,6 +271,10 @@ namespace Saas_H5_Interface.Comm
                                 string outFilePath = outFileDir + folderName + Path.GetFileName(item.Name);
                                 if (!IsUnderFolder(outFullDir, outFilePath))
                                     continue;
+
+                                string outFileFolder = Path.GetDirectoryName(outFilePath);
+                                if (!Directory.Exists(outFileFolder))
+                                    Directory.CreateDirectory(outFileFolder);
 
                                 using (FileStream outStream = File.Create(outFilePath))
                                 {
