@@ -217,26 +217,28 @@ namespace JxPublicInterface
         /// <returns></returns>
         public static bool DeviceLogin(string Pwd, out string qymc, out string error)
         {
-
-            InterfaceModel.QyxxInfo.Pwd = Pwd;
-
-            JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
-
-            var result = interface_.DeviceLogin(Pwd, out qymc, out error);
-            if (result)
+            lock (lockState)
             {
-                InterfaceModel.QyxxInfo.Qymc = qymc;
-            }
-            else
-            {//底层平台采集
-                interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
-                result = interface_.DeviceLogin(Pwd, out qymc, out error);
+                InterfaceModel.QyxxInfo.Pwd = Pwd;
+
+                JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
+
+                var result = interface_.DeviceLogin(Pwd, out qymc, out error);
                 if (result)
                 {
                     InterfaceModel.QyxxInfo.Qymc = qymc;
                 }
+                else
+                {//底层平台采集
+                    interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
+                    result = interface_.DeviceLogin(Pwd, out qymc, out error);
+                    if (result)
+                    {
+                        InterfaceModel.QyxxInfo.Qymc = qymc;
+                    }
+                }
+                return result;
             }
-            return result;
         }
 
 
@@ -822,7 +824,7 @@ namespace JxPublicInterface
             }
             JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
 
-            if (InterfaceModel.QyxxInfo.dlfs == "BeiJing")
+            if (qyxxInfos.dlfs == "BeiJing")
             {
                 interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
                 info_bool = false; //二次确认时不把错误信息返回给界面
@@ -849,7 +851,7 @@ namespace JxPublicInterface
                 if (!error.Contains("无权"))
                 {
 
-                    if (InterfaceModel.QyxxInfo.dlfs == "BeiJing")
+                    if (qyxxInfos.dlfs == "BeiJing")
                     {
                         interface_ = new Jx_HB_Interface.JxHBClass();
                     }
@@ -1029,7 +1031,7 @@ namespace JxPublicInterface
             }
             JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
 
-            if (InterfaceModel.QyxxInfo.dlfs == "BeiJing")
+            if (qyxxInfos.dlfs == "BeiJing")
             {
                 interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
                 info_bool = false; //二次确认时不把错误信息返回给界面
@@ -1056,7 +1058,7 @@ namespace JxPublicInterface
                 if (!error.Contains("无权"))
                 {
 
-                    if (InterfaceModel.QyxxInfo.dlfs == "BeiJing")
+                    if (qyxxInfos.dlfs == "BeiJing")
                     {
                         interface_ = new Jx_HB_Interface.JxHBClass();
                     }
@@ -1221,15 +1223,20 @@ namespace JxPublicInterface
         }
         public static bool YrzWqFP(string qysh, string rzyf, out List<InterfaceModel.FPInfoQueryModel> fpResp, out string error, Action<int, int> NumberAction = null)
         {
-            JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
-
-            var result = interface_.YrzWqFP(rzyf, out fpResp, out error, NumberAction);
-            if (!result)
+            lock (lockState)
             {
-                interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
-                result = interface_.YrzWqFP(rzyf, out fpResp, out error, NumberAction);
+                fpResp = new List<InterfaceModel.FPInfoQueryModel>();
+                if (!InterfaceModel.Accounts.getUsers(qysh, out error)) { return false; }
+                JxPublicInterfaceClass interface_ = new Jx_HB_Interface.JxHBClass();
+
+                var result = interface_.YrzWqFP(rzyf, out fpResp, out error, NumberAction);
+                if (!result)
+                {
+                    interface_ = new Jx_DRATEVIK_Interface.Jx51YSClass();
+                    result = interface_.YrzWqFP(rzyf, out fpResp, out error, NumberAction);
+                }
+                return result;
             }
-            return result;
         }
         public static bool YrzDqFP(string qysh, out List<InterfaceModel.FPInfoQueryModel> fpResp, out string error)
         {
@@ -1773,11 +1780,13 @@ namespace JxPublicInterface
                 if (ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz, out error, out olddata, "01", fplb, "FPC"))
                 {
                     ChinaTax_FPXX = Newtonsoft.Json.JsonConvert.DeserializeObject<global::InterfaceModel.FPXX>(global::InterfaceModel.ModelFunc.changeToFPXX(Newtonsoft.Json.JsonConvert.SerializeObject(olddata), "ChinaTax", "1"));
+                    return true;
                 }
-                return true;
+                return false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                error = ex.Message;
                 return false;
             }
         }
@@ -1791,11 +1800,13 @@ namespace JxPublicInterface
                 if (ChinaTax.ChinaTaxClass.fpxxAll(qysh, account, pwd, dzswjTgc, kprqq, kprqz, out error, out olddata, "01", fplb))
                 {
                     ChinaTax_FPXX = Newtonsoft.Json.JsonConvert.DeserializeObject<global::InterfaceModel.FPXX>(global::InterfaceModel.ModelFunc.changeToFPXX(Newtonsoft.Json.JsonConvert.SerializeObject(olddata), "ChinaTaxless", "1"));
+                    return true;
                 }
-                return true;
+                return false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                error = ex.Message;
                 return false;
             }
         }
@@ -1865,9 +1876,8 @@ namespace JxPublicInterface
             lock (lockState)
             {
                 if (!InterfaceModel.Accounts.getUsers(qysh, ref qyxxInfos, out error)) { return false; }
+                if (!InterfaceModel.Accounts.getUsers(qysh, out error)) { return false; }
             }
-            if (!InterfaceModel.Accounts.getUsers(qysh, out error)) { return false; }
-            else
             {
                 try
                 {
@@ -1876,7 +1886,10 @@ namespace JxPublicInterface
                 catch { }
                 if (result)
                 {
-                    InterfaceModel.Accounts.setUsers();//设置综合账户信息  
+                    lock (lockState)
+                    {
+                        InterfaceModel.Accounts.setUsers(qyxxInfos);//设置综合账户信息  
+                    }
                 }
                 return result;
             }
