@@ -211,6 +211,7 @@ namespace Jxtd
         }
         public static Boolean BaseInfo(PublicVar PublicVar,ref string errormsg)//查询基础信息
         {
+            bool relogined = false;
             
             while (true)
             {
@@ -233,12 +234,13 @@ namespace Jxtd
                 }
                 LogHelper.WriteLine("code=>" + code);
                 LogHelper.WriteLine("errormsg=>" + errormsg);
-                if (code != 6)
+                if (code != 6 || relogined)
                 {
                     break;
                 }
                 else
                 {
+                    relogined = true;
                     LogionCommon(PublicVar);
                 }
             }
@@ -288,6 +290,7 @@ namespace Jxtd
         public static Boolean IndexInfo(PublicVar PublicVar, ref string errormsg)//首页提示内容
         {
 
+            bool relogined = false;
             while (true)
             {
 
@@ -308,12 +311,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -342,6 +346,7 @@ namespace Jxtd
         public static Boolean QydaInfo(PublicVar PublicVar, ref string errormsg)
         {
 
+            bool relogined = false;
             while (true)
             {
 
@@ -361,12 +366,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -378,6 +384,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -395,11 +402,11 @@ namespace Jxtd
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
 
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
 
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
@@ -541,6 +548,7 @@ namespace Jxtd
         public static Boolean UpdateInvoiceStatus(PublicVar PublicVar, string fpdm,string fphm,string kprq,string zt,string yxse, ref string errormsg)//发票抵扣勾选
         {
           
+            bool relogined = false;
             while (true)
             {
                 IntPtr retsj1 = NativeFpdkApi.fpdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
@@ -559,12 +567,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -575,6 +584,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -591,10 +601,10 @@ namespace Jxtd
                     string query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt14, ref  errCode, ref errormsg);
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
@@ -639,6 +649,7 @@ namespace Jxtd
         public static Boolean UpdateNonDeductibleStatus(PublicVar PublicVar, string fpdm,string fphm,string kprq,string zt,string yxse, ref string errormsg)//发票不抵扣勾选
         {
            
+            bool relogined = false;
             while (true)
             {
                 IntPtr retsj1 = NativeFpdkApi.fpbdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
@@ -657,12 +668,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -672,6 +684,7 @@ namespace Jxtd
         public static Boolean QueryCurrentStatistics(PublicVar PublicVar, ref string errormsg)
         {
            
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.dkgxtj_dq_cx(Dqbm, Token, Cert);
@@ -690,12 +703,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -705,6 +719,7 @@ namespace Jxtd
         public static Boolean SubmitCurrentStatistics(PublicVar PublicVar, ref string errormsg)
         {
 
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.dq_sqtj(Dqbm, Token, Cert);
@@ -723,12 +738,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -738,6 +754,7 @@ namespace Jxtd
         public static Boolean QueryCurrentDeclaration(PublicVar PublicVar, ref string errormsg)
         {
           
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.dq_cxtj(Dqbm, Token, Cert);
@@ -756,12 +773,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -771,6 +789,7 @@ namespace Jxtd
         public static Boolean ConfirmSignature(PublicVar PublicVar, string zskl, ref string errormsg)//支持发票勾选确认
         {
            
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.qrqm(Dqbm, Token, Cert, zskl);
@@ -789,12 +808,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -805,6 +825,7 @@ namespace Jxtd
         {
             finish = false;
            
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.qrqm_no_ukey(Dqbm, Token, Cert, zskl);
@@ -824,12 +845,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -875,6 +897,7 @@ namespace Jxtd
         public static Boolean ResetQrpwd(PublicVar PublicVar, ref string errormsg)
         {
           
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.czqrmm(Dqbm, Token, Cert);
@@ -893,12 +916,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -913,6 +937,7 @@ namespace Jxtd
             IntPtr answersj0 = NativeFpdkApi.AnsiToUtf8Charp(answer);
 
            
+            bool relogined = false;
             while (true)
             {
                 
@@ -932,12 +957,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -951,6 +977,7 @@ namespace Jxtd
             IntPtr answersj0 = NativeFpdkApi.AnsiToUtf8Charp(answer);
 
 
+            bool relogined = false;
             while (true)
             {
                 IntPtr qrqmsj1 = NativeFpdkApi.szqrmm(Dqbm, Token, Cert, oldmima, mima, "", mima, questionsj0, answersj0);
@@ -969,12 +996,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -985,6 +1013,7 @@ namespace Jxtd
         public static Boolean QueryHistoryStatistics(PublicVar PublicVar, string tjyf,ref string errormsg)//统计信息查询 query statistics information
         {
             
+            bool relogined = false;
             while (true)
             {
               
@@ -1004,12 +1033,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -1028,6 +1058,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -1044,11 +1075,11 @@ namespace Jxtd
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
 
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
                         tokenadmin.add(PublicVar.G_Qysh, ref errormsg, "", PublicVar.DZSWJ_User, PublicVar.DZSWJ_Pwd);
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
@@ -1092,6 +1123,7 @@ namespace Jxtd
         public static Boolean QueryHistoryAbnormalStatistics(PublicVar PublicVar, string tjyf, ref string errormsg)//异常统计信息查询
         {
 
+            bool relogined = false;
             while (true)
             {
 
@@ -1111,12 +1143,13 @@ namespace Jxtd
                 }
                 else
                 {
-                    if (code != 6)
+                    if (code != 6 || relogined)
                     {
                         break;
                     }
                     else
                     {
+                        relogined = true;
                         LogionCommon(PublicVar);
                     }
                 }
@@ -1133,6 +1166,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -1147,11 +1181,11 @@ namespace Jxtd
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
 
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
 
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
@@ -1200,6 +1234,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -1217,11 +1252,11 @@ namespace Jxtd
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
 
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
 
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
@@ -1246,7 +1281,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeGxcxResp(PublicVar, query_rzxxTxt14, true, false, ref over))
+                        if (!AnlyzeTsGxcxResp(PublicVar, query_rzxxTxt14, 0, ref over))
                         {
                             break;
                         }
@@ -1313,6 +1348,7 @@ namespace Jxtd
         {
             bool ret = false;
             bool relogin;
+            bool relogined = false;
             do
             {
                 relogin = false;
@@ -1329,11 +1365,11 @@ namespace Jxtd
                     int errCode = 0;
                     ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
 
-                    if (!ret && errCode == 6) //重新登录后重查
+                    if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
                         tokenadmin.add(PublicVar.G_Qysh, ref errormsg, "", PublicVar.DZSWJ_User, PublicVar.DZSWJ_Pwd);
                         LogionCommon(PublicVar);
-                        relogin = true;
+                        relogin = relogined = true;
                         break;
                     }
                     int retry = 1;
