@@ -95,12 +95,14 @@ namespace AppUpgradeFrm
             if (!Directory.Exists(folderToZip))
                 return result;
 
-            ZipOutputStream zipStream = new ZipOutputStream(File.Create(zipedFile));
-            zipStream.SetLevel(6);
-            if (!string.IsNullOrEmpty(password)) zipStream.Password = password;
-            result = ZipDirectory(folderToZip, zipStream, "");
-            zipStream.Finish();
-            zipStream.Close();
+            using (ZipOutputStream zipStream = new ZipOutputStream(File.Create(zipedFile)))
+            {
+                zipStream.SetLevel(6);
+                if (!string.IsNullOrEmpty(password)) zipStream.Password = password;
+                result = ZipDirectory(folderToZip, zipStream, "");
+                zipStream.Finish();
+                zipStream.Close();
+            }
 
             return result;
         }
@@ -229,6 +231,8 @@ namespace AppUpgradeFrm
                         ZipEntry entry;
                         while ((entry = zipInputStream.GetNextEntry()) != null)
                         {
+                            if (!Path.GetFullPath(outFileDir + entry.Name).StartsWith(Path.GetFullPath(outFileDir), StringComparison.OrdinalIgnoreCase))
+                                continue;
                             string directoryName;
                             if (entry.IsDirectory)
                             {
