@@ -173,7 +173,7 @@ namespace LANVIREX.Common
 
             RijndaelManaged rm = new RijndaelManaged
             {
-                Key = Encoding.GetEncoding("GB18030").GetBytes(key),
+                Key = Encoding.UTF8.GetBytes(key),
                 Mode = CipherMode.ECB,
                 Padding = PaddingMode.Zeros,
             };
@@ -181,7 +181,7 @@ namespace LANVIREX.Common
             ICryptoTransform cTransform = rm.CreateDecryptor();
             Byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 
-            return Encoding.GetEncoding("GB18030").GetString(resultArray);
+            return Encoding.GetEncoding("GB18030").GetString(resultArray).TrimEnd('\0');
         }
     }
 }
