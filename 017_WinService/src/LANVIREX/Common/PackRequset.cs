@@ -16,7 +16,7 @@ namespace LANVIREX.Common
         private static string En365Pubkey = "YOUR_EN365_PUBLIC_KEY";
         private static string urlApi_En365 = "http://center.example:30015/apiCenter";
         private static string Version_En365 = "1.0.0";
-        private static string ApiInterFace_En365 = "/api/h51ykp/";
+        private static string ApiInterFace_En365 = "api/h51ykp/";
         private static string En365ApiUser = "YOUR_EN365_API_USER";
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace LANVIREX.Common
             string datetime = DateTime.Now.ToString("yyyyMMddHHmmss");
             string md5Str = string.Format("apiNo={0}&apiUser={1}&method={2}&p={3}&time={4}&version={5}&key={6}", apiNo, apiUser, FuncName, Params, datetime, Version, prikey);
             string md5CheckSum = MD5Helper.EncryptMD5(md5Str, Encoding.UTF8).ToUpper();
-            string url = stHeadAdd + ApiInterFace + string.Format("action?apiNo={0}&apiUser={1}&checkSum={2}&method={3}&p={4}&time={5}&version={6}", apiNo, apiUser, md5CheckSum, FuncName, stUpload, datetime, Version);
+            string url = stHeadAdd + ApiInterFace + string.Format("action?apiNo={0}&apiUser={1}&checkSum={2}&method={3}&p={4}&time={5}&version={6}", apiNo, apiUser, md5CheckSum, FuncName, UrlEncode.urlEncode(stUpload), datetime, Version);
             return url;
         }
 
