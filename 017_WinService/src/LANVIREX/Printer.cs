@@ -16,6 +16,8 @@ namespace LANVIREX
     {
         static bool download_NuoNuo = false;
         static bool download_saas = false;
+        private static readonly object nuoNuoSync = new object();
+        private static readonly object saasSync = new object();
         private static Action ff;
         private static Action fg;
 
@@ -252,6 +254,7 @@ namespace LANVIREX
                 string Address = url;
                 string downzippath = path + "\\" + printPath;
                 if (!Directory.Exists(path)) Directory.CreateDirectory(path);
+                lock (nuoNuoSync)
                 if (!download_NuoNuo)
                 {
                     if (!Exsis_NuoNuo())
@@ -261,7 +264,13 @@ namespace LANVIREX
                         {
                             string error_down;
                             HttpHelper.HttpDownload(out error_down, Address, ref downzippath);
-                            WinService.ProcHelper.RunSync(downzippath, "/S");
+                            if (!string.IsNullOrEmpty(error_down) || !File.Exists(downzippath))
+                            {
+                                WinService.LogHelper.WriteLine(error_down);
+                                if (File.Exists(downzippath)) File.Delete(downzippath);
+                            }
+                            else
+                                WinService.ProcHelper.RunSync(downzippath, "/S");
                         }
                         catch (Exception ex)
                         {
@@ -311,7 +320,7 @@ namespace LANVIREX
                 contents1 = RegEdit.ReadValue(Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\发票打印", "Path") + @"\bin\Com.Alritec.Printer.dll";
                 string version1 = RegEdit.ReadValue(Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\发票打印", "Version"); ;
 
-                if(string.CompareOrdinal(version,version1)>0)
+                if(FaPiaoService.PellaTix.Common.AppManager.CompareVersion(version,version1)>0)
                 {
                     isFind = true;
                 }
@@ -328,6 +337,7 @@ namespace LANVIREX
         {
             Task.Factory.StartNew(() =>
             {
+                lock (saasSync)
                 if (!download_saas)
                 {
                     if (!Exsis_saas())
