@@ -44,6 +44,7 @@ namespace QuaneTia
                  WinService.LogHelper.WriteLine("需管理员权限启动");
                 System.Windows.Forms.Application.Exit();
             }
+            GC.KeepAlive(mutex);
 
 
         }
@@ -125,17 +126,19 @@ namespace QuaneTia
 
             try
             {
-                System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
-                System.Management.ManagementObjectCollection moc = searcher.Get();
+                using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid))
+                using (System.Management.ManagementObjectCollection moc = searcher.Get())
                 foreach (System.Management.ManagementObject mo in moc)
                 {
                     KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
                 }
                 try
                 {
-                    Process proc = Process.GetProcessById(pid);
-                    Console.WriteLine(pid);
-                    proc.Kill();
+                    using (Process proc = Process.GetProcessById(pid))
+                    {
+                        Console.WriteLine(pid);
+                        proc.Kill();
+                    }
                 }
                 catch (ArgumentException e)
                 {
