@@ -350,7 +350,7 @@ namespace QuaneTia
                     InterfaceModel.FPCModel.XxfpByPagedata rdata = new InterfaceModel.FPCModel.XxfpByPagedata();
                     if (FPCService.searchXxfpDataByPage(t[0].XxfpByPage, ref rdata, out resoutid))
                         xxsl = rdata.total;
-                    jxsl = t[t.Count - 1].jxsl;
+                    jxsl = t[0].jxsl;
                     return t[0].xxcg;
                 }
                 return false;
@@ -487,7 +487,12 @@ namespace WinService
         static Action clear;
         public static void SendAll(string progressId, string data, string qysh = "")
         {
-            foreach (var item in ProgressArray.Values.Where(o => o.ProgressIds.Contains(progressId)))
+            List<ProgressSocket> targets;
+            lock (ProgressIdLock)
+            {
+                targets = ProgressArray.Values.Where(o => o.ProgressIds.Contains(progressId)).ToList();
+            }
+            foreach (var item in targets)
             {
                 try
                 {
@@ -525,12 +530,18 @@ namespace WinService
         }
         protected override void OnOpen()
         {
-            ProgressArray[ID] = this;
+            lock (ProgressIdLock)
+            {
+                ProgressArray[ID] = this;
+            }
         }
 
         protected override void OnClose(WebSocketSharp.CloseEventArgs e)
         {
-            ProgressArray.Remove(ID);
+            lock (ProgressIdLock)
+            {
+                ProgressArray.Remove(ID);
+            }
         }
 
         protected override void OnMessage(WebSocketSharp.MessageEventArgs e)
@@ -551,9 +562,16 @@ namespace WinService
                         //尝试连接新的USB设备
                         Task.Factory.StartNew(() =>
                         {
-                            QuaneTia.USB.SBXXCX();
-                            //监听USB设备变化
-                            QuaneTia.USB.AddUSBEventWatcher(new TimeSpan(0,0,1));
+                            try
+                            {
+                                QuaneTia.USB.SBXXCX();
+                                //监听USB设备变化
+                                QuaneTia.USB.AddUSBEventWatcher(new TimeSpan(0,0,1));
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.WriteLine(ex.ToString());
+                            }
                         });
                     }
                     catch (Exception ex)
