@@ -151,6 +151,7 @@ namespace QuaneTia.Tips
             List<Verinfo> ListVerinfo = new List<Verinfo>();
             try
             {
+                if (string.IsNullOrEmpty(address)) address = new SettingAdmin().ReadSetting("address", "");
                 string path = upURL + "/produce/UpGrade/selectUpGrade";
                 string postdata = "{\"cpId\":\"" + cpId + "\"}";
                 string backJson = WinService.HttpHelper.HttpPost(path, postdata);
@@ -169,9 +170,10 @@ namespace QuaneTia.Tips
                         }
                         else if (resp.verinfo[i].dskey == "1" || resp.verinfo[i].shkey == "1")
                         {
-                            string[] arrds = resp.verinfo[i].dsvalue.Split(',');
-                            string jsbindex = Array.IndexOf(arrds, address).ToString();
-                            ListVerinfo.Add(resp.verinfo[i]);
+                            string[] arrds = (resp.verinfo[i].dskey == "1" ? resp.verinfo[i].dsvalue : resp.verinfo[i].shvalue).Split(',');
+                            string jsbindex = Array.IndexOf(arrds, resp.verinfo[i].dskey == "1" ? address : qysh).ToString();
+                            if (jsbindex != "-1")
+                                ListVerinfo.Add(resp.verinfo[i]);
                         }
                     }
                     foreach (var item in ListVerinfo)
