@@ -31,25 +31,34 @@ namespace QuaneTia.Tool
 
         public static bool CheckAndRepair(string domain)
         {
-            var ping = new Ping();
-            var ppr = ping.Send(domain, 1000);
-            if (ppr.Status != IPStatus.Success)
+            using (var ping = new Ping())
             {
-                if (DomainIps.ContainsKey(domain))
+                PingReply ppr = null;
+                try
                 {
-                    foreach (var ip in DomainIps[domain].Where(o => o != ppr.Address.ToString()))
+                    ppr = ping.Send(domain, 1000);
+                }
+                catch (PingException)
+                {
+                }
+                if (ppr == null || ppr.Status != IPStatus.Success)
+                {
+                    if (DomainIps.ContainsKey(domain))
                     {
-                        ppr = ping.Send(ip, 1000);
-                        if (ppr.Status == IPStatus.Success)
+                        foreach (var ip in DomainIps[domain].Where(o => o != ppr?.Address?.ToString()))
                         {
-                            HostsHelper.ModifyHosts(domain, ip);
-                            ppr = ping.Send(domain, 1000);
-                            break;
+                            ppr = ping.Send(ip, 1000);
+                            if (ppr.Status == IPStatus.Success)
+                            {
+                                HostsHelper.ModifyHosts(domain, ip);
+                                ppr = ping.Send(domain, 1000);
+                                break;
+                            }
                         }
                     }
                 }
+                return ppr != null && ppr.Status == IPStatus.Success;
             }
-            return ppr.Status == IPStatus.Success;
         }
 
         public static bool IsNetWorkConnect()
