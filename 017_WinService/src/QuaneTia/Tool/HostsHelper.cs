@@ -1,8 +1,9 @@
 /*
  * Points a domain at an IP in the Windows hosts file. The first line ending in a space or tab
- * followed by the domain is replaced with "ip domain", and the whole file is deleted and rewritten
- * in GB18030. Lines with anything after the domain don't match. When nothing matches, or the file
- * is missing, the pair is appended on a new line instead.
+ * followed by the domain is replaced with "ip domain", and the whole file is written in GB18030 to
+ * a temporary file that then takes the old one's place. Lines with anything after the domain
+ * don't match. When nothing matches, or the file is missing, the pair is appended on a new line
+ * instead.
  */
 using System;
 using System.IO;
@@ -24,11 +25,13 @@ namespace QuaneTia.Tool
                     if (text[i].EndsWith(" " + domain) || text[i].EndsWith("\t" + domain))
                     {
                         text[i] = ip + " " + domain;
+                        var tempPath = path + ".tmp";
+                        File.WriteAllLines(tempPath, text, Encoding.GetEncoding("GB18030"));
                         if (File.Exists(path))
                         {
                             File.Delete(path);
                         }
-                        File.WriteAllLines(path, text, Encoding.GetEncoding("GB18030"));
+                        File.Move(tempPath, path);
                         return;
                     }
                 }
