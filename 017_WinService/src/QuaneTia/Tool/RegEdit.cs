@@ -22,13 +22,15 @@ namespace QuaneTia.Tool
         {
             if (!KeyExist(rootkey, subkey))
             {
-                rootkey.CreateSubKey(subkey);
+                rootkey.CreateSubKey(subkey)?.Close();
             }
         }
 
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey rk = rootkey.OpenSubKey(subkey);
+            if (rk == null)
+                return false;
             try
             {
                 Object retvalue = rk.GetValue(name);
@@ -93,6 +95,10 @@ namespace QuaneTia.Tool
                             find = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        findkey.Close();
                     }
                 }
                 return find;
