@@ -106,26 +106,33 @@ namespace QuaneTia
 
             // 防抖动处理
             // 因为发现出现一个事件会被执行两遍或更多遍，所以设计该处理方式
+            ManagementEventWatcher watcher = null;
             if (e.NewEvent.ClassPath.ClassName == "__InstanceCreationEvent")
             {
                 // Both watchers share this handler, so the event's class name picks the watcher to
-                // pause while SBXXCX runs. If SBXXCX throws, that watcher is never restarted.
-                insertWatcher.Stop();
+                // pause while SBXXCX runs. That watcher is restarted even if SBXXCX throws.
+                watcher = insertWatcher;
             }
             else if (e.NewEvent.ClassPath.ClassName == "__InstanceDeletionEvent")
             {
-                removeWatcher.Stop();
+                watcher = removeWatcher;
             }
 
-            SBXXCX();
-
-            if (e.NewEvent.ClassPath.ClassName == "__InstanceCreationEvent")
+            if (watcher != null)
             {
-                insertWatcher.Start();
+                watcher.Stop();
             }
-            else if (e.NewEvent.ClassPath.ClassName == "__InstanceDeletionEvent")
+
+            try
             {
-                removeWatcher.Start();
+                SBXXCX();
+            }
+            finally
+            {
+                if (watcher != null && (watcher == insertWatcher || watcher == removeWatcher))
+                {
+                    watcher.Start();
+                }
             }
         }
         /// <summary>
