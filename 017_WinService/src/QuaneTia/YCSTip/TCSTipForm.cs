@@ -149,7 +149,7 @@ namespace QuaneTia.YCSTip
             // download was running.
             if (Tdownload != null)
             {
-                if (this.YCSBrowserDown.tDownLoad != null)
+                if (this.YCSBrowserDown != null && this.YCSBrowserDown.tDownLoad != null)
                     this.YCSBrowserDown.tDownLoad.Abort();
                 Tdownload.Abort();
             }
@@ -158,22 +158,30 @@ namespace QuaneTia.YCSTip
 
         private void picClose_MouseEnter(object sender, EventArgs e)
         {
+            Image old = this.picClose.Image;
             this.picClose.Image = Image.FromFile(ImgPath + "btn_guanbi_down.png");
+            if (old != null) old.Dispose();
         }
 
         private void picClose_MouseLeave(object sender, EventArgs e)
         {
+            Image old = this.picClose.Image;
             this.picClose.Image = Image.FromFile(ImgPath + "btn_guanbi_normal.png");
+            if (old != null) old.Dispose();
         }
 
         private void lbl_cancle_MouseEnter(object sender, EventArgs e)
         {
+            Image old = this.lbl_cancle.Image;
             this.lbl_cancle.Image = Image.FromFile(ImgPath + "lblcancle_hover.png");
+            if (old != null) old.Dispose();
         }
 
         private void lbl_cancle_MouseLeave(object sender, EventArgs e)
         {
+            Image old = this.lbl_cancle.Image;
             this.lbl_cancle.Image = Image.FromFile(ImgPath + "lblcancle_normal.png");
+            if (old != null) old.Dispose();
         }
 
         /// <summary>
@@ -186,12 +194,16 @@ namespace QuaneTia.YCSTip
 
         private void lbl_down_MouseEnter(object sender, EventArgs e)
         {
+            Image old = this.lbl_down.Image;
             this.lbl_down.Image = Image.FromFile(ImgPath + "lblcancle_hover.png");
+            if (old != null) old.Dispose();
         }
 
         private void lbl_down_MouseLeave(object sender, EventArgs e)
         {
+            Image old = this.lbl_down.Image;
             this.lbl_down.Image = Image.FromFile(ImgPath + "lblcancle_normal.png");
+            if (old != null) old.Dispose();
         }
 
         /// <summary>
