@@ -425,6 +425,7 @@ namespace WinService
                 {
                     LogHelper.WriteLine(ex.ToString());
                     LogHelper.WriteLine(HideSecrets(data));
+                    rtndata.state.code = 900;
                     if (!string.IsNullOrEmpty(progress))
                     {
                         Progress.addProgress(progress, qysh, 1, 0, "系统异常，请刷新重试或联系管理员", 0, "系统异常，请刷新重试或联系管理员", new InterfaceModel.errorcode() { code = "25", msg = "系统异常" });
