@@ -128,8 +128,12 @@ namespace WinService
                         data1.innerdata = j.ToString();
                         if (rdata.openrun.runmodel == "1")
                         {
-                            g.state.detail = getfpxx_list(data1.innerdata, device.findDeviceRtn, rdata.openrun.runmodel);
-                            if (!string.IsNullOrEmpty(g.state.detail)) g.state.code = 901;
+                            string listdetail = getfpxx_list(data1.innerdata, device.findDeviceRtn, rdata.openrun.runmodel);
+                            if (!string.IsNullOrEmpty(listdetail))
+                            {
+                                g.state.detail = string.IsNullOrEmpty(g.state.detail) ? listdetail : g.state.detail + ";" + listdetail;
+                                g.state.code = 901;
+                            }
                             
                         }
                         else
