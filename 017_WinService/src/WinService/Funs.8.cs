@@ -480,8 +480,8 @@ namespace WinService
                 return;
             }
 
-            string state = GetIniHelpPath(strPlan + "ProDownload.INI", name, "");
-            if (!string.IsNullOrEmpty(state))
+            string state = GetIniHelpPath(strPlan + "ProDownload.INI", name, "prostate");
+            if (state == "downloding")
             {
                 errorstr = funError(getProState(state));
                 return;
