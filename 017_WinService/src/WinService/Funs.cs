@@ -524,7 +524,8 @@ namespace WinService
                         {
                             if (File.Exists(crcpath))
                             {
-                                if (!ProcHelper.AppExists2(tools.tarTeltavanDCName)) ProcHelper.RunAsync(runpath, "", null);
+                                if (!File.Exists(runpath)) LogHelper.WriteLine(runpath + "安装文件不存在");
+                                else if (!ProcHelper.AppExists2(tools.tarTeltavanDCName)) ProcHelper.RunAsync(runpath, "", null);
                                 break;
                             }
                         }
@@ -576,7 +577,7 @@ namespace WinService
                     }
                 else UpdateService.address = SettingAdmin.ReadSetting("address", ""); //登录后直接覆盖
 
-                if (int.Parse(UpdateService.AisSerVersion.Replace(".", "")) > int.Parse(AisSerVersion.Replace(".", "")))
+                if (Double.Parse(UpdateService.AisSerVersion) > Double.Parse(AisSerVersion))
                 {
                     UpdateService.serviceFilePath = AppDomain.CurrentDomain.BaseDirectory;
                     errorstr = "";
@@ -605,7 +606,11 @@ namespace WinService
                                     });
                                     procUP.WaitForExit();
                                 }
-                                catch { }
+                                catch (Exception ex)
+                                {
+                                    LogHelper.WriteLine(ex.ToString());
+                                    errorstr = funError("没有启动更新程序");
+                                }
                             }
                             else errorstr = funError("没有启动更新程序");
                             return;
