@@ -22,9 +22,10 @@ namespace WinService
             {
                 if (!Directory.Exists(LogPath))
                     Directory.CreateDirectory(LogPath);
-                StreamWriter sr = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-                sr.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                sr.Dispose();
+                using (StreamWriter sr = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    sr.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch
             {
