@@ -20,8 +20,9 @@ namespace WinService
                 return input;
             }
             StringBuilder builder = new StringBuilder();
-            foreach (char ch in input)
+            for (int i = 0; i < input.Length; i++)
             {
+                char ch = input[i];
                 // Only ASCII letters, digits and - _ . ~ are copied unchanged; a literal plus sign
                 // goes to the byte branch and becomes %2B, so decoding never reads it as a space.
                 if (((((ch >= 'a') && (ch <= 'z')) || ((ch >= 'A') && (ch <= 'Z'))) || ((ch >= '0') && (ch <= '9'))) || ((((ch == '-') || (ch == '_')) || (ch == '.')) || (ch == '~')))
@@ -34,9 +35,11 @@ namespace WinService
                 }
                 else
                 {
-                    // Each char is encoded on its own, and each UTF-8 byte is written as two
+                    // Each char, or surrogate pair, is encoded on its own, and each UTF-8 byte is written as two
                     // uppercase hex digits: é gives bytes C3 A9, so the output is %C3%A9.
-                    byte[] bytes = Encoding.UTF8.GetBytes(new char[] { ch });
+                    byte[] bytes = (char.IsHighSurrogate(ch) && i + 1 < input.Length && char.IsLowSurrogate(input[i + 1]))
+                        ? Encoding.UTF8.GetBytes(new char[] { ch, input[++i] })
+                        : Encoding.UTF8.GetBytes(new char[] { ch });
                     foreach (byte num in bytes)
                     {
                         builder.Append('%');
