@@ -98,8 +98,11 @@ namespace WinService
                 RegistryKey item = Registry.LocalMachine.OpenSubKey(kprj_yspgj);
                 if (item != null)
                 {
-                    var myVersion = item.GetValue("DisplayVersion").ToString();
-                    return myVersion;
+                    using (item)
+                    {
+                        var myVersion = item.GetValue("DisplayVersion").ToString();
+                        return myVersion;
+                    }
                 }
                 else
                 {
