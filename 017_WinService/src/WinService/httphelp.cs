@@ -62,13 +62,15 @@ namespace WinService
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url+ (postDataStr == "" ? "" : "?") + postDataStr);              
                 request.Method = "GET";
                 request.ContentType = "text/html;charset=UTF-8";
-                HttpWebResponse response=(HttpWebResponse)request.GetResponse();
-                Stream myResponseStream = response.GetResponseStream();
-                StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
+                using (HttpWebResponse response=(HttpWebResponse)request.GetResponse())
+                using (Stream myResponseStream = response.GetResponseStream())
+                using (StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8")))
+                {
                 string retString = myStreamReader.ReadToEnd();
                 myStreamReader.Close();
                 myResponseStream.Close();
                 return retString;
+                }
         }
         /// <summary>
         /// 利用Dll请求
@@ -237,10 +239,12 @@ namespace WinService
             }
             try
             {
-                FileStream f = new FileStream(tempName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);              //每次下载一段，追加到本地文件尾部
+                using (FileStream f = new FileStream(tempName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))              //每次下载一段，追加到本地文件尾部
+                {
                 HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
-                HttpWebResponse httpWebResponse = r.GetResponse() as HttpWebResponse;
-                Stream s = httpWebResponse.GetResponseStream();
+                using (HttpWebResponse httpWebResponse = r.GetResponse() as HttpWebResponse)
+                using (Stream s = httpWebResponse.GetResponseStream())
+                {
                 byte[] b = new byte[1024];                                      //接收缓冲区
                 int k = s.Read(b, 0, b.Length);
                 while (k > 0)
@@ -250,6 +254,8 @@ namespace WinService
                 }
                 f.Close();
                 s.Close();
+                }
+                }
                 //如果存在则擦除掉，然后重命名
                 System.IO.File.Copy(tempName, fileName, true);
                 System.IO.File.Delete(tempName);
@@ -311,6 +317,7 @@ namespace WinService
                 request.Headers.Add("Accept-Language: zh-cn");
                 request.Headers.Add("UA-CPU: x86");
                 request.Headers.Add("Accept-Encoding: gzip, deflate"); //zip, deflate or sdch
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 request.UserAgent = @"Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 5.1; Embedded Web Browser from: http://bsalsa.com/; InfoPath.2; .NET CLR 2.0.50727; .NET CLR 3.0.04506.648; .NET CLR 3.5.21022)";
                 request.KeepAlive = true;
                 request.ServicePoint.Expect100Continue = false;
