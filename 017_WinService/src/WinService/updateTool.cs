@@ -66,8 +66,8 @@ namespace WinService
             {
                 string jsondata = Newtonsoft.Json.JsonConvert.SerializeObject(innerjs);
                 jsondata = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsondata));
-                // For example, cpmc "a", qysh "b", qym "c" and argBase64 "d" produce "a,b,c;d".
-                string argument = cpmc + "," + qysh + "," + qym + ";" + argBase64 + "";
+                // For example, cpmc "a", qysh "b", qym "c" and argBase64 "d" produce the quoted token "a,b,c;d".
+                string argument = "\"" + cpmc + "," + qysh + "," + qym + ";" + argBase64 + "\"";
 
                 ProcHelper.RunSync(upgradeexe, param1 + " " + param2+ " " + argument + " "  + jsondata);
             }    
