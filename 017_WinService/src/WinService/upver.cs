@@ -21,8 +21,8 @@ namespace WinService
                 string url = GetIniHelpPath(AppDomain.CurrentDomain.BaseDirectory + "ProDownload.INI", "url", "url1") + name + ".XML";
                 string outstr = HttpHelper.HttpGet(url);
                 string[] vers = outstr.Split('\n');
-                // Keys are matched anywhere in the line, so one line can set several fields, and a
-                // later match overwrites an earlier one. The first 3 or 4 characters are dropped
+                // The zt and tip keys are matched anywhere in the line and ver only at its start, so
+                // one line can set several fields, and a later match overwrites an earlier one. The first 3 or 4 characters are dropped
                 // as key and separator, e.g. "ver=1.2.3" gives "1.2.3", and the trailing \r of
                 // CRLF lines is removed.
                 foreach (string ssd in vers)
@@ -31,7 +31,7 @@ namespace WinService
                     {
                         a.Title=ssd.Substring(3,ssd.Length-3).Replace("\r","");
                     }
-                    if (ssd.Contains("ver"))
+                    if (ssd.StartsWith("ver"))
                     {
                         a.Version = ssd.Substring(4, ssd.Length - 4).Replace("\r","");
                     }
