@@ -104,14 +104,14 @@ namespace Common
                 byte[] srcBytes = Convert.FromBase64String(aStrString);
                 if (tc3.Padding == PaddingMode.Zeros)
                 {
-                    int length = 16 - srcBytes.Length % 16;
-                    if (length != 16)
+                    int length = 8 - srcBytes.Length % 8;
+                    if (length != 8)
                     {
                         srcBytes = srcBytes.Concat(new byte[length]).ToArray();
                     }
                 }
 
-                rltStr = encode.GetString(ict.TransformFinalBlock(srcBytes, 0, srcBytes.Length));
+                rltStr = encode.GetString(ict.TransformFinalBlock(srcBytes, 0, srcBytes.Length)).TrimEnd('\0');
 
                 return rltStr;
             }
@@ -156,7 +156,7 @@ namespace Common
             }
             catch (Exception e)
             {
-                return string.Empty;
+                throw;
             }
         }
     }
