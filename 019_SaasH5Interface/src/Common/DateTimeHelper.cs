@@ -25,7 +25,7 @@ namespace Common
         /// <returns></returns>
         public static DateTime EndTicks(int iTick)
         {
-            return DateTime.Now.AddTicks(iTick * 10000);
+            return DateTime.Now.AddTicks(iTick * 10000L);
         }
 
 
