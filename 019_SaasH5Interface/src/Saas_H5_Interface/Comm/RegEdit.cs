@@ -48,7 +48,9 @@ namespace Saas_H5_Interface.Comm
             {
                 // Checking first leaves an existing key untouched. CreateSubKey also creates any
                 // missing intermediate keys in the path.
-                rootkey.CreateSubKey(subkey);
+                RegistryKey created = rootkey.CreateSubKey(subkey);
+                if (created != null)
+                    created.Close();
             }
         }
 
@@ -62,6 +64,8 @@ namespace Saas_H5_Interface.Comm
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey temp = rootkey.OpenSubKey(subkey);
+            if (temp == null)
+                return false;
             try
             {
                 // GetValue yields null when the name is absent, so a present value of any registry
@@ -157,6 +161,10 @@ namespace Saas_H5_Interface.Comm
                             b = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        key.Close();
                     }
                 }
                 return b;
