@@ -405,10 +405,12 @@ namespace Saas_H5_Interface.H5_Saas
             {
                 while (true)
                 {
+                    Action onError = null;
                     try
                     {
                         foreach (var item in BackStateInfo.PublicBackState)
                         {
+                            onError = () => { item.cxsj = DateTime.Now; item.cxcs++; };
                             if (item.ywlx == "1" || item.ywlx == "2")
                             {
                                 //发票订单查询执行间隔（单位：秒）
@@ -453,7 +455,7 @@ namespace Saas_H5_Interface.H5_Saas
                                     trt.ywlx = ob["ywlx"].ToString();
                                     trt.ywlsh = item.ywlsh;
                                     trt.ywjgdm = ob["ywjgdm"].ToString();
-                                    trt.ywjgms = ob["ywjgdm"].ToString();
+                                    trt.ywjgms = ob["ywjgms"].ToString();
                                     trt.cxsj = DateTime.Now;
                                     trt.cxcs = item.cxcs++;
                                     ActionMethod?.Invoke(trt);
@@ -469,6 +471,7 @@ namespace Saas_H5_Interface.H5_Saas
                     }
                     catch
                     {
+                        onError?.Invoke();
                     }
                     Thread.Sleep(100);
                 }
