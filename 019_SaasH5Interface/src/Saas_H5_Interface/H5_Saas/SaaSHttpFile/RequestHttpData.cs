@@ -43,6 +43,12 @@ namespace Saas_H5_Interface.H5_Saas.SaaSHttpFile
                     }
                     catch { }
                     string DatagramContent = RequestHttpData.PackRequest(interfaceCode, ReqParams);
+                    if (string.IsNullOrEmpty(DatagramContent))
+                    {
+                        Msg = new StringBuilder("请求数据加密失败");
+                        PublicInterface.Common.LogHelper.WriteLine(interfaceCode, "接口名称:" + interfaceCode + "\r\n" + Msg.ToString());
+                        return false;
+                    }
                     PublicInterface.Common.LogHelper.WriteLine(interfaceCode, "接口地址:" + PublicInterface._51CaToken.UrlquanoVan + "\r\n接口名称:" + interfaceCode + "\r\n明文:" + ReqParams + "\r\n密文:" + DatagramContent);
                     string responseText = HttpHelper.Post(PublicInterface._51CaToken.UrlquanoVan + interfaceCode, DatagramContent);
                     bool flag = RequestHttpData.ParseResponse(responseText, out Msg);
@@ -160,7 +166,10 @@ namespace Saas_H5_Interface.H5_Saas.SaaSHttpFile
         {
             StringBuilder jsonStr = new StringBuilder();
             if (!CaEncrypt.CADecrytp(PublicInterface._51CaToken.CATrustFile, PublicInterface._51CaToken.CAquanoVanPublicFile, PublicInterface._51CaToken.CAPrivateFile, PublicInterface._51CaToken.CAPrivatePwd, DataUnhandle, out jsonStr, zipcode == "1", false))
+            {
+                ResponseInnerText = new StringBuilder("返回数据解密失败");
                 return false;
+            }
             ResponseInnerText = jsonStr;
             return true;
         }
