@@ -185,6 +185,12 @@ namespace Saas_H5_Interface.H5_Saas.SaaSHttpFile
                     error = JoRes["ywjgms"].ToString();
                     return false;
                 }
+                sj_line--;
+                if (sj_line <= 0 && func == null)
+                {
+                    error = "查询超时";
+                    return false;
+                }
                 System.Threading.Thread.Sleep(3000);
             }
             return isOk;
