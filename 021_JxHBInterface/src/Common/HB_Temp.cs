@@ -266,7 +266,7 @@ namespace Common
 
             // The decrypted bytes are decoded as UTF-8, mirroring the encoding CAEncrytp applies
             // before enveloping.
-            rltText.Append(Encoding.UTF8.GetString(pOutData));
+            rltText.Append(Encoding.UTF8.GetString(pOutData, 0, pIOutDataLen));
             return true;
         }
         #endregion
