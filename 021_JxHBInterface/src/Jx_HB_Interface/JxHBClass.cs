@@ -203,10 +203,12 @@ namespace Jx_HB_Interface
             }
 
             List<FPInfoQueryModel> fpModel02 = new List<FPInfoQueryModel>();
-            bool flag2 = WrzYgxDkFP(out fpModel02, out error);
+            string error2;
+            bool flag2 = WrzYgxDkFP(out fpModel02, out error2);
             if (!flag2)
             {
                 fpcode2 = "1";
+                if (flag1) error = error2;
             }
             else
             {
@@ -218,10 +220,12 @@ namespace Jx_HB_Interface
             }
 
             List<FPInfoQueryModel> fpModel03 = new List<FPInfoQueryModel>();
-            bool flag3 = WrzYgxBdkFP(out fpModel03, out error);
+            string error3;
+            bool flag3 = WrzYgxBdkFP(out fpModel03, out error3);
             if (!flag3)
             {
                 fpcode3 = "1";
+                if (flag1 && flag2) error = error3;
             }
             else
             {
