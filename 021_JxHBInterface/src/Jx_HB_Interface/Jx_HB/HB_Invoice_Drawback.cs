@@ -93,7 +93,12 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
-                    QueryUnconfirmedDrawbackPageRequest(0, pageNums, out code, out errmsg);
+                    result = QueryUnconfirmedDrawbackPageRequest(0, pageNums, out code, out errmsg);
+                    if (!result)
+                    {
+                        error = errmsg;
+                        return false;
+                    }
                 }
                 else
                     return false;
@@ -141,7 +146,13 @@ namespace Jx_HB_Interface.Jx_HB
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
-                        QueryUnconfirmedDrawbackPageRequest(i, pageNums, out code, out errmsg);
+                        result = QueryUnconfirmedDrawbackPageRequest(i, pageNums, out code, out errmsg);
+                        if (!result)
+                        {
+                            error = errmsg;
+                            return false;
+                        }
+                        i--;
                     }
                     else
                         return false;
@@ -207,7 +218,12 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
-                    QueryConfirmedDrawbackPageRequest(0, pageNums, out code, out errmsg);
+                    result = QueryConfirmedDrawbackPageRequest(0, pageNums, out code, out errmsg);
+                    if (!result)
+                    {
+                        error = errmsg;
+                        return false;
+                    }
                 }
                 else
                     return false;
@@ -255,7 +271,13 @@ namespace Jx_HB_Interface.Jx_HB
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
-                        QueryConfirmedDrawbackPageRequest(i, pageNums, out code, out errmsg);
+                        result = QueryConfirmedDrawbackPageRequest(i, pageNums, out code, out errmsg);
+                        if (!result)
+                        {
+                            error = errmsg;
+                            return false;
+                        }
+                        i--;
                     }
                     else
                         return false;
@@ -325,7 +347,12 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
-                    TSWQFPQueryReq(tjyf, 0, pageNums, out code, out errmsg);
+                    result = TSWQFPQueryReq(tjyf, 0, pageNums, out code, out errmsg);
+                    if (!result)
+                    {
+                        error = errmsg;
+                        return false;
+                    }
                 }
                 else
                     return false;
@@ -373,7 +400,13 @@ namespace Jx_HB_Interface.Jx_HB
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
-                        TSWQFPQueryReq(tjyf,i, pageNums, out code, out errmsg);
+                        result = TSWQFPQueryReq(tjyf,i, pageNums, out code, out errmsg);
+                        if (!result)
+                        {
+                            error = errmsg;
+                            return false;
+                        }
+                        i--;
                     }
                     else
                         return false;
@@ -431,7 +464,17 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
-                    SubmitInvoiceCertification(GxFp, out error);
+                    hxc = PelteriaFpdkX86.fptsgxtj(QyxxInfo.Dqbm,
+                                                QyxxInfo.Token,
+                                                QyxxInfo.Qysh,
+                                              fpDm,
+                                              fpHm,
+                                              kprq,
+                                              gxzt,
+                                              0);
+                    pstr = PelteriaFpdkX86.Utf8ToAnsiCharp(hxc);
+                    result = HttpUtility.UrlDecode(Marshal.PtrToStringAnsi(pstr), System.Text.Encoding.Default);
+                    return GetCommonErrCode(result, out code, out error);
                 }
                 else
                     return false;
@@ -461,8 +504,13 @@ namespace Jx_HB_Interface.Jx_HB
                 if (code == 6)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
-                    HB_Login.LogionCommon(out error);
-                    ConfirmInvoices(rzyf, out error);
+                    if (!HB_Login.LogionCommon(out error))
+                        return false;
+                    hxc = PelteriaFpdkX86.tsqrgxqr(QyxxInfo.Dqbm, QyxxInfo.Token, QyxxInfo.Qysh, 0);
+                    pstr = PelteriaFpdkX86.Utf8ToAnsiCharp(hxc);
+                    result = HttpUtility.UrlDecode(Marshal.PtrToStringAnsi(pstr), System.Text.Encoding.Default);
+                    if (!GetCommonErrCode(result, out code, out error))
+                        return false;
                 }
                 else
                     return false;
