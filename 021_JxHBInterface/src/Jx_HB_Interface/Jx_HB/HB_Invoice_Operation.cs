@@ -44,6 +44,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -100,6 +101,7 @@ namespace Jx_HB_Interface.Jx_HB
                                 return false;
                         }
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -149,6 +151,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -194,7 +197,7 @@ namespace Jx_HB_Interface.Jx_HB
                 fpState.dqssq = dqssq;
                 fpState.sqtjsj = sqsj;
                 fpState.tjwcsj = tjwcsj;
-                fpState.qrqmsj = qmzt;
+                fpState.qrqmsj = qrqmsj;
                 fpState.tjjg = tjjg;
                 fpState.qrqmtjjg = qrqmtjjg;
                 flag = true;
@@ -231,6 +234,7 @@ namespace Jx_HB_Interface.Jx_HB
                                 return false;
                         }
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -276,7 +280,7 @@ namespace Jx_HB_Interface.Jx_HB
                 fpState.dqssq = dqssq;
                 fpState.sqtjsj = sqsj;
                 fpState.tjwcsj = tjwcsj;
-                fpState.qrqmsj = qmzt;
+                fpState.qrqmsj = qrqmsj;
                 fpState.tjjg = tjjg;
                 fpState.qrqmtjjg = qrqmtjjg;
                 flag = true;
@@ -333,6 +337,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -358,13 +363,15 @@ namespace Jx_HB_Interface.Jx_HB
                 string kprq = "";
                 string gxzt = "";
                 string yxse = "";
+                string sep = "";
                 foreach (JxPublicInterface.InterfaceModel.FPGXReqModel FP in GxFp)
                 {
-                    fpdm = string.Join("=", FP.fpdm);
-                    fphm = string.Join("=", FP.fphm);
-                    kprq = string.Join("=", FP.kprq);
-                    gxzt = string.Join("=", FP.gxzt);
-                    yxse = string.Join("=", FP.yxse);
+                    fpdm += sep + FP.fpdm;
+                    fphm += sep + FP.fphm;
+                    kprq += sep + FP.kprq;
+                    gxzt += sep + FP.gxzt;
+                    yxse += sep + FP.yxse;
+                    sep = "=";
                 }
                 IntPtr p_ss = PelteriaFpdkX86.fpbdkgxtj(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm, JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, fpdm, fphm, kprq, gxzt, yxse);
                 IntPtr out_ss = PelteriaFpdkX86.Utf8ToAnsiCharp(p_ss);
@@ -379,6 +386,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -423,6 +431,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -472,6 +481,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
@@ -551,9 +561,14 @@ namespace Jx_HB_Interface.Jx_HB
                 if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
-                    HB_Login.LogionCommon(out error);
+                    if (!HB_Login.LogionCommon(out error))
+                        return false;
                     //重试
-                    ResetQRQMPwd(out error);
+                    p_qrqm = PelteriaFpdkX86.czqrmm(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm, JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh);
+                    out_qrqm = PelteriaFpdkX86.Utf8ToAnsiCharp(p_qrqm);
+                    s3 = Marshal.PtrToStringAnsi(out_qrqm);
+                    sResult = HttpUtility.UrlDecode(s3, Encoding.Default);
+                    return GetCommonErrCode(sResult, out code, out error);
                 }
                 else
                     return false;
@@ -615,8 +630,14 @@ namespace Jx_HB_Interface.Jx_HB
             {
                 if (code == (int)ReturnFlag.LoginTimeOut)
                 {
-                    HB_Login.LogionCommon(out error);
-                    ModifyQRQMPwd(oldqrmm, newqrmm,question,answer, out error);
+                    if (!HB_Login.LogionCommon(out error))
+                        return false;
+                    //重试
+                    p_qrqm = PelteriaFpdkX86.szqrmm(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm, JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, oldqrmm, newqrmm, "", newqrmm, p_wenti, p_daan);
+                    out_qrqm = PelteriaFpdkX86.Utf8ToAnsiCharp(p_qrqm);
+                    s3 = Marshal.PtrToStringAnsi(out_qrqm);
+                    sResult = HttpUtility.UrlDecode(s3, Encoding.Default);
+                    return GetCommonErrCode(sResult, out code, out error);
                 }
                 else
                     return false;
@@ -649,6 +670,7 @@ namespace Jx_HB_Interface.Jx_HB
                         if (!HB_Login.LogionCommon(out error))
                             return false;
                         num++;
+                        if (num >= 3) return false;
                         continue;
                     }
                     num++;
