@@ -224,10 +224,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// </summary>
         public static bool FpWGxQuery(string rzzt, string fpzt, out List<FPInfoQueryModel> fpModel, out string error, string fpdm = "", string fphm = "", string xfsbh = "", string fplx = "-1", string glzt = "-1", string rq_q = "", string rq_z = "")
         {
-            // The outer loop restarts the whole query after a code-6 failure on the first page.
-            // The restart has no counter of its own: it ends only when the first page succeeds or
-            // fails with some other code. fpModel and error are recreated on every restart, so
-            // rows from an earlier pass are never kept.
+            // The outer loop restarts the whole query after a code-6 failure on the first page, at
+            // most three times; a failed login or a fourth code 6 returns false. fpModel and error
+            // are recreated on every restart, so rows from an earlier pass are never kept.
+            int relogins = 0;
             while (true)
             {
                 fpModel = new List<FPInfoQueryModel>();
@@ -245,10 +245,10 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && relogins++ < 3)
                     {
                         tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
-                        HB_Login.LogionCommon(out error);
+                        if (!HB_Login.LogionCommon(out error)) return false;
                         continue;
                     }
                     else return false;
@@ -268,10 +268,9 @@ namespace Jx_HB_Interface.Jx_HB
                 // requested a second time and only this second copy is mapped.
                 for (int i = 0; i < n; i++)
                 {
-                    // Per-page failure counter. A failure other than code 6 retries the page until
-                    // counts reaches 4. Each attempt is itself up to three native calls inside
-                    // FetchInvoicePage. A code-6 failure logs in and retries without checking the
-                    // counter.
+                    // Per-page failure counter. A failed page is retried until counts reaches 4.
+                    // Each attempt is itself up to three native calls inside FetchInvoicePage. A
+                    // code-6 failure also logs in before retrying, and a failed login returns false.
                     int counts = 0;
                     while (true)
                     {
@@ -331,8 +330,9 @@ namespace Jx_HB_Interface.Jx_HB
                             if (code == 6)
                             {
                                 tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, "");
-                                HB_Login.LogionCommon(out error);
-                                continue;
+                                if (!HB_Login.LogionCommon(out error)) return false;
+                                if (counts < 4) { continue; }
+                                else { return false; }
                             }
                             if (counts < 4) { continue; }
                             else { return false; }
@@ -356,7 +356,8 @@ namespace Jx_HB_Interface.Jx_HB
         {
             // Same paging and mapping as the static overload, but the session comes from Qyxx.
             // Token renewal prefers a Token already recorded in tokenadmin and writes it back into
-            // the caller's object.
+            // the caller's object. The first page is restarted after a code 6 at most three times.
+            int relogins = 0;
             while (true)
             {
                 fpModel = new List<FPInfoQueryModel>();
@@ -370,7 +371,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && relogins++ < 3)
                     {
                         // Before logging in again after a first-page code 6, a different non-empty
                         // Token recorded in tokenadmin is adopted. Either way the loop restarts
@@ -462,7 +463,8 @@ namespace Jx_HB_Interface.Jx_HB
                                     tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
                                     if (!HB_Login.LogionCommon(ref Qyxx, out error)) return false;
                                 }
-                                continue;
+                                if (counts < 4) { continue; }
+                                else { return false; }
                             }
                             if (counts < 4) { continue; }
                             else { return false; }
@@ -631,10 +633,11 @@ namespace Jx_HB_Interface.Jx_HB
                 //如果token失效，重新登录
                 if (code == 6)
                 {
-                    // On code 6, it logs in and repeats the first-page request once, then parses
-                    // the reply the repeat leaves in error.
+                    // On code 6, it logs in and repeats the first-page request once. A failed
+                    // repeat returns false; otherwise the reply the repeat leaves in error is parsed.
                     HB_Login.LogionCommon(out error);
-                    FetchCertifiedInvoicePage(rzyf, qt, 0, pageNums, out code, out error);
+                    bResult = FetchCertifiedInvoicePage(rzyf, qt, 0, pageNums, out code, out error);
+                    if (!bResult) return false;
                 }
                 else
                 {
@@ -657,6 +660,7 @@ namespace Jx_HB_Interface.Jx_HB
             // Ceiling division by 50. For example, 120 rows gives 2 + 1 = 3 pages, and 0 rows
             // skips the loop so the method returns true with an empty list.
             int n = TotalNumber / pageNums + (TotalNumber % pageNums > 0 ? 1 : 0);
+            int repeatedPage = -1;
 
             for (int i = 0; i < n; i++)
             {
@@ -760,19 +764,20 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && repeatedPage != i)
                     {
-                        // On code 6 for a page, it logs in and repeats that page's request. The
-                        // loop then moves to the next page without mapping the repeat's reply.
+                        // On code 6 for a page, it logs in and steps back one so the same page is
+                        // requested again and its reply mapped. A second failure returns false.
                         HB_Login.LogionCommon(out error);
 
-                        FetchCertifiedInvoicePage(rzyf, qt, i, pageNums, out code, out error);
+                        repeatedPage = i;
+                        i--;
                     }
                     else { return false; }
                 }
             }
-            // Returns the result of the last page call, so the method returns false if the last
-            // page failed with code 6, even though earlier pages were collected.
+            // Returns the result of the last page call. A page that still fails after its repeat
+            // returns false inside the loop.
             return bResult;
         }
 
@@ -931,7 +936,7 @@ namespace Jx_HB_Interface.Jx_HB
             //获取总数量 返回最后一个
             bool bResult = FetchDeductionPage(0, pageNums, rzzt, out code, out error);
             // On a first-page code 6, it re-adds the tokenadmin entry, logs in and repeats the
-            // request once without checking the repeat's result. Any other failure returns false.
+            // request once, returning false if the repeat fails. Any other failure returns false.
             if (!bResult)
             {
                 //如果token失效，重新登录
@@ -939,14 +944,18 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
                     HB_Login.LogionCommon(out error);
-                    FetchDeductionPage(0, pageNums, rzzt, out code, out error);
+                    bResult = FetchDeductionPage(0, pageNums, rzzt, out code, out error);
+                    if (!bResult) return false;
                 }
                 else return false;
             }
 
-            int TotalNumber = 0;
+            JObject jsonObject = JObject.Parse(error);
+
+            int TotalNumber = Convert.ToInt32(jsonObject["key4"].ToString());
 
             int n = TotalNumber / pageNums + (TotalNumber % pageNums > 0 ? 1 : 0);
+            int repeatedPage = -1;
 
             for (int i = 0; i < n; i++)
             {
@@ -994,12 +1003,15 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && repeatedPage != i)
                     {
+                        // The same page is requested again after the login and its reply mapped;
+                        // a second failure returns false.
                         tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
                         HB_Login.LogionCommon(out error);
 
-                        FetchDeductionPage(i, pageNums, rzzt, out code, out error);
+                        repeatedPage = i;
+                        i--;
                     }
                     else { return false; }
                 }
@@ -1012,9 +1024,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// </summary>
         public static bool QueryDeductionInvoicesForTaxpayer(ref QyxxInfos Qyxx, string rzzt, out List<FPInfoQueryModel> fpModel, out string error)
         {
-            // The outer loop restarts after a code-6 failure on the first page until that page
-            // succeeds or fails with another code. The lists and the error are recreated on each
-            // restart.
+            // The outer loop restarts after a code-6 failure on the first page, at most three times,
+            // until that page succeeds or fails with another code. The lists and the error are
+            // recreated on each restart.
+            int relogins = 0;
             while (true)
             {
                 fpModel = new List<FPInfoQueryModel>();
@@ -1028,7 +1041,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && relogins++ < 3)
                     {
                         qytoken qtk = tokenadmin.getqyxx(Qyxx.Qysh);
                         if (!string.IsNullOrEmpty(qtk.token) && qtk.token != Qyxx.Token)
@@ -1045,15 +1058,16 @@ namespace Jx_HB_Interface.Jx_HB
                     else return false;
                 }
 
-                int TotalNumber = 0;
+                JObject jsonObject = JObject.Parse(error);
+
+                int TotalNumber = Convert.ToInt32(jsonObject["key4"].ToString());
 
                 int n = TotalNumber / pageNums + (TotalNumber % pageNums > 0 ? 1 : 0);
 
                 for (int i = 0; i < n; i++)
                 {
-                    // Each page allows up to four failures other than code 6 before the method
-                    // returns false. A code-6 failure renews the Token and retries without
-                    // counting against that limit.
+                    // Each page allows up to four failures before the method returns false. A
+                    // code-6 failure also renews the Token before the retry.
                     int counts = 0;
                     while (true)
                     {
@@ -1108,7 +1122,8 @@ namespace Jx_HB_Interface.Jx_HB
                                     tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
                                     if (!HB_Login.LogionCommon(ref Qyxx, out error)) return false;
                                 }
-                                continue;
+                                if (counts < 4) { continue; }
+                                else { return false; }
                             }
                             if (counts < 4) { continue; }
                             else { return false; }
@@ -1273,17 +1288,17 @@ namespace Jx_HB_Interface.Jx_HB
 
             //获取总数量 返回最后一个
             bool bResult = swszzh_cx(ref Qyxx, 0, pageNums, out code, out error, jxxbs, rq_q, rq_z, fplxs);
-            // On code 6, the tokenadmin entry and LogionCommon used here are the shared QyxxInfo
-            // ones, not the ref overload used for Qyxx. The repeated request's result is not
-            // checked before its reply is parsed.
+            // On code 6, the tokenadmin entry for Qyxx is re-added and the ref overload of
+            // LogionCommon runs. A failed login or a failed repeated request returns false.
             if (!bResult)
             {
                 //如果token失效，重新登录
                 if (code == 6)
                 {
-                    tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
-                    HB_Login.LogionCommon(out error);
-                    swszzh_cx(ref Qyxx, 0, pageNums, out code, out error, jxxbs, rq_q, rq_z, fplxs);
+                    tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
+                    if (!HB_Login.LogionCommon(ref Qyxx, out error)) return false;
+                    bResult = swszzh_cx(ref Qyxx, 0, pageNums, out code, out error, jxxbs, rq_q, rq_z, fplxs);
+                    if (!bResult) return false;
                 }
                 else return false;
             }
@@ -1295,9 +1310,13 @@ namespace Jx_HB_Interface.Jx_HB
             swszzh_analys(ref Qyxx, error, jxxbs, jxmx, out fPXX);
             fpModel = ModelFunc.add(fpModel, fPXX);
 
-            int TotalNumber = 0;
+            // This list gives its total in key3.iTotalRecords.
+            JObject jsonObject = JObject.Parse(error);
+
+            int TotalNumber = Convert.ToInt32(jsonObject["key3"]["iTotalRecords"].ToString());
 
             int n = TotalNumber / pageNums + (TotalNumber % pageNums > 0 ? 1 : 0);
+            int repeatedPage = -1;
 
             //大于1页的，从第2页开始 第1页已取。
             for (int i = 1; i < n; i++)
@@ -1312,11 +1331,13 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == 6 && repeatedPage != i)
                     {
-                        tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
-                        HB_Login.LogionCommon(out error);
-                        swszzh_cx(ref Qyxx, i, pageNums, out code, out error, jxxbs, rq_q, rq_z, fplxs);
+                        // Qyxx logs in again and the same page is requested once more and mapped.
+                        tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
+                        if (!HB_Login.LogionCommon(ref Qyxx, out error)) return false;
+                        repeatedPage = i;
+                        i--;
                     }
                     else { return false; }
                 }
