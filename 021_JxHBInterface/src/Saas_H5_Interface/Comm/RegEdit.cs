@@ -43,7 +43,11 @@ namespace Saas_H5_Interface.Comm
             // Creating only when KeyExist is false means repeated calls have no further effect.
             if (KeyExist(rootkey, subkey) == false)
             {
-                rootkey.CreateSubKey(subkey);
+                RegistryKey created = rootkey.CreateSubKey(subkey);
+                if (created != null)
+                {
+                    created.Close();
+                }
             }
         }
 
@@ -149,6 +153,10 @@ namespace Saas_H5_Interface.Comm
                             isFind = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        rtl_MachineSubKey.Close();
                     }
                 }
                 return isFind;
