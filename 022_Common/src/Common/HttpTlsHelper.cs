@@ -14,13 +14,15 @@ namespace Common
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(Url);
             httpWebRequest.Method = "GET";
             httpWebRequest.ContentType = "text/html;charset=UTF-8";
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-            Stream responseStream = httpWebResponse.GetResponseStream();
-            StreamReader streamReader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
-            string reStr = streamReader.ReadToEnd();
-            streamReader.Close();
-            responseStream.Close();
-            return reStr;
+            using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+            using (Stream responseStream = httpWebResponse.GetResponseStream())
+            using (StreamReader streamReader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8")))
+            {
+                string reStr = streamReader.ReadToEnd();
+                streamReader.Close();
+                responseStream.Close();
+                return reStr;
+            }
         }
         //此写法用于AccessToken使用
         public static string TokenPost(string Url, string postDataStr)
@@ -30,20 +32,23 @@ namespace Common
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(Url);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
-                httpWebRequest.ContentLength = postDataStr.Length;
+                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+                httpWebRequest.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 httpWebRequest.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.ASCII);
-                streamWriter.Write(postDataStr);
-                streamWriter.Flush();
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                string encoding = httpWebResponse.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), new UTF8Encoding(false)))
                 {
-                    encoding = "UTF-8"; //默认编码  
+                    streamWriter.Write(postDataStr);
+                    streamWriter.Flush();
                 }
-                StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding));
-                string result = streamReader.ReadToEnd();
-               return result;
+                using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                {
+                    // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+                    using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
+                    {
+                        string result = streamReader.ReadToEnd();
+                        return result;
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -59,22 +64,25 @@ namespace Common
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(Url);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
-                httpWebRequest.ContentLength = postDataStr.Length;
+                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+                httpWebRequest.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 httpWebRequest.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
                 httpWebRequest.Headers.Add("access-token",FPCY_Interface.PublicVar.AccessToken);
 
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.ASCII);
-                streamWriter.Write(postDataStr);
-                streamWriter.Flush();
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                string encoding = httpWebResponse.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), new UTF8Encoding(false)))
                 {
-                    encoding = "UTF-8"; //默认编码  
+                    streamWriter.Write(postDataStr);
+                    streamWriter.Flush();
                 }
-                StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding));
-                string result = streamReader.ReadToEnd();
-                return result;
+                using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                {
+                    // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+                    using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
+                    {
+                        string result = streamReader.ReadToEnd();
+                        return result;
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -107,22 +115,26 @@ namespace Common
             }
             try
             {
-                FileStream fs = new FileStream(tempname, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
-
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                Stream ns = response.GetResponseStream();
-                // 创建缓存
-                byte[] bytes = new byte[1024];
-                // 读取首个缓存
-                long ret = ns.Read(bytes, 0, bytes.Length);
-                while (ret > 0)
+                using (FileStream fs = new FileStream(tempname, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
                 {
-                    fs.Write(bytes, 0, (int)ret);
-                    ret = ns.Read(bytes, 0, bytes.Length);
+                    HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+
+                    using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                    using (Stream ns = response.GetResponseStream())
+                    {
+                        // 创建缓存
+                        byte[] bytes = new byte[1024];
+                        // 读取首个缓存
+                        long ret = ns.Read(bytes, 0, bytes.Length);
+                        while (ret > 0)
+                        {
+                            fs.Write(bytes, 0, (int)ret);
+                            ret = ns.Read(bytes, 0, bytes.Length);
+                        }
+                        fs.Close();
+                        ns.Close();
+                    }
                 }
-                fs.Close();
-                ns.Close();
                 File.Copy(tempname, filename,true);
                 File.Delete(tempname);
                 return filename;
