@@ -35,10 +35,12 @@ namespace Saas_H5_Interface.Comm
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;
                 startInfo.UseShellExecute = false;
 
-                Process p = new Process();
-                p.StartInfo = startInfo;
-                p.Start();
-                p.WaitForExit();
+                using (Process p = new Process())
+                {
+                    p.StartInfo = startInfo;
+                    p.Start();
+                    p.WaitForExit();
+                }
                 return true;
             }
             catch (Exception )
