@@ -23,7 +23,7 @@ namespace Saas_H5_Interface.Comm
         {
             if (!KeyExist(rootkey, subkey))
             {
-                rootkey.CreateSubKey(subkey);
+                using (RegistryKey newKey = rootkey.CreateSubKey(subkey)) { }
             }
         }
 
@@ -31,6 +31,10 @@ namespace Saas_H5_Interface.Comm
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey targetKey = rootkey.OpenSubKey(subkey);
+            if (targetKey == null)
+            {
+                return false;
+            }
             try
             {
                 object value = targetKey.GetValue(name);
@@ -92,6 +96,10 @@ namespace Saas_H5_Interface.Comm
                             Exist = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        baseKey.Close();
                     }
                 }
                 return Exist;
