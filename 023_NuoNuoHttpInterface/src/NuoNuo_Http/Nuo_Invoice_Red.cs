@@ -26,6 +26,12 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
             
             pzxxlist pzxxItem = PublicVar.PZXX_Data.FirstOrDefault(x => redXXItem.fjh.Length > 5 ? x.machineCode == redXXItem.fjh : x.extNum == redXXItem.fjh);
 
+            if (pzxxItem == null)
+            {
+                error = "未找到对应的开票机号配置";
+                return false;
+            }
+
             submitData = new redInfoSubmitdata()
             {
                 kptype = "2",
@@ -42,8 +48,8 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 account = redXXItem.gfyhzh,
                 salename = redXXItem.xfmc,
                 saletaxnum = redXXItem.xfsh,
-                saleaddress = redXXItem.xfdzdh.Contains(" ") && redXXItem.xfdzdh.Split(' ').Count() > 1 ? redXXItem.xfdzdh.Split(' ')[0] : "",
-                salephone = redXXItem.xfdzdh.Contains(" ") && redXXItem.xfdzdh.Split(' ').Count() > 1 ? redXXItem.xfdzdh.Split(' ')[1] : "",
+                saleaddress = redXXItem.xfdzdh.Contains(" ") && redXXItem.xfdzdh.Split(' ').Count() > 1 ? redXXItem.xfdzdh.Substring(0, redXXItem.xfdzdh.LastIndexOf(' ')) : "",
+                salephone = redXXItem.xfdzdh.Contains(" ") && redXXItem.xfdzdh.Split(' ').Count() > 1 ? redXXItem.xfdzdh.Substring(redXXItem.xfdzdh.LastIndexOf(' ') + 1) : "",
                 saleaccount = redXXItem.xfyhzh,
                 billType = redXXItem.xxblx,
                 tsfs = "-1",
@@ -60,7 +66,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 billNo = redXXItem.xxblsh,
 
                 billTime = DateTime.Now.ToString("yyyy-MM-dd"),
-                blueInvoiceTime = DateTime.Now.ToString("yyyyMM"),
+                blueInvoiceTime = DateTime.ParseExact(redXXItem.kprq, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyyMM"),
                 clerk = redXXItem.jbr,
                 extensionNumber = pzxxItem.extNum,
             };
@@ -109,8 +115,8 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
 
                     NuoNuoJsonModel.HPXXBSCOUTPUTREDINVREQBILLXX requestBillItem = jsonModel.DATA.REDINVREQBILL[0];
 
-                    requestBillItem.REQBILLNO = item.billInfoNo;
-                    requestBillItem.RESBILLNO = item.billNo;
+                    requestBillItem.REQBILLNO = item.billNo;
+                    requestBillItem.RESBILLNO = item.billInfoNo;
                     requestBillItem.GFMC = item.buyerName;
                     
                     string statuDM = "";
