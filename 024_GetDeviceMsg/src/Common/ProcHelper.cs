@@ -7,6 +7,7 @@ namespace Common
 {
     class ProcHelper
     {
+        private static Mutex appMutex;
         [DllImport("user32.dll", SetLastError = true)]
         static extern bool ShowWindow(IntPtr hWnd, uint nCmdShow);
         [DllImport("Kernel32.dll", CharSet = CharSet.Ansi)]
@@ -108,7 +109,7 @@ namespace Common
         public static bool AppRunMutex(string GuidApp)
         {
             bool bGuid = false;
-            Mutex mutex = new Mutex(true, GuidApp, out bGuid);
+            appMutex = new Mutex(true, GuidApp, out bGuid);
             return bGuid;
         }
         /// <summary>
@@ -142,6 +143,7 @@ namespace Common
             pc.StartInfo.CreateNoWindow = true;
             pc.StartInfo.Verb = "runas";
             pc.Start();
+            pc.BeginErrorReadLine();
             return pc.StandardOutput.ReadToEnd();
         }
     }
