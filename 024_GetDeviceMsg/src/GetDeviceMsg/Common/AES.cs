@@ -40,7 +40,7 @@ namespace GetDeviceMsg.Common
             ICryptoTransform cTransform = rm.CreateDecryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 
-            return Encoding.GetEncoding("GB18030").GetString(resultArray);
+            return Encoding.GetEncoding("GB18030").GetString(resultArray).TrimEnd('\0');
         }
     }
 }
