@@ -8,6 +8,8 @@ namespace GetDeviceMsg.JSP
 {
     class DevJsp
     {
+        private static bool jspInfoRead;
+
         #region 获取jsp信息
         public static void getNewTaxCodeAndMachinNo(ref string qysh, ref string fjh, ref string dqbm)
         {
@@ -49,7 +51,7 @@ namespace GetDeviceMsg.JSP
             RunApp(ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
             LogHelper.WriteLine("end RunApp");
 
-            return true;
+            return jspInfoRead;
         }
 
         #region 执行外部程序
@@ -58,6 +60,7 @@ namespace GetDeviceMsg.JSP
         {
             string exe = Program.getDllPath() + "RunApp.exe";
             string txt = Program.getDllPath() + "RunApp_GetJSPXX.txt";
+            jspInfoRead = false;
             if (File.Exists(exe))
             {
                 //删除历史文件=============================
@@ -68,7 +71,7 @@ namespace GetDeviceMsg.JSP
                 while (!File.Exists(txt) && DateTime.Now < now) { Thread.Sleep(500); }
 
                 if (File.Exists(txt))
-                    getJspInfo(txt, ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
+                    jspInfoRead = getJspInfo(txt, ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
             }
         }
         #endregion
