@@ -595,14 +595,22 @@ namespace GetDeviceMsg
             switch (cardcheckdata.data.sblx)
             {
                 case "2":
-                    SKP.SKPC.SKPXXCX(sbkldata.data.sbklold,ref outcardcheck.data);
+                    if (SKP.SKPC.SKPXXCX(sbkldata.data.sbklold,ref outcardcheck.data) == false)
+                    {
+                        outcardcheck.state.code = "400";
+                        outcardcheck.data.code = "";
+                    }
                     return JsonConvert.SerializeObject(outcardcheck);
                 case "4":
-                    SwukeyFun.SBKLJY(sbkldata.data.sbklold, ref outcardcheck.data);
+                    if (SwukeyFun.SBKLJY(sbkldata.data.sbklold, ref outcardcheck.data) == false)
+                    {
+                        outcardcheck.state.code = "400";
+                        outcardcheck.data.code = "";
+                    }
                     return JsonConvert.SerializeObject(outcardcheck);
                 
             }
-            outcardcheck.state.code = "200";
+            outcardcheck.state.code = "400";
             outcardcheck.state.detail = "不支持此类型的设备";
             outcardcheck.data.code = "";
             return JsonConvert.SerializeObject(outcardcheck);
