@@ -41,11 +41,11 @@ namespace GetDeviceMsg.SKP
             int errLen = SKPC.OperateDisk(xml, dest);
             if (errLen == 1)
             {
-                return System.Text.Encoding.GetEncoding("GB18030").GetString(dest);
+                return System.Text.Encoding.GetEncoding("GB18030").GetString(dest).TrimEnd('\0');
             }
             else
             {
-                return System.Text.Encoding.GetEncoding("GB18030").GetString(dest);
+                return System.Text.Encoding.GetEncoding("GB18030").GetString(dest).TrimEnd('\0');
             }
         }
         /// <summary>
