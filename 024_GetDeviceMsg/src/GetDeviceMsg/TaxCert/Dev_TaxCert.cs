@@ -117,10 +117,13 @@ namespace GetDeviceMsg.TaxCert
             request.Host = "127.0.0.1:28000";
             request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
 
-            StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.Default);
-            writer.Write(postDataStr);
-            writer.Flush();
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using (StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.Default))
+            {
+                writer.Write(postDataStr);
+                writer.Flush();
+            }
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            {
 
             string encoding = response.ContentEncoding;
 
@@ -130,9 +133,12 @@ namespace GetDeviceMsg.TaxCert
                 encoding = "UTF-8";
 
             }
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-            string retString = reader.ReadToEnd();
-            return retString;
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+            {
+                string retString = reader.ReadToEnd();
+                return retString;
+            }
+            }
         }
         //初始化
         public static void init(string DllPath)
@@ -392,6 +398,7 @@ namespace GetDeviceMsg.TaxCert
                 finally
                 {
                     MyActiveX.CloseDevice();
+                    Marshal.ReleaseComObject(MyActiveX);
                 }
                 return true;
             }
@@ -437,6 +444,7 @@ namespace GetDeviceMsg.TaxCert
                 finally
                 {
                     MyActiveX.CloseDevice();
+                    Marshal.ReleaseComObject(MyActiveX);
                 }
                 return true;
             }
