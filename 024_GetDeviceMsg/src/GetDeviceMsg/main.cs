@@ -287,10 +287,10 @@ namespace GetDeviceMsg
                         string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var d1 in dev2)
                         {
-                            if (d1.Contains("ALRITEC JSP"))
+                            if (d1.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
                                 sblxs.Add("0");
 
-                            if (d1.Contains("ChinaTax SWUKey"))
+                            if (d1.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
                                 sblxs.Add("4");
                         }
 
@@ -316,11 +316,11 @@ namespace GetDeviceMsg
                     string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var d1 in dev2)
                     {
-                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG"))
+                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
                         {
                             sblxs.Add("0");
                         }
-                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY"))
+                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
                         {
                             sblxs.Add("4");
                         }
@@ -356,10 +356,10 @@ namespace GetDeviceMsg
                         string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var d1 in dev2)
                         {
-                            if (d1.Contains("ALRITEC JSP"))
+                            if (d1.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
                                 sblxs.Add("0");
 
-                            if (d1.Contains("ChinaTax SWUKey"))
+                            if (d1.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
                                 sblxs.Add("4");
                         }
                     }
@@ -384,11 +384,11 @@ namespace GetDeviceMsg
                     string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var d1 in dev2)
                     {
-                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG"))
+                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
                         {
                             sblxs.Add("0");
                         }
-                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY"))
+                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
                         {
                             sblxs.Add("4");
                         }
