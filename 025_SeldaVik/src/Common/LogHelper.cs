@@ -18,9 +18,10 @@ namespace Common
             try
             {
                 if (!Directory.Exists(LogPath)) Directory.CreateDirectory(LogPath);
-                StreamWriter writer = new StreamWriter(LogPath + @"\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-                writer.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                writer.Dispose();
+                using (StreamWriter writer = new StreamWriter(LogPath + @"\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    writer.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch { }
         }
