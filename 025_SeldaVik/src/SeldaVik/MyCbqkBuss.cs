@@ -23,8 +23,14 @@ namespace SeldaVik
                     break;
                 case "4":
                     PublicVar.SetRunState(true);
-                    getCbqkSwUkey(ref txtmsg);
-                    PublicVar.SetRunState(false);
+                    try
+                    {
+                        getCbqkSwUkey(ref txtmsg);
+                    }
+                    finally
+                    {
+                        PublicVar.SetRunState(false);
+                    }
                     break;
                 default:
                     break;
@@ -203,7 +209,7 @@ namespace SeldaVik
             int result = OperateDisk(xml, b);
             if (result == 1)
             {
-                return Encoding.GetEncoding("GB18030").GetString(b);
+                return Encoding.GetEncoding("GB18030").GetString(b).TrimEnd('\0');
             }
             else
             {
@@ -214,6 +220,11 @@ namespace SeldaVik
         {
             string req = @"<?xml version=""1.0"" encoding=""gbk""?><business comment=""税控盘信息查询"" id=""SKPXXCX""><body yylxdm=""1""><input><skpkl>88888888</skpkl></input></body></business>";
             req = sendmesg(req);
+            if (string.IsNullOrEmpty(req))
+            {
+                Output.SaveMsg_Fail("税控盘信息查询失败", ref txtmsg);
+                return;
+            }
             string nsrsbh = "", skpbh = "", fplxdm = "";
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(req.Replace("\r\n", "").Trim());
@@ -227,12 +238,18 @@ namespace SeldaVik
                     if (node.InnerText != "成功")
                     {
                         Output.SaveMsg_Fail(node.InnerText, ref txtmsg);
+                        return;
                     }
                 }
             }
 
             req = @"<?xml version=""1.0"" encoding=""gbk""?><business comment=""监控数据查询"" id=""JKSJCX""><body yylxdm=""1""><input><nsrsbh>" + nsrsbh + @"</nsrsbh><skpbh>" + skpbh + @"</skpbh><skpkl>88888888</skpkl><fplxdm>" + fplxdm + @"</fplxdm></input></body></business>";
             req = sendmesg(req);
+            if (string.IsNullOrEmpty(req))
+            {
+                Output.SaveMsg_Fail("监控数据查询失败", ref txtmsg);
+                return;
+            }
             string kpjzsj = "", bsqsrq = "", bszzrq = "";
             xml.LoadXml(req.Replace("\r\n", "").Trim());
             foreach (XmlNode node in xml.ChildNodes.Item(1).LastChild.LastChild.ChildNodes)
@@ -245,6 +262,7 @@ namespace SeldaVik
                     if (node.InnerText != "成功")
                     {
                         Output.SaveMsg_Fail(node.InnerText, ref txtmsg);
+                        return;
                     }
                 }
             }
