@@ -15,7 +15,14 @@ namespace SeldaVik
             if (!PublicVar.Init(args))
             {
                 LogHelper.WriteLine("启动参数错误");
-                Output.SaveMsg_Fail("启动参数错误", ref txtmsg);
+                try
+                {
+                    Output.SaveMsg_Fail("启动参数错误", ref txtmsg);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLine("启动参数错误：" + ex.ToString());
+                }
                 return;
             }
 
@@ -26,6 +33,7 @@ namespace SeldaVik
             catch (Exception ex)
             {
                 LogHelper.WriteLine("抄报清卡异常：" + ex.ToString());
+                Output.SaveMsg_Fail("抄报清卡异常：" + ex.Message, ref txtmsg);
             }
         }
     }
