@@ -75,8 +75,8 @@ namespace ProDownload
 				if (objTripleDES.Padding == System.Security.Cryptography.PaddingMode.Zeros)
 				{
 					//自已实现填充模式
-					int res = 16 - inputByteArray.Length % 16;
-					if (res != 16)
+					int res = 8 - inputByteArray.Length % 8;
+					if (res != 8)
 					{
 						inputByteArray = Enumerable.ToArray(Enumerable.Concat(inputByteArray, new byte[res]));
 					}
@@ -85,7 +85,7 @@ namespace ProDownload
 				byte[] outputByteArray = objTransform.TransformFinalBlock(inputByteArray, 0, inputByteArray.Length);
 
                 string str = string.Empty;
-				str = encode.GetString(outputByteArray);
+				str = encode.GetString(outputByteArray).TrimEnd('\0');
                 return str;
 
             }
