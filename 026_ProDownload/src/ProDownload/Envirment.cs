@@ -91,7 +91,7 @@ namespace ProDownload
         {
             try
             {
-                RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj30);
+                using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj30))
 
                 if (rkey != null)
                 {
@@ -122,7 +122,7 @@ namespace ProDownload
         {
             try
             {
-                RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj20);
+                using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj20))
 
                 if (rkey != null)
                 {
@@ -132,9 +132,9 @@ namespace ProDownload
                     {
                         return "";
                     }
-                    RegistryKey subKey = Registry.LocalMachine.OpenSubKey(kprj20 + @"\" + subKeyNames[0]); //$subKeyNames[0]值 示例"ALRITEC"
-
-                    string installPath = subKey.GetValue("Path").ToString();
+                    string installPath;
+                    using (RegistryKey subKey = Registry.LocalMachine.OpenSubKey(kprj20 + @"\" + subKeyNames[0])) //$subKeyNames[0]值 示例"ALRITEC"
+                        installPath = subKey.GetValue("Path").ToString();
 
                     if (System.IO.Directory.Exists(Directory.GetParent(installPath).ToString()))
                     {
@@ -166,7 +166,7 @@ namespace ProDownload
             try
             {
 
-                RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj_swukey);
+                using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj_swukey))
 
                 if (rkey != null)
                 {
@@ -183,7 +183,7 @@ namespace ProDownload
 
                 }
 
-                rkey = Registry.LocalMachine.OpenSubKey(kprj_swukey2);
+                using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj_swukey2))
                 if (rkey != null)
                 {
                     string installPath = rkey.GetValue("InstallLocation").ToString();
@@ -208,7 +208,7 @@ namespace ProDownload
         {
             try
             {
-                RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj_yspgj);
+                using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey(kprj_yspgj))
 
                 if (rkey != null)
                 {
