@@ -122,6 +122,8 @@ namespace ProDownload
                             break;
                         }
                     }
+                    else
+                        RegKey.Close();
 
                 }
                 return result;
