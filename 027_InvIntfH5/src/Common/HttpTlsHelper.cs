@@ -22,13 +22,15 @@ namespace Common
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url + (postDataStr == "" ? "" : "?") + postDataStr);
             request.Method = "GET";
             request.ContentType = "text/html;charset=UTF-8";
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream myResponseStream = response.GetResponseStream();
-            StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
-            string retString = myStreamReader.ReadToEnd();
-            myStreamReader.Close();
-            myResponseStream.Close();
-            return retString;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream myResponseStream = response.GetResponseStream())
+            using (StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8")))
+            {
+                string retString = myStreamReader.ReadToEnd();
+                myStreamReader.Close();
+                myResponseStream.Close();
+                return retString;
+            }
         }
 
         public static string Post(string Url, string postDataStr)
@@ -36,24 +38,25 @@ namespace Common
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
             request.Method = "POST";
             request.ContentType = "application/json";
-            // The length counts characters, and the ASCII writer emits one byte per character, so
-            // the two agree; characters outside ASCII are sent as question marks.
-            request.ContentLength = postDataStr.Length;
+            // The length counts the UTF-8 bytes of the body, and the writer emits UTF-8 without a
+            // byte order mark, so the two agree.
+            request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             request.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/78.0.3904.108 Safari/537.36";
-            StreamWriter myWriter = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
-            myWriter.Write(postDataStr);
-            myWriter.Flush();
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            // The ContentEncoding header value is used as the text encoding name, with UTF-8 when
-            // the header is absent.
-            string encoding = response.ContentEncoding;
-            if (encoding == null || encoding.Length < 1)
+            using (StreamWriter myWriter = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false)))
             {
-                encoding = "UTF-8"; //默认编码  
+                myWriter.Write(postDataStr);
+                myWriter.Flush();
             }
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-            string retString = reader.ReadToEnd();
-            return retString;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            {
+                // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    string retString = reader.ReadToEnd();
+                    return retString;
+                }
+            }
         }
     }
 }
