@@ -27,7 +27,7 @@ namespace Common
         public static string Pack_Yhs(string FuncName, string Params, int iType = 0)
         {
             string dllPath = Environment.CurrentDirectory;
-            string base64Params = Base64.EncodeBase64(Encoding.UTF8, Params);
+            string base64Params = UrlEncode.urlEncode(Base64.EncodeBase64(Encoding.UTF8, Params));
          
             //处理http地址的格式
             string url = urlApi;
@@ -57,7 +57,7 @@ namespace Common
         static string urlApi_En365 = "http://192.168.12.16:13005/teltavanCenter";
         
         static string Version_En365 = "1.0.0";
-        static string ApiInterFace_En365 = "/api/h51ykp/";
+        static string ApiInterFace_En365 = "api/h51ykp/";
         static string En365ApiUser = "YOUR_API_USER";
 
         /// <summary>
