@@ -71,6 +71,11 @@ namespace InvIntf_H5
             if (!System.IO.Directory.Exists(PublicVar.LogPath)) System.IO.Directory.CreateDirectory(PublicVar.LogPath);
 
             lRequestTicket = PackRequest(interfaceCode, ReqParams);
+            if (string.IsNullOrEmpty(lRequestTicket))
+            {
+                ErrorMsg = new StringBuilder("请求报文加密失败");
+                return false;
+            }
             // The logged copy masks the access token. The empty check is needed because
             // String.Replace throws when the string to replace is null or empty.
             var lLogTicket = string.IsNullOrEmpty(_51CaToken.Token) ? lRequestTicket : lRequestTicket.Replace(_51CaToken.Token, "******");
