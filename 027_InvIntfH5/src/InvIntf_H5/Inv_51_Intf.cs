@@ -8,6 +8,7 @@
  */
 using System;
 using System.Text;
+using System.Linq;
 using System.Web;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json.Linq;
@@ -60,7 +61,7 @@ namespace InvIntf_H5
             _51InvoiceInformation._51TaxCtrlInfo = JsonConvert.DeserializeObject<_51TaxControl>(ErrorMsg.ToString());
             // A null first entry means the device is not ready yet. ErrorMsg is replaced with the
             // wait message and false is returned even though the call itself succeeded.
-            if (_51InvoiceInformation._51TaxCtrlInfo.skxx[0] == null)
+            if (_51InvoiceInformation._51TaxCtrlInfo.skxx.FirstOrDefault() == null)
             {
                 ErrorMsg = new StringBuilder("需要等待51发票助手进行上电");
                 return false;
@@ -532,8 +533,8 @@ namespace InvIntf_H5
         /// <returns></returns>
         public bool lanvirex_signatureVerifyFailureInvoice_query(string nsrsbh, string fjh, ref string returnMsg)
         {
-            // returnMsg is cleared first and the platform message goes to a local builder, so on a
-            // false return the caller gets an empty string.
+            // returnMsg is cleared first and the platform message goes to a local builder, which is
+            // copied to returnMsg on a false return.
             returnMsg = "";
 
             var funcName = "h5.signatureVerifyFailureInvoice.query";
@@ -544,6 +545,7 @@ namespace InvIntf_H5
             bool lFuncResult = _51InvPubIntf.Lanvirex_Common_Http(funcName, req, ref innerMsg);
             if (!lFuncResult)
             {
+                returnMsg = innerMsg.ToString();
                 return false;
             }
 
