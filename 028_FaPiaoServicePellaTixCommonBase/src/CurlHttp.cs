@@ -52,10 +52,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                         request.SetOpt(CURLoption.CURLOPT_HTTPHEADER, sl);
                     }
 
+                    string cookieStr = "";
                     foreach (Cookie c in responseEX.Cookies)
                     {
-                        request.SetOpt(CURLoption.CURLOPT_COOKIE, c.Name + "=" + c.Value + "; Path=" + c.Path + ";");
+                        cookieStr += c.Name + "=" + c.Value + "; ";
                     }
+                    if (cookieStr.Length > 0) request.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                     request.SetOpt(CURLoption.CURLOPT_HEADER, 1);             //相应网页头部 
                     var res = request.Perform();
                     request.Cleanup();   //资源释放
@@ -119,10 +121,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                             }
                             request.SetOpt(CURLoption.CURLOPT_HTTPHEADER, sl);
                         }
+                        string cookieStr = "";
                         foreach (Cookie c in Cookies)
                         {
-                            request.SetOpt(CURLoption.CURLOPT_COOKIE, c.Name + "=" + c.Value + "; Path=" + c.Path + ";");
+                            cookieStr += c.Name + "=" + c.Value + "; ";
                         }
+                        if (cookieStr.Length > 0) request.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                         request.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
                         request.SetOpt(CURLoption.CURLOPT_FOLLOWLOCATION, 1);  //允许移动
                         request.SetOpt(CURLoption.CURLOPT_NOPROGRESS, 0);
@@ -515,9 +519,9 @@ namespace FaPiaoService.PellaTix.CommonBase
             string domain = Regex.Split(url, "://", RegexOptions.IgnoreCase)[1].Split('/')[0];
             if (!string.IsNullOrEmpty(getHeader(header, "location")))
             {
-                response.ResponseUri = new Uri(getHeader(header, "location") + getHeader(header, "response_type"));
+                response.ResponseUri = new Uri(new Uri(url), getHeader(header, "location") + getHeader(header, "response_type"));
             }
-            var rule = @"SET-COOKIE:\s*(?<name>\w+)=(?<value>\w+\S+);.*path=(?<path>.+);";
+            var rule = @"SET-COOKIE:\s*(?<name>\w+)=(?<value>[^;\s]+);.*path=(?<path>[^;\r\n]+)";
             var ms = Regex.Matches(txt, rule, RegexOptions.IgnoreCase);
 
             for (int i = ms.Count - 1; i >= 0; i--)
@@ -545,7 +549,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             response.stream = new MemoryStream(streambs);
             response.stream.Seek(0, SeekOrigin.Begin);
             //取得
-            response.body = GetResponseString(response.stream, response.Headers.Get("ContentEncoding"), Encod);
+            response.body = GetResponseString(response.stream, null, Encod);
 
             response.stream.Seek(0, SeekOrigin.Begin);
         }
@@ -597,6 +601,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                 }
 
             }
+            if (!string.IsNullOrEmpty(key) && key != "set-cookie")
+                if (!dic.Keys.Contains(key)) dic.Add(key, val);
             return dic;
         }
 
