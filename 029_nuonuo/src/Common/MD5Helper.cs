@@ -11,8 +11,11 @@ namespace Common
         {
             Byte[] clearBytes = encoding.GetBytes(sText);//根据输入的编码类型来获得字节数组
                                                          
-            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            Byte[] hashedBytes = md5.ComputeHash(clearBytes);
+            Byte[] hashedBytes;
+            using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
+            {
+                hashedBytes = md5.ComputeHash(clearBytes);
+            }
             string hashedStr = null;
             for (int i = 0; i < hashedBytes.Length; i++)
             {
