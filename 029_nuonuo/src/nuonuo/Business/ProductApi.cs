@@ -69,7 +69,7 @@ namespace nuonuo.Business
                 // The URL is rebuilt on every pass, so a retry uses the same keywords and paging.
                 // The paging values are strings, so the defaults 7 and 1 ask for the first seven
                 // rows.
-                string reqUrl = $"{Model.url.nuonuo_url}/api/product/getGoodsInfo.do?webkp=0&&keywords={keywords}&pageSize={pageSize}&pageNo={pageNo}";
+                string reqUrl = $"{Model.url.nuonuo_url}/api/product/getGoodsInfo.do?webkp=0&&keywords={System.Web.HttpUtility.UrlEncode(keywords)}&pageSize={pageSize}&pageNo={pageNo}";
                 string resStr = "";
 
                 // A transport failure returns false at once with the error HttpsGet set; no
@@ -406,10 +406,10 @@ namespace nuonuo.Business
                     (tax_kind_add.taxrate.Contains('税') ? tax_kind_add.taxrate : tax_kind_add.taxrate + "%") + "," + (tax_kind_add.taxst == "1" ? "是" : "否") + "," + (tax_kind_add.good == "1" ? "是" : "否") + "," + tax_kind_add.yhzc;
                 // add-taxrate carries the raw rate while textname carries the formatted one;
                 // product_id is always sent empty, and the other fields are copied from
-                // tax_kind_add as they are.
-                string bodystr = "add-shopname=" + tax_kind_add.shopname + "&add-onepr=" + tax_kind_add.onepr + "&add-taxcode=" + tax_kind_add.taxcode + "&djReviseStatus=" + tax_kind_add.djReviseStatus + "&spbmAbb=" + tax_kind_add.spbmAbb + "&add-taxst=" + tax_kind_add.taxst + "&add-taxshow=" + tax_kind_add.taxshow + "&add-taxname=" + tax_kind_add.taxname + "&add-unit=" + tax_kind_add.unit + "&add-taxrate=" + tax_kind_add.taxrate + "&add-good=" + tax_kind_add.good + "&add-style=" + tax_kind_add.style + "&product_id=&textname=" + textname;
+                // tax_kind_add, each value URL-encoded.
+                string bodystr = "add-shopname=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.shopname) + "&add-onepr=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.onepr) + "&add-taxcode=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.taxcode) + "&djReviseStatus=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.djReviseStatus) + "&spbmAbb=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.spbmAbb) + "&add-taxst=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.taxst) + "&add-taxshow=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.taxshow) + "&add-taxname=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.taxname) + "&add-unit=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.unit) + "&add-taxrate=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.taxrate) + "&add-good=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.good) + "&add-style=" + System.Web.HttpUtility.UrlEncode(tax_kind_add.style) + "&product_id=&textname=" + System.Web.HttpUtility.UrlEncode(textname);
                 string resStr = "";
-                if (!Common.HttpTlsHelper.HttpsPost(reqUrl, System.Web.HttpUtility.UrlEncode(bodystr), SCSESSIONID, ref resStr, ref error))
+                if (!Common.HttpTlsHelper.HttpsPost(reqUrl, bodystr, SCSESSIONID, ref resStr, ref error))
                     return false;
 
                 // The reply is read even for an add, because success and the created record both
