@@ -273,7 +273,7 @@ namespace nuonuo.Business
             while (true)
             {
                 s++;
-                string url = nuonuo.Model.url.nuonuo_url + "/api/invoice/corpInvoice/getJSKPInfo.do?buyername="+buyername+ "&checkValueAddedFlag=Y";
+                string url = nuonuo.Model.url.nuonuo_url + "/api/invoice/corpInvoice/getJSKPInfo.do?buyername="+HttpUtility.UrlEncode(buyername)+ "&checkValueAddedFlag=Y";
                 string getresults = "";
                 if (!HttpTlsHelper.HttpsGet(url, "", SCSESSIONID, ref getresults, ref error, "fp.jss.com.cn"))
                     return false;
@@ -886,7 +886,7 @@ namespace nuonuo.Business
             while (true)
             {
                 s++;
-                string url = nuonuo.Model.url.nuonuo_url + "/api/blankInvoice/invalid/queryInvalidResult.do?";
+                string url = nuonuo.Model.url.nuonuo_url + "/api/blankInvoice/invalid/queryInvalidResult.do?sid=" + HttpUtility.UrlEncode(sid);
                 string getresults = "";
                 if (!HttpTlsHelper.HttpsGet(url, "", SCSESSIONID, ref getresults, ref error, "fp.jss.com.cn"))
                     return false;
@@ -990,9 +990,9 @@ namespace nuonuo.Business
                 s++;
                 string url = nuonuo.Model.url.nuonuo_url + "/api/invoice/specialInvoice/getRedInfoList.do";
                 string postdata = "";
-                postdata += "fpdm=" + fpdm;
-                postdata += "&fphmOrName=" + fphmOrName;
-                postdata += "&applyRemark=" + applyRemark;
+                postdata += "fpdm=" + HttpUtility.UrlEncode(fpdm);
+                postdata += "&fphmOrName=" + HttpUtility.UrlEncode(fphmOrName);
+                postdata += "&applyRemark=" + HttpUtility.UrlEncode(applyRemark);
                 postdata += "&pCount=" + pCount;
                 postdata += "&current=" + current;
 
