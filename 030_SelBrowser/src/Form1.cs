@@ -203,7 +203,7 @@ namespace SelBrowser
                     RegistryKey keyApp = keyApps.OpenSubKey(item);
                     string everyKeyDisplayName = keyApp.GetValue(nameStr, "Nothing").ToString();
                     list.Add(everyKeyDisplayName);
-                    if (everyKeyDisplayName == "Google Chrome" && (strGG == null || strGG == "nothing"))
+                    if (everyKeyDisplayName == "Google Chrome" && (strGG == null || strGG == "Nothing"))
                     {
                         strGG = keyApp.GetValue("DisplayIcon", "Nothing").ToString();
                         if (strGG.Contains(","))
@@ -219,7 +219,7 @@ namespace SelBrowser
                             strHH = strHH.Substring(0, strHH.IndexOf(","));
                         }
                     }
-                    if (everyKeyDisplayName == "360安全浏览器" && (str360 == null || str360 == "nothing"))
+                    if (everyKeyDisplayName == "360安全浏览器" && (str360 == null || str360 == "Nothing"))
                     {
                         str360 = keyApp.GetValue("DisplayIcon", "Nothing").ToString();
                         if (str360.Contains(","))
@@ -229,7 +229,9 @@ namespace SelBrowser
                     }
                     ListViewItem item1 = new ListViewItem(everyKeyDisplayName);
                     SearchLocalMachineBrowser1(item1);
+                    keyApp.Close();
                 }
+                keyApps.Close();
             }
         }
 
@@ -245,7 +247,7 @@ namespace SelBrowser
                     RegistryKey keyApp = keyApps.OpenSubKey(item);
                     string everyKeyDisplayName = keyApp.GetValue(nameStr, "Nothing").ToString();
                     list.Add(everyKeyDisplayName);
-                    if (everyKeyDisplayName == "Google Chrome" && (strGG == null || strGG == "nothing"))
+                    if (everyKeyDisplayName == "Google Chrome" && (strGG == null || strGG == "Nothing"))
                     {
                         strGG = keyApp.GetValue("DisplayIcon", "Nothing").ToString();
                         if (strGG.Contains(","))
@@ -261,7 +263,7 @@ namespace SelBrowser
                             strHH = strHH.Substring(0, strHH.IndexOf(","));
                         }
                     }
-                    if (everyKeyDisplayName == "360安全浏览器" && (str360 == null || str360 == "nothing"))
+                    if (everyKeyDisplayName == "360安全浏览器" && (str360 == null || str360 == "Nothing"))
                     {
                         str360 = keyApp.GetValue("DisplayIcon", "Nothing").ToString();
                         if (str360.Contains(","))
@@ -271,7 +273,9 @@ namespace SelBrowser
                     }
                     ListViewItem item1 = new ListViewItem(everyKeyDisplayName);
                     SearchCurrentUserBrowser1(item1);
+                    keyApp.Close();
                 }
+                keyApps.Close();
             }
         }
         private void SearchLocalMachineBrowser1(ListViewItem item)
