@@ -37,7 +37,8 @@ namespace RenleDex.QYProduct.NNYDZ
             }
             catch (Exception ex)
             {
-                return flag;
+                outMsg = "登录失败：" + ex.Message;
+                return false;
             }
         }
         /// <summary>
@@ -117,6 +118,7 @@ namespace RenleDex.QYProduct.NNYDZ
             catch (Exception ex)
             {
                 outMsg = "企业信息获取失败：" + ex.Message;
+                flag = false;
             }
             return flag;
         }
@@ -139,6 +141,7 @@ namespace RenleDex.QYProduct.NNYDZ
             }
             catch (Exception ex) {
                 outMsg = "个税登录失败"+ex.Message;
+                flag = false;
             }
             return flag;
         }
@@ -167,6 +170,7 @@ namespace RenleDex.QYProduct.NNYDZ
             catch (Exception ex)
             {
                 outMsg = ex.Message;
+                flag = false;
             }
             return flag;
         }
@@ -254,6 +258,7 @@ namespace RenleDex.QYProduct.NNYDZ
             catch (Exception ex)
             {
                 outMsg = ex.Message;
+                flag = false;
             }
             return flag;
         }
@@ -397,6 +402,7 @@ namespace RenleDex.QYProduct.NNYDZ
             catch (Exception ex)
             {
                 errMsg = "获取企业列表失败：" + ex.Message;
+                flag = false;
             }
             return flag;
         }
@@ -548,6 +554,7 @@ namespace RenleDex.QYProduct.NNYDZ
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+                flag = false;
             }
             return flag;
         }
