@@ -91,8 +91,9 @@ namespace main_func
                     System.LogHelper.Log(LogFileName, "卸载服务成功");
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                System.LogHelper.Log(LogFileName, "卸载服务失败：" + ex.ToString());
             }
         }
 
