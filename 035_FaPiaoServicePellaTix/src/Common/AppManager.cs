@@ -79,7 +79,21 @@ namespace FaPiaoService.PellaTix.Common
         /// <summary>
         /// 最新版本号大于本地版本号（应该要更新）
         /// </summary>
-        public bool IsNeedUpdata => string.Compare(LastVersion, CurVersion) > 0;
+        public bool IsNeedUpdata => CompareVersion(LastVersion, CurVersion) > 0;
+
+        public static int CompareVersion(string a, string b)
+        {
+            string[] pa = (a ?? "").Split('.');
+            string[] pb = (b ?? "").Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "0";
+                string sb = i < pb.Length ? pb[i] : "0";
+                int c = long.TryParse(sa, out long na) && long.TryParse(sb, out long nb) ? na.CompareTo(nb) : string.Compare(sa, sb);
+                if (c != 0) return c;
+            }
+            return 0;
+        }
 
         /// <summary>
         /// 下载更新包
