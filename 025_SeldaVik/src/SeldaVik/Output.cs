@@ -53,8 +53,8 @@ namespace SeldaVik
             Data.message = msg;
 
             string strData = JsonConvert.SerializeObject(Data);
-            System.IO.File.WriteAllText(PublicVar.G_OutputFilename, strData, Encoding.UTF8);
             txtmsg = strData;
+            System.IO.File.WriteAllText(PublicVar.G_OutputFilename, strData, Encoding.UTF8);
         }
 
         public static void SaveMsg_Succ(string cbzt, string qkzt, ref string txtmsg)
