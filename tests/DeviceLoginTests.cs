@@ -149,6 +149,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePlatformPasswordReachesThePortalAsTyped()
+        {
+            PlugIn("JSP");
+            string error, token;
+            Assert.True(DeviceLogin.DeviceLogin.deviceLogin(out error, out token, "88888888", Portal, "", "pass+word&1"), error);
+            Assert.Equal("pass+word&1", HttpUtility.ParseQueryString(posts[2])["password"]);
+        }
+
+        [Fact]
         public void AnSm2KeyAnswersThePortalThatRefusesIt()
         {
             PlugIn("SWUKEY");

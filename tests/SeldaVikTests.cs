@@ -65,6 +65,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ATaxDiskThatRefusesThePasswordFailsTheQuery()
+        {
+            // the tax disk keeps a password of its own (12345678 in the sample), not the one the query sends
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "taxdevice.txt")).Replace("kind=SWUKEY", "kind=SKP"));
+            JObject answer = Run("2");
+            Assert.Equal("400", (string)answer["code"]);
+            Assert.Equal("税控盘口令错误", (string)answer["message"]);
+        }
+
+        [Fact]
         public void NoDeviceFailsTheQuery()
         {
             File.Delete(file);
