@@ -452,6 +452,11 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
                 while (true)
                 {
                     var Params = PackRequest(ReqParams);
+                    if (Params == "")
+                    {
+                        Msg = new StringBuilder("请求数据加密失败");
+                        return false;
+                    }
                     var resp = Common.HttpTlsHelper.Post(@"http://127.0.0.1:8100/dratevik/" + HostAddress, Params);
                     blnReturn = ParseResponse(resp, out Msg, agian);
                     if (Msg.ToString().Contains("身份令牌过期") || Msg.ToString().Contains("请先登录并授权") || Msg.ToString().Contains("报文不正确"))
@@ -628,6 +633,7 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
             var blnCA = Common.CaEncrypt.CADecrytp(PublicVar.CAPath + TrustFile, PublicVar.CAPath + PublicFile, PublicVar.CAPath + PrivateFile, PrivatePwd, DataUnhandle, out DataTemp, false, false);
             if (!blnCA)
             {
+                ResponseInnerText = new StringBuilder("返回数据解密失败");
                 return false;
             }
 
