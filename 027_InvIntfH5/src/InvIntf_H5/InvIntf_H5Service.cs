@@ -225,9 +225,13 @@ namespace InvIntf_H5
             var lDataHandled = new StringBuilder();
 
             // The last argument asks for decompression when the reply's zipCode is 1, mirroring
-            // the compress step in GetDatagram; on failure the caller's ErrorMsg stays unchanged.
+            // the compress step in GetDatagram; on failure ErrorMsg gets the decryption error.
             var lResult = CaEncrypt.CADecrytp(_51CaToken.CATrustFile, _51CaToken.CAquanoVanPublicFile, _51CaToken.CAPrivateFile, _51CaToken.CAPrivatePwd, DataUnhandle, out lDataHandled, zipcode == "1");
-            if (!lResult) return lResult;
+            if (!lResult)
+            {
+                ResponseInnerText = new StringBuilder("应答报文解密失败");
+                return lResult;
+            }
 
             ResponseInnerText = lDataHandled;
 
