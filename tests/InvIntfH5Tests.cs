@@ -52,5 +52,46 @@ namespace Tests
                 listener.Stop();
             }
         }
+
+        public class Platform : MarshalByRefObject
+        {
+            public string SignatureVerifyFailureInvoiceQuery(string nsrsbh, string fjh)
+            {
+                string returnMsg = "";
+                bool ok = new Inv_51_Intf().lanvirex_signatureVerifyFailureInvoice_query(nsrsbh, fjh, ref returnMsg);
+                return ok + ":" + returnMsg;
+            }
+        }
+
+        /// <summary>
+        /// A platform that refuses the query of failed invoices (the 365 centre's stand-in, at appSettings
+        /// UrlquanoVan, knows no h5.signatureVerifyFailureInvoice.query) leaves its message with the caller.
+        /// The token library reads its address once: run it in its own domain.
+        /// </summary>
+        [Fact]
+        public void FailedInvoiceQueryRefusedByThePlatformHandsBackItsMessage()
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            var centre = new Center365.Center365Server(StartTests.FreePort(), "local", "<AXH_HMAC_PASSWORD>");
+            centre.Start();
+            string config = Path.Combine(baseDir, "InvIntfH5Tests.config");
+            File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"UrlquanoVan\" value=\"" + centre.Url + "w/\"/></appSettings></configuration>");
+            AppDomain domain = AppDomain.CreateDomain("InvIntfH5Tests", null, new AppDomainSetup { ApplicationBase = baseDir, ConfigurationFile = config });
+            try
+            {
+                string ca = domain.BaseDirectory + "ca";
+                Directory.CreateDirectory(ca);
+                foreach (string name in new[] { "trust.txt", "quanovan.cer", "AXHPT001.pfx" })
+                    if (!File.Exists(Path.Combine(ca, name)))
+                        File.Copy(Path.Combine(baseDir, "ca", name), Path.Combine(ca, name));
+                var platform = (Platform)domain.CreateInstanceAndUnwrap(typeof(Platform).Assembly.FullName, typeof(Platform).FullName);
+                Assert.Equal("False:不支持的接口: h5.signatureVerifyFailureInvoice.query", platform.SignatureVerifyFailureInvoiceQuery("91130100MA0TEST01X", "0"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                centre.Stop();
+            }
+        }
     }
 }
