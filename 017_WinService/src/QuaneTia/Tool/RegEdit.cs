@@ -45,9 +45,11 @@ namespace QuaneTia.Tool
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey rk = rootkey.OpenSubKey(subkey);
+            if (rk == null)
+                return null;
             try
             {
-                return rk.GetValue(name).ToString();
+                return rk.GetValue(name)?.ToString();
             }
             finally
             {
