@@ -92,11 +92,13 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey temp = rootkey.OpenSubKey(subkey);
+            if (temp == null)
+                return null;
             try
             {
                 // The value comes back as text through ToString; a DWORD holding 5 is returned as
                 // "5".
-                return temp.GetValue(name).ToString();
+                return temp.GetValue(name)?.ToString();
             }
             finally
             {
