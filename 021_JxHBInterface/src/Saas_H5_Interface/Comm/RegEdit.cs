@@ -89,11 +89,14 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey folder = rootkey.OpenSubKey(subkey);
+            // A missing subkey or a missing value gives null.
+            if (folder == null)
+            {
+                return null;
+            }
             try
             {
-                // A missing subkey leaves folder null and a missing value makes GetValue return
-                // null; either case throws NullReferenceException, so check with ValueExist first.
-                return folder.GetValue(name).ToString();
+                return folder.GetValue(name)?.ToString();
             }
             finally
             {
