@@ -50,9 +50,13 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey targetKey = rootkey.OpenSubKey(subkey);
+            if (targetKey == null)
+            {
+                return null;
+            }
             try
             {
-                return targetKey.GetValue(name).ToString();
+                return targetKey.GetValue(name)?.ToString();
             }
             finally
             {
