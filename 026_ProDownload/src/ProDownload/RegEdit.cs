@@ -32,7 +32,7 @@ namespace ProDownload
         public static void KeyCreate(RegistryKey rootkey, string subkey)
         {
             if (!KeyExist(rootkey, subkey))
-                rootkey.CreateSubKey(subkey);
+                rootkey.CreateSubKey(subkey)?.Close();
         }
 
         /// <summary>
@@ -63,9 +63,10 @@ namespace ProDownload
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey item = rootkey.OpenSubKey(subkey);
+            if (item == null) return null;
             try
             {
-                return item.GetValue(name).ToString();
+                return item.GetValue(name)?.ToString();
             }
             finally
             {
