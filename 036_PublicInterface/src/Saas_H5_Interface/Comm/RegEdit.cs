@@ -44,7 +44,7 @@ namespace Saas_H5_Interface.Comm
             if (!KeyExist(rootkey, subkey))
             {
                 // CreateSubKey also creates any missing intermediate keys in the path.
-                rootkey.CreateSubKey(subkey);
+                rootkey.CreateSubKey(subkey)?.Close();
             }
         }
         /// <summary>
@@ -57,6 +57,8 @@ namespace Saas_H5_Interface.Comm
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey currentkey = rootkey.OpenSubKey(subkey);
+            if (currentkey == null)
+                return false;
             try
             {
                 // GetValue returns null when the name is absent, which is what marks the value as
@@ -83,10 +85,12 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey currentkey = rootkey.OpenSubKey(subkey);
+            if (currentkey == null)
+                return null;
             try
             {
                 // The value is turned into text with ToString, so a DWORD of 5 reads back as "5".
-                return currentkey.GetValue(name).ToString();
+                return currentkey.GetValue(name)?.ToString();
             }
             finally
             {
@@ -155,6 +159,8 @@ namespace Saas_H5_Interface.Comm
                             break;
                         }
                     }
+                    else
+                        subkey.Close();
                 }
                 return res;
             }
