@@ -4,7 +4,7 @@
  * name and end them, either in-process or with taskkill run by cmd.exe, whose standard output
  * RunCmd returns as text. PowerShell scripts run in a new in-process runspace, one pipeline per
  * call. The remaining helpers read the OS caption through WMI and collect .NET Framework version
- * strings from the registry. No state is shared between calls.
+ * strings from the registry. No state is shared between calls but the single-instance mutex.
  */
 using System;
 using System.Collections.Generic;
@@ -73,13 +73,15 @@ namespace WinService
                 startInfo.UseShellExecute = true;//启动外部程序
                
 
-                var process = new Process();
+                using (var process = new Process())
+                {
                 process.StartInfo = startInfo;
 
                 process.Start();
                
                 
                 process.WaitForExit();
+                }
 
                 
 
@@ -110,11 +112,13 @@ namespace WinService
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;
 
                 startInfo.UseShellExecute = true;
-                var process = new Process();
+                using (var process = new Process())
+                {
                 process.StartInfo = startInfo;
 
                 process.Start();
                 process.WaitForExit();
+                }
             }
             catch (Exception ex) { 
             
@@ -226,8 +230,9 @@ namespace WinService
             p.StartInfo.RedirectStandardError = true;  
             p.StartInfo.CreateNoWindow = true;  
             p.Start();  
+            p.BeginErrorReadLine();
             // ReadToEnd blocks until cmd closes its output, that is until the command ends;
-            // standard error is redirected but never read.
+            // standard error is read and dropped.
             return p.StandardOutput.ReadToEnd();    
         }
 
@@ -254,6 +259,7 @@ namespace WinService
             
               
             p.Start();
+            p.BeginErrorReadLine();
 
             return p.StandardOutput.ReadToEnd();
 
@@ -316,6 +322,7 @@ namespace WinService
             }
         }
 
+        private static System.Threading.Mutex appMutex;
         public static bool AppRunMutex(string GuidApp)
         {
           
@@ -323,7 +330,7 @@ namespace WinService
             bool flag = false;
             // flag is true only when this call created the named mutex, so false means a mutex
             // with GuidApp already exists, for example one made by another running instance.
-            System.Threading.Mutex mutex = new System.Threading.Mutex(true, GuidApp, out flag);
+            appMutex = new System.Threading.Mutex(true, GuidApp, out flag);
             return flag;
         }
 
