@@ -44,10 +44,12 @@ namespace Common
                 ProcessStartInfo psi = new ProcessStartInfo(filename, argument);
                 psi.WindowStyle = ProcessWindowStyle.Normal;
                 psi.UseShellExecute = false;
-                Process p = new Process();
-                p.StartInfo = psi;
-                p.Start();
-                p.WaitForExit();
+                using (Process p = new Process())
+                {
+                    p.StartInfo = psi;
+                    p.Start();
+                    p.WaitForExit();
+                }
                 return true;
             }
             catch (Exception ex)
