@@ -67,11 +67,13 @@ namespace QuaneTia.Tool
             {
                 try
                 {
-                    var ping = new Ping();
-                    var ppr = ping.Send("www.connectivity-check.example", 1000);
-                    if (ppr.Status == IPStatus.Success)
+                    using (var ping = new Ping())
                     {
-                        return true;
+                        var ppr = ping.Send("www.connectivity-check.example", 1000);
+                        if (ppr.Status == IPStatus.Success)
+                        {
+                            return true;
+                        }
                     }
                 }
                 catch
