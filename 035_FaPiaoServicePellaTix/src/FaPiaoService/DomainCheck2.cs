@@ -27,11 +27,13 @@ namespace FaPiaoService
             {
                 try
                 {
-                    var ping = new Ping();
-                    var ppr = ping.Send("www.connectivity-check.example", 1000);
-                    if (ppr.Status == IPStatus.Success)
+                    using (var ping = new Ping())
                     {
-                        return true;
+                        var ppr = ping.Send("www.connectivity-check.example", 1000);
+                        if (ppr.Status == IPStatus.Success)
+                        {
+                            return true;
+                        }
                     }
                 }
                 catch
@@ -73,21 +75,30 @@ namespace FaPiaoService
 
         public static bool CheckAndRepair(string domain)
         {
-            var ping = new Ping();
-            var ppr = ping.Send(domain, 1000);
-            if (ppr.Status != IPStatus.Success && domainIps.ContainsKey(domain))
+            using (var ping = new Ping())
             {
-                foreach (var ip in domainIps[domain])
+                PingReply ppr = null;
+                try
                 {
-                    if (ping.Send(ip, 1000).Status == IPStatus.Success)
+                    ppr = ping.Send(domain, 1000);
+                }
+                catch (PingException)
+                {
+                }
+                if ((ppr == null || ppr.Status != IPStatus.Success) && domainIps.ContainsKey(domain))
+                {
+                    foreach (var ip in domainIps[domain])
                     {
-                        HostsHelper.ModifyHosts(domain, ip);
-                        ppr = ping.Send(domain, 1000);
-                        break;
+                        if (ping.Send(ip, 1000).Status == IPStatus.Success)
+                        {
+                            HostsHelper.ModifyHosts(domain, ip);
+                            ppr = ping.Send(domain, 1000);
+                            break;
+                        }
                     }
                 }
+                return ppr != null && ppr.Status == IPStatus.Success;
             }
-            return ppr.Status == IPStatus.Success;
         }
 
         public static bool host_chinatax()
