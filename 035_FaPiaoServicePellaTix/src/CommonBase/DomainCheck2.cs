@@ -98,7 +98,8 @@ namespace FaPiaoService.PellaTix.CommonBase
         {
             try
             {
-                return new Ping().Send(host, 1000).Status == IPStatus.Success;
+                using (var ping = new Ping())
+                    return ping.Send(host, 1000).Status == IPStatus.Success;
             }
             catch (Exception)
             {
