@@ -26,9 +26,11 @@ namespace FaPiaoService.PellaTix.CommonBase
                     if (lines[i].EndsWith(" " + domain) || lines[i].EndsWith("\t" + domain))
                     {
                         lines[i] = ip + " " + domain;
+                        string tempPath = hostsFilePath + ".tmp";
+                        File.WriteAllLines(tempPath, lines, Encoding.GetEncoding("GB18030"));
                         if (File.Exists(hostsFilePath))
                             File.Delete(hostsFilePath);
-                        File.WriteAllLines(hostsFilePath, lines, Encoding.GetEncoding("GB18030"));
+                        File.Move(tempPath, hostsFilePath);
                         return;
                     }
                 }
