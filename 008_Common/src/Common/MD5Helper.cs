@@ -16,9 +16,9 @@ namespace Common
             byte[] bytes = encoding.GetBytes(sText);
 
             //利用.NET的类库对此byte[]进行MD5哈希加密
-            System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
-            
-            byte[] hashedBytes = md5.ComputeHash(bytes);
+            byte[] hashedBytes;
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+                hashedBytes = md5.ComputeHash(bytes);
 
             string md5hashed = null;
             //将加密之后的byte[]结果转为string
