@@ -17,9 +17,9 @@ namespace Common
         {
             byte[] SorceByteArray = encoding.GetBytes(sText);
 
-            MD5 md5 = MD5.Create();
-
-            byte[] DestinationByteArray = md5.ComputeHash(SorceByteArray);
+            byte[] DestinationByteArray;
+            using (MD5 md5 = MD5.Create())
+                DestinationByteArray = md5.ComputeHash(SorceByteArray);
 
             string DestinationString = null;
 
