@@ -16,8 +16,9 @@ namespace Common
         {
             byte[] data = encoding.GetBytes(sText);
 
-            MD5 md5 = MD5.Create();
-            byte[] result = md5.ComputeHash(data);
+            byte[] result;
+            using (MD5 md5 = MD5.Create())
+                result = md5.ComputeHash(data);
 
             string str = null;
             for (int i = 0; i < result.Length; i++)
