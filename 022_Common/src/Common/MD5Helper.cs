@@ -8,10 +8,10 @@ namespace Common
         {
             byte[] byteSource = encoding.GetBytes(sText);
 
-            System.Security.Cryptography.MD5 md5 =
-                 System.Security.Cryptography.MD5.Create();
-
-            byte[] byteMD5 = md5.ComputeHash(byteSource);
+            byte[] byteMD5;
+            using (System.Security.Cryptography.MD5 md5 =
+                 System.Security.Cryptography.MD5.Create())
+                byteMD5 = md5.ComputeHash(byteSource);
 
             string sMD5 = null;
             for (int i = 0; i < byteMD5.Length; i++)
