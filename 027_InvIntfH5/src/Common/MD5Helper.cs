@@ -10,7 +10,8 @@ namespace Common
     {
         public static string EncryptMD5(string sText, Encoding encoding)
         {
-            byte[] hash = MD5.Create().ComputeHash(encoding.GetBytes(sText));
+            byte[] hash;
+            using (MD5 md5 = MD5.Create()) hash = md5.ComputeHash(encoding.GetBytes(sText));
             StringBuilder result = new StringBuilder();
             foreach (byte b in hash) result.Append(b.ToString("x2"));
             return result.ToString();
