@@ -13,8 +13,9 @@ namespace LANVIREX.Common
         public static string EncryptMD5(string sText, Encoding encoding)
         {
             byte[] bytes = encoding.GetBytes(sText);
-            MD5 md5 = MD5.Create();
-            byte[] hash = md5.ComputeHash(bytes);
+            byte[] hash;
+            using (MD5 md5 = MD5.Create())
+                hash = md5.ComputeHash(bytes);
             string result = null;
             for (int i = 0; i < hash.Length; i++)
             {
@@ -31,8 +32,9 @@ namespace LANVIREX.Common
         {
             byte[] bytes = System.IO.File.ReadAllBytes(file);
 
-            MD5 md5 = MD5.Create();
-            byte[] hash = md5.ComputeHash(bytes);
+            byte[] hash;
+            using (MD5 md5 = MD5.Create())
+                hash = md5.ComputeHash(bytes);
 
             string result = null;
             for (int i = 0; i < hash.Length; i++)
