@@ -19,8 +19,9 @@ namespace AppUpgradeFrm.Utils
             try
             {
                 FileStream file = new FileStream(fileName, System.IO.FileMode.Open);
-                System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
+                byte[] retVal;
+                using (System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider())
+                    retVal = md5.ComputeHash(file);
                 file.Close();
 
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
