@@ -22,9 +22,10 @@ namespace JxPublicInterface.Tool
                 {
                     Directory.CreateDirectory(LogPath);
                 }
-                StreamWriter sw = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-                sw.Write(System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                sw.Dispose();
+                using (StreamWriter sw = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    sw.Write(System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch (Exception)
             {
