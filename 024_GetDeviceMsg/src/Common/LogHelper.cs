@@ -37,9 +37,10 @@ namespace Common
                 if (!Directory.Exists(LogPath))
                     Directory.CreateDirectory(LogPath);
 
-                StreamWriter sw = new StreamWriter(LogFile, true);
-                sw.Write((System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + (text + "\r\n")));
-                sw.Dispose();
+                using (StreamWriter sw = new StreamWriter(LogFile, true))
+                {
+                    sw.Write((System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + (text + "\r\n")));
+                }
                 
             }
             catch
