@@ -14,9 +14,10 @@ namespace Common
             {
             if (!Directory.Exists(LogPath))
                 Directory.CreateDirectory(LogPath);
-                StreamWriter sw = new StreamWriter(LogPath +  "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-            sw.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-            sw.Dispose();
+                using (StreamWriter sw = new StreamWriter(LogPath +  "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    sw.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch { }
         }
@@ -27,9 +28,10 @@ namespace Common
             {
                 if (!Directory.Exists(LogPath + "FPC\\"))
                     Directory.CreateDirectory(LogPath + "FPC\\");
-                StreamWriter sw = new StreamWriter(LogPath + "FPC\\\\" + (qysh == "" ? DateTime.Now.ToString("yyyyMMdd") : qysh) + ".log", true);
-                sw.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                sw.Dispose();
+                using (StreamWriter sw = new StreamWriter(LogPath + "FPC\\\\" + (qysh == "" ? DateTime.Now.ToString("yyyyMMdd") : qysh) + ".log", true))
+                {
+                    sw.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch { }
         }
