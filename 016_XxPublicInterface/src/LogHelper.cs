@@ -20,9 +20,10 @@ namespace XxPublicInterface
                 if (!Directory.Exists(LogPath))
                     Directory.CreateDirectory(LogPath);
 
-                StreamWriter w = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true);
-                w.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                w.Dispose();
+                using (StreamWriter w = new StreamWriter(LogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log", true))
+                {
+                    w.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch { }
         }
