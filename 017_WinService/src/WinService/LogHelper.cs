@@ -36,9 +36,10 @@ namespace WinService
         {
             try
             {
-                StreamWriter sr = new StreamWriter(LogPath + logFile, true);
-                sr.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
-                sr.Dispose();
+                using (StreamWriter sr = new StreamWriter(LogPath + logFile, true))
+                {
+                    sr.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n");
+                }
             }
             catch
             {
