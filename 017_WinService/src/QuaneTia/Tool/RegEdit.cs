@@ -86,6 +86,8 @@ namespace QuaneTia.Tool
                 findkey.Close();
                 foreach (var item in subkeyname)
                 {
+                    try
+                    {
                     findkey = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + item);
                     var skn = findkey.GetValueNames();
                     if (skn.Contains(ValueName))
@@ -101,6 +103,11 @@ namespace QuaneTia.Tool
                     else
                     {
                         findkey.Close();
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        if (findkey != null) findkey.Close();
                     }
                 }
                 return find;
