@@ -147,6 +147,8 @@ namespace Saas_H5_Interface.Comm
                 key.Close();
                 foreach (string subkeyName in subkeyNames)
                 {
+                    try
+                    {
                     key = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + subkeyName);
                     string[] valuename = key.GetValueNames();
                     // Only children that carry ValueName are read. With SubKeyName S, the loop
@@ -168,13 +170,18 @@ namespace Saas_H5_Interface.Comm
                     {
                         key.Close();
                     }
+                    }
+                    catch (Exception)
+                    {
+                        if (key != null) key.Close();
+                    }
                 }
                 return b;
             }
             catch (Exception)
             {
-                // Any failure, such as a missing SubKeyName path or a denied read, is reported as
-                // not found.
+                // A failure on SubKeyName itself, such as a missing path or a denied read, is
+                // reported as not found; a child that fails is skipped.
                 return false;
             }
         }
