@@ -128,7 +128,7 @@ namespace Saas_H5_Interface.Comm
         /// <summary>
         /// Searches only the direct children of SubKeyName under HKEY_LOCAL_MACHINE for one whose
         /// ValueName value, as text, equals Value exactly and case-sensitively, stopping at the
-        /// first match; any exception, such as a missing SubKeyName or denied access, yields false.
+        /// first match; a missing or denied SubKeyName yields false, a child that fails is skipped.
         /// </summary>
         public static bool SearchKeyAndValue(string SubKeyName, string ValueName, string Value)
         {
@@ -143,6 +143,8 @@ namespace Saas_H5_Interface.Comm
 
                 foreach (string rtl_Child in rtl_AllSubKey)
                 {
+                    try
+                    {
                     rtl_MachineSubKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + rtl_Child);
                     string[] rtl_KeyValues = rtl_MachineSubKey.GetValueNames();
                     // Children without ValueName are skipped, so the value is read only where it
@@ -160,6 +162,11 @@ namespace Saas_H5_Interface.Comm
                     else
                     {
                         rtl_MachineSubKey.Close();
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        if (rtl_MachineSubKey != null) rtl_MachineSubKey.Close();
                     }
                 }
                 return isFind;
