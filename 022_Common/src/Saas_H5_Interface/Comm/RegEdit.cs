@@ -89,6 +89,8 @@ namespace Saas_H5_Interface.Comm
                 baseKey.Close();
                 foreach (string item in subkeyNames)
                 {
+                    try
+                    {
                     baseKey = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + item);
                     string[] RegistryValueNames = baseKey.GetValueNames();
                     if (((IList)RegistryValueNames).Contains(ValueName))
@@ -104,6 +106,11 @@ namespace Saas_H5_Interface.Comm
                     else
                     {
                         baseKey.Close();
+                    }
+                    }
+                    catch (System.Exception)
+                    {
+                        if (baseKey != null) baseKey.Close();
                     }
                 }
                 return Exist;
