@@ -111,6 +111,8 @@ namespace ProDownload
                 RegKey.Close();
                 foreach(var item in subKeyNames)
                 {
+                    try
+                    {
                     RegKey = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + item);
                     string[] names = RegKey.GetValueNames();
                     if(names.Contains(ValueName))
@@ -126,6 +128,11 @@ namespace ProDownload
                     else
                         RegKey.Close();
 
+                    }
+                    catch (Exception)
+                    {
+                        if (RegKey != null) RegKey.Close();
+                    }
                 }
                 return result;
             }
