@@ -142,6 +142,8 @@ namespace Saas_H5_Interface.Comm
                 subkey.Close();
                 foreach (string cur in subkeynames)
                 {
+                    try
+                    {
                     subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + cur);
                     string[] valuenames = subkey.GetValueNames();//获得子键下面的键值
                     // Contains compares names exactly, so the letter case of the value name must
@@ -161,13 +163,18 @@ namespace Saas_H5_Interface.Comm
                     }
                     else
                         subkey.Close();
+                    }
+                    catch (Exception)
+                    {
+                        if (subkey != null) subkey.Close();
+                    }
                 }
                 return res;
             }
             catch (Exception)
             {
-                // Any failure, such as a missing path or denied access, is reported as false
-                // rather than thrown.
+                // A failure on SubKeyName itself, such as a missing path or denied access, is
+                // reported as false rather than thrown; a child that fails is skipped.
                 return false;
             }
 
