@@ -38,10 +38,12 @@ namespace Common
                 startInfo.CreateNoWindow = true;//true不显示程序窗口;false显示程序窗口
                 startInfo.UseShellExecute = true;
                 startInfo.WindowStyle = ProcessWindowStyle.Minimized;
-                Process exep = new Process();
-                exep.StartInfo = startInfo;
-                exep.Start();
-                exep.WaitForExit();
+                using (Process exep = new Process())
+                {
+                    exep.StartInfo = startInfo;
+                    exep.Start();
+                    exep.WaitForExit();
+                }
                 return true;
             }
             catch (Exception)
