@@ -276,7 +276,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
 
                 if (IsTure)
                 {
-                    var fpqqlsh = "";
+                    var fpqqlsh = serialNo;
                     var fpdm = "";
                     var fphm = "";
                     IsTure = nuonuo.Business.nnkp.kbzfcx(fpzf.nsrsbh,ref fpdm,ref  fpqqlsh, ref fphm);
