@@ -97,5 +97,29 @@ namespace Tests
                 Assert.Equal("账号或密码错误", error);
             }
         }
+
+        [Fact]
+        public void ProductAddSendsEachFieldAsAFormValue()
+        {
+            System.Collections.Specialized.NameValueCollection form = null;
+            string baseUrl;
+            using (var server = Serve((req, resp) =>
+            {
+                form = System.Web.HttpUtility.ParseQueryString(new StreamReader(req.InputStream).ReadToEnd());
+                return "{\"status\":\"200\",\"message\":\"\",\"data\":{\"id\":\"p1\"}}";
+            }, out baseUrl))
+            {
+                url.nuonuo_url = baseUrl;
+                string error = "";
+                var data = new tax_kind_adddata();
+                var add = new tax_kind_add { shopname = "办公用品", onepr = "12.5", taxcode = "1060201070000000000", taxname = "文具", unit = "个", taxrate = "13", taxst = "0", taxshow = "0", good = "1", djReviseStatus = "1" };
+                Assert.True(ProductApi.tax_kind_add("91130100PRODUCT01", ref error, add, ref data, SCSESSIONID: "sess1"), error);
+                Assert.Equal("办公用品", form["add-shopname"]);
+                Assert.Equal("12.5", form["add-onepr"]);
+                Assert.Equal("1060201070000000000", form["add-taxcode"]);
+                Assert.Equal("13", form["add-taxrate"]);
+                Assert.Equal("是,否,13%,否,是,", form["textname"]);
+            }
+        }
     }
 }
