@@ -309,7 +309,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
         public static double update()
         {
             if (progress < 1.00) return progress;
-            if (int.Parse(bdfwVer.Replace(".", "")) > int.Parse(verthis.Replace(".", "")))
+            if (double.Parse(bdfwVer) > double.Parse(verthis))
             {
                 progress = 0.00;
                 Task.Factory.StartNew(() =>
