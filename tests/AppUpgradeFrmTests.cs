@@ -35,6 +35,63 @@ namespace Tests
         }
 
         [Fact]
+        public void AreaOrTaxNumberReleaseReachesOnlyItsClients()
+        {
+            string list = "{\"code\":\"200\",\"cpmc\":\"CylaTix\",\"verinfo\":["
+                + "{\"verctrl\":\"2.0\",\"active\":\"1\",\"allkey\":\"0\",\"dskey\":\"1\",\"shkey\":\"0\",\"dsvalue\":\"1300,1301\",\"shvalue\":\"\",\"zip_file\":\"CylaTix_2.0.zip\"},"
+                + "{\"verctrl\":\"3.0\",\"active\":\"1\",\"allkey\":\"0\",\"dskey\":\"0\",\"shkey\":\"1\",\"dsvalue\":\"\",\"shvalue\":\"91130100MA0TEST01X\",\"zip_file\":\"CylaTix_3.0.zip\"}]}";
+            using (var server = new LocalServer(new Dictionary<string, byte[]> { { "/produce/UpGrade/selectUpGrade", System.Text.Encoding.UTF8.GetBytes(list) } }))
+            {
+                PublicVar.AppPath = Path.GetTempPath();
+                Directory.CreateDirectory(PublicVar.AppPath + "Log");
+                PublicVar.productName = "CylaTix";
+                PublicVar.Upgrade_urlPath = server.Url;
+                MethodInfo whetherUpgrade = typeof(updatePackageTip).Assembly.GetType("AppUpgradeFrm.Program").GetMethod("whetherUpgrade", BindingFlags.NonPublic | BindingFlags.Static);
+                try
+                {
+                    PublicVar.areaNumber = "1400";
+                    PublicVar.taxNumber = "91140100MA0OTHER1X";
+                    Assert.False((bool)whetherUpgrade.Invoke(null, new object[] { "1.0", null }));
+                    PublicVar.areaNumber = "1301";
+                    Assert.True((bool)whetherUpgrade.Invoke(null, new object[] { "1.0", null }));
+                    PublicVar.areaNumber = "1400";
+                    PublicVar.taxNumber = "91130100MA0TEST01X";
+                    Assert.True((bool)whetherUpgrade.Invoke(null, new object[] { "1.0", null }));
+                }
+                finally
+                {
+                    PublicVar.areaNumber = PublicVar.taxNumber = "";
+                }
+            }
+        }
+
+        [Fact]
+        public void FailedInstallEndsTheWaitForTheUpgrade()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "upgrade" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string zip = Path.Combine(dir, "pack.zip");
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+                using (var w = new StreamWriter(archive.CreateEntry("new.txt").Open())) w.Write("new");
+            PublicVar.AppPath = dir + "/";
+            PublicVar.RootPath = Path.Combine(dir, "product");
+            PublicVar.MainExeName = "";
+            PublicVar.inner_js = new innerjs();
+            PublicVar.Version = "1.0";
+            PublicVar.upOver = false;
+            // the package's MD5 does not match, so the install fails; Program then waits for upOver
+            var resp = new verinfoResp { verinfo = new List<Verinfo> { new Verinfo { verctrl = "2.0", active = "1", allkey = "1", zip_url = new Uri(zip).AbsoluteUri, zip_file = "pack_test.zip", zip_md5 = "00000000000000000000000000000000" } } };
+            var ui = new Thread(() => { using (var form = updatePackageTip.GetInstance(resp)) form.ShowDialog(); });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            for (int i = 0; i < 300 && !PublicVar.upOver; i++) Thread.Sleep(100);
+            Assert.True(PublicVar.upOver);
+            Assert.True(ui.Join(10000));
+            Assert.False(File.Exists(Path.Combine(PublicVar.RootPath, "new.txt")));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void Md5MismatchIsRefused()
         {
             string dir = Path.Combine(Path.GetTempPath(), "upgrade" + Guid.NewGuid().ToString("N"));

@@ -1,12 +1,43 @@
+using Microsoft.Win32;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace Tests
 {
     public class SelBrowserTests
     {
+        [Fact]
+        public void ABrowserEntryWithoutIconIsReplacedByALaterOne()
+        {
+            // The uninstall list is searched before the WOW6432Node one: the first Chrome entry has no icon.
+            string name = "selbrowser" + Guid.NewGuid().ToString("N");
+            string first = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + name;
+            string later = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\" + name;
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(first))
+                key.SetValue("DisplayName", "Google Chrome");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(later))
+            {
+                key.SetValue("DisplayName", "Google Chrome");
+                key.SetValue("DisplayIcon", "/opt/chrome/chrome,0");
+            }
+            try
+            {
+                using (var form = new SelBrowser.Form1())
+                {
+                    form.SearchBrowser();
+                    Assert.Equal("/opt/chrome/chrome", typeof(SelBrowser.Form1).GetField("strGG", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(first, false);
+                Registry.CurrentUser.DeleteSubKeyTree(later, false);
+            }
+        }
+
         [Fact]
         public void NoBrowserFoundOpensTheUrlThroughTheShell()
         {
