@@ -86,5 +86,28 @@ namespace Tests
                 platform.Stop();
             }
         }
+
+        [Fact]
+        public void LedgerQueryOverMoreThanThreeMonthsFetchesTheChunksBoundaryDayOnce()
+        {
+            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            platform.Start(StartTests.FreePort());
+            try
+            {
+                string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");
+                string tgc = (string)Newtonsoft.Json.Linq.JObject.Parse(login)["value"]["DZSWJ_TGC"];
+                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
+                // the first three months end on 2026-10-12, the day invoice 20000001 was issued
+                object[] args = { "91130100MA0TEST01X", tgc, "01", "00", "2026-07-12", "2026-12-31", null, null };
+                Assert.True((bool)Type.GetType("ChinaTax.Business.FPInfo, ChinaTax", true).GetMethod("fpxxAll").Invoke(null, args));
+                var bought = (InterfaceModel.fplbxx)args[7];
+                Assert.Equal(new[] { "20000001", "20000002", "20000003" }, bought.value.result.ConvertAll(r => r.fphm));
+                Assert.Equal("3", bought.value.total);
+            }
+            finally
+            {
+                platform.Stop();
+            }
+        }
     }
 }

@@ -291,6 +291,20 @@ namespace Tests
             }
 
             [Fact]
+            public void GetfpxxRunmodel1KeepsAnEarlierCompanysErrorWhenALaterOneSucceeds()
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION/CylaTix";
+                Directory.CreateDirectory(dir);
+                foreach (string dll in new[] { "CylaTix.dll", "InvoiceTaxClient.dll" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dir, dll), true);
+                string qy = "{\"OptID\":\"xx\",\"getmodel\":\"1\",\"dayonly\":\"0\",\"Equip_Pwd\":\"{0}\",\"params\":{\"qysh\":\"" + Qysh + "\",\"kssj\":\"2026-12\",\"jssj\":\"2026-12\",\"fjh\":\"0\"}}";
+                string fpxx = "{\"runmodel\":\"1\",\"openkey\":\"" + B64("{\"qy\":[" + qy.Replace("{0}", "11111111") + "," + qy.Replace("{0}", "12345678") + "]}") + "\"}";
+                JObject answer = Main("getfpxx", fpxx);
+                Assert.True(901 == (int)answer["state"]["code"], answer.ToString());
+                Assert.Equal("销项获取失败:税务UKey口令错误;", answer["state"]["detail"].ToString());
+            }
+
+            [Fact]
             public void DeviceCommandsCheckThePluggedDevice()
             {
                 // devicecheck: any kind when sblx is empty, the tax number must match
