@@ -76,7 +76,12 @@ namespace FaPiaoService
 
         public static void SendAll(string progressId, string data)
         {
-            foreach (QDProgress t in ProgressArray.Values.Where(o => o.ProgressIds.Contains(progressId)))
+            List<QDProgress> targets;
+            lock (ArrayLock)
+            {
+                targets = ProgressArray.Values.Where(o => o.ProgressIds.Contains(progressId)).ToList();
+            }
+            foreach (QDProgress t in targets)
             {
                 try
                 {
@@ -98,11 +103,14 @@ namespace FaPiaoService
                 QDProgress p = null;
                 JObject job = JObject.Parse(data);
                 string func = job["func"].ToString();
-                var matches = ProgressArray_func_list.Where(o => o.Value.Contains(func));
-                if (matches.Any())
+                lock (ArrayLock)
                 {
-                    string ProgressArray_func_list_id = matches.Last().Key;
-                    p = ProgressArray.Values.Where(o => o.ID == ProgressArray_func_list_id).LastOrDefault();
+                    var matches = ProgressArray_func_list.Where(o => o.Value.Contains(func));
+                    if (matches.Any())
+                    {
+                        string ProgressArray_func_list_id = matches.Last().Key;
+                        p = ProgressArray.Values.Where(o => o.ID == ProgressArray_func_list_id).LastOrDefault();
+                    }
                 }
 
                 if (p == null)
@@ -155,21 +163,27 @@ namespace FaPiaoService
         {
             if (this != null)
             {
-                ProgressArray[this.ID] = this;
+                lock (ArrayLock)
+                {
+                    ProgressArray[this.ID] = this;
+                }
                 LogHelper.Log(LogFileName, "OnOpen()=>" + this.ID);
             }
         }
         protected override void OnClose(CloseEventArgs e)
         {
-            ProgressArray_func_list.Remove(this.ID);
-            ProgressArray.Remove(this.ID);
-            LogHelper.Log(LogFileName, "OnClose()=>" + this.ID);
-            LogHelper.Log(LogFileName, "ProgressArray_func_list现有链接");
-            foreach (var item in ProgressArray_func_list)
-                LogHelper.Log(LogFileName, item.Key);
-            LogHelper.Log(LogFileName, "ProgressArray现有链接");
-            foreach (var item in ProgressArray)
-                LogHelper.Log(LogFileName, item.Key);
+            lock (ArrayLock)
+            {
+                ProgressArray_func_list.Remove(this.ID);
+                ProgressArray.Remove(this.ID);
+                LogHelper.Log(LogFileName, "OnClose()=>" + this.ID);
+                LogHelper.Log(LogFileName, "ProgressArray_func_list现有链接");
+                foreach (var item in ProgressArray_func_list)
+                    LogHelper.Log(LogFileName, item.Key);
+                LogHelper.Log(LogFileName, "ProgressArray现有链接");
+                foreach (var item in ProgressArray)
+                    LogHelper.Log(LogFileName, item.Key);
+            }
         }
         protected override void OnMessage(MessageEventArgs e)
         {
@@ -197,13 +211,19 @@ namespace FaPiaoService
             else if (e.Data.StartsWith("["))
             {
                 string[] fun_list = data.TrimStart('[').TrimEnd(']').Split(',');
-                if (!ProgressArray_func_list.Keys.Contains(this.ID))
-                    ProgressArray_func_list.Add(this.ID, fun_list);
-                else
-                    ProgressArray_func_list[this.ID] = fun_list;
+                lock (ArrayLock)
+                {
+                    if (!ProgressArray_func_list.Keys.Contains(this.ID))
+                        ProgressArray_func_list.Add(this.ID, fun_list);
+                    else
+                        ProgressArray_func_list[this.ID] = fun_list;
+                }
             }
             else
-                ProgressIds.AddRange(data.Trim('"').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Where(o => !ProgressIds.Contains(o)));
+                lock (ArrayLock)
+                {
+                    ProgressIds.AddRange(data.Trim('"').Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Where(o => !ProgressIds.Contains(o)));
+                }
 
             //一旦接收到信息，就会调用OnMessage
             if (MyOnMessage1 != null)
@@ -211,6 +231,7 @@ namespace FaPiaoService
         }
 
         static object lock_ready = new object();
+        static readonly object ArrayLock = new object();
     }
     class QDJMData
     {
