@@ -104,13 +104,13 @@ namespace Common
                 var buffer = Convert.FromBase64String(aStrString);
                 if (DES.Padding == PaddingMode.Zeros)
                 {
-                    int add = 16 - buffer.Length % 16;
-                    if (add != 16)
+                    int add = 8 - buffer.Length % 8;
+                    if (add != 8)
                     {
                         buffer = buffer.Concat(new byte[add]).ToArray();
                     }
                 }
-                result = encode.GetString(DESDecrypt.TransformFinalBlock(buffer, 0, buffer.Length));
+                result = encode.GetString(DESDecrypt.TransformFinalBlock(buffer, 0, buffer.Length)).TrimEnd('\0');
                 return result;
             }
             catch (Exception ex)
