@@ -41,6 +41,7 @@ namespace LANVIREX
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.ContentLength = Encoding.ASCII.GetByteCount(postDataStr);
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
                 using (StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII))
                 {
@@ -48,16 +49,11 @@ namespace LANVIREX
                     writer.Flush();
                 }
 
-                string encoding;
                 string responseText = string.Empty;
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    encoding = response.ContentEncoding;
-                    if (encoding == null || encoding.Length < 1)
-                    {
-                        encoding = "UTF-8"; //默认编码    
-                    }
-                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                     {
                         responseText = reader.ReadToEnd();
                     }
@@ -79,17 +75,13 @@ namespace LANVIREX
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url + "?" + postDataStr);
                 request.Method = "GET";
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
-                string encoding;
                 string responseText = string.Empty;
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    encoding = response.ContentEncoding;
-                    if (encoding == null || encoding.Length < 1)
-                    {
-                        encoding = "UTF-8"; //默认编码    
-                    }
-                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    // The body is read as UTF-8; a Content-Encoding names a compression, which AutomaticDecompression undoes.
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                     {
                         responseText = reader.ReadToEnd();
                     }
