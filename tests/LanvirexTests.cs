@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using LANVIREX;
 using PublicInterface;
 using Xunit;
@@ -37,6 +43,48 @@ namespace Tests
                 Assert.Contains("SELLER2", error);
                 Assert.False(query.GetQyxxMx("SELLER1", new Qyxx { qysh = "OTHER" }, out mx, out error));
                 Assert.Contains("OTHER", error);
+            }
+        }
+
+        /// <summary>
+        /// changeKHXX's call to the 365 centre (system.ini [LANVIREX] url, here this machine) when the
+        /// centre answers gzip-compressed: the reply is decompressed and read, not lost.
+        /// </summary>
+        [Fact]
+        public void CentreReplyCompressedWithGzipIsRead()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string prefix = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            new FaPiaoService.PellaTix.CommonBase.Config.IniFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "system.ini")).WriteString("LANVIREX", "url", prefix + "center");
+            var listener = new HttpListener();
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            try
+            {
+                var serve = Task.Run(() =>
+                {
+                    var ctx = listener.GetContext();
+                    var zipped = new MemoryStream();
+                    using (var gzip = new GZipStream(zipped, CompressionMode.Compress, true))
+                    {
+                        byte[] reply = Encoding.UTF8.GetBytes("{\"code\":\"0\",\"msg\":\"success\"}");
+                        gzip.Write(reply, 0, reply.Length);
+                    }
+                    ctx.Response.AddHeader("Content-Encoding", "gzip");
+                    ctx.Response.OutputStream.Write(zipped.ToArray(), 0, (int)zipped.Length);
+                    ctx.Response.Close();
+                });
+                string dataMsg = "";
+                Assert.True(CallTeltavanInterface.UpdateYDSJ_SPKH("khxxs", "updateKhxxList",
+                    "[{\"qysh\":\"91130100MA0TEST01X\",\"khmc\":\"甲公司\"}]", ref dataMsg));
+                Assert.Equal("success", dataMsg);
+                serve.Wait();
+            }
+            finally
+            {
+                listener.Stop();
             }
         }
     }
