@@ -206,6 +206,7 @@ namespace HubPath
         public static bool BaseInfo(
             ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.get_index_msg(Dqbm, Token, Cert);
@@ -219,7 +220,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -283,6 +284,7 @@ namespace HubPath
         public static bool IndexInfo(
             ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.get_index_alert(Dqbm, Token, Cert);
@@ -296,7 +298,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -328,6 +330,7 @@ namespace HubPath
         public static bool QydaInfo(
             ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.qydaxx(Dqbm, Token, Cert);
@@ -341,7 +344,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -366,6 +369,7 @@ namespace HubPath
             string glzt = "-1",
             string fpzt = "0")
         {
+            int relogins = 0;
             while (true)
             {
                 FpInfoDkList.Clear();
@@ -383,7 +387,7 @@ namespace HubPath
                     int i = 1;
                     bool blnSuccess = get_common_errCode(data, ref code, ref errormsg);
 
-                    if ((!blnSuccess) && (code == 6))
+                    if ((!blnSuccess) && (code == 6) && relogins++ < 1)
                     {
                         LogionCommon();
                         break;
@@ -523,6 +527,7 @@ namespace HubPath
         public static bool Fpdkgx(string fpdm,string fphm,string kprq,string zt,string yxse,
               ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.fpdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
@@ -536,7 +541,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -560,6 +565,7 @@ namespace HubPath
             string fplx = "-1",
             string glzt = "-1")
         {
+            int relogins = 0;
             while (true)
             {
                 FpInfoBdkList.Clear();
@@ -578,7 +584,7 @@ namespace HubPath
                     int i = 1;
                     bool blnSuccess = get_common_errCode(data, ref code, ref errormsg);
 
-                    if ((!blnSuccess) && (code == 6))
+                    if ((!blnSuccess) && (code == 6) && relogins++ < 1)
                     {
                         LogionCommon();
                         break;
@@ -618,6 +624,7 @@ namespace HubPath
         public static bool Fpbdkgx(string fpdm, string fphm, string kprq, string zt, string yxse,
             ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.fpbdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
@@ -631,7 +638,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -650,6 +657,7 @@ namespace HubPath
         public static bool Dqtjcx(
              ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_dq_cx(Dqbm, Token, Cert);
@@ -663,7 +671,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -681,6 +689,7 @@ namespace HubPath
 
         public static bool DqSqtj(ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.dq_sqtj(Dqbm, Token, Cert);
@@ -694,7 +703,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -712,6 +721,7 @@ namespace HubPath
 
         public static bool DqCxtj(ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.dq_cxtj(Dqbm, Token, Cert);
@@ -725,7 +735,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -744,6 +754,7 @@ namespace HubPath
         public static bool QrQm(string zskl,
             ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.qrqm(Dqbm, Token, Cert, zskl);
@@ -757,7 +768,7 @@ namespace HubPath
                 bool getResult = get_qrqm_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -779,6 +790,7 @@ namespace HubPath
 
             finish = false;
 
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.qrqm_no_ukey(Dqbm, Token, Cert, zskl);
@@ -791,7 +803,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -849,6 +861,7 @@ namespace HubPath
 
         public static bool ResetQrpwd(ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.czqrmm(Dqbm, Token, Cert);
@@ -862,7 +875,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -885,6 +898,7 @@ namespace HubPath
             IntPtr user_ptr = PelteriaFpdkX86.AnsiToUtf8Charp(question);
             IntPtr pwd_ptr = PelteriaFpdkX86.AnsiToUtf8Charp(answer);
 
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.szqrmm(Dqbm, Token, Cert, "", "", mima,mima, user_ptr, pwd_ptr);
@@ -898,7 +912,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -920,6 +934,7 @@ namespace HubPath
             IntPtr user_ptr = PelteriaFpdkX86.AnsiToUtf8Charp(question);
             IntPtr pwd_ptr = PelteriaFpdkX86.AnsiToUtf8Charp(answer);
 
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.szqrmm(Dqbm, Token, Cert, oldmima, mima, "", mima, user_ptr, pwd_ptr);
@@ -933,7 +948,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -952,6 +967,7 @@ namespace HubPath
         public static bool LsTjcx(string tjyf,
           ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_tjcx(Dqbm, Token, Cert, tjyf);
@@ -965,7 +981,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -992,6 +1008,7 @@ namespace HubPath
            string qt = "wq",
            string fplb = "01")
         {
+            int relogins = 0;
             while (true)
             {
                 FpInfoYrzList.Clear();
@@ -1007,7 +1024,7 @@ namespace HubPath
                     int i = 1;
                     bool blnSuccess = get_common_errCode(data, ref code, ref errormsg);
 
-                    if ((!blnSuccess) && (code == 6))
+                    if ((!blnSuccess) && (code == 6) && relogins++ < 1)
                     {
                         LogionCommon();
                         break;
@@ -1047,6 +1064,7 @@ namespace HubPath
         public static bool LsYcTjcx(string tjyf,
           ref string errormsg)
         {
+            int relogins = 0;
             while (true)
             {
                 IntPtr rtnValue = PelteriaFpdkX86.dkgxtj_lssq_yc_tjcx(Dqbm, Token, Cert, tjyf);
@@ -1060,7 +1078,7 @@ namespace HubPath
                 bool getResult = get_common_errCode(data, ref code, ref errormsg);
                 if (!getResult)
                 {
-                    if (code == 6)//重新登录
+                    if (code == 6 && relogins++ < 1)//重新登录
                     {
                         LogionCommon();
                         continue;
@@ -1085,6 +1103,7 @@ namespace HubPath
            string qt = "wq",
            string fplb = "01")
         {
+            int relogins = 0;
             while (true)
             {
                 int page = 0, length = 50;
@@ -1099,7 +1118,7 @@ namespace HubPath
                     int i = 1;
                     bool blnSuccess = get_common_errCode(data, ref code, ref errormsg);
 
-                    if ((!blnSuccess) && (code == 6))
+                    if ((!blnSuccess) && (code == 6) && relogins++ < 1)
                     {
                         LogionCommon();
                         break;
@@ -1144,6 +1163,7 @@ namespace HubPath
             string glzt = "-1",
             string fpzt = "0")
         {
+            int relogins = 0;
             while (true)
             {
                 TS_TsGxcxList.Clear();
@@ -1161,7 +1181,7 @@ namespace HubPath
                     int i = 1;
                     bool blnSuccess = get_common_errCode(data, ref code, ref errormsg);
 
-                    if ((!blnSuccess) && (code == 6))
+                    if ((!blnSuccess) && (code == 6) && relogins++ < 1)
                     {
                         LogionCommon();
                         break;
