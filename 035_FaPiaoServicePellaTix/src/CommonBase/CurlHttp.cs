@@ -140,10 +140,13 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                     // Cookies come from the responseEX passed in. When the same object is reused,
                     // cookies that set added from an earlier reply go out with the next request.
+                    string cookie = "";
                     foreach (Cookie c1 in responseEX.Cookies)
                     {
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
                     }
+                    if (cookie != "")
+                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
 
@@ -329,10 +332,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         // A null collection is replaced with an empty one, so the loop below runs
                         // over nothing instead of throwing.
                         if (Cookies == null) Cookies = new CookieCollection();
+                        string cookie = "";
                         foreach (Cookie c1 in Cookies)
                         {
-                            c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                            cookie = cookie + c1.Name + "=" + c1.Value + ";";
                         }
+                        if (cookie != "")
+                            c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
                         //重定向
                         c.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
                         // Redirects are always followed here, up to five, whatever limits the
@@ -446,10 +452,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         }
                         c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
                     }
+                    string cookie = "";
                     foreach (Cookie c1 in responseEX.Cookies)
                     {
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
                     }
+                    if (cookie != "")
+                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
 
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
@@ -560,17 +569,16 @@ namespace FaPiaoService.PellaTix.CommonBase
             //重定向uri
             if (!string.IsNullOrEmpty(getHeader(headers, "location")))
             {
-                // The Location value is joined with a response_type header when one exists. With
-                // only Location present, the URI is Location itself.
-                response.ResponseUri = new System.Uri(getHeader(headers, "location") + getHeader(headers, "response_type"));
+                // The Location value is joined with a response_type header when one exists. A
+                // relative value is taken against url.
+                response.ResponseUri = new System.Uri(new System.Uri(url), getHeader(headers, "location") + getHeader(headers, "response_type"));
             }
 
             // Each match becomes a Cookie whose domain is the host part cut from url, that is, the
             // text between :// and the next /. A url without :// throws inside the caller's try.
-            // The value must be at least two characters starting with a word character, and the
-            // path must be followed by ;. For example, Set-Cookie: sid=ab12; Path=/; yields sid,
-            // ab12 and /.
-            string pattern = @"SET-COOKIE:\s*(?<name>\w+)=(?<value>\w+\S+);.*path=(?<path>.+);";
+            // The value runs to the first ; and the path to the next ; or the end of the line.
+            // For example, Set-Cookie: sid=ab12; Path=/ yields sid, ab12 and /.
+            string pattern = @"SET-COOKIE:\s*(?<name>\w+)=(?<value>[^;\s]+);.*path=(?<path>[^;\r\n]+)";
             MatchCollection matches = Regex.Matches(html, pattern, RegexOptions.IgnoreCase);
 
             for (int i = matches.Count - 1; i >= 0; i--)
