@@ -60,7 +60,7 @@ namespace FaPiaoService.PellaTix.Common
         /// </summary>
         public bool IsNeedUpdata1()
         {
-            return string.Compare(LastVersion, CurVersion) > 0;
+            return AppManager.CompareVersion(LastVersion, CurVersion) > 0;
         }
 
         public void Update()
