@@ -707,8 +707,9 @@ namespace FaPiaoService
             }
 
             StringBuilder builder = new StringBuilder();
-            foreach (char ch in input)
+            for (int j = 0; j < input.Length; j++)
             {
+                char ch = input[j];
                 if (
                     (ch >= '0' && ch <= '9')
                     || (ch >= 'a' && ch <= 'z')
@@ -724,7 +725,9 @@ namespace FaPiaoService
                 }
                 else
                 {
-                    byte[] bytes = Encoding.UTF8.GetBytes(new char[] { ch });
+                    byte[] bytes = (char.IsHighSurrogate(ch) && j + 1 < input.Length && char.IsLowSurrogate(input[j + 1]))
+                        ? Encoding.UTF8.GetBytes(new char[] { ch, input[++j] })
+                        : Encoding.UTF8.GetBytes(new char[] { ch });
                     for (int i = 0; i < bytes.Length; i++)
                     {
                         builder.Append('%');
