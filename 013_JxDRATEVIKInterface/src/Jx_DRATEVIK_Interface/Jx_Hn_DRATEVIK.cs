@@ -452,6 +452,11 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
                 while (true)
                 {
                     var Params = PackRequest(ReqParams);
+                    if (Params == "")
+                    {
+                        Msg = new StringBuilder("请求数据加密失败");
+                        return false;
+                    }
                     var resp = Common.HttpTlsHelper.Post(@"http://127.0.0.1:8100/dratevik/" + HostAddress, Params);
                     blnReturn = ParseResponse(resp, out Msg, agian);
                     if (Msg.ToString().Contains("身份令牌过期") || Msg.ToString().Contains("请先登录并授权") || Msg.ToString().Contains("报文不正确"))
@@ -477,19 +482,20 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
                         if (agian)
                         {
                             string error;
+                            bool blnRelogin;
                             TALSABEX_Login.IsRegionProgram(QyxxInfo.Qysh, out error);
                             if (string.IsNullOrEmpty(QyxxInfo.Account))
                             {
                                 string qymc;
-                                blnReturn = new Jx51YSClass().DeviceLogin(QyxxInfo.Pwd, out qymc, out error);
+                                blnRelogin = new Jx51YSClass().DeviceLogin(QyxxInfo.Pwd, out qymc, out error);
                             }
                             else
                             {
                                 string qymc;
-                                blnReturn = new Jx51YSClass().NoDeviceLogin(QyxxInfo.Account, QyxxInfo.Pwd, out qymc, out error);
+                                blnRelogin = new Jx51YSClass().NoDeviceLogin(QyxxInfo.Account, QyxxInfo.Pwd, out qymc, out error);
                             }
 
-                            if (!blnReturn)
+                            if (!blnRelogin)
                             {
                                 Msg = new StringBuilder(error);
                             }
@@ -627,6 +633,7 @@ namespace Jx_DRATEVIK_Interface.Jx_DRATEVIK.Jx51HttpFile
             var blnCA = Common.CaEncrypt.CADecrytp(PublicVar.CAPath + TrustFile, PublicVar.CAPath + PublicFile, PublicVar.CAPath + PrivateFile, PrivatePwd, DataUnhandle, out DataTemp, false, false);
             if (!blnCA)
             {
+                ResponseInnerText = new StringBuilder("返回数据解密失败");
                 return false;
             }
 

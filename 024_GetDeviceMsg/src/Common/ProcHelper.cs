@@ -7,6 +7,7 @@ namespace Common
 {
     class ProcHelper
     {
+        private static Mutex appMutex;
         [DllImport("user32.dll", SetLastError = true)]
         static extern bool ShowWindow(IntPtr hWnd, uint nCmdShow);
         [DllImport("Kernel32.dll", CharSet = CharSet.Ansi)]
@@ -37,10 +38,12 @@ namespace Common
                 startInfo.CreateNoWindow = true;//true不显示程序窗口;false显示程序窗口
                 startInfo.UseShellExecute = true;
                 startInfo.WindowStyle = ProcessWindowStyle.Minimized;
-                Process exep = new Process();
-                exep.StartInfo = startInfo;
-                exep.Start();
-                exep.WaitForExit();
+                using (Process exep = new Process())
+                {
+                    exep.StartInfo = startInfo;
+                    exep.Start();
+                    exep.WaitForExit();
+                }
                 return true;
             }
             catch (Exception)
@@ -108,7 +111,7 @@ namespace Common
         public static bool AppRunMutex(string GuidApp)
         {
             bool bGuid = false;
-            Mutex mutex = new Mutex(true, GuidApp, out bGuid);
+            appMutex = new Mutex(true, GuidApp, out bGuid);
             return bGuid;
         }
         /// <summary>
@@ -142,6 +145,7 @@ namespace Common
             pc.StartInfo.CreateNoWindow = true;
             pc.StartInfo.Verb = "runas";
             pc.Start();
+            pc.BeginErrorReadLine();
             return pc.StandardOutput.ReadToEnd();
         }
     }

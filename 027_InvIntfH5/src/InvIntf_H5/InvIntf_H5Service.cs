@@ -71,6 +71,11 @@ namespace InvIntf_H5
             if (!System.IO.Directory.Exists(PublicVar.LogPath)) System.IO.Directory.CreateDirectory(PublicVar.LogPath);
 
             lRequestTicket = PackRequest(interfaceCode, ReqParams);
+            if (string.IsNullOrEmpty(lRequestTicket))
+            {
+                ErrorMsg = new StringBuilder("请求报文加密失败");
+                return false;
+            }
             // The logged copy masks the access token. The empty check is needed because
             // String.Replace throws when the string to replace is null or empty.
             var lLogTicket = string.IsNullOrEmpty(_51CaToken.Token) ? lRequestTicket : lRequestTicket.Replace(_51CaToken.Token, "******");
@@ -220,9 +225,13 @@ namespace InvIntf_H5
             var lDataHandled = new StringBuilder();
 
             // The last argument asks for decompression when the reply's zipCode is 1, mirroring
-            // the compress step in GetDatagram; on failure the caller's ErrorMsg stays unchanged.
+            // the compress step in GetDatagram; on failure ErrorMsg gets the decryption error.
             var lResult = CaEncrypt.CADecrytp(_51CaToken.CATrustFile, _51CaToken.CAquanoVanPublicFile, _51CaToken.CAPrivateFile, _51CaToken.CAPrivatePwd, DataUnhandle, out lDataHandled, zipcode == "1");
-            if (!lResult) return lResult;
+            if (!lResult)
+            {
+                ResponseInnerText = new StringBuilder("应答报文解密失败");
+                return lResult;
+            }
 
             ResponseInnerText = lDataHandled;
 

@@ -22,13 +22,15 @@ namespace QuaneTia.Tool
         {
             if (!KeyExist(rootkey, subkey))
             {
-                rootkey.CreateSubKey(subkey);
+                rootkey.CreateSubKey(subkey)?.Close();
             }
         }
 
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey rk = rootkey.OpenSubKey(subkey);
+            if (rk == null)
+                return false;
             try
             {
                 Object retvalue = rk.GetValue(name);
@@ -43,9 +45,11 @@ namespace QuaneTia.Tool
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey rk = rootkey.OpenSubKey(subkey);
+            if (rk == null)
+                return null;
             try
             {
-                return rk.GetValue(name).ToString();
+                return rk.GetValue(name)?.ToString();
             }
             finally
             {
@@ -82,6 +86,8 @@ namespace QuaneTia.Tool
                 findkey.Close();
                 foreach (var item in subkeyname)
                 {
+                    try
+                    {
                     findkey = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + item);
                     var skn = findkey.GetValueNames();
                     if (skn.Contains(ValueName))
@@ -93,6 +99,15 @@ namespace QuaneTia.Tool
                             find = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        findkey.Close();
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        if (findkey != null) findkey.Close();
                     }
                 }
                 return find;

@@ -48,7 +48,9 @@ namespace Saas_H5_Interface.Comm
             {
                 // Checking first leaves an existing key untouched. CreateSubKey also creates any
                 // missing intermediate keys in the path.
-                rootkey.CreateSubKey(subkey);
+                RegistryKey created = rootkey.CreateSubKey(subkey);
+                if (created != null)
+                    created.Close();
             }
         }
 
@@ -62,6 +64,8 @@ namespace Saas_H5_Interface.Comm
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey temp = rootkey.OpenSubKey(subkey);
+            if (temp == null)
+                return false;
             try
             {
                 // GetValue yields null when the name is absent, so a present value of any registry
@@ -88,11 +92,13 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey temp = rootkey.OpenSubKey(subkey);
+            if (temp == null)
+                return null;
             try
             {
                 // The value comes back as text through ToString; a DWORD holding 5 is returned as
                 // "5".
-                return temp.GetValue(name).ToString();
+                return temp.GetValue(name)?.ToString();
             }
             finally
             {
@@ -141,6 +147,8 @@ namespace Saas_H5_Interface.Comm
                 key.Close();
                 foreach (string subkeyName in subkeyNames)
                 {
+                    try
+                    {
                     key = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + subkeyName);
                     string[] valuename = key.GetValueNames();
                     // Only children that carry ValueName are read. With SubKeyName S, the loop
@@ -158,13 +166,22 @@ namespace Saas_H5_Interface.Comm
                             break;
                         }
                     }
+                    else
+                    {
+                        key.Close();
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        if (key != null) key.Close();
+                    }
                 }
                 return b;
             }
             catch (Exception)
             {
-                // Any failure, such as a missing SubKeyName path or a denied read, is reported as
-                // not found.
+                // A failure on SubKeyName itself, such as a missing path or a denied read, is
+                // reported as not found; a child that fails is skipped.
                 return false;
             }
         }

@@ -43,7 +43,11 @@ namespace Saas_H5_Interface.Comm
             // Creating only when KeyExist is false means repeated calls have no further effect.
             if (KeyExist(rootkey, subkey) == false)
             {
-                rootkey.CreateSubKey(subkey);
+                RegistryKey created = rootkey.CreateSubKey(subkey);
+                if (created != null)
+                {
+                    created.Close();
+                }
             }
         }
 
@@ -85,11 +89,14 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey folder = rootkey.OpenSubKey(subkey);
+            // A missing subkey or a missing value gives null.
+            if (folder == null)
+            {
+                return null;
+            }
             try
             {
-                // A missing subkey leaves folder null and a missing value makes GetValue return
-                // null; either case throws NullReferenceException, so check with ValueExist first.
-                return folder.GetValue(name).ToString();
+                return folder.GetValue(name)?.ToString();
             }
             finally
             {
@@ -121,7 +128,7 @@ namespace Saas_H5_Interface.Comm
         /// <summary>
         /// Searches only the direct children of SubKeyName under HKEY_LOCAL_MACHINE for one whose
         /// ValueName value, as text, equals Value exactly and case-sensitively, stopping at the
-        /// first match; any exception, such as a missing SubKeyName or denied access, yields false.
+        /// first match; a missing or denied SubKeyName yields false, a child that fails is skipped.
         /// </summary>
         public static bool SearchKeyAndValue(string SubKeyName, string ValueName, string Value)
         {
@@ -136,6 +143,8 @@ namespace Saas_H5_Interface.Comm
 
                 foreach (string rtl_Child in rtl_AllSubKey)
                 {
+                    try
+                    {
                     rtl_MachineSubKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + rtl_Child);
                     string[] rtl_KeyValues = rtl_MachineSubKey.GetValueNames();
                     // Children without ValueName are skipped, so the value is read only where it
@@ -149,6 +158,15 @@ namespace Saas_H5_Interface.Comm
                             isFind = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        rtl_MachineSubKey.Close();
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        if (rtl_MachineSubKey != null) rtl_MachineSubKey.Close();
                     }
                 }
                 return isFind;

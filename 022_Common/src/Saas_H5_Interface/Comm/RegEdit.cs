@@ -23,7 +23,7 @@ namespace Saas_H5_Interface.Comm
         {
             if (!KeyExist(rootkey, subkey))
             {
-                rootkey.CreateSubKey(subkey);
+                using (RegistryKey newKey = rootkey.CreateSubKey(subkey)) { }
             }
         }
 
@@ -31,6 +31,10 @@ namespace Saas_H5_Interface.Comm
         public static bool ValueExist(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey targetKey = rootkey.OpenSubKey(subkey);
+            if (targetKey == null)
+            {
+                return false;
+            }
             try
             {
                 object value = targetKey.GetValue(name);
@@ -46,9 +50,13 @@ namespace Saas_H5_Interface.Comm
         public static string ReadValue(RegistryKey rootkey, string subkey, string name)
         {
             RegistryKey targetKey = rootkey.OpenSubKey(subkey);
+            if (targetKey == null)
+            {
+                return null;
+            }
             try
             {
-                return targetKey.GetValue(name).ToString();
+                return targetKey.GetValue(name)?.ToString();
             }
             finally
             {
@@ -81,6 +89,8 @@ namespace Saas_H5_Interface.Comm
                 baseKey.Close();
                 foreach (string item in subkeyNames)
                 {
+                    try
+                    {
                     baseKey = Registry.LocalMachine.OpenSubKey(SubKeyName + "\\" + item);
                     string[] RegistryValueNames = baseKey.GetValueNames();
                     if (((IList)RegistryValueNames).Contains(ValueName))
@@ -92,6 +102,15 @@ namespace Saas_H5_Interface.Comm
                             Exist = true;
                             break;
                         }
+                    }
+                    else
+                    {
+                        baseKey.Close();
+                    }
+                    }
+                    catch (System.Exception)
+                    {
+                        if (baseKey != null) baseKey.Close();
                     }
                 }
                 return Exist;
