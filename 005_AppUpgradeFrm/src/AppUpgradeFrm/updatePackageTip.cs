@@ -74,28 +74,7 @@ namespace AppUpgradeFrm
                     else
                     {
                         //分机构分业扫码
-                        if (outMsg.verinfo[i].dskey == "1" && outMsg.verinfo[i].shkey == "1")
-                        {
-                            string[] dsArray = outMsg.verinfo[i].dsvalue.Split(',');
-                            //判断地市编码是否在其中，如果在，则是返回数组下角标
-                            string dsold = Array.IndexOf(dsArray, PublicVar.areaNumber).ToString();
-                            if (dsold != "-1")
-                            {
-                                rs = DownloadAndInstall(outMsg.verinfo[i].zip_url, outMsg.verinfo[i].zip_file, outMsg.verinfo[i].zip_md5);
-                                if (rs == false)
-                                {
-                                    upFailed = true;
-                                    srartApp();
-                                    Thread.Sleep(100);
-                                    this.Invoke(new EventHandler((object o, EventArgs ep) =>
-                                    {
-                                        Close();
-                                    }));
-                                    return;
-                                }
-                            }
-                        }
-                        else if (outMsg.verinfo[i].dskey == "1" && outMsg.verinfo[i].shkey == "0")
+                        if (outMsg.verinfo[i].dskey == "1" && (outMsg.verinfo[i].shkey == "1" || outMsg.verinfo[i].shkey == "0"))
                         {
                             string[] dsArray = outMsg.verinfo[i].dsvalue.Split(',');
                             //判断地市编码是否在其中，如果在，则是返回数组下角标

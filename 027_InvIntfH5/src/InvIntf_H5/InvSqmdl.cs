@@ -17,7 +17,7 @@ namespace InvIntf_H5
             sqoj.YM = ym;
             string jsonstr = JsonConvert.SerializeObject(sqoj);
             jsonstr = Common.Base64.EncodeBase64(Encoding.UTF8, jsonstr);
-            string val = PublicVar.MDLUrl + "/login.htm?para=" + Uri.EscapeDataString(jsonstr) + "&access_token=" + token;
+            string val = PublicVar.MDLUrl + "/login.htm?para=" + Common.UrlEncode.urlEncode(jsonstr) + "&access_token=" + token;
             return val;
         }
     }

@@ -8,8 +8,6 @@ namespace GetDeviceMsg.JSP
 {
     class DevJsp
     {
-        private static bool jspInfoRead;
-
         #region 获取jsp信息
         public static void getNewTaxCodeAndMachinNo(ref string qysh, ref string fjh, ref string dqbm)
         {
@@ -48,19 +46,18 @@ namespace GetDeviceMsg.JSP
             getNewTaxCodeAndMachinNo(ref qysh, ref fjh, ref dqbm);
             LogHelper.WriteLine("JSDiskDLL " + string.Format("qysh:{0},fjh:{1},dqbm:{2}", qysh, fjh, dqbm));
             LogHelper.WriteLine("start RunApp");
-            RunApp(ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
+            bool read = RunApp(ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
             LogHelper.WriteLine("end RunApp");
 
-            return jspInfoRead;
+            return read;
         }
 
         #region 执行外部程序
 
-        private static void RunApp(ref string qysh, ref string qymc, ref string fjh, ref string dqbm, ref string swjgdm)
+        private static bool RunApp(ref string qysh, ref string qymc, ref string fjh, ref string dqbm, ref string swjgdm)
         {
             string exe = Program.getDllPath() + "RunApp.exe";
             string txt = Program.getDllPath() + "RunApp_GetJSPXX.txt";
-            jspInfoRead = false;
             if (File.Exists(exe))
             {
                 //删除历史文件=============================
@@ -71,8 +68,9 @@ namespace GetDeviceMsg.JSP
                 while (!File.Exists(txt) && DateTime.Now < now) { Thread.Sleep(500); }
 
                 if (File.Exists(txt))
-                    jspInfoRead = getJspInfo(txt, ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
+                    return getJspInfo(txt, ref qysh, ref qymc, ref fjh, ref dqbm, ref swjgdm);
             }
+            return false;
         }
         #endregion
 
