@@ -68,15 +68,8 @@ namespace Tests
         [Fact]
         public void FailedInstallEndsTheWaitForTheUpgrade()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "upgrade" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string zip = Path.Combine(dir, "pack.zip");
-            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-                using (var w = new StreamWriter(archive.CreateEntry("new.txt").Open())) w.Write("new");
-            PublicVar.AppPath = dir + "/";
-            PublicVar.RootPath = Path.Combine(dir, "product");
-            PublicVar.MainExeName = "";
-            PublicVar.inner_js = new innerjs();
+            string zip;
+            string dir = PackageBesideTheUpgrader(out zip);
             PublicVar.Version = "1.0";
             PublicVar.upOver = false;
             // the package's MD5 does not match, so the install fails; Program then waits for upOver
@@ -94,15 +87,8 @@ namespace Tests
         [Fact]
         public void Md5MismatchIsRefused()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "upgrade" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string zip = Path.Combine(dir, "pack.zip");
-            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-                using (var w = new StreamWriter(archive.CreateEntry("new.txt").Open())) w.Write("new");
-            PublicVar.AppPath = dir + "/";
-            PublicVar.RootPath = Path.Combine(dir, "product");
-            PublicVar.MainExeName = "";
-            PublicVar.inner_js = new innerjs();
+            string zip;
+            string dir = PackageBesideTheUpgrader(out zip);
             var form = new updatePackageTip(new verinfoResp());
             MethodInfo install = typeof(updatePackageTip).GetMethod("DownloadAndInstall", BindingFlags.NonPublic | BindingFlags.Instance);
             string url = new Uri(zip).AbsoluteUri;
@@ -114,6 +100,21 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(PublicVar.RootPath, "new.txt")));
             form.Dispose();
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>A new folder as the upgrader's own and product root, holding pack.zip with one file new.txt.</summary>
+        static string PackageBesideTheUpgrader(out string zip)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "upgrade" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            zip = Path.Combine(dir, "pack.zip");
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+                using (var w = new StreamWriter(archive.CreateEntry("new.txt").Open())) w.Write("new");
+            PublicVar.AppPath = dir + "/";
+            PublicVar.RootPath = Path.Combine(dir, "product");
+            PublicVar.MainExeName = "";
+            PublicVar.inner_js = new innerjs();
+            return dir;
         }
     }
 

@@ -60,13 +60,10 @@ namespace Tests
         [Fact]
         public void LedgerQueriesAnswerTheStandInsInvoicesAndKinds()
         {
-            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            platform.Start(StartTests.FreePort());
+            string tgc;
+            var platform = StartPlatformAndLogIn(out tgc);
             try
             {
-                string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");
-                string tgc = (string)Newtonsoft.Json.Linq.JObject.Parse(login)["value"]["DZSWJ_TGC"];
-                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
                 object[] args = { "91130100MA0TEST01X", tgc, "01", "00", "2026-10-01", "2026-10-31", "1", "40", null, null, "", "" };
                 Assert.True((bool)Type.GetType("ChinaTax.Business.FPInfo, ChinaTax", true).GetMethod("fplbxx").Invoke(null, args));
                 var bought = (InterfaceModel.fplbxx)args[9];
@@ -90,13 +87,10 @@ namespace Tests
         [Fact]
         public void LedgerQueryOverMoreThanThreeMonthsFetchesTheChunksBoundaryDayOnce()
         {
-            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
-            platform.Start(StartTests.FreePort());
+            string tgc;
+            var platform = StartPlatformAndLogIn(out tgc);
             try
             {
-                string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");
-                string tgc = (string)Newtonsoft.Json.Linq.JObject.Parse(login)["value"]["DZSWJ_TGC"];
-                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
                 // the first three months end on 2026-10-12, the day invoice 20000001 was issued
                 object[] args = { "91130100MA0TEST01X", tgc, "01", "00", "2026-07-12", "2026-12-31", null, null };
                 Assert.True((bool)Type.GetType("ChinaTax.Business.FPInfo, ChinaTax", true).GetMethod("fpxxAll").Invoke(null, args));
@@ -108,6 +102,25 @@ namespace Tests
             {
                 platform.Stop();
             }
+        }
+
+        /// <summary>The ledger stand-in on a free port, its e-tax login, and ChinaTax pointed at it.</summary>
+        static DeductionPlatform.Server StartPlatformAndLogIn(out string tgc)
+        {
+            var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            platform.Start(StartTests.FreePort());
+            try
+            {
+                string login = new WebClient().UploadString(platform.Url + "login", "{\"nsrsbh\":\"91130100MA0TEST01X\",\"account\":\"130100199001010011\",\"password\":\"Etax1234\"}");
+                tgc = (string)Newtonsoft.Json.Linq.JObject.Parse(login)["value"]["DZSWJ_TGC"];
+            }
+            catch
+            {
+                platform.Stop();
+                throw;
+            }
+            Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, platform.Url);
+            return platform;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using LANVIREX;
@@ -53,10 +52,7 @@ namespace Tests
         [Fact]
         public void CentreReplyCompressedWithGzipIsRead()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string prefix = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            string prefix = "http://127.0.0.1:" + StartTests.FreePort() + "/";
             new FaPiaoService.PellaTix.CommonBase.Config.IniFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "system.ini")).WriteString("LANVIREX", "url", prefix + "center");
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
