@@ -77,6 +77,10 @@ namespace FaPiaoService.PellaTix.CommonBase
                 {
                     continue;
                 }
+                if ((member is FieldInfo && (member as FieldInfo).IsLiteral) || (member is PropertyInfo && (!(member as PropertyInfo).CanWrite || (member as PropertyInfo).GetIndexParameters().Length > 0)))
+                {
+                    continue;
+                }
                 string name = (transDic != null && transDic.ContainsKey(member.Name)) ? transDic[member.Name] : member.Name;
                 Type type;
                 object value;
@@ -136,7 +140,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                     outValue = Activator.CreateInstance(type);
                     foreach (object item in (IList)value)
                     {
-                        if (item.GetType().GetInterface("ICloneable", true) != null)
+                        if (item != null && item.GetType().GetInterface("ICloneable", true) != null)
                         {
                             ((IList)outValue).Add(((ICloneable)item).Clone());
                         }
@@ -151,7 +155,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                     outValue = Activator.CreateInstance(type);
                     foreach (DictionaryEntry kv in (IDictionary)value)
                     {
-                        if (kv.Value.GetType().GetInterface("ICloneable", true) != null)
+                        if (kv.Value != null && kv.Value.GetType().GetInterface("ICloneable", true) != null)
                         {
                             ((IDictionary)outValue)[kv.Key] = ((ICloneable)kv.Value).Clone();
                         }
