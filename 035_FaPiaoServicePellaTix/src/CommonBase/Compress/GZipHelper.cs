@@ -140,7 +140,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
             {
                 ICSharpCode.SharpZipLib.Zip.FastZip fz = new ICSharpCode.SharpZipLib.Zip.FastZip();
                 fz.Password = password;
-                fz.ExtractZip(zipedFile, strDirectory, "");
+                fz.ExtractZip(zipedFile, strDirectory, overWrite ? ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always : ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Never, null, "", null, fz.RestoreDateTimeOnExtract);
             }
             catch
             {
@@ -182,8 +182,8 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
                         {
                             (strDirectory + directoryName + fileName).not_ReadOnly();
                             // An existing file is replaced only when overWrite is true, and
-                            // otherwise the entry is skipped; overWrite does not reach the FastZip
-                            // attempt above.
+                            // otherwise the entry is skipped, just as in the FastZip attempt
+                            // above.
                             if ((File.Exists(strDirectory + directoryName + fileName) && overWrite) || (!File.Exists(strDirectory + directoryName + fileName)))
                             {
                                 using (FileStream streamWriter = File.Create(strDirectory + directoryName + fileName))
@@ -248,9 +248,14 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
             {
                 using (ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream inputStream = new ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream(ms))
                 {
-                    byte[] buffer = new byte[inputStream.Length];
-                    inputStream.Read(buffer, 0, buffer.Length);
-                    return buffer;
+                    using (System.IO.MemoryStream output = new System.IO.MemoryStream())
+                    {
+                        byte[] buffer = new byte[4096];
+                        int read;
+                        while ((read = inputStream.Read(buffer, 0, buffer.Length)) > 0)
+                            output.Write(buffer, 0, read);
+                        return output.ToArray();
+                    }
                 }
             }
         }
@@ -294,6 +299,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
         {
             errMsg = "";
             bool ret = false;
+            ICSharpCode.SharpZipLib.Zip.ZipOutputStream s = null;
             try
             {
                 // An empty strFile throws here, and the catch turns that, like any other failure,
@@ -301,7 +307,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
                 // relative to this root.
                 if (strFile[strFile.Length - 1] != Path.DirectorySeparatorChar)
                     strFile += Path.DirectorySeparatorChar;
-                ICSharpCode.SharpZipLib.Zip.ZipOutputStream s = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(strZip));
+                s = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(strZip));
                 s.SetLevel(6);
                 // Zip sets a CRC on each entry and ZipRar does not; both walk subfolders the same
                 // way.
@@ -318,6 +324,11 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
             catch (System.Exception ex)
             {
                 errMsg = "压缩失败：" + ex.Message;
+                if (s != null)
+                {
+                    try { s.Close(); }
+                    catch { }
+                }
             }
             return ret;
         }
