@@ -90,7 +90,11 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
                 using (ZInputStream inputStream = new ZInputStream(ms))
                 {
                     outPutData = new byte[size];
-                    inputStream.read(outPutData, 0, outPutData.Length);
+                    int offset = 0, count;
+                    while (offset < outPutData.Length && (count = inputStream.read(outPutData, offset, outPutData.Length - offset)) > 0)
+                    {
+                        offset += count;
+                    }
                 }
             }
         }
