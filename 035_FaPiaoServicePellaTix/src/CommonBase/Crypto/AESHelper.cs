@@ -95,7 +95,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
                     //ECB 没有用到IV,所以避免引起"cipherMode has to be cbc or cfb"错误
                     rm.Mode = cm;
                     rm.Padding = pm;
-                    if (cm == System.Security.Cryptography.CipherMode.CBC)
+                    if (cm == System.Security.Cryptography.CipherMode.CBC || cm == System.Security.Cryptography.CipherMode.CFB)
                     {
                         rm.IV = iv;
                     }
@@ -121,7 +121,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
                     //ECB 没有用到IV,所以避免引起"cipherMode has to be cbc or cfb"错误
                     rm.Mode = cm;
                     rm.Padding = pm;
-                    if (cm == System.Security.Cryptography.CipherMode.CBC)
+                    if (cm == System.Security.Cryptography.CipherMode.CBC || cm == System.Security.Cryptography.CipherMode.CFB)
                     {
                         rm.IV = iv;
                     }
