@@ -8,7 +8,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
 
         public static void GetCRC32Table()
         {
-            Crc32Table = new ulong[256];
+            ulong[] table = new ulong[256];
 
             int i, j;
             ulong cs;
@@ -22,8 +22,9 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
                     else
                         cs = cs >> 1;
                 }
-                Crc32Table[i] = cs;
+                table[i] = cs;
             }
+            Crc32Table = table;
         }
 
         public static ulong GetCRC32Str(string sInputString)
