@@ -11,8 +11,10 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
         /// </summary>
         public static byte[] Encrypt(byte[] yw, DESCryptoServiceProvider rm)
         {
-            ICryptoTransform m_ICT = rm.CreateEncryptor();
-            return m_ICT.TransformFinalBlock(yw, 0, yw.Length);
+            using (ICryptoTransform m_ICT = rm.CreateEncryptor())
+            {
+                return m_ICT.TransformFinalBlock(yw, 0, yw.Length);
+            }
         }
 
         /// <summary>
@@ -54,8 +56,10 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
         /// </summary>
         public static byte[] Decrypt(byte[] mw, DESCryptoServiceProvider rm)
         {
-            ICryptoTransform m_ICT = rm.CreateDecryptor();
-            return m_ICT.TransformFinalBlock(mw, 0, mw.Length);
+            using (ICryptoTransform m_ICT = rm.CreateDecryptor())
+            {
+                return m_ICT.TransformFinalBlock(mw, 0, mw.Length);
+            }
         }
 
         /// <summary>
