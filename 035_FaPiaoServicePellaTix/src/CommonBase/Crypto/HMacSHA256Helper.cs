@@ -8,13 +8,17 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
     {
         public static byte[] ComputeHash(byte[] data,byte[] key)
         {
-            HMACSHA256 sHA256 = new HMACSHA256(key);
-            return sHA256.ComputeHash(data);       
+            using (HMACSHA256 sHA256 = new HMACSHA256(key))
+            {
+                return sHA256.ComputeHash(data);
+            }
         }
         public static byte[] ComputeHash(string data,string key,string encode="UTF-8")
         {
-            HMACSHA256 sHA256 = new HMACSHA256(Encoding.GetEncoding(encode).GetBytes(key));
-            return sHA256.ComputeHash(Encoding.GetEncoding(encode).GetBytes(data));
+            using (HMACSHA256 sHA256 = new HMACSHA256(Encoding.GetEncoding(encode).GetBytes(key)))
+            {
+                return sHA256.ComputeHash(Encoding.GetEncoding(encode).GetBytes(data));
+            }
         }
         public static string ComputeHashHex(string data, string key, string encode = "UTF-8")
         {
