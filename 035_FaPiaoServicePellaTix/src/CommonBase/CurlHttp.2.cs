@@ -139,10 +139,13 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                     // These cookies come from responseEX. Reusing one object carries cookies that
                     // set added from an earlier reply into the next request.
+                    string cookie = "";
                     foreach (Cookie c1 in responseEX.Cookies)
                     {
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
                     }
+                    if (cookie != "")
+                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
 
@@ -294,6 +297,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             // The transfer runs on a thread-pool task, and the method returns before any data
             // arrives. The caller polls downloadprgs until it reaches 1, then reads loaderror and
             // filepath.
+            downloadprgs = 0;
             Task.Factory.StartNew(() =>
             {
                 // This counts attempts that failed with a not-initialized error. With the check in
@@ -313,6 +317,19 @@ namespace FaPiaoService.PellaTix.CommonBase
                         Easy.ProgressFunction pf = new Easy.ProgressFunction(ProgressFunction);
                         c.SetOpt(CURLoption.CURLOPT_URL, url);//请求地址
                         c.SetOpt(CURLoption.CURLOPT_POST, post);
+                        if (post)
+                        {
+                            c.SetOpt(CURLoption.CURLOPT_POSTFIELDS, postDataStr);
+                        }
+                        if (listRequestHeader != null && listRequestHeader.Count > 0)
+                        {
+                            Slist l_list = new Slist();
+                            foreach (KeyValuePair<string, string> key in listRequestHeader)
+                            {
+                                l_list.Append(key.Key + ":" + key.Value);
+                            }
+                            c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
+                        }
                         //开启ssl验证
                         c.SetOpt(CURLoption.CURLOPT_SSL_VERIFYPEER, true);
                         c.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);
@@ -327,10 +344,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         // A null collection becomes an empty one, so the loop below runs over
                         // nothing instead of throwing.
                         if (Cookies == null) Cookies = new CookieCollection();
+                        string cookie = "";
                         foreach (Cookie c1 in Cookies)
                         {
-                            c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                            cookie = cookie + c1.Name + "=" + c1.Value + ";";
                         }
+                        if (cookie != "")
+                            c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
                         //重定向
                         c.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
                         // Redirects are always followed here, up to five, regardless of the limits
@@ -356,8 +376,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                             // filename is passed by ref, so the saved name is whatever
                             // HttpBase.UrlFileName leaves in it.
                             HttpBase.UrlFileName(url, ref filename, out path2);
-                            savefile(DownloadPath, filename, this.bw, ref loaderror);
-                            filepath = DownloadPath + "\\" + filename;
+                            if (!savefile(DownloadPath, filename, this.bw, ref loaderror))
+                            {
+                                if (string.IsNullOrEmpty(loaderror))
+                                    loaderror = "保存文件失败";
+                            }
+                            else
+                                filepath = DownloadPath + "\\" + filename;
                             // Exactly 1 is written only after saving, which ProgressFunction never
                             // does. 1 therefore means the file step is over.
                             this.downloadprgs = 1;
@@ -436,6 +461,8 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                     c.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);// 设置处理headers信息函数
 
+                    c.SetOpt(CURLoption.CURLOPT_TIMEOUT, nTimeout);//client read time out
+
                     if (listRequestHeader != null && listRequestHeader.Count > 0)
                     {
                         Slist l_list = new Slist();
@@ -445,10 +472,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         }
                         c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
                     }
+                    string cookie = "";
                     foreach (Cookie c1 in responseEX.Cookies)
                     {
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, c1.Name + "=" + c1.Value + "; Path=" + c1.Path + ";");
+                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
                     }
+                    if (cookie != "")
+                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
 
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
@@ -544,7 +574,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             StreamReader reader = new StreamReader(bw, Encoding.UTF8);
             string html = reader.ReadToEnd();
 
-            // The result has lowercase names, each with the first value seen. set-cookie is
+            // The result has lowercase names, each with the last value seen. set-cookie is
             // skipped there and handled by the regex below.
             Dictionary<string, string> headers = getHeader(html);
 
@@ -559,8 +589,8 @@ namespace FaPiaoService.PellaTix.CommonBase
             if (!string.IsNullOrEmpty(getHeader(headers, "location")))
             {
                 // A response_type header, if present, is appended to Location. With only Location
-                // present, the URI is Location itself.
-                response.ResponseUri = new System.Uri(getHeader(headers, "location") + getHeader(headers, "response_type"));
+                // present, the URI is Location itself, resolved against url when relative.
+                response.ResponseUri = new System.Uri(new System.Uri(url), getHeader(headers, "location") + getHeader(headers, "response_type"));
             }
 
             // Each match becomes a Cookie whose domain is the host part of url, the text between
@@ -678,16 +708,15 @@ namespace FaPiaoService.PellaTix.CommonBase
                     first = true;
                 }
                 // The split is on a colon and a space, and a two-part line begins a new header.
-                // The previous pending header is stored only then, unless it is set-cookie or
-                // already present, so the earliest value of a repeated name wins. The final
+                // The previous pending header is stored only then, unless it is set-cookie,
+                // so the latest value of a repeated name wins. The final
                 // pending header is stored after the loop.
                 string[] item = Regex.Split(header, ": ", RegexOptions.IgnoreCase);
                 if (item.Count() == 2)//header key value
                 {
                     if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie")//保存
                     {
-                        if (!headers.Keys.Contains(key_))
-                            headers.Add(key_, value_);
+                        headers[key_] = value_;
                     }
                     key_ = item[0].ToLower();
                     value_ = item[1].Trim(); ;
@@ -701,8 +730,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                 }
             }
             //保存最后一个header
-            if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie" && !headers.Keys.Contains(key_))
-                headers.Add(key_, value_);
+            if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie")
+                headers[key_] = value_;
             return headers;
         }
 
@@ -805,8 +834,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                     }
                     else
                     {
-                        // A repeated name overwrites the earlier value, whereas getHeader(string)
-                        // keeps the first.
+                        // A repeated name overwrites the earlier value, as getHeader(string)
+                        // does.
                         if (!headers.Keys.Contains(key_))
                             headers.Add(key_, value_);
                         else
@@ -875,9 +904,10 @@ namespace FaPiaoService.PellaTix.CommonBase
             try
             {
                 // FileMode.Create replaces any existing file with the same name.
-                FileStream fs = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                fs.Write(b, 0, b.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    fs.Write(b, 0, b.Length);
+                }
                 return true;
             }
             catch (Exception)
