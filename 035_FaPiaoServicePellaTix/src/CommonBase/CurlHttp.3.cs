@@ -45,10 +45,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         }
                         easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, httpheader);
                     }
+                    string cookieStr = "";
                     foreach (System.Net.Cookie cookie in responseEX.Cookies)   //添加cookie
                     {
-                        easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookie.Name + "=" + cookie.Value + "; Path=" + cookie.Path + ";");
+                        cookieStr += cookie.Name + "=" + cookie.Value + "; ";
                     }
+                    if (cookieStr.Length > 0)
+                        easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                     easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);   //返回头信息
                     var result = easy.Perform();
                     easy.Cleanup();
@@ -79,6 +82,7 @@ namespace FaPiaoService.PellaTix.CommonBase
 
         internal bool download(string url, bool post, Dictionary<string, string> listRequestHeader, string postDataStr, System.Net.CookieCollection Cookies, string DownloadPath, string filename = "", int nTimeout = 3600 * 24)
         {
+            downloadprgs = 0;
             Task.Factory.StartNew(() =>
             {
                 while (true)
@@ -91,12 +95,28 @@ namespace FaPiaoService.PellaTix.CommonBase
                         Easy.ProgressFunction progressfunction = new Easy.ProgressFunction(ProgressFunction);
                         easy.SetOpt(CURLoption.CURLOPT_URL, url);       //URL
                         easy.SetOpt(CURLoption.CURLOPT_POST, post);     //post
+                        if (post)
+                        {
+                            easy.SetOpt(CURLoption.CURLOPT_POSTFIELDS, postDataStr);      //postdata
+                        }
+                        if (listRequestHeader != null && listRequestHeader.Count > 0)
+                        {
+                            Slist httpheader = new Slist();
+                            foreach (KeyValuePair<string, string> kv in listRequestHeader)
+                            {
+                                httpheader.Append(kv.Key + ":" + kv.Value);
+                            }
+                            easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, httpheader);
+                        }
                         easy.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);  //回调函数
                         easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, nTimeout);  //执行超时时间 过小时会发生下载文件不完整
+                        string cookieStr = "";
                         foreach (System.Net.Cookie cookie in Cookies)   //添加cookie
                         {
-                            easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookie.Name + "=" + cookie.Value + "; Path=" + cookie.Path + ";");
+                            cookieStr += cookie.Name + "=" + cookie.Value + "; ";
                         }
+                        if (cookieStr.Length > 0)
+                            easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                         easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);          //自动跳转
                         easy.SetOpt(CURLoption.CURLOPT_FOLLOWLOCATION, 1);//自动跳转
                         easy.SetOpt(CURLoption.CURLOPT_NOPROGRESS, 0);  //进度条设置
@@ -110,7 +130,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                             //获取远程文件的名字
                             string urlname;
                             HttpBase.UrlFileName(url, ref filename, out urlname);
-                            savefile(DownloadPath, filename, bw, ref loaderror);
+                            if (!savefile(DownloadPath, filename, bw, ref loaderror) && string.IsNullOrEmpty(loaderror))
+                                loaderror = "保存文件失败";
                             downloadprgs = 1;
                         }
                         else
@@ -152,6 +173,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                     easy.SetOpt(CURLoption.CURLOPT_POST, post);     //post
                     easy.SetOpt(CURLoption.CURLOPT_VERBOSE, true); //详细输出
                     easy.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);  //回调函数
+                    easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, nTimeout); //执行超时时间
                     if (listRequestHeader != null && listRequestHeader.Count > 0)   //known the request header list before send
                     {
                         Slist httpheader = new Slist();
@@ -161,10 +183,13 @@ namespace FaPiaoService.PellaTix.CommonBase
                         }
                         easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, httpheader);
                     }
+                    string cookieStr = "";
                     foreach (System.Net.Cookie cookie in responseEX.Cookies)   //添加cookie
                     {
-                        easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookie.Name + "=" + cookie.Value + "; Path=" + cookie.Path + ";");
+                        cookieStr += cookie.Name + "=" + cookie.Value + "; ";
                     }
+                    if (cookieStr.Length > 0)
+                        easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                     easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);  //返回头信息
                     if (forms != null)
                     {
@@ -230,7 +255,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             //替换cookie信息
             string host = Regex.Split(url, "://", RegexOptions.IgnoreCase)[1].Split('/')[0];
             if (!string.IsNullOrEmpty(getHeader(content_headers, "location")))
-                response.ResponseUri = new Uri(getHeader(content_headers, "location") + getHeader(content_headers, "response_type"));
+                response.ResponseUri = new Uri(new Uri(url), getHeader(content_headers, "location") + getHeader(content_headers, "response_type"));
 
             string pattern = @"SET-COOKIE:\s*(?<name>\w+)=(?<value>\w+\S+);.*path=(?<path>.+);";
 
@@ -314,6 +339,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                     value += kv[0].Trim();
                 }
             }
+            if (!string.IsNullOrEmpty(key) && key != "set-cookie" && !headers.Keys.Contains(key))
+                headers.Add(key, value);
             return headers;
         }
 
@@ -368,9 +395,10 @@ namespace FaPiaoService.PellaTix.CommonBase
 
             try
             {
-                FileStream fs = new FileStream(folderPath + @"//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                fs.Write(b, 0, b.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(folderPath + @"//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    fs.Write(b, 0, b.Length);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -504,7 +532,16 @@ namespace FaPiaoService.PellaTix.CommonBase
                 encoding = Encod;
             }
             byte[] buffer = GetResponseBytes(strem);
-            return Encoding.GetEncoding(encoding).GetString(buffer);
+            Encoding enc;
+            try
+            {
+                enc = Encoding.GetEncoding(encoding);
+            }
+            catch (ArgumentException)
+            {
+                enc = Encoding.GetEncoding(Encod);
+            }
+            return enc.GetString(buffer);
         }
 
         private System.IO.Stream bw = new System.IO.MemoryStream();
