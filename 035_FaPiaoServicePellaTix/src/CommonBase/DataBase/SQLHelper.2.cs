@@ -42,7 +42,7 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
                     DataRow row = dt.NewRow();
                     foreach (System.Reflection.PropertyInfo item in obj[i].GetType().GetProperties())
                     {
-                        row[item.Name] = item.GetValue(obj[i], null);
+                        row[item.Name] = item.GetValue(obj[i], null) ?? DBNull.Value;
                     }
                     dt.Rows.Add(row);
                 }
@@ -96,7 +96,7 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
                 rows = dt.Rows.Count;
             for (int i = 0; i < dt.Rows.Count; i += rows)
             {
-                string values = string.Join(" UNION ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
+                string values = string.Join(" UNION ALL ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
                 sqls.Add(GetInsertSQL(dt.TableName, columns, values));
             }
 
@@ -307,9 +307,9 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
             {
                 return string.Format("'{0}'", ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss"));
             }
-            else if (value is string || value == DBNull.Value)
+            else if (value == null || value is string || value == DBNull.Value)
             {
-                return string.Format("'{0}'", value.ToString().Replace("'", "''"));
+                return string.Format("'{0}'", Convert.ToString(value).Replace("'", "''"));
             }
             else
                 return value.ToString();
