@@ -149,11 +149,11 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
             {
                 return string.Format("'{0}'", ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss"));
             }
-            else if (value is string || value == DBNull.Value)
+            else if (value == null || value is string || value == DBNull.Value)
             {
                 // Text is quoted and its single quotes are doubled, so O'Brien becomes 'O''Brien';
-                // DBNull also takes this branch and is written as quoted text of its string form.
-                return string.Format("'{0}'", value.ToString().Replace("'", "''"));
+                // DBNull and null also take this branch and are written as quoted text of their string form.
+                return string.Format("'{0}'", Convert.ToString(value).Replace("'", "''"));
             }
             else
             {
@@ -211,7 +211,7 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
                     // have the properties the first element had.
                     foreach (PropertyInfo p in obj[i].GetType().GetProperties())
                     {
-                        dr[p.Name] = p.GetValue(obj[i], null);
+                        dr[p.Name] = p.GetValue(obj[i], null) ?? DBNull.Value;
                     }
                     dt.Rows.Add(dr);
                 }
@@ -273,8 +273,8 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
             for (int i = 0; i < dt.Rows.Count; i += rows)
             {
                 // Each row becomes "SELECT v1,v2,..." in column order, and a batch's rows are
-                // joined into one "INSERT INTO t(cols) SELECT ... UNION SELECT ..." statement.
-                string strValue = string.Join(" UNION ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
+                // joined into one "INSERT INTO t(cols) SELECT ... UNION ALL SELECT ..." statement.
+                string strValue = string.Join(" UNION ALL ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
                 lstInsert.Add(GetInsertSQL(dt.TableName, strCol, strValue));
             }
             return lstInsert;
@@ -337,7 +337,7 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
             }
             for (int i = 0; i < dt.Rows.Count; i += rows)
             {
-                string strValue = string.Join(" UNION ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
+                string strValue = string.Join(" UNION ALL ", dt.AsEnumerable().Skip(i).Take(rows).Select(o => "SELECT " + string.Join(",", o.ItemArray.Select(o1 => ObjectToSQLValue(o1)))));
                 lstInsert.Add(GetREPLACESQL(dt.TableName, strCol, strValue));
             }
             return lstInsert;
