@@ -93,7 +93,7 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
                 DataTable tableColumns = this.ExecuteDataSet(string.Format("PRAGMA table_info({0})", tableName));
                 if (primayKeyClear)
                 {
-                    foreach (DataRow dr in tableColumns.Select("pk = 1"))
+                    foreach (DataRow dr in tableColumns.Select("pk > 0"))
                     {
                         dr["pk"] = 0;
                     }
@@ -116,14 +116,23 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
                 // its rows are copied.
                 string tableNameTemp = string.Format("_{0}_old_{1}", tableName, DateTime.Now.ToString("yyyyMMddHHmmssfff"));
                 ExecuteNonQuery(string.Format("ALTER TABLE {0} RENAME TO {1};", tableName, tableNameTemp));
-                // Columns whose pk value is 1 after the edits form the PRIMARY KEY clause; if
-                // there are none, the table is created without one.
-                string[] primaryKeys = tableColumns.Select("pk = 1").Select(o => o["name"].ToString()).ToArray();
-                // 建表
-                string sql = string.Format("Create Table {0}({1}{2});", tableName, GetColumnsSql(tableColumns), primaryKeys.Length == 0 ? "" : string.Format(",PRIMARY KEY({0})", string.Join(",", primaryKeys)));
-                ExecuteNonQuery(sql);
-                // 表赋值
-                ExecuteNonQuery(string.Format("INSERT INTO {0} SELECT * FROM {1};", tableName, tableNameTemp));
+                try
+                {
+                    // Columns whose pk value is above 0 after the edits form the PRIMARY KEY clause; if
+                    // there are none, the table is created without one.
+                    string[] primaryKeys = tableColumns.Select("pk > 0").OrderBy(o => Convert.ToInt32(o["pk"])).Select(o => o["name"].ToString()).ToArray();
+                    // 建表
+                    string sql = string.Format("Create Table {0}({1}{2});", tableName, GetColumnsSql(tableColumns), primaryKeys.Length == 0 ? "" : string.Format(",PRIMARY KEY({0})", string.Join(",", primaryKeys)));
+                    ExecuteNonQuery(sql);
+                    // 表赋值
+                    ExecuteNonQuery(string.Format("INSERT INTO {0} SELECT * FROM {1};", tableName, tableNameTemp));
+                }
+                catch
+                {
+                    ExecuteNonQuery(string.Format("DROP TABLE IF EXISTS {0};", tableName));
+                    ExecuteNonQuery(string.Format("ALTER TABLE {0} RENAME TO {1};", tableNameTemp, tableName));
+                    throw;
+                }
                 return true;
             }
             catch
