@@ -1,7 +1,7 @@
 /*
  * Copies a directory tree and deletes files or directory trees. copyDirectory creates the target
- * and copies the top-level files through CopyFile. It then walks each subdirectory, rewriting its
- * path from the source prefix to the target prefix, and returns false at the first failure; only
+ * and copies the top-level files through CopyFile. It then walks each subdirectory, joining its
+ * name to the target path, and returns false at the first failure; only
  * exceptions it catches itself are logged. DeleteDirectoryFile removes either a single file or a
  * whole tree, clearing the read-only attribute on each file before deleting it.
  */
@@ -47,9 +47,9 @@ namespace FaPiaoService.PellaTix.CommonBase
                     {
 
                         string pathTemp = dir.FullName;
-                        // String Replace rewrites every occurrence of sPath. For example, source
+                        // The child's name is appended to dPath. For example, source
                         // C:\a with child C:\a\b and target D:\x maps to D:\x\b.
-                        string path = pathTemp.Replace(sPath, dPath);
+                        string path = Path.Combine(dPath, dir.Name);
                         if (!Directory.Exists(path))
                         {
                             Directory.CreateDirectory(path);
@@ -72,14 +72,13 @@ namespace FaPiaoService.PellaTix.CommonBase
 
         private static bool CopyFile(DirectoryInfo path, string desPath)
         {
-            string sourcepath = path.FullName;
             FileInfo[] cfileArray = path.GetFiles();
             foreach (FileInfo file in cfileArray)
             {
                 string curSourcepath = file.FullName;
-                // Depends on the directory's full path being a prefix of each file path; for
-                // example, C:\s\f.txt with target D:\t gives D:\t\f.txt.
-                string curDestpath = curSourcepath.Replace(sourcepath, desPath);
+                // The file's name is appended to desPath; for example, C:\s\f.txt with target
+                // D:\t gives D:\t\f.txt.
+                string curDestpath = Path.Combine(desPath, file.Name);
                 try
                 {
                     // A failure on any one file stops this directory's copy and returns false
