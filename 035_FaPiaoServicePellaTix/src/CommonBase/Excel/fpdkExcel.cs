@@ -16,12 +16,14 @@ namespace FaPiaoService.PellaTix.CommonBase.Excel
             DataTable dt = new DataTable();
             IWorkbook wk = null;
             FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            try
+            {
 
-            if (filePath.IndexOf(".xlsx") > 0)
+            if (filePath.IndexOf(".xlsx", StringComparison.OrdinalIgnoreCase) > 0)
             {
                 wk = new XSSFWorkbook(fs);
             }
-            else if (filePath.IndexOf(".xls") > 0)
+            else if (filePath.IndexOf(".xls", StringComparison.OrdinalIgnoreCase) > 0)
             {
                 wk = new HSSFWorkbook(fs);
             }
@@ -31,7 +33,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Excel
             {
                 dt.Columns.Add(headerRow.GetCell(i) + "", typeof(string));
             }
-            for (int i = 2; i < 65535; i++)
+            for (int i = 2; i <= sheet.LastRowNum; i++)
             {
                 IRow row = sheet.GetRow(i);
                 if (row != null && row.GetCell(0) != null && !string.IsNullOrEmpty(row.GetCell(0) + ""))
@@ -51,8 +53,12 @@ namespace FaPiaoService.PellaTix.CommonBase.Excel
                     break;
                 }
             }
-            fs.Close();
             return dt;
+            }
+            finally
+            {
+                fs.Close();
+            }
         }
     }
 }
