@@ -33,11 +33,12 @@ namespace FaPiaoService.PellaTix.CommonBase
             easy.SetOpt(CURLoption.CURLOPT_VERBOSE, 1);
             easy.SetOpt(CURLoption.CURLOPT_NOPROGRESS, 1);
 
-            easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, request.Timeout);
+            easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, (int)Math.Ceiling(request.Timeout / 1000.0));
 
             easy.SetOpt(CURLoption.CURLOPT_FOLLOWLOCATION, 1);
             easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 20);
 
+            easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
             if (request.Headers.Count > 0)
             {
                 Slist headers = new Slist();
@@ -56,8 +57,11 @@ namespace FaPiaoService.PellaTix.CommonBase
 
             if (request.CookieContainer != null)
             {
+                string cookies = "";
                 foreach (Cookie ck in request.CookieContainer.GetCookies(request.RequestUri))
-                    easy.SetOpt(CURLoption.CURLOPT_COOKIE, ck.Name + "=" + ck.Value + "; Path=" + ck.Path + ";");
+                    cookies += ck.Name + "=" + ck.Value + "; Path=" + ck.Path + ";";
+                if (cookies.Length > 0)
+                    easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookies);
 
             }
 
@@ -74,11 +78,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                     version = new Version(currentText.Substring("HTTP/", " "));
                     statusCode = (HttpStatusCode)int.Parse(currentText.Substring(" ", " "));
                     responseStream = null;
+                    HeaderComplete = false;
                 }
                 else
                     if (currentText.Equals("\r\n"))
                 {
-                    if (statusCode == HttpStatusCode.OK)
+                    if (statusCode != 0)
                     {
                         HeaderComplete = true;
                     }
@@ -179,7 +184,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                          easy.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);
 
                          easy.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);
-                         easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, request.Timeout);
+                         easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, (int)Math.Ceiling(request.Timeout / 1000.0));
                          if (request.Headers.Count > 0)
                          {
                              Slist headers = new Slist();
@@ -190,7 +195,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                              }
                              easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, headers);
 
-                             easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
+                             easy.SetOpt(CURLoption.CURLOPT_HEADER, 0);
 
 
 
@@ -198,8 +203,11 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                          if (request.CookieContainer != null)
                          {
+                             string cookies = "";
                              foreach (Cookie ck in request.CookieContainer.GetCookies(request.RequestUri))
-                                 easy.SetOpt(CURLoption.CURLOPT_COOKIE, ck.Name + "=" + ck.Value + "; Path=" + ck.Path + ";");
+                                 cookies += ck.Name + "=" + ck.Value + "; Path=" + ck.Path + ";";
+                             if (cookies.Length > 0)
+                                 easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookies);
 
                          }
                          easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
@@ -286,6 +294,7 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                 if (string.IsNullOrEmpty(folderPath))
                 {
+                    error = "下载路径为空";
                     return false;
                 }
                 //如果文件夹存在则打开文件夹，如果不存在创建一个文件夹在打开
