@@ -9,9 +9,9 @@ namespace FaPiaoService.PellaTix.CommonBase {
         /// <param name="pars">参数，key为取值脚本里的变量，value为赋值，如$strName = "value"，pars["strName"]="value"</param>
         /// <returns></returns>
         public static string RunScript(List<string> scripts, Dictionary<string, object> pars = null) {
-            Runspace runspace = RunspaceFactory.CreateRunspace();
+            using (Runspace runspace = RunspaceFactory.CreateRunspace()) {
             runspace.Open();
-            Pipeline pipeline = runspace.CreatePipeline();
+            using (Pipeline pipeline = runspace.CreatePipeline()) {
             foreach (var script in scripts) {
                 pipeline.Commands.AddScript(script);
             }
@@ -27,6 +27,8 @@ namespace FaPiaoService.PellaTix.CommonBase {
                 stringBuilder.AppendLine(obj.ToString());
             }
             return stringBuilder.ToString();
+            }
+            }
         }
     }
 }
