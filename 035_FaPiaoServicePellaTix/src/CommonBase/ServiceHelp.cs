@@ -13,12 +13,17 @@ namespace FaPiaoService.PellaTix.CommonBase
                 if (pid != null && !System.Text.RegularExpressions.Regex.IsMatch(pid, "^[0-9A-Za-z.:]*$")) return;
                 string str = cmd("netstat -aon|findstr \"" + pid + "\"");
                 LogHelper.Debug("closeall", "puid：" + str);
-                if (str.ToUpper().Split('\n').Length < 5) return;
-                str = str.ToUpper().Split('\n')[4];
-                if (str.Contains("LISTENING") && str.Split('G').Length > 1)
+                string[] lines = str.ToUpper().Split('\n');
+                if (lines.Length < 5) return;
+                for (int i = 4; i < lines.Length; i++)
                 {
-                    string outer = str.Split('G')[1].Trim();
-                    kill(outer);
+                    string[] cols = lines[i].Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (cols.Length >= 5 && cols[3] == "LISTENING" && cols[1].EndsWith(":" + pid, StringComparison.OrdinalIgnoreCase))
+                    {
+                        string outer = cols[4].Trim();
+                        kill(outer);
+                        return;
+                    }
                 }
             }
             catch
@@ -70,11 +75,16 @@ namespace FaPiaoService.PellaTix.CommonBase
         {
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
-                ManagementObjectCollection moc = searcher.Get();
-                foreach (ManagementObject mo in moc)
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid))
+                using (ManagementObjectCollection moc = searcher.Get())
                 {
-                    KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
+                    foreach (ManagementObject mo in moc)
+                    {
+                        using (mo)
+                        {
+                            KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));
+                        }
+                    }
                 }
                 try
                 {
