@@ -11,8 +11,9 @@ namespace FaPiaoService.PellaTix.CommonBase
         {
             try
             {
-                ManagementObjectSearcher query = new ManagementObjectSearcher("root\\CIMV2", "SELECT Caption FROM Win32_OperatingSystem");
-                foreach (ManagementObject result in query.Get())
+                using (ManagementObjectSearcher query = new ManagementObjectSearcher("root\\CIMV2", "SELECT Caption FROM Win32_OperatingSystem"))
+                using (ManagementObjectCollection results = query.Get())
+                foreach (ManagementObject result in results)
                 {
                     return result["Caption"] as string;
                 }
