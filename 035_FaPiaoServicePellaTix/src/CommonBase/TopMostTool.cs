@@ -143,7 +143,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                 SetForegroundWindow(CustomBar);
                 // Returns true whenever the handle is non-zero, because the results of the user32
                 // calls are not checked.
-                SetWindowPos(CustomBar, hwnd2, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE | SWP_NOZORDER | SWP_FRAMECHANGED);
+                SetWindowPos(CustomBar, hwnd2, 0, 0, 0, 0, SWP_NOMOVE | SWP_NOSIZE | SWP_FRAMECHANGED);
                 return true;
             }
             else
