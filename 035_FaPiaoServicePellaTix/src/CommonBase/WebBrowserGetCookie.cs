@@ -23,16 +23,28 @@ namespace FaPiaoService.PellaTix.CommonBase
                 {
                     System.Threading.Thread.Sleep(1);
                 }
-                return tWebBrowserGetCookie.cookie;
+                string result = tWebBrowserGetCookie.cookie;
+                tWebBrowserGetCookie.ReleaseBrowser();
+                return result;
             }
         }
 
         string cookie = null;
         string ulr;
+        MyWebBrowser browser;
+        private void ReleaseBrowser()
+        {
+            browser.DocumentCompleted -= WebBrowserDocumentCompleted;
+            if (browser.InvokeRequired)
+                browser.Invoke(new Action(browser.Dispose));
+            else
+                browser.Dispose();
+        }
         private WebBrowserGetCookie(string Ulr)
         {
             ulr = Ulr;
             MyWebBrowser WebBrowser = MyWebBrowser.CreateWebBrowser(true);
+            browser = WebBrowser;
             WebBrowser.ScriptErrorsSuppressed = true;
 
             WebBrowser.DocumentCompleted += WebBrowserDocumentCompleted;
