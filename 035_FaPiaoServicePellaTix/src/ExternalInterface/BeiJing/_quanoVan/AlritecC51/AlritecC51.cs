@@ -103,17 +103,20 @@ namespace FaPiaoService.PellaTix.ExternalInterface.BeiJing._quanoVan.AlritecC51 
                 byte[] postData = Encoding.GetEncoding("UTF-8").GetBytes(postDataStr);
                 request.ContentLength = postData.Length;
 
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(postData, 0, postData.Length);
-                requestStream.Flush();
-
-                HttpWebResponse webresponse = (HttpWebResponse)request.GetResponse();
-                string contentEncoding = webresponse.ContentEncoding;
-                if (contentEncoding == null || contentEncoding.Length < 1) {
-                    contentEncoding = "UTF-8";
+                using (Stream requestStream = request.GetRequestStream()) {
+                    requestStream.Write(postData, 0, postData.Length);
+                    requestStream.Flush();
                 }
-                StreamReader responseStream = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
-                jsonOrErr = responseStream.ReadToEnd();
+
+                using (HttpWebResponse webresponse = (HttpWebResponse)request.GetResponse()) {
+                    string contentEncoding = webresponse.ContentEncoding;
+                    if (contentEncoding == null || contentEncoding.Length < 1) {
+                        contentEncoding = "UTF-8";
+                    }
+                    using (StreamReader responseStream = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding))) {
+                        jsonOrErr = responseStream.ReadToEnd();
+                    }
+                }
                 return true;
             } catch (Exception ex) {
                 jsonOrErr = ex.Message;
