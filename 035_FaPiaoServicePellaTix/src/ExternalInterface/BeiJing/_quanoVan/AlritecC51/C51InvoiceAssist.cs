@@ -29,7 +29,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.BeiJing._quanoVan.AlritecC51
 
         public static bool IsSetup()
         {
-            return string.IsNullOrWhiteSpace(Path);
+            return !string.IsNullOrWhiteSpace(Path);
         }
 
         private static bool IsRun()
@@ -113,7 +113,12 @@ namespace FaPiaoService.PellaTix.ExternalInterface.BeiJing._quanoVan.AlritecC51
                 string pwd = string.IsNullOrWhiteSpace(qysh) ? "PLACEHOLDER_KEY_24CHARS_" : (qysh + zskl).PadRight(24, '0').Substring(0, 24);
                 text = TripleDESHelper.DecryptWithBase64(text, pwd, "", "GB18030", System.Security.Cryptography.CipherMode.ECB, System.Security.Cryptography.PaddingMode.Zeros);
                 text = text.Substring(0, text.IndexOf("}") + 1);
-                lastResponse = JsonConvert.DeserializeObject<Response>(text);
+                Response response = JsonConvert.DeserializeObject<Response>(text);
+                if (response == null)
+                {
+                    return;
+                }
+                lastResponse = response;
                 switch (lastResponse.id)
                 {
                     case "0001":
@@ -184,6 +189,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.BeiJing._quanoVan.AlritecC51
                 State = 0;
             }
             if (State != 0)
+            {
+                return;
+            }
+            if (socket.IsBound)
             {
                 return;
             }
