@@ -135,10 +135,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.Cert
         {
             certInfo = new CertInfo();
             int err = decodecert.GetCertInfo(certData, 25, out certInfo.swjgmc);
-            err = decodecert.GetCertInfo(certData, 27, out certInfo.qymc);
-            err = decodecert.GetCertInfo(certData, 70, out certInfo.zsSbbh);
-            err = decodecert.GetCertInfo(certData, 71, out certInfo.qysh);
-            err = decodecert.GetCertInfo(certData, 83, out certInfo.swjgdm);
+            if (err == CRYPT_ERR_System.CRYPT_ERR_SUCCEED) err = decodecert.GetCertInfo(certData, 27, out certInfo.qymc);
+            if (err == CRYPT_ERR_System.CRYPT_ERR_SUCCEED) err = decodecert.GetCertInfo(certData, 70, out certInfo.zsSbbh);
+            if (err == CRYPT_ERR_System.CRYPT_ERR_SUCCEED) err = decodecert.GetCertInfo(certData, 71, out certInfo.qysh);
+            if (err == CRYPT_ERR_System.CRYPT_ERR_SUCCEED) err = decodecert.GetCertInfo(certData, 83, out certInfo.swjgdm);
 
             return err;
         }
@@ -253,6 +253,11 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.Cert
                         errMsg = String.Format("请求的设备编号{0}跟插入设备的设备编号{1}不一致!", sbbh, certInfo.sbbh);
                         return false;
                     }
+                }
+                else
+                {
+                    errMsg = GetErrorMsg(err);
+                    return false;
                 }
             }
 
