@@ -89,6 +89,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
         /// The buffer is a field so it lives as long as the instance that holds the native pointer.
         /// </summary>
         private byte[] data = new byte[208];
+        private GCHandle dataHandle;
         private IntPtr ptr = IntPtr.Zero;
 
         private static Sm2Clt instance = null;
@@ -116,6 +117,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
 
         private Sm2Clt()
         {
+            dataHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             ptr = CSm2Clt(data);
         }
 
@@ -127,6 +129,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
             {
                 CSm2CltDestroy(ptr);
                 ptr = IntPtr.Zero;
+                if (dataHandle.IsAllocated)
+                    dataHandle.Free();
             }
         }
 
@@ -142,6 +146,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
             {
                 CSm2CltDestroy(ptr);
                 ptr = IntPtr.Zero;
+                if (dataHandle.IsAllocated)
+                    dataHandle.Free();
             }
         }
 
