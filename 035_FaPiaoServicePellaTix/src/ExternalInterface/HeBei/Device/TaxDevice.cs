@@ -67,7 +67,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
                 }
                 if (item.StartsWith(TaxDeviceUsbInfo.USBINFO_Alritec))
                 {
-                    var infoNew = infos.Where(o => string.IsNullOrWhiteSpace(o.UsbInfo) && (o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) || o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_SWUKEY))).FirstOrDefault();
+                    var infoNew = infos.Where(o => string.IsNullOrWhiteSpace(o.UsbInfo) && (o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) || o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_SWUKEY))).OrderBy(o => o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) ? 0 : 1).FirstOrDefault();
                     if (infoNew != null)
                     {
                         infoNew.UsbInfo = item;
