@@ -62,8 +62,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax
                 // If func is missing, ToString on the null token throws, and the catch below turns
                 // that into "49000".
                 string func = jsoninfo["func"].ToString();
-                // The body is serialized once here, before set_config changes jsoninfo, and this
-                // string is what is posted and uploaded later; an absent body becomes "".
+                // The body is serialized here for the local functions and again after set_config,
+                // and that later string is what is posted and uploaded; an absent body becomes "".
                 string Querydata = jsoninfo["body"] == null ? "" : JsonConvert.SerializeObject(jsoninfo["body"]);
                 // Hash and LZString are answered locally with no cookies, login or upload, and
                 // both wrap their result as {"value":"..."} without escaping it.
@@ -83,9 +83,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax
                 }
 
 
-                // set_config may add formulaData to jsoninfo["body"], but Querydata was already
-                // serialized above.
+                // set_config may add formulaData to jsoninfo["body"], so Querydata is serialized
+                // again afterwards.
                 if (!set_config(ref jsoninfo, out  errMsg)) return "40003";
+                Querydata = jsoninfo["body"] == null ? "" : JsonConvert.SerializeObject(jsoninfo["body"]);
                 // The tax number is both the TGC cache key and part of the credential lookup key
                 // used on re-login.
                 string qysh = jsoninfo["qysh"] == null ? "" : jsoninfo["qysh"].ToString();
