@@ -435,17 +435,17 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 Vehicle = new VehicleGroup
                 {
                     Invoices = src.Vehicle.Invoices.Select(t => t).Where(t => t.JxxId == jxxbs).ToList(),
-                    Status = src.Paper.Status
+                    Status = src.Vehicle.Status
                 },
                 UsedCar = new UsedCarGroup
                 {
                     Invoices = src.UsedCar.Invoices.Select(t => t).Where(t => t.JxxId == jxxbs).ToList(),
-                    Status = src.Paper.Status
+                    Status = src.UsedCar.Status
                 },
                 Freight = new FreightGroup
                 {
                     Invoices = src.Freight.Invoices.Select(t => t).Where(t => t.JxxId == jxxbs).ToList(),
-                    Status = src.Paper.Status
+                    Status = src.Freight.Status
                 }
             };
         }
