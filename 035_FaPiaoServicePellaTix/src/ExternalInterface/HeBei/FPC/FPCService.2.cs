@@ -81,6 +81,11 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
             public string ssyf = "";
             public string jxzt = "";
         }
+        private static int toCount(string s)
+        {
+            int n;
+            return int.TryParse(s, out n) ? n : 0;
+        }
         //上传发票信息
         public static bool addFpxx(FPCModel.InvoiceBundle fp, out string error)
         {
@@ -96,8 +101,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     var res = JsonConvert.DeserializeObject<FPCService.addFpxxRes>(result);
                     if (res.code != "200") code = res.code;
-                    cgzs += int.Parse(res.data.cgzs);
-                    sbzs += int.Parse(res.data.sbzs);
+                    cgzs += toCount(res.data == null ? null : res.data.cgzs);
+                    sbzs += toCount(res.data == null ? null : res.data.sbzs);
                 }
             }
             if (fp.Vehicle.Invoices.Count > 0)
@@ -106,8 +111,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     var res = JsonConvert.DeserializeObject<FPCService.addFpxxRes>(result);
                     if (res.code != "200") code = res.code;
-                    cgzs += int.Parse(res.data.cgzs);
-                    sbzs += int.Parse(res.data.sbzs);
+                    cgzs += toCount(res.data == null ? null : res.data.cgzs);
+                    sbzs += toCount(res.data == null ? null : res.data.sbzs);
                 }
             }
             if (fp.UsedCar.Invoices.Count > 0)
@@ -116,8 +121,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     var res = JsonConvert.DeserializeObject<FPCService.addFpxxRes>(result);
                     if (res.code != "200") code = res.code;
-                    cgzs += int.Parse(res.data.cgzs);
-                    sbzs += int.Parse(res.data.sbzs);
+                    cgzs += toCount(res.data == null ? null : res.data.cgzs);
+                    sbzs += toCount(res.data == null ? null : res.data.sbzs);
                 }
             }
             if (fp.Freight.Invoices.Count > 0)
@@ -126,8 +131,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     var res = JsonConvert.DeserializeObject<FPCService.addFpxxRes>(result);
                     if (res.code != "200") code = res.code;
-                    cgzs += int.Parse(res.data.cgzs);
-                    sbzs += int.Parse(res.data.sbzs);
+                    cgzs += toCount(res.data == null ? null : res.data.cgzs);
+                    sbzs += toCount(res.data == null ? null : res.data.sbzs);
                 }
                 else
                 {
