@@ -34,7 +34,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
         }
         /// <summary>
         /// Reply payload for invoice uploads; the counts arrive as strings and are later read with
-        /// int.Parse, so a missing count stays "" and a non-numeric one makes the parse throw.
+        /// int.TryParse, so a missing count stays "" and a missing or non-numeric one counts as zero.
         /// </summary>
         public class addFpxxdata
         {
@@ -173,6 +173,11 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
         /// Shared prefix for every endpoint; each method appends its relative path to this value.
         /// </summary>
         public static string urlbase = "https://api.invoice-platform.example/tfapiaoProject/";
+        private static int ParseCount(string s)
+        {
+            int n;
+            return int.TryParse(s, out n) ? n : 0;
+        }
         /// <summary>
         /// Uploads the four batches (FPC, JDCFPC, ESCFPC, HYFPC) one after another to the same
         /// endpoint and sums the platform's counts into a summary message in error; returns true
@@ -197,8 +202,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                     // Any non-200 code overwrites result, so the last failing batch's code is the
                     // one kept.
                     if (res.code != "200") result = res.code;
-                    cgzs += int.Parse(res.data.SuccessCount);
-                    sbzs += int.Parse(res.data.FailureCount);
+                    cgzs += ParseCount(res.data.SuccessCount);
+                    sbzs += ParseCount(res.data.FailureCount);
                 }
             }
             // Same post and tally as for FPC, applied to the JDCFPC batch.
@@ -208,8 +213,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     addFpxxRes res = JsonConvert.DeserializeObject<addFpxxRes>(post_json);
                     if (res.code != "200") result = res.code;
-                    cgzs += int.Parse(res.data.SuccessCount);
-                    sbzs += int.Parse(res.data.FailureCount);
+                    cgzs += ParseCount(res.data.SuccessCount);
+                    sbzs += ParseCount(res.data.FailureCount);
                 }
             }
             if (fp.ESCFPC.fpxx.Count > 0)
@@ -218,8 +223,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     addFpxxRes res = JsonConvert.DeserializeObject<addFpxxRes>(post_json);
                     if (res.code != "200") result = res.code;
-                    cgzs += int.Parse(res.data.SuccessCount);
-                    sbzs += int.Parse(res.data.FailureCount);
+                    cgzs += ParseCount(res.data.SuccessCount);
+                    sbzs += ParseCount(res.data.FailureCount);
                 }
             }
             if (fp.HYFPC.fpxx.Count > 0)
@@ -228,8 +233,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPC
                 {
                     addFpxxRes res = JsonConvert.DeserializeObject<addFpxxRes>(post_json);
                     if (res.code != "200") result = res.code;
-                    cgzs += int.Parse(res.data.SuccessCount);
-                    sbzs += int.Parse(res.data.FailureCount);
+                    cgzs += ParseCount(res.data.SuccessCount);
+                    sbzs += ParseCount(res.data.FailureCount);
                 }
                 else
                 {
