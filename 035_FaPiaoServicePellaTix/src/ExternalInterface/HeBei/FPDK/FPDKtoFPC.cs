@@ -98,7 +98,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                     mx.UnitPriceExTax = mx.TaxIncludedFlag == "0" ? m.dj : "";
                     mx.AmountExTax = mx.TaxIncludedFlag == "0" ? jeToFPXX(m.je) : (double.Parse(jeToFPXX(m.je == "" ? "0" : m.je)) - (double.Parse(mx.TaxAmount == "" ? "0" : mx.TaxAmount))).ToString("#0.00");
                     mx.UnitPriceIncTax = mx.TaxIncludedFlag == "1" ? m.dj : "";
-                    mx.AmountIncTax = mx.TaxIncludedFlag == "1" ? jeToFPXX(m.je) : (double.Parse(jeToFPXX(m.je == "" ? "0" : m.je)) + (double.Parse(mx.TaxAmount == "" ? "0" : mx.TaxAmount))).ToString("#0.00");
+                    mx.AmountIncTax = mx.TaxIncludedFlag == "1" ? jeToFPXX(m.je) : (double.Parse(seToFPXX(m.je)) + (double.Parse(mx.TaxAmount == "" ? "0" : mx.TaxAmount))).ToString("#0.00");
                     mx.TaxRate = slToFPXX(m.slv);
                     mx.GoodsCode = m.flbm;
                     mx.ShortCode = "";
@@ -278,7 +278,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 return "";
             DateTime d = DateTime.Now;
             bool success = DateTime.TryParse(date, out d);
-            return d.ToString("yyyyMMddHHmmss");
+            return success ? d.ToString("yyyyMMddHHmmss") : "";
         }
         static string kplxToFPXX(bool iszf, string hjje)
         {
@@ -339,7 +339,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
         }
         static string slToFPXX(string code)
         {
-            code=code.Trim();
+            code=code?.Trim();
             double m = 0;
             if (string.IsNullOrEmpty(code)) return code;
             if (code.Contains('%')) 
