@@ -182,7 +182,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
             {
                 ZipHelper.UnZip(path, outputpath, pwd, true);
             }
-            catch
+            catch (Exception ex)
             {
                 error = File.ReadAllText(path);
                 if (error.Contains("key1"))
@@ -193,6 +193,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                         error = jobj["key2"].ToString();
                     return false;
                 }
+                error = ex.Message;
+                return false;
             }
             if (!Directory.Exists(outputpath))
             {
@@ -210,6 +212,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 {
                     case "1":
                     case "4":
+                    case "8":
                     case "10":
                     case "11":
                     case "14":
