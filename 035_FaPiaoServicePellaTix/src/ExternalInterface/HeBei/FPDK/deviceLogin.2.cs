@@ -16,7 +16,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
 
         public static string urlBase(string dqbm)
         {
-            var temp = UrlBase.Where(t => t.Key == dqbm).ToList();
+            List<KeyValuePair<string, string>> temp;
+            lock (UrlBase) temp = UrlBase.Where(t => t.Key == dqbm).ToList();
             if (temp.Count() > 0) return temp[0].Value;
             else
             {
@@ -26,23 +27,25 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
                     throw new Exception("获取河北综服域名失败！" + url);
                 }
                 if (!string.IsNullOrEmpty(url))
-                    UrlBase.Add(dqbm, url);
+                    lock (UrlBase) UrlBase[dqbm] = url;
                 return url;
             }
         }
         public static string get_ymbb(string dqbm)
         {
-            var temp = ymbbs.Where(t => t.Key == dqbm).ToList();
+            List<KeyValuePair<string, string>> temp;
+            lock (ymbbs) temp = ymbbs.Where(t => t.Key == dqbm).ToList();
             if (temp.Count() > 0) return temp[0].Value;
             else
             {
                 string error = "";
                 HttpWebResponseEx HttpWebResponseEX = new HttpWebResponseEx();
                 string url = "https://" + urlBase(dqbm) + "/NSbsqWW/test.do?id=testenv";
-                Https.http(url, false, null, "", ref HttpWebResponseEX, ref error, "UTF-8", 120);
+                if (!Https.http(url, false, null, "", ref HttpWebResponseEX, ref error, "UTF-8", 120) || string.IsNullOrEmpty(HttpWebResponseEX.body))
+                    throw new Exception("获取页面版本失败！" + error);
                 var j = JObject.Parse(HttpWebResponseEX.body);
                 string ymbb = j["key3"] != null ? j["key3"].ToString().Remove(j["key3"].ToString().LastIndexOf('.')) : "";
-                if (ymbb != "") ymbbs.Add(dqbm, ymbb);
+                if (ymbb != "") lock (ymbbs) ymbbs[dqbm] = ymbb;
                 return ymbb;
             }
         }
@@ -159,9 +162,9 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
                     }
                     return false;
                 }
-                if (o_res["key1"].ToString() == "00")
+                if (o_res["key1"] == null || o_res["key1"].ToString() == "00")
                 {
-                    error = o_res["key2"].ToString();
+                    error = o_res["key2"] != null ? o_res["key2"].ToString() : HttpWebResponseEX.body;
                     return false;
                 }
 
@@ -231,10 +234,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
                 }
                 callback += "_" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000;
                 string url = "https://" + o_deviceLogin.urlbase + "/NSbsqWW/login.do?callback=" + callback;
-                string postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + clinetAuthCode
+                string postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + Uri.EscapeDataString(clinetAuthCode ?? "")
                                 + "&serverRandom=" + o_deviceLogin.serverRandom
                                 + "&alg=" + "0"
-                                + "&password=" + plantPWD
+                                + "&password=" + Uri.EscapeDataString(plantPWD ?? "")
                                 + "&cert=" + o_deviceLogin._certInfo.qysh
                                 + "&ymbb=" + o_deviceLogin.ymbb
                                 + "&sbh=" + taxSbh
