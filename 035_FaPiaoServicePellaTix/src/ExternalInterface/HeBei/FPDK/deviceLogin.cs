@@ -49,14 +49,15 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
         /// </summary>
         public static string urlBase(string dqbm)
         {
-            var snapshot = UrlBase.Where(t =>  t.Key == dqbm).ToList();
+            List<KeyValuePair<string, string>> snapshot;
+            lock (UrlBase) snapshot = UrlBase.Where(t =>  t.Key == dqbm).ToList();
             if (snapshot.Count() > 0) return snapshot[0].Value;
             string domain;
             if (!InterfaceModel.JX.fpdkDomain.GetDomain(dqbm, out domain))
             {
                 throw new Exception("获取河北综服域名失败！"+domain);
             }
-            if (!string.IsNullOrEmpty(domain)) UrlBase.Add(dqbm, domain);
+            if (!string.IsNullOrEmpty(domain)) lock (UrlBase) UrlBase[dqbm] = domain;
             return domain;
         }
 
@@ -75,17 +76,19 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
 
         public static string get_ymbb(string dqbm)
         {
-            var snapshot = ymbbs.Where(t =>  t.Key == dqbm).ToList();
+            List<KeyValuePair<string, string>> snapshot;
+            lock (ymbbs) snapshot = ymbbs.Where(t =>  t.Key == dqbm).ToList();
             if (snapshot.Count() > 0) return snapshot[0].Value;
             var result = "";
             HttpWebResponseEx HttpWebResponseEX = new HttpWebResponseEx();
             string url = "https://" + urlBase(dqbm) + "/NSbsqWW/test.do?id=testenv";
             Https.http(url, false, null, "", ref HttpWebResponseEX, ref result, "UTF-8");
+            if (string.IsNullOrEmpty(HttpWebResponseEX.body)) throw new Exception("获取页面版本失败！" + result);
             Newtonsoft.Json.Linq.JObject body = Newtonsoft.Json.Linq.JObject.Parse(HttpWebResponseEX.body);
             // key3 loses its last dot-separated part, so "1.2.3" becomes "1.2". A missing key3
             // yields "", and nothing is cached.
             var v = body["key3"]!=null ? body["key3"].ToString().Remove(body["key3"].ToString().LastIndexOf('.')) : "";
-            if(v!="") ymbbs.Add(dqbm, v);
+            if(v!="") lock (ymbbs) ymbbs[dqbm] = v;
             return v;
 
         }       
@@ -226,11 +229,12 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                     }
                     return false;
                 }
-                // A key1 of "00" marks a refused step, with key2 as the reason. Otherwise key2 is
-                // the server packet handed back to the device, and key3 is kept for CLIENT-AUTH.
-                if (body["key1"].ToString() == "00")
+                // A missing key1 or a key1 of "00" marks a refused step, with key2 (or the body) as
+                // the reason. Otherwise key2 is the server packet handed back to the device, and
+                // key3 is kept for CLIENT-AUTH.
+                if (body["key1"] == null || body["key1"].ToString() == "00")
                 {
-                    error = body["key2"].ToString();
+                    error = body["key2"] != null ? body["key2"].ToString() : HttpWebResponseEX.body;
                     return false;
                 }
                 serverRandom = body["key3"].ToString();//可用于cert授权
@@ -426,12 +430,20 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
             // stored address other than the one in the failed reply is pinged in order, the first
             // that answers is passed to ModifyHosts, and the domain is pinged again. The result is
             // the status of the last ping sent, so it stays false when no address answers.
-            System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping();
-            System.Net.NetworkInformation.PingReply pr = ping.Send(domain, 1000);
-            if (pr.Status != System.Net.NetworkInformation.IPStatus.Success
+            using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping())
+            {
+            System.Net.NetworkInformation.PingReply pr = null;
+            try
+            {
+                pr = ping.Send(domain, 1000);
+            }
+            catch (System.Net.NetworkInformation.PingException)
+            {
+            }
+            if ((pr == null || pr.Status != System.Net.NetworkInformation.IPStatus.Success)
                 && DomainIps.ContainsKey(domain))
             {
-                var ips = DomainIps[domain].Where(o => o != pr.Address.ToString());
+                var ips = DomainIps[domain].Where(o => pr == null || pr.Address == null || o != pr.Address.ToString());
                 foreach (var key in ips)
                 {
                     pr = ping.Send(key, 1000);
@@ -443,7 +455,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                     }
                 }
             }
-            return pr.Status == System.Net.NetworkInformation.IPStatus.Success;
+            return pr != null && pr.Status == System.Net.NetworkInformation.IPStatus.Success;
+            }
         }
     }
 }
