@@ -52,7 +52,9 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                             break;
 
                         case "Transfer-Encoding":
-                            httpWeb.TransferEncoding = request.Headers[iKey];
+                            httpWeb.SendChunked = true;
+                            if (request.Headers[iKey].IndexOf("chunked", StringComparison.OrdinalIgnoreCase) < 0)
+                                httpWeb.TransferEncoding = request.Headers[iKey];
                             break;
 
                         case "User-Agent":
@@ -88,7 +90,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                             break;
 
                         default:
-                            httpWeb.Headers.Add(iKey, request.Headers[iKey]);
+                            if (!WebHeaderCollection.IsRestricted(iKey))
+                                httpWeb.Headers.Add(iKey, request.Headers[iKey]);
                             break;
                     }
                 }
@@ -100,10 +103,17 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                 }
                 
                 //httpWebRequest写流
-                request.InputStream.CopyTo(httpWeb.GetRequestStream());
+                if (request.HasEntityBody)
+                {
+                    using (Stream requestStream = httpWeb.GetRequestStream())
+                    {
+                        request.InputStream.CopyTo(requestStream);
+                    }
+                }
 
                 //读流-拷贝流-读头文件
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWeb.GetResponseSwitch();//核心：获取目标网站响应内容对象
+                using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWeb.GetResponseSwitch())//核心：获取目标网站响应内容对象
+                {
 
                 response.StatusCode = Convert.ToInt32(httpWebResponse.StatusCode);//获得目标网站响应对象状态码。。。200
                 //删掉拷贝流的时候自带的content-lenght头文件，因为其随着流的不断写入，流大小变化，http模型写入这个头会报错。
@@ -114,6 +124,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                 httpWebResponse.GetResponseStream().CopyTo(response.OutputStream);
 
                 response.Cookies = httpWebResponse.Cookies;//cookies
+                }
                 
 
                 return true;
@@ -201,12 +212,15 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                             break;
 
                         default:
-                            httpWeb.Headers.Add(iKey.ToString(), httpHeaders[iKey].ToString());
+                            if (!WebHeaderCollection.IsRestricted(iKey.ToString()))
+                                httpWeb.Headers.Add(iKey.ToString(), httpHeaders[iKey].ToString());
                             break;
                     }
                 }
                 
                 //httpWebRequest写流
+                if (httpHeaders["Content-Length"] != null)
+                {
                     byte[] httpWebRequestStream = new byte[Int32.Parse(httpHeaders["Content-Length"].ToString())];//获得源输入请求体的长度
                     int readTotal = 0;
                     while (readTotal < httpWebRequestStream.Length)
@@ -219,9 +233,11 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                         readTotal += readCount;
                     }
                     httpWeb.WriteRequestStreamBytes(httpWebRequestStream, true);
+                }
 
                     //读流-拷贝流-读头文件
-                    HttpWebResponse httpWebResponse = (HttpWebResponse)httpWeb.GetResponseSwitch();//核心：获取目标网站响应内容对象
+                    using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWeb.GetResponseSwitch())//核心：获取目标网站响应内容对象
+                    {
 
                     //重写http响应头文件到outputStream
 
@@ -245,6 +261,9 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                                 break;
 
                             case "Access-Control-Expose-Headers":
+                                break;
+
+                            case "Transfer-Encoding":
                                 break;
 
                             case "Content-Length":
@@ -272,6 +291,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei
                     outputStream.Write(httpWebResponseStream, 0, httpWebResponseStream.Count());
 
                     return true;
+                    }
             }
             catch (Exception exp) { LogHelper.Log<http_tool>(LogFileName, exp.ToString()); return false; }
         }
