@@ -280,9 +280,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
                 var list1 = new List<qrxx>();
                 // Each ';' item of key3 is split on '=', and the field count chooses the record
                 // type: six fields give qrxxWq with QRBZ last, and seven give qrxxDq, whose
-                // seventh field is split on '≡'. Any other count throws, including the single
-                // empty item that an empty key3 produces. A null key3 throws
-                // NullReferenceException.
+                // seventh field is split on '≡'. Any other count throws. A null, empty or
+                // whitespace key3 gives an empty list.
+                if (string.IsNullOrWhiteSpace(this.key3))
+                    return list1;
                 var temp = this.key3.Split(';');
                 foreach (var item in temp)
                 {
@@ -729,9 +730,9 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
         /// The cell is an HTML link whose cxFpmx(...) arguments are quoted and separated by "','".
         /// The text between the two marker strings is split on that separator, which Regex.Split
         /// treats literally since it has no special characters. With exactly eight arguments, code,
-        /// number, date and type fill only fields still blank, and seller name also fills when it
-        /// is "-"; fpbb_dm is always replaced by the eighth argument. color is taken from the font
-        /// tag whatever the count.
+        /// number, date and type fill only fields still blank, and seller tax number and name also
+        /// fill when they are "-"; fpbb_dm is always replaced by the eighth argument. color is
+        /// taken from the font tag whatever the count.
         /// </summary>
         protected void ParseCxFpmx(string cxFpmx)
         {
@@ -750,6 +751,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
                     this.fplx_dm = fpmxs[3];//发票类型
                 if (string.IsNullOrWhiteSpace(this.xfsbh) || (xfsbh == "-"))
                 {
+                    this.xfsbh = fpmxs[4];//销方识别号
                 }
                 if (string.IsNullOrWhiteSpace(this.xfmc) || (xfmc == "-"))
                 {
