@@ -881,7 +881,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
                     if (return_json[key]["aaData"] != null)
                         return_json[key]["aaData"] = JObject.Parse("{\"aaData\":" + respStr + "}")["aaData"];
                     else
-                        return_json[key] = JObject.Parse("{\"key3\":" + respStr + "}")[key];
+                        return_json[key] = JObject.Parse("{\"" + key + "\":" + respStr + "}")[key];
                 }
                 if (funName != "fpxz_fpcx")
                     respStr = JsonConvert.SerializeObject(return_json);
@@ -2336,6 +2336,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.DeductionQuery
                         }
                     }
                 }
+                if (Directory.Exists(req.dir))
+                    Directory.Delete(req.dir, true);
             }
             else
             {
