@@ -61,6 +61,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.pelteria_fpdk_x86
             get
             {
                 List<ConfirmItem> wqWxXx_list = new List<ConfirmItem>();
+                if (string.IsNullOrWhiteSpace(this.ConfirmInfo))
+                {
+                    return wqWxXx_list;
+                }
                 string[] ss = this.ConfirmInfo.Split(new char[] { ';' });
                 foreach (string wqWxXx in ss)
                 {
