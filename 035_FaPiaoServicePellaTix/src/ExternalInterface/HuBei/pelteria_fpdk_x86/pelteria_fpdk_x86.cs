@@ -298,7 +298,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei.pelteria_fpdk_x86
             {
                 FaPiaoService.PellaTix.CommonBase.LogHelper.Debug(LogFileName, "funName=>" + funName);
                 FaPiaoService.PellaTix.CommonBase.LogHelper.Debug(LogFileName, "reqStr.Length=>" + (reqStr == null ? 0 : reqStr.Length));
-                MethodInfo m = this.GetType().GetMethod(funName, new Type[] { reqStr.GetType(), Type.GetType("System.String&"), Type.GetType("System.String&") });
+                MethodInfo m = this.GetType().GetMethod(funName, new Type[] { typeof(string), Type.GetType("System.String&"), Type.GetType("System.String&") });
                 if (m == null)
                 {
                     errMsg = "未找到方法：" + funName;
