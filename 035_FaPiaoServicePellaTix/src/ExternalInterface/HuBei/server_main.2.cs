@@ -7,6 +7,7 @@ using FaPiaoService.PellaTix.ExternalInterface.HeBei;
 using FaPiaoService.PellaTix.InternalInterface;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -238,17 +239,20 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
             if (progress < 1) return progress;
             else
             {
-                if (int.Parse(bdfwVer.Replace(".", "")) > int.Parse(verthis.Replace(".", "")))
+                if (decimal.Parse(bdfwVer.Trim(), CultureInfo.InvariantCulture) > decimal.Parse(verthis.Trim(), CultureInfo.InvariantCulture))
                 {
                     progress = 0;
                     
                     Task.Factory.StartNew(() =>
                     {
+                        try
+                        {
                         var tmp = AppDomain.CurrentDomain.BaseDirectory + @"temp\temp_server_main";
                         string url = urlbase + "/server_main_" +bdfwVer.Replace(".", "_") + "/server_main.zip";
                         string app_url_json = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/data.txt";
                         var DownloadPath = Download(url, tmp);
-                        for (var i=0;i< 1; i++)
+                        bool md5ok = true;
+                        for (var i=0;i< 2; i++)
                         {
                             url = ixratraDomain.download_wwwChange(url);
                             if (System.IO.File.Exists(DownloadPath))
@@ -262,11 +266,13 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                                     if (sZIPmd5 != "" && nowmd5 != sZIPmd5)
                                     {
                                         LogHelper.Log(LogFileName, "md5不一致，下载文件内容缺失");
+                                        md5ok = false;
                                         System.IO.File.Delete(DownloadPath);
                                         DownloadPath = Download(url, tmp, false);
                                     }
                                     else
                                     {
+                                        md5ok = true;
                                         break;
                                     }
                                 }
@@ -278,7 +284,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                         }
                         
                         bool exciseserver = server_mainisAlive();
-                        if (System.IO.File.Exists(DownloadPath))
+                        if (md5ok && System.IO.File.Exists(DownloadPath))
                         {
                             //先杀进程
                             while (ProcessHelper.AppExists(Path.GetFileNameWithoutExtension(server_mainName)))
@@ -299,6 +305,12 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                         }
                         catch
                         {
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Log(LogFileName, ex.ToString());
+                            progress = 1;
                         }
                     });
                 }
@@ -401,14 +413,19 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
 
         private static string GetResponse(HttpWebRequest httpWebRequest)
         {
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponseSwitch();
-            string contentEncoding = httpWebResponse.ContentEncoding;
+            httpWebRequest.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+            using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponseSwitch())
+            {
+            string contentEncoding = httpWebResponse.ContentType != null && httpWebResponse.ContentType.ToLower().Contains("charset") ? httpWebResponse.CharacterSet : "";
             if (contentEncoding == null || contentEncoding.Length < 1)
             {
                 contentEncoding = "UTF-8";
             }
-            StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
+            using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)))
+            {
             return streamReader.ReadToEnd();
+            }
+            }
         }
 
 
@@ -446,7 +463,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                 request.ContentType = "application/json";
                 request.Timeout = Timeout;//超时时间
                 byte[] postData = Encoding.UTF8.GetBytes(data);
-                request.GetRequestStream().Write(postData, 0, postData.Length);
+                using (Stream requestStream = request.GetRequestStream())
+                {
+                    requestStream.Write(postData, 0, postData.Length);
+                }
                 out_data = GetResponse(request);
                 return "10000";
             }
