@@ -5,10 +5,13 @@ namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
     class TaxUKeyDomain
     {
         static Dictionary<string, string> domains;
+        static readonly object domainsLock = new object();
         static Dictionary<string, string> Domains
         {
             get
             {
+                lock (domainsLock)
+                {
                 if (domains == null)
                 {
                     domains = new Dictionary<string, string>();
@@ -50,6 +53,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.TaxationBureau
                     domains.Add("65", "zzsfp.xj-n-tax.gov.cn:9443");
                 }
                 return domains;
+                }
             }
         }
         /// <summary>
