@@ -15,12 +15,13 @@ namespace InterfaceModel.JX
         public static string FpdkHost = System.Configuration.ConfigurationManager.AppSettings["FpdkHost"] ?? "";
         private static object _lock = new object();
         private static Dictionary<string, string> domains;
+        private static volatile bool domainsReady;
 
         private static Dictionary<string, string> Domains
         {
             get
             {
-                if (domains == null)
+                if (!domainsReady)
                 {
                     lock (_lock)
                     {
@@ -63,6 +64,7 @@ namespace InterfaceModel.JX
                             domains.Add("63", "fpdk.qinghai.chinatax.gov.cn");
                             domains.Add("64", "fpdk.ningxia.chinatax.gov.cn");
                             domains.Add("65", "fpdk.xj-n-tax.gov.cn");
+                            domainsReady = true;
                         }
                     }
                 }
