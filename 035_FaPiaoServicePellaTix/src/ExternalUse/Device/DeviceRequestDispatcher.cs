@@ -249,9 +249,9 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             JObject joRequest = JObject.Parse(reqStr);
             
 
-            if (!check(reqStr, new List<string>() { "sblx", "nsrsbh" }))
+            if (!check(reqStr, new List<string>() { "sblx", "nsrsbh", "rqq", "rqz" }))
             {
-                errMsg = "设备类型、设备编号、企业税号不能为空";
+                errMsg = "设备类型、设备编号、企业税号、日期起止不能为空";
                 return "40099";
             }
             switch (joRequest["sblx"].ToString())
@@ -276,6 +276,8 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                     errMsg = "不支持此设备类型";
                     return "40099";
             }
+            if (state != "10000")
+                return state;
             JObject jo = JObject.Parse("{}");
             jo["HJJE"] = double.Parse(JObject.Parse(device_result)["table"][0]["HJJE"].ToString()).ToString("#0.00");
             jo["HJSE"] = double.Parse(JObject.Parse(device_result)["table"][0]["HJSE"].ToString()).ToString("#0.00");
@@ -635,6 +637,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;
             }
+            state = false;
             ExternalInterface.HeBei.Device.DeviceBase.ResponseModel res;
             int code = ExternalInterface.HeBei.Device.SWUkeyC.Ins.SBKLJY(sbkl, out res);
             if (code > 0)
@@ -673,6 +676,7 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;
             }
+            state = false;
 
             ExternalInterface.HeBei.Device.DeviceBase.ResponseModel res;
             int code = ExternalInterface.HeBei.Device.SWUkeyC.Ins.SBKLBG(ysbkl,  xsbkl,
