@@ -56,13 +56,14 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             msg = "";
             if (!QueryDeviceInfo(sbkl, out sbxx, out state, out msg, out errMsg))
                 return false;
-            else if (sbxx.DeviceNumber != sbbh)
+            else if (state && sbxx.DeviceNumber != sbbh)
             {
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;
             }
             int code;
             DeviceBase.ResponseModel rtV;
+            state = false;
             code=SWUkeyC.Ins.SBKLJY(sbkl, out rtV);
             if (code > 0)
             {
@@ -86,13 +87,14 @@ namespace FaPiaoService.PellaTix.ExternalUse.Device
             msg = "";
             if (!QueryDeviceInfo(ysbkl, out sbxx, out state, out msg, out errMsg))
                 return false;
-            else if (sbxx.DeviceNumber != sbbh)
+            else if (state && sbxx.DeviceNumber != sbbh)
             {
                 errMsg = "请求的设备编号与插入的不一致";
                 return false;
             }
             int code;
             DeviceBase.ResponseModel rtV;
+            state = false;
             code = SWUkeyC.Ins.SBKLBG(ysbkl, xsbkl, out rtV);
             if (code>0)
             {
