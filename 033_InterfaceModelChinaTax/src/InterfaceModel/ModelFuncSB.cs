@@ -98,8 +98,8 @@ namespace InterfaceModel
         }
         public static string addsl(string src, string newSBXX)
         {
-            List<string> ysl = new List<string>(src.Split(','));
-            foreach (string nsl in newSBXX.Split(','))
+            List<string> ysl = new List<string>(src.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            foreach (string nsl in newSBXX.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 if (!ysl.Contains(nsl)) ysl.Add(nsl);
             }
@@ -189,7 +189,7 @@ namespace InterfaceModel
                     pzsqxx.thfpxx = p.thfpxx;
                     pzsqxx.fpkc = "";
                     pzsqxx.qkzt = getDate(pzsqxx.ssrq).ToString("yyyyMM") == getDate(newsbxx.dqsz).AddMonths(1).ToString("yyyyMM") ? "1" : "0";
-                    pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > getDate(newsbxx.dqsz).AddDays(-getDate(newsbxx.dqsz).Day) ? "1" : "0";
+                    pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > (getDate(newsbxx.dqsz) == DateTime.MinValue ? DateTime.MinValue : getDate(newsbxx.dqsz).AddDays(-getDate(newsbxx.dqsz).Day)) ? "1" : "0";
                     newsbxx.pzsqxx.Add(pzsqxx);
                 }
                 ret.Add(newsbxx);
