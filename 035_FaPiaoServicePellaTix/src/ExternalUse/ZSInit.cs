@@ -244,7 +244,7 @@ namespace FaPiaoService.PellaTix.ExternalUse
         }
         static bool download_instll(string path, string url, string sblx, ref outdata outdata)
         {
-            bool isinstall = false;
+            int isinstall = 0;
             Task.Factory.StartNew(() =>
             {
                 switch (sblx)
@@ -258,9 +258,8 @@ namespace FaPiaoService.PellaTix.ExternalUse
                         download(url, path, sblx);
                         break;
                 }
-                if (File.Exists(path) && !isinstall)
+                if (File.Exists(path) && Interlocked.Exchange(ref isinstall, 1) == 0)
                 {
-                    isinstall = true;
                     instll(path, sblx);
                 }
             });
@@ -271,9 +270,8 @@ namespace FaPiaoService.PellaTix.ExternalUse
                 {
                     if (File.Exists(path))
                     {
-                        if (!isinstall)
+                        if (Interlocked.Exchange(ref isinstall, 1) == 0)
                         {
-                            isinstall = true;
                             instll(path, sblx);
                         }
                         outdata.code = "10000";
@@ -360,7 +358,7 @@ namespace FaPiaoService.PellaTix.ExternalUse
                 ZipHelper.UnZip(zipPath, filePath + "temp" + filename, "", true);
             }
             File.Delete(zipPath);
-            var files = Directory.GetFiles(filePath + "temp" + filename, "*.exe", SearchOption.AllDirectories);//查找文件夹下文件
+            var files = Directory.Exists(filePath + "temp" + filename) ? Directory.GetFiles(filePath + "temp" + filename, "*.exe", SearchOption.AllDirectories) : new string[0];//查找文件夹下文件
             foreach (var file in files)
             {
                 FileInfo fileInfo = new FileInfo(file);//获取文件路径
@@ -512,6 +510,8 @@ namespace FaPiaoService.PellaTix.ExternalUse
                     break;
                 }
             }
+            foreach (var service in services)
+                service.Dispose();
             return existsService;
         }
     }
