@@ -32,6 +32,8 @@ namespace FaPiaoService
                         Directory.CreateDirectory(path_temp);
                     //base64    转换文件
                     Dictionary<string, string> files_ = new Dictionary<string, string>(); ;
+                    try
+                    {
                     foreach (var item in postdemo.files)
                     {
                         var file_path = TempFilePath(path_temp, item.Value.Split(';')[0]);
@@ -40,13 +42,16 @@ namespace FaPiaoService
                     }
 
                     haveOk = HttpRelay.HttpPost(out retdemo, out errMsg, postdemo.url, postdemo.headers, postdemo.forms, files_, postdemo.AllowAutoRedirect, int.Parse(postdemo.timeout), postdemo.ver);
-
+                    }
+                    finally
+                    {
                     //删除本地临时文件  
                     foreach (var item in files_)
                     {
                         File.Delete(item.Value.Split(';')[0]);
                     }
-                    Directory.Delete(path_temp);
+                    Directory.Delete(path_temp, true);
+                    }
                 }
                 else
                 {
@@ -176,7 +181,7 @@ namespace FaPiaoService
                 if (ex.Response == null)
                 {
                     errMsg = "ex.Response==null";
-                    return true;
+                    return false;
                 }
                 using (WebResponse response = ex.Response)
                 {
