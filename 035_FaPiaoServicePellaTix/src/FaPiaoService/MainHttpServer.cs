@@ -185,7 +185,7 @@ namespace FaPiaoService
                     {
                         if (queryString[i] == '&')
                         {
-                            result[key] = string.Empty;
+                            result[string.Empty] = string.Empty;
                         }
                     }
                 }
@@ -203,12 +203,33 @@ namespace FaPiaoService
                 string code = ManualUrlEncoding.UrlDecode(str.ToUpper());
                 //将已经解码的字符再次进行编码.
                 string encode = ManualUrlEncoding.UrlEncode(code).ToUpper();
-                if (str == encode)
+                if (str.ToUpper() == encode || code.IndexOf('\uFFFD') < 0)
                     encoding = Encoding.UTF8;
                 else
                     encoding = Encoding.GetEncoding("gb2312");
             }
-            return ManualUrlEncoding.UrlDecode(str);
+            if (str == null || encoding == null || encoding.CodePage == Encoding.UTF8.CodePage)
+                return ManualUrlEncoding.UrlDecode(str);
+            return UrlDecodeWith(str, encoding);
+        }
+
+        private static string UrlDecodeWith(string str, Encoding encoding)
+        {
+            List<byte> bytes = new List<byte>();
+            for (int i = 0; i < str.Length; i++)
+            {
+                char ch = str[i];
+                if (ch == '+')
+                    bytes.Add((byte)' ');
+                else if (ch == '%' && i + 2 < str.Length)
+                {
+                    bytes.Add(Convert.ToByte(str.Substring(i + 1, 2), 16));
+                    i += 2;
+                }
+                else
+                    bytes.AddRange(encoding.GetBytes(ch.ToString()));
+            }
+            return encoding.GetString(bytes.ToArray());
         }
     }
 
@@ -496,6 +517,12 @@ namespace FaPiaoService
 
                         return false;
                     }
+                }
+                else if (token != "" && !otherPro.yx_token().Contains("," + token + ","))
+                {
+                    ModelBase.code = "20003";
+                    ModelBase.msg = "token不正确";
+                    return false;
                 }
                 if (token == "")
                 {
