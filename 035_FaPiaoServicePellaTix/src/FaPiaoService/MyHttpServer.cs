@@ -73,8 +73,12 @@ namespace FaPiaoService
             }
             catch (Exception e)
             {
-                LogHelper.Log(LogFileName, "Exception: " + e.ToString());
-                writeFailure();
+                try
+                {
+                    LogHelper.Log(LogFileName, "Exception: " + e.ToString());
+                    writeFailure();
+                }
+                catch { }
             }
             try
             {
@@ -140,8 +144,9 @@ namespace FaPiaoService
             MemoryStream ms = new MemoryStream();
 
             string field = "Content-Length";
-            if (HttpHeaders.ContainsKey("content-length"))
-                field = "content-length";
+            foreach (object key in HttpHeaders.Keys)
+                if (string.Equals(key as string, "Content-Length", StringComparison.OrdinalIgnoreCase))
+                    field = (string)key;
 
             if (HttpHeaders.ContainsKey(field))
             {
@@ -257,8 +262,9 @@ namespace FaPiaoService
                     thread.Start();
                     Thread.Sleep(1);
                 }
-                catch
+                catch (Exception e)
                 {
+                    LogHelper.Log(LogFileName, "accept error=>" + e.ToString());
                     Thread.Sleep(1000);
                 }
             }
@@ -277,7 +283,10 @@ namespace FaPiaoService
             {
                 string api = ManualUrlEncoding.UrlDecode(p.http_url_365);
                 Uri requestUri = new Uri("http://0.0.0.0" + p.http_url_365);
-                string query = requestUri.Query;
+                string query = requestUri.Query.TrimStart('?');
+                if (query.StartsWith("data="))
+                    query = query.Substring(5);
+                query = ManualUrlEncoding.UrlDecode(query);
                 strout = ServiceRouter.funcSelect(api, query);
             }
             catch (Exception ex)
@@ -310,6 +319,11 @@ namespace FaPiaoService
     public static class ServiceRouter
     {
         private static string LogFileName = "analys_365";
+        private static string JsonEscape(string s)
+        {
+            string quoted = Newtonsoft.Json.JsonConvert.ToString(s);
+            return quoted.Substring(1, quoted.Length - 2);
+        }
         public static string funcSelect(string URI, string data)
         {
             if (URI.Contains("?"))
@@ -351,19 +365,20 @@ namespace FaPiaoService
                         }
                         else
                         {
-                            return "{\"code\":\"-2\",\"msg\":\"不支持" + json["content"]["operateType"].ToString() + "\",\"encryptCode\":\"0\",\"result\":{\"IsClientStart\":\"\"}}";
+                            return "{\"code\":\"-2\",\"msg\":\"不支持" + JsonEscape(json["content"]["operateType"].ToString()) + "\",\"encryptCode\":\"0\",\"result\":{\"IsClientStart\":\"\"}}";
                         }
                     }
 
                 }
                 catch (Exception ex)
                 {
-                    return "{\"code\":\"-9\",\"msg\":\"" + ex.ToString() + "\",\"encryptCode\":\"0\"}";
+                    LogHelper.Log(LogFileName, ex.ToString());
+                    return "{\"code\":\"-9\",\"msg\":\"" + JsonEscape(ex.Message) + "\",\"encryptCode\":\"0\"}";
                 }
             }
 
 
-            return "{\"code\":\"-2\",\"msg\":\"不支持" + URI + "\",\"encryptCode\":\"0\"}";
+            return "{\"code\":\"-2\",\"msg\":\"不支持" + JsonEscape(URI) + "\",\"encryptCode\":\"0\"}";
         }
 
     }
