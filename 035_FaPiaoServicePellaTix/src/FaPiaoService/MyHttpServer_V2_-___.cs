@@ -83,8 +83,12 @@ namespace FaPiaoService
             }
             catch (Exception e)
             {
-                LogHelper.Log(LogFileName, "Exception: " + e.ToString());
-                writeFailure();
+                try
+                {
+                    LogHelper.Log(LogFileName, "Exception: " + e.ToString());
+                    writeFailure();
+                }
+                catch { }
             }
             try
             {
@@ -150,8 +154,9 @@ namespace FaPiaoService
             MemoryStream ms = new MemoryStream();
 
             string field = "Content-Length";
-            if (HttpHeaders.ContainsKey("content-length"))
-                field = "content-length";
+            foreach (object key in HttpHeaders.Keys)
+                if (string.Equals(key as string, "Content-Length", StringComparison.OrdinalIgnoreCase))
+                    field = (string)key;
 
             if (HttpHeaders.ContainsKey(field))
             {
@@ -288,8 +293,9 @@ namespace FaPiaoService
                     thread.Start();
                     Thread.Sleep(1);
                 }
-                catch
+                catch (Exception e)
                 {
+                    LogHelper.Log(LogFileName, "accept error=>" + e.ToString());
                     Thread.Sleep(1000);
                 }
             }
