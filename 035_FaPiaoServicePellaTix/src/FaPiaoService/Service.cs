@@ -228,10 +228,12 @@ namespace FaPiaoService
                     request.ContentType = "application/json;charset=UTF-8";
 
                     request.WriteRequestStreamString(out_data, "UTF-8");
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponseSwitch();
-                    StreamReader SR = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? "utf-8" : response.CharacterSet));
-                    string tmsg = SR.ReadToEnd();
-                    LogHelper.Debug<Service>(LogFileName, tmsg);
+                    using (HttpWebResponse response = (HttpWebResponse)request.GetResponseSwitch())
+                    using (StreamReader SR = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? "utf-8" : response.CharacterSet)))
+                    {
+                        string tmsg = SR.ReadToEnd();
+                        LogHelper.Debug<Service>(LogFileName, tmsg);
+                    }
                 }
                 catch (Exception ex)
                 {
