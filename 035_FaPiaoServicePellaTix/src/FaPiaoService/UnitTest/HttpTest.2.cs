@@ -62,19 +62,22 @@ namespace FaPiaoService.UnitTest
             string content = response.download(DownloadPath);//下载
             downloadprgs = response.getprogress();
 
-            Task.Factory.StartNew(() =>
+            bool stopPolling = false;
+            Task<bool> pollTask = Task.Factory.StartNew(() =>
             {
-                while (true)
+                while (!stopPolling)
                 {
                     System.Threading.Thread.Sleep(1000);
                     downloadprgs = response.getprogress();
 
                     if (downloadprgs == 1) return true;
                 }
+                return false;
             });
-            System.Threading.Thread.Sleep(5000 * 3600);
-
-            return true;
+            bool finished = pollTask.Wait(5000 * 3600) && pollTask.Result;
+            stopPolling = true;
+            response.Close();
+            return finished;
         }
 
         static bool upload()
@@ -116,6 +119,7 @@ namespace FaPiaoService.UnitTest
             webRequest.Method = "POST";
             System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)webRequest.GetResponseSwitch();//获取response
             string responseHtml = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8).ReadToEnd();
+            response.Close();
             return true;
         }
     }
