@@ -49,7 +49,7 @@ namespace FaPiaoService.UnitTest
             HttpWebResponse rep = (HttpWebResponse)req.GetResponseSwitch();
             String savename = rep.download(DownloadPath); //保存文件
             double downloadprgs = rep.getprogress();
-            Task.Factory.StartNew<bool>(() =>
+            Task<bool> poll = Task.Factory.StartNew<bool>(() =>
             {
                 while (true)
                 {
@@ -59,8 +59,9 @@ namespace FaPiaoService.UnitTest
                         return true;
                 }
             });
-            Thread.Sleep(5 * 60 * 60 * 1000);
-            return true;
+            bool finished = poll.Wait(5 * 60 * 60 * 1000) && poll.Result;
+            rep.Close();
+            return finished;
         }
         private static bool upload()
         {
@@ -98,9 +99,11 @@ namespace FaPiaoService.UnitTest
             m_ItemsFile.Add("m", files1);
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
             req.Method = "POST";
-            HttpWebResponse res = (HttpWebResponse)req.GetResponseSwitch();
-            StreamReader str = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
-            string data = str.ReadToEnd();
+            using (HttpWebResponse res = (HttpWebResponse)req.GetResponseSwitch())
+            using (StreamReader str = new StreamReader(res.GetResponseStream(), Encoding.UTF8))
+            {
+                string data = str.ReadToEnd();
+            }
             return true;
         }
     }
