@@ -183,14 +183,16 @@ namespace FaPiaoService.UnitTest
 
             httpWebRequest_req.WriteRequestStreamString("{\"userId\":\"14000019000101000X.0.000000000000\",\"qysh\":\"14000019000101000X1\",\"fjh\":\"0\"}", "UTF-8", true);
 
-            HttpWebResponse httpWebResponse_resq = httpWebRequest_req.GetResponse() as HttpWebResponse;
-
-            string result = httpWebResponse_resq.GetResponseString();
+            using (HttpWebResponse httpWebResponse_resq = httpWebRequest_req.GetResponse() as HttpWebResponse)
+            {
+                string result = httpWebResponse_resq.GetResponseString();
+            }
 
             HttpWebResponse httpWebResponse_resqLib;
             httpWebResponse_resqLib = (HttpWebResponse)httpWebRequest_req.GetResponseLibCurl() as HttpWebResponse;
 
             string result0 = httpWebResponse_resqLib.GetResponseString();
+            httpWebResponse_resqLib.Close();
         }
 
         private static void fpdkTest()
