@@ -25,6 +25,7 @@ namespace FaPiaoService.UnitTest
             HTTPHelper.HttpPost(out string res, req, "{\"clientId\": \"10001\",\"clientData\":\"1234\",\"customerid\":\"<encrypted-customer-id>\"}");
             var resNoCurl = (HttpWebResponse)req.GetResponseLibCurl();
             string resbackNoCurl = resNoCurl.GetResponseString();
+            resNoCurl.Close();
         }
     }
 }
