@@ -84,8 +84,14 @@ namespace FaPiaoService
                         else if (File.Exists(upVer.savefilename + "\\" + serviceName + ".exe"))
                         {
                             SystemService.ServiceStop();
-                            upVer.CopyDirectory(upVer.savefilename, serviceFilePath);
-                            SystemService.Service_Load(ServiceFilePath);
+                            if (!upVer.CopyDirectory(upVer.savefilename, serviceFilePath))
+                            {
+                                LogHelper.Log(LogPath, "复制升级文件失败，升级失败！");
+                            }
+                            else
+                            {
+                                SystemService.Service_Load(ServiceFilePath);
+                            }
                             try
                             {
                                 if (Directory.Exists(upVer.savefilename)) Directory.Delete(upVer.savefilename, true);
@@ -131,7 +137,16 @@ namespace FaPiaoService
             public bool needUp(ref string ZIPmd5)
             {
                 string detail = WindowsService.HttpGet(upURL + "FaPiaoProtectService.txt");
-                JObject json = JObject.Parse(detail);
+                JObject json;
+                try
+                {
+                    json = JObject.Parse(detail);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Log(LogPath, ex.ToString());
+                    return false;
+                }
                 string EXEmd5 = json["EXEmd5"] == null ? "" : json["EXEmd5"].ToString();
                 ZIPmd5 = json["ZIPmd5"] == null ? "" : json["ZIPmd5"].ToString();
                 string fileMD5 = MD5Helper.ComputeFileHashHex(strPlan + WindowsService.serviceName + ".exe");
@@ -265,7 +280,7 @@ namespace FaPiaoService
                 byte[] byStr = System.Text.Encoding.UTF8.GetBytes(str);
                 for (int i = 0; i < byStr.Length; i++)
                 {
-                    sb.Append(@"%" + Convert.ToString(byStr[i], 16));
+                    sb.Append(@"%" + byStr[i].ToString("x2"));
                 }
 
                 return (sb.ToString());
