@@ -61,7 +61,8 @@ namespace FaPiaoService
         {
             list = new List<String>();
 
-            using (RegistryKey key = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "").OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\"))
+            using (RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ""))
+            using (RegistryKey key = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\"))
             {
                 foreach (string keyName in key.GetSubKeyNames())
                 {
@@ -69,21 +70,25 @@ namespace FaPiaoService
                     {
                         if (keyName.StartsWith("v"))
                         {
-                            RegistryKey childKey = key.OpenSubKey(keyName);
-                            string version = (string)childKey.GetValue("Version", "");
-                            if (!string.IsNullOrEmpty(version))
+                            using (RegistryKey childKey = key.OpenSubKey(keyName))
                             {
-                                list.Add(version);
-                                continue;
-                            }
-
-                            foreach (string subKeyName in childKey.GetSubKeyNames())
-                            {
-                                RegistryKey subKey = childKey.OpenSubKey(subKeyName);
-                                version = (string)subKey.GetValue("Version", "");
+                                string version = (string)childKey.GetValue("Version", "");
                                 if (!string.IsNullOrEmpty(version))
                                 {
                                     list.Add(version);
+                                    continue;
+                                }
+
+                                foreach (string subKeyName in childKey.GetSubKeyNames())
+                                {
+                                    using (RegistryKey subKey = childKey.OpenSubKey(subKeyName))
+                                    {
+                                        version = (string)subKey.GetValue("Version", "");
+                                        if (!string.IsNullOrEmpty(version))
+                                        {
+                                            list.Add(version);
+                                        }
+                                    }
                                 }
                             }
                         }
