@@ -86,13 +86,13 @@ namespace FaPiaoService
             LogHelper.Log(LogFileName, "_365WebBrowser_up");
 
 
-            //修改配置文件
-            timer_upload_web_config();
-
             if (upLoadInfo.dqbmConfig_province() == "test1399")
             {
                 test1399 = true;
             }
+
+            //修改配置文件
+            timer_upload_web_config();
 
             //流程提醒启动
             if(!test1399)
@@ -270,6 +270,7 @@ namespace FaPiaoService
                                         {
                                             break;
                                         }
+                                        filecheck = "";
                                     }
                                     catch (Exception e)
                                     {
@@ -640,6 +641,8 @@ namespace FaPiaoService
                     while (true)
                     {
                         Thread.Sleep(10 * 60 * 1000);
+                        try
+                        {
                         i++;
                         j++;
                         x++;
@@ -675,6 +678,11 @@ namespace FaPiaoService
                             {
                             }
                             file_check();
+                        }
+                        }
+                        catch (Exception e)
+                        {
+                            LogHelper.Log(LogFileName, "Exception=>" + e.ToString());
                         }
                     }
                 }
@@ -860,7 +868,8 @@ namespace FaPiaoService
                 if (once_DateTime.AddDays(1) < DateTime.Now && DateTime.Now.Hour > 6)
                 {
                     File.WriteAllText(once_Browser, DateTime.Now.ToString("yyyy-MM-dd"));
-                    System.IO.Directory.Delete(runpath + "\\LocalStorage\\Common", true);
+                    if (System.IO.Directory.Exists(runpath + "\\LocalStorage\\Common"))
+                        System.IO.Directory.Delete(runpath + "\\LocalStorage\\Common", true);
                     //网站启动
                     string jj = @"{""id"":""2"",""jslist"":[],""exe"":""QT"",""dqbm"":""1000"",""url"":""about:blank"",""open"":true,""setting"":{""titletext"":"""",""offset_y"":""0"",""offset_x"":""0"",""formtext"":"""",""cpname"":""""},""cookie"":[]}";
                     jj = Convert.ToBase64String(Encoding.UTF8.GetBytes(jj));
@@ -1398,8 +1407,9 @@ public static void renwujihua_del(string path)
     try
     {
         LogHelper.Log(LogFileName, "任务计划");
-        TaskService ts = new TaskService();
-        Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCS");
+        using (TaskService ts = new TaskService())
+        using (Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCS"))
+        {
         if (t != null)
         {
             if (t.Enabled == true)
@@ -1427,6 +1437,7 @@ public static void renwujihua_del(string path)
             });
 
         }
+        }
     }
     catch (Exception e)
     {
@@ -1441,8 +1452,9 @@ public static void renwujihua_del_admin()
     try
     {
         LogHelper.Log(LogFileName, "任务计划");
-        TaskService ts = new TaskService();
-        Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCSadmin");
+        using (TaskService ts = new TaskService())
+        using (Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCSadmin"))
+        {
         if (t != null)
         {
             if (t.Enabled == true)
@@ -1470,6 +1482,7 @@ public static void renwujihua_del_admin()
             }
 
         }
+        }
     }
     catch (Exception e)
     {
@@ -1484,8 +1497,9 @@ public static void renwujihua2(string path)
     try
     {
         LogHelper.Log(LogFileName, "任务计划2");
-        TaskService ts = new TaskService();
-        Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCS2");
+        using (TaskService ts = new TaskService())
+        using (Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCS2"))
+        {
         if (t == null)
         {
             Task.Factory.StartNew(() =>
@@ -1506,6 +1520,7 @@ public static void renwujihua2(string path)
                 }
             });
         }
+        }
     }
     catch (Exception e)
     {
@@ -1520,8 +1535,9 @@ public static void renwujihua_admin(string path)
     try
     {
         LogHelper.Log(LogFileName, "任务计划admin");
-        TaskService ts = new TaskService();
-        Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCSadmin");
+        using (TaskService ts = new TaskService())
+        using (Microsoft.Win32.TaskScheduler.Task t = ts.GetTask("365YCSadmin"))
+        {
         if (t == null)
         {
             Task.Factory.StartNew(() =>
@@ -1541,6 +1557,7 @@ public static void renwujihua_admin(string path)
                     LogHelper.Log(LogFileName, e.ToString());
                 }
             });
+        }
         }
     }
     catch (Exception e)
