@@ -11,6 +11,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
         private static string DeviceLogin(string reqStr, out string respStr, out string errMsg)
         {
             var req = JsonConvert.DeserializeObject<DeviceLoginReq>(reqStr);
+            if (req == null)
+            {
+                respStr = "";
+                errMsg = "参数不能为空!";
+                return "30001";//参数错误
+            }
             if (!req.Check(out errMsg))
             {
                 respStr = "";
