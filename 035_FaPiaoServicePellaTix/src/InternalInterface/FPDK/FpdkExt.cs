@@ -68,6 +68,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
         static string DeviceLogin(string reqStr, out string respStr, out string errMsg)
         {
             DeviceLoginReq jReq = JsonConvert.DeserializeObject<DeviceLoginReq>(reqStr);
+            if (jReq == null)
+            {
+                respStr = "";
+                errMsg = "参数不能为空!";
+                return "30001";
+            }
 
             // A failed check returns 30001 with an empty reply before any login is tried.
             if (!jReq.Check(out errMsg))
