@@ -528,7 +528,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                     return "40004";
                 }
                 respStr = JsonConvert.SerializeObject(cks[0].cookies);
-                CommonBase.LogHelper.Log("QDPTIterface", "get_cookie返回=>" + respStr);
+                CommonBase.LogHelper.Log("QDPTIterface", "get_cookie返回=>" + cks.Count);
             }
 
 
@@ -556,7 +556,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                 errMsg = "方法名不能为空!";
                 return "99";
             }
-            if (jo["params"] == null)
+            if (jo["params"] == null || jo["params"].Type == JTokenType.Null)
             {
                 respStr = "";
                 errMsg = "参数不能为空!";
@@ -570,7 +570,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
             {
                 case "login_etax":
                     ret = login_etax(JsonConvert.SerializeObject(jo["params"]), out respStr, out errMsg);
-                    CommonBase.LogHelper.Log(LogFileName, ">>>>>>>>>>>>>>>>>>>>>>>>>>>>login_etax返回=>" + respStr + "<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<");
+                    CommonBase.LogHelper.Log(LogFileName, ">>>>>>>>>>>>>>>>>>>>>>>>>>>>login_etax返回=>" + ret + "<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<<");
                     break;
                 case "login_fpdk":
                     ret = HeBeiETaxLoginFPDK(JsonConvert.SerializeObject(jo["params"]), out respStr, out errMsg);
@@ -591,7 +591,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                     ret = goto_fpdk(JsonConvert.SerializeObject(jo["params"]), out respStr, out errMsg);
                     break;
                 case "hebei_goto_fpdk":
-                    CommonBase.LogHelper.Log(LogFileName, "YBDK DZSWJ_TGC=>" + jo["params"].ToString());
+                    CommonBase.LogHelper.Log(LogFileName, "YBDK DZSWJ_TGC length=>" + jo["params"].ToString().Length);
                     errMsg = "";
 
                     if (ExternalInterface.HeBei.FPDK.noDeviceLogin.login_hebei(jo["params"].ToString(), ref errMsg, out respStr))
@@ -614,7 +614,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                         ExternalInterface.HuBei.pelteria_etax_x86.ErrorCode code = ExternalInterface.HuBei.pelteria_etax_x86.GotoFpdkHeBei(dzswj_cookie, out respStr, out type, out errMsg);
                         ret = code == ExternalInterface.HuBei.pelteria_etax_x86.ErrorCode.SUCCESS ? "10000" : "40000";
                     }
-                    CommonBase.LogHelper.Log(LogFileName, "YBDK ret=>" + ret + " " + respStr);
+                    CommonBase.LogHelper.Log(LogFileName, "YBDK ret=>" + ret);
                     break;
                 default:
                     respStr = "";
