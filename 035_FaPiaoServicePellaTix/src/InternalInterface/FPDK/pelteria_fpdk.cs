@@ -45,7 +45,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                 if (!Register.is_sq(respStr, sq))
                     errCode = InvokeFun(funName, JsonConvert.SerializeObject(jobject["params"]), out respStr, out errMsg,2);
             }
-            if(errCode == ErrorCode.InnerError6)
+            if(errCode == ErrorCode.InnerError6 && jobject["params"]["Cert"] != null)
             {
                 jobject["params"]["Token"] = QyxxManager.LoginAndGetFpdkToken(jobject["params"]["Cert"].ToString());
                 if (string.IsNullOrWhiteSpace(jobject["params"]["Token"].ToString()))
@@ -163,8 +163,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                 ptHttpWebRequest.ContentType = "application/json;charset=UTF-8";
                 ptHttpWebRequest.WriteRequestStreamString("{\"dqbm\": \"" + dqbm + "\"}");
                 // 获取响应的信息
-                HttpWebResponse ptHttpWebResponse = (HttpWebResponse)ptHttpWebRequest.GetResponseSwitch();
-                string ptHtml = new StreamReader(ptHttpWebResponse.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(ptHttpWebResponse.CharacterSet) ? "utf-8" : ptHttpWebResponse.CharacterSet)).ReadToEnd();
+                string ptHtml;
+                using (HttpWebResponse ptHttpWebResponse = (HttpWebResponse)ptHttpWebRequest.GetResponseSwitch())
+                using (var ptReader = new StreamReader(ptHttpWebResponse.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(ptHttpWebResponse.CharacterSet) ? "utf-8" : ptHttpWebResponse.CharacterSet)))
+                {
+                    ptHtml = ptReader.ReadToEnd();
+                }
                 JObject jObj;
                 try {
                     jObj = JObject.Parse(ptHtml);
@@ -176,8 +180,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.FPDK
                 ptHttpWebRequest = (HttpWebRequest)HttpWebRequest.Create("https://fpdk.hebei.chinatax.gov.cn/NSbsqWW/test.do?id=testenv");
                 ptHttpWebRequest.Method = "get";
                 ptHttpWebRequest.Timeout = 180000;
-                ptHttpWebResponse = (HttpWebResponse)ptHttpWebRequest.GetResponseSwitch();
-                ptHtml = new StreamReader(ptHttpWebResponse.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(ptHttpWebResponse.CharacterSet) ? "utf-8" : ptHttpWebResponse.CharacterSet)).ReadToEnd();
+                using (HttpWebResponse ptHttpWebResponse = (HttpWebResponse)ptHttpWebRequest.GetResponseSwitch())
+                using (var ptReader = new StreamReader(ptHttpWebResponse.GetResponseStream(), Encoding.GetEncoding(string.IsNullOrEmpty(ptHttpWebResponse.CharacterSet) ? "utf-8" : ptHttpWebResponse.CharacterSet)))
+                {
+                    ptHtml = ptReader.ReadToEnd();
+                }
                 try
                 {
                     jObj = JObject.Parse(ptHtml);
