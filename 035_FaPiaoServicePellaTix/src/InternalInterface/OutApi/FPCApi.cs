@@ -421,6 +421,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     }
                     else
                     {
+                        code = "400";
                         error = "销项汇总上传失败:网络异常;";
                     }
                 }
@@ -442,7 +443,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                     }
                     else
                     {
-                        error = "进项汇总上传失败:网络异常;";
+                        code = "400";
+                        error += "进项汇总上传失败:网络异常;";
                     }
                 }
             }
