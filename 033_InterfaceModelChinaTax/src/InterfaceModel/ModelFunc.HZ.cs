@@ -75,7 +75,7 @@ namespace InterfaceModel
                 {
                     foreach (var pz in sbxx.pzsqxx)
                     {
-                        var hzfpxx = list.Where(t => t.fpzl == pz.fpzl_dm).ToList();
+                        var hzfpxx = list.Where(t => t.fpzl == pz.fpzl_dm && t.ssyf == ssyf).ToList();
                         var hzfpxx1 = hzfpxx.Where(t => (t.qysh == qysh_src && t.zcfs == "0") || t.zcfs == "1").ToList();
 
 
@@ -97,7 +97,7 @@ namespace InterfaceModel
             {
                 foreach (var ssyf in ssyfs)
                 {
-                    var hzfpxx = list.Where(t => t.qysh == qysh_src).GroupBy(t => t.fpzl).ToList();
+                    var hzfpxx = list.Where(t => t.qysh == qysh_src && t.ssyf == ssyf).GroupBy(t => t.fpzl).ToList();
                     foreach (var item in hzfpxx)
                     {
                         var hzfpxx1 = item.Where(t => (t.zcfs == "0" || t.zcfs == "1")).ToList();
