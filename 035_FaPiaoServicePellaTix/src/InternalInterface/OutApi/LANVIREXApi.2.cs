@@ -123,7 +123,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
             error = "";
             try
             {
-                string json = AesEncrypt("{\"qysh\":\"" + qysh + "\",\"qymc\":\"" + mhcx + "\"}", Kp_key, Kp_key);
+                string json = AesEncrypt(JsonConvert.SerializeObject(new { qysh = qysh ?? "", qymc = mhcx ?? "" }), Kp_key, Kp_key);
                 result = HttpPost(url, "{\"data\":\"" + UrlEncode(json) + "\"}", "");
                 if (!string.IsNullOrEmpty(result))
                 {
