@@ -35,15 +35,19 @@ namespace FaPiaoService.PellaTix.InternalInterface.ProgressAdmin
         {
             //为当前进程创建一个唯一id
             string id = UuidHelper.NewUuid().ToString();
-            // Draws again until the id is not already a key, so the Add below cannot throw on a
-            // duplicate key.
-            while (progressList.Where(t => t.Key == id).ToList().Count > 0)
+            progress pro;
+            lock (proLock)
             {
-                id = UuidHelper.NewUuid().ToString();
+                // Draws again until the id is not already a key, so the Add below cannot throw on a
+                // duplicate key.
+                while (progressList.Where(t => t.Key == id).ToList().Count > 0)
+                {
+                    id = UuidHelper.NewUuid().ToString();
+                }
+                pro = new progress(id);
+                //把该进程增加在进度条的父集合里
+                progressList.Add(id, pro);
             }
-            progress pro = new progress(id);
-            //把该进程增加在进度条的父集合里
-            progressList.Add(id, pro);
             id_ = id;
             return pro;
         }
@@ -57,7 +61,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.ProgressAdmin
         {
             progress pro = null;
             // Scans all entries one by one; an unknown id yields null.
-            List<KeyValuePair<string, progress>> test = progressList.Where(t => t.Key == id).ToList();
+            List<KeyValuePair<string, progress>> test;
+            lock (proLock)
+            {
+                test = progressList.Where(t => t.Key == id).ToList();
+            }
             if (test.Count > 0)
                 pro = test[0].Value;
             else
