@@ -55,7 +55,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                         }
                     }
 
-                    if (!QDPTIterface.QGB && QDPTIterface.get_using_APP())
+                    if (!QDPTIterface.QGB && QDPTIterface.get_using_APP() && Invoke_jo["params"] is JObject)
                     {
                         if (Invoke_jo["params"]["type"] != null)
                             rylblod = Invoke_jo["params"]["type"].ToString();
@@ -63,7 +63,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             Invoke_jo["params"]["type"] = "98";
                     }
                     //身份判断
-                    if (QDPTIterface.QGB || !QDPTIterface.get_using_APP())
+                    if ((QDPTIterface.QGB || !QDPTIterface.get_using_APP()) && Invoke_jo["params"] is JObject)
                     {
                         if (Invoke_jo["params"]["type"] == null || String.IsNullOrWhiteSpace(Invoke_jo["params"]["type"].ToString()))
                         {
@@ -116,7 +116,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                 if (qyxx.daili && (QDPTIterface.BypassLocalUserInfo || QDPTIterface.fwq_daili(qyxx.AgentCompanyTaxNo)))
                 {
                     if (func == "sendSms") { func = "Login"; Invoke_jo["params"]["send_sms"] = "1"; }
-                    if (func == "SmsLogin") { func = "zbSmsLogin"; Invoke_jo["params"]["sms_code"] = Invoke_jo["params"]["yzm"].ToString(); Invoke_jo["params"]["sms_code_id"] = ""; }
+                    if (func == "SmsLogin" && Invoke_jo["params"]["yzm"] != null && !String.IsNullOrWhiteSpace(Invoke_jo["params"]["yzm"].ToString())) { func = "zbSmsLogin"; Invoke_jo["params"]["sms_code"] = Invoke_jo["params"]["yzm"].ToString(); Invoke_jo["params"]["sms_code_id"] = ""; }
                 }
                 //
                 switch (func)
@@ -431,11 +431,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                 string qysh = invoke_jo["qysh"].ToString().Trim();
                 string account = invoke_jo["account"].ToString().Trim();
                 string lx = invoke_jo["type"].ToString().Trim();
-                string body = invoke_jo["body"].ToString();
+                string body = invoke_jo["body"] == null ? "" : invoke_jo["body"].ToString();
                 string time = invoke_jo["time"] == null ? "ruuid" : invoke_jo["time"].ToString();
                 //
                 LogHelper.Log("QDPTIterface", "********************************  数电begin 240418 ********************************");
-                LogHelper.Log("QDPTIterface", "reqStr=>" + reqStr);
+                LogHelper.Log("QDPTIterface", "reqStr=>" + (qun_kong ? "func=>" + func : reqStr));
                 //
                 string outcode = "";
                 LoginCache qyxx = new LoginCache();
