@@ -785,8 +785,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         {
             // Shares the session cookies of a stored login through FxCookieClass.shareCookie for
             // shareType. With check true the login must first pass vaild_xs_kx_Qyxx. outCode is
-            // 10000 whenever the share request is made, so the Boolean is the only success signal:
-            // it is true only when the response JSON has code 200.
+            // 10000 whenever the share request is made and its response parses, so the Boolean is
+            // the only success signal: it is true only when the response JSON has code 200.
             LogHelper.Log(LogFileName, "fx_cookie" + log_qyxx(qyxx));
             errMsg = "";
             outCode = "";
@@ -827,9 +827,11 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             }
             catch (Exception ex)
             {
-                // This catch only logs the message and returns false. outCode is left as it was,
-                // either empty or already 10000, and errMsg is not set from the exception.
+                // This catch logs the message and returns false, reporting 49000 with the
+                // exception message in errMsg.
                 LogHelper.Log(LogFileName, "fx_cookie:Exception" + ex.Message);
+                outCode = "49000";
+                errMsg = ex.Message;
                 return false;
             }
 
