@@ -758,9 +758,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     string reg_number = data["datagram"]["reg_number"].ToString();
 
                     // The outCode and outData handed back to the caller are those left by
-                    // authorizeRelation and the quickLogin inside it. The bool returned is still
-                    // zrrLogin's own request result.
-                    authorizeRelation(ref qyxx, out outCode, out outData, uid, fid, reg_number, relatedType);
+                    // authorizeRelation and the quickLogin inside it. The bool returned is also
+                    // authorizeRelation's result.
+                    returnvalue = authorizeRelation(ref qyxx, out outCode, out outData, uid, fid, reg_number, relatedType);
                 }
                 else
                 {
