@@ -675,7 +675,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                 {
                     // With jie_json set, a datagram string that starts with "{" is replaced by its
                     // parsed object, so outData nests it as JSON and not as an escaped string.
-                    if (((JValue)jsonData1["datagram"]).ToString().StartsWith("{")) jsonData1["datagram"] = JObject.Parse(((JValue)jsonData1["datagram"]).ToString());
+                    if (jsonData1["datagram"] != null && ((JValue)jsonData1["datagram"]).ToString().StartsWith("{")) jsonData1["datagram"] = JObject.Parse(((JValue)jsonData1["datagram"]).ToString());
                 }
                 
                 outData = jsonData1.ToString();
@@ -755,7 +755,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                 {
                     if (jo[qyxx.RegionCode]["APP_login_daili"] != null) return jo[qyxx.RegionCode]["APP_login_daili"].ToString();
                 }
-                else return jo[qyxx.RegionCode]["APP_login"].ToString();
+                else if (jo[qyxx.RegionCode]["APP_login"] != null) return jo[qyxx.RegionCode]["APP_login"].ToString();
             }
             
             if (qyxx.daili)
