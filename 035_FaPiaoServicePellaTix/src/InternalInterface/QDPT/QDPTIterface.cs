@@ -675,7 +675,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             {
                 qyxx_xs = GetQyxx(id, qyxx, "1");
                 LogHelper.Log(LogFileName, "获取到本地信息");
-                LogHelper.Log(LogFileName, log_qyxx(qyxx_xs));
+                LogHelper.Log(LogFileName, (qyxx_xs == null) ? "null" : log_qyxx(qyxx_xs));
             }
             else
             {
@@ -712,8 +712,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     }
                 case "2":
                     // qyxx is a local copy here, so the caller's object is not replaced; the
-                    // result is null when GetLoginCookie cleared it.
-                    GetLoginCookie(id, ref qyxx, out outMsg);
+                    // result is null when GetLoginCookie fails.
+                    if (!GetLoginCookie(id, ref qyxx, out outMsg))
+                        return null;
                     return qyxx;
                 default:
                     return qyxx;
@@ -728,7 +729,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
         public static string dqbm_gl(string dqbm)
         {
             if (otherPro.test1399) return "1399";
-            if (dqbm.Length <= 3)
+            if (dqbm == null || dqbm.Length <= 3)
                 return dqbm;
             else if (dqbm == "1399")
                 return dqbm;
