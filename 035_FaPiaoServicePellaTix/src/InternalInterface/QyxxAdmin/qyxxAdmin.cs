@@ -7,7 +7,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QyxxAdmin
 {
     public static class qyxxAdmin
     {
-        private static string LogPath = AppDomain.CurrentDomain.BaseDirectory + "Log\\qyxxAdmin\\\\" + DateTime.Now.ToString("yyyyMMdd") + ".log";
+        private static string LogPath { get { return AppDomain.CurrentDomain.BaseDirectory + "Log\\qyxxAdmin\\\\" + DateTime.Now.ToString("yyyyMMdd") + ".log"; } }
         static List<TaxpayerRecord> qyxxList = new List<TaxpayerRecord>();
         private static readonly object qyxxLock = new object();
         /// <summary>
