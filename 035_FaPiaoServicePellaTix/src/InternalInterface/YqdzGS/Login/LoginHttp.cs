@@ -88,15 +88,15 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.Login
                 { "mac", ComputerInfoClass.GetMac().Split('、')[0]},
                 { "redirectUri", $"https%3A%2F%2Fyqcs.soldatec.com%2Fstpweb%2Flogin%2Fcallback%3FloginParams%3D%7B%22appId%22%3A%22{appId}%22%2C%22customerCode%22%3A%22%22%2C%22timestamp%22%3A{DateTime.Now.ToTimeStampMillisecond()}%2C%22host%22%3A%22https%3A%2F%2Fyqcs.soldatec.com%22%7D%26redirectUri%3Dhttps%253A%252F%252Fyqcs.soldatec.com%252Fplatform"},
                 { "appId", appId},
-                { "username", username},
+                { "username", Uri.EscapeDataString(username)},
                 { "password", MD5Helper.ComputeUTF8HashHex(pwd).ToLower()},
                 { "platform", ""},
                 { "autoLogin", "true"},
                 { "id", id},
             };
 
-            // Joins the pairs as key=value with & and encodes nothing, which is why redirectUri is
-            // written already percent-encoded.
+            // Joins the pairs as key=value with & and encodes nothing here, which is why username is
+            // escaped above and redirectUri is written already percent-encoded.
             var result = String.Join("&", data.Select(x => x.Key + "=" + x.Value));
 
             // Succeeds only on 200 OK; the response text comes back through outData.
