@@ -24,9 +24,13 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
         /// <summary>
         /// Shared working folder under the application base directory. GetQySbFile writes every
         /// company zip here, and GetQYXX passes the folder to PTaxSvrIntf.DeleteDirectoryFile once
-        /// a whole batch is done.
+        /// a whole batch is done and no other batch is running.
         /// </summary>
         private static string filePath = AppDomain.CurrentDomain.BaseDirectory + "yqdzgeqy\\";
+
+        // Shared with YQDZGSSJQY, whose batches use the same folder.
+        internal static readonly object batchLock = new object();
+        internal static int activeBatches = 0;
 
         //获取企业列表
 
@@ -218,18 +222,20 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
             DateTime end = DateTime.ParseExact(qyrqzYMStr, "yyyyMM", null);
 
             // Runs on the thread pool after this method has already returned. An exception thrown
-            // before UploadResult ends the task without reporting anything.
+            // before UploadResult is reported together with the results gathered so far.
+            lock (batchLock)
+                activeBatches++;
             Task.Factory.StartNew(() =>
             {
+                JArray successJSonArr = new JArray();
+                JArray errorJSonArr = new JArray();
+                JArray noExitJSonArr = new JArray();
                 try
                 {
-                    JArray successJSonArr = new JArray();
-                    JArray errorJSonArr = new JArray();
-                    JArray noExitJSonArr = new JArray();
 
                     foreach (JToken jToken in qyxxArr)
                     {
-                        // An entry without qysh throws here, which ends the whole task.
+                        // An entry without qysh throws here, which ends the loop.
                         string qysh = jToken["qysh"].ToString();
                         // Matches qysh against TaxpayerId in the shared list, as that list stands
                         // when the task runs. Companies not in the list are reported as not found
@@ -265,14 +271,24 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
                             }
                         }
                     }
-                    // The folder is cleared only after every company has been processed, so any
-                    // zip left behind by a failed upload is removed here. The original yyyyMM
-                    // strings are then sent along with the three arrays.
-                    PTaxSvrIntf.DeleteDirectoryFile(filePath);
+                    // The folder is cleared only after every company has been processed and no
+                    // other batch is running, so any zip left behind by a failed upload is removed
+                    // here. The original yyyyMM strings are then sent along with the three arrays.
+                    lock (batchLock)
+                    {
+                        if (activeBatches == 1)
+                            PTaxSvrIntf.DeleteDirectoryFile(filePath);
+                    }
                     string uploadResult = PTaxSvrIntf.UploadResult(uuid, successJSonArr, errorJSonArr, noExitJSonArr, out string fullMsg, qyrqqYMStr, qyrqzYMStr);
                 }
                 catch (Exception)
                 {
+                    PTaxSvrIntf.UploadResult(uuid, successJSonArr, errorJSonArr, noExitJSonArr, out string fullMsg, qyrqqYMStr, qyrqzYMStr);
+                }
+                finally
+                {
+                    lock (batchLock)
+                        activeBatches--;
                 }
             });
             return code;
