@@ -34,7 +34,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
         static int YQDZRetryCount = 2;
         /// <summary>
         /// Working folder for the per-company archives; it is emptied as a whole once a getQYXX
-        /// batch finishes.
+        /// batch finishes while no other batch is running.
         /// </summary>
         static string filePath = System.AppDomain.CurrentDomain.BaseDirectory + "yqdzgeqy\\";
         /// <summary>
@@ -298,11 +298,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
             // which clients it sees.
             Task.Factory.StartNew(() =>
             {
+                lock (PTaxYunZhangFang.YZFAPI.batchLock) { PTaxYunZhangFang.YZFAPI.activeBatches++; }
+                var successArr = new JArray();
+                var failArr = new JArray();
+                var failQyArr = new JArray();
                 try
                 {
-                    var successArr = new JArray();
-                    var failArr = new JArray();
-                    var failQyArr = new JArray();
                     foreach (var itemqyxx in qyxxArr)
                     {
                         var taxno = itemqyxx["qysh"].ToString();
@@ -340,15 +341,23 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                         }
                     }
                     // Clears the whole working folder, including archives left behind by failed
-                    // uploads.
-                    PTaxSvrIntf.DeleteDirectoryFile(filePath);
-                    // One report covers all companies. If anything above throws, the empty catch
-                    // ends the task and this report is never sent.
+                    // uploads, when no other batch is running.
+                    lock (PTaxYunZhangFang.YZFAPI.batchLock)
+                    {
+                        if (PTaxYunZhangFang.YZFAPI.activeBatches == 1)
+                            PTaxSvrIntf.DeleteDirectoryFile(filePath);
+                    }
+                    // One report covers all companies. If anything above throws, the catch
+                    // sends the report with the outcomes gathered so far.
                     var flag11 = PTaxSvrIntf.UploadResult(uuid, successArr, failArr, failQyArr, out string errormsg1, qyrqq, qyrqz);
                 }
                 catch (Exception ex)
                 {
-
+                    PTaxSvrIntf.UploadResult(uuid, successArr, failArr, failQyArr, out string errormsg2, qyrqq, qyrqz);
+                }
+                finally
+                {
+                    lock (PTaxYunZhangFang.YZFAPI.batchLock) { PTaxYunZhangFang.YZFAPI.activeBatches--; }
                 }
             });
             return outCode;
@@ -560,7 +569,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                                 if (itemcx != null)
                                 {
                                     var upjson = JObject.FromObject(itemcx);
-                                    var itemSBJY = sbSucceededIncome.FirstOrDefault(x => x["period"].ToString() == Period&&x["declarationTypeCode"].ToString()=="1");
+                                    var itemSBJY = sbSucceededIncome.FirstOrDefault(x => x["period"].ToString() == Period&&x["declarationTypeCode"]?.ToString()=="1");
                                     if (itemSBJY!=null)
                                     {
                                         // Values already in the summary win; the matching record
