@@ -235,7 +235,7 @@ namespace FaPiaoService.PellaTix.InternalInterface
             foreach (var nameb in esscsb)
             {
                 string runname = GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + qymc, nameb, "runname");
-                bool pdauoken = Process.GetProcessesByName(nameb).ToList().Count > 0;
+                bool pdauoken = Process.GetProcessesByName(string.IsNullOrEmpty(runname) ? nameb : runname).ToList().Count > 0;
                 if (!string.IsNullOrEmpty(GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + qymc, nameb, "state")) & pdauoken)
                 {
                     return GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + qymc, nameb, "message");
@@ -309,11 +309,19 @@ namespace FaPiaoService.PellaTix.InternalInterface
             JObject json = JObject.Parse(data);
             string url = json["data"].ToString();
             RegistryKey rk = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\");
-            string cmd = rk.GetValue("").ToString();
+            string cmd = "";
+            if (rk != null)
+            {
+                cmd = Convert.ToString(rk.GetValue(""));
+                rk.Close();
+            }
             if (cmd.Length > 9) cmd = cmd.Substring(1, cmd.Length - 10);
             LogHelper.Log(LogFileName, "浏览器可执行文件路径=》" + cmd);
             if (!File.Exists(cmd))
             {
+                Uri uri;
+                if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+                    return "40000";
                 Process.Start(url);
                 return "10000";
             }
