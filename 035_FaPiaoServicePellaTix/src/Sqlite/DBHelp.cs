@@ -94,10 +94,13 @@ namespace Sqlite
         private static extern int sqlite3_key(IntPtr db, string pwd, int len);
 
         [DllImport("wxsqlite3.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl, EntryPoint = "sqlite3_get_table")]
-        private static extern int sqlite3_get_table(IntPtr db, string sql, ref IntPtr data, ref int nrow, ref int ncolumn, ref IntPtr errmsg);
+        private static extern int sqlite3_get_table(IntPtr db, byte[] sql, ref IntPtr data, ref int nrow, ref int ncolumn, ref IntPtr errmsg);
 
         [DllImport("wxsqlite3.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl, EntryPoint = "sqlite3_free_table")]
         private static extern int sqlite3_free_table(IntPtr data);
+
+        [DllImport("wxsqlite3.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "sqlite3_free")]
+        private static extern void sqlite3_free(IntPtr p);
 
 
         /// <summary>
@@ -138,6 +141,8 @@ namespace Sqlite
             string str = "";
             for (int i = 0; i < int.MaxValue; i++)
             {
+                if (i == array.Length)
+                    Array.Resize(ref array, array.Length * 2);
                 array[i] = Marshal.ReadByte(p, i);
                 if (array[i] == 0)
                 {
@@ -158,6 +163,7 @@ namespace Sqlite
             int flag = sqlite3_open(destpath, ref db);
             if (flag > 0)
             {
+                sqlite3_close(db);
                 return false;
             }
             else
@@ -192,35 +198,41 @@ namespace Sqlite
                     int rows = 0;
                     int columns = 0;
                     IntPtr errPtr = IntPtr.Zero;
-                    int flag = sqlite3_get_table(dbp, sql, ref cellIntPtr, ref rows, ref columns, ref errPtr);
+                    int flag = sqlite3_get_table(dbp, Encoding.UTF8.GetBytes(sql + "\0"), ref cellIntPtr, ref rows, ref columns, ref errPtr);
                     if (flag == 0)
                     {
                         // sqlite3_get_table returns the column names first, followed by the values
                         // row by row. With 2 columns and 3 rows that is 2 × (3 + 1) = 8 pointers:
                         // indices 0–1 are headers and 2–7 are cells.
-                        List<IntPtr> _r = read(cellIntPtr, columns * (rows + 1));
-                        int idx = 0;
-                        for (; idx < columns; ++idx)
+                        try
                         {
-                            dt.Columns.Add(read(_r[idx]));
-                        }
-
-                        // idx carries on from the header loop, so the first data cell is read at
-                        // index columns.
-                        for (int i = 0; i < rows; i++)
-                        {
-                            DataRow dr = dt.NewRow();
-                            for (int j = 0; j < columns; j++)
+                            List<IntPtr> _r = read(cellIntPtr, columns * (rows + 1));
+                            int idx = 0;
+                            for (; idx < columns; ++idx)
                             {
-                                dr[j] = read(_r[idx]);
-                                idx++;
+                                dt.Columns.Add(read(_r[idx]));
                             }
-                            dt.Rows.Add(dr);
+
+                            // idx carries on from the header loop, so the first data cell is read at
+                            // index columns.
+                            for (int i = 0; i < rows; i++)
+                            {
+                                DataRow dr = dt.NewRow();
+                                for (int j = 0; j < columns; j++)
+                                {
+                                    dr[j] = read(_r[idx]);
+                                    idx++;
+                                }
+                                dt.Rows.Add(dr);
+                            }
                         }
-                        // The unmanaged table is freed only after every string has been copied
-                        // into dt.
-                        sqlite3_free_table(cellIntPtr);
-                        sqlite3_close(dbp);
+                        finally
+                        {
+                            // The unmanaged table is freed only after every string has been copied
+                            // into dt.
+                            sqlite3_free_table(cellIntPtr);
+                            sqlite3_close(dbp);
+                        }
                         return true;
                     }
                     else
@@ -228,6 +240,7 @@ namespace Sqlite
                         // On a failed query the engine's own error text is passed back to the
                         // caller.
                         errormsg = read(errPtr);
+                        sqlite3_free(errPtr);
                         sqlite3_close(dbp);
                         return false;
                     }
