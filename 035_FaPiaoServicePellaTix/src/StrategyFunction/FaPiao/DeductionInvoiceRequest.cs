@@ -66,7 +66,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             // through this setter.
             set
             {
-                sqrqz_ = value.AddDays(1).AddSeconds(-1);
+                sqrqz_ = value.Date.AddDays(1).AddSeconds(-1);
             }
         }
         /// <summary>
@@ -240,6 +240,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                         sQLAdmin.query(sql);
                        
                     }
+                    try
+                    {
                     progress _progress_nesestep2 = new progress(progress.getSendid());
                     _progress_nesestep2.proId = "4.1.2";
                     _progress_nesestep2.proSum = 1;
@@ -316,6 +318,7 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
                             // on it.
                             sql = "DROP TABLE " + tablename;
                             sQLAdmin.query(sql);
+                            tablename = "";
 
 
                             _progress_dk_mx.data = JObject.Parse("{\"main\":" + CommonBase.DataBase.DataTable_JSON.DTToString(dt_main) + ",\"mx\":" + CommonBase.DataBase.DataTable_JSON.DTToString(dt_mx) + "}");
@@ -324,6 +327,12 @@ INNER JOIN " + tablename + " dl on dd.fpdm=dl.fpdm and dd.fphm=dl.fphm";
                             _progress_dk_mx.over();
                             progress.proNow = progress.proNow + 1;
                         }
+                    }
+                    }
+                    finally
+                    {
+                        if (!string.IsNullOrEmpty(tablename))
+                            sQLAdmin.query("DROP TABLE " + tablename);
                     }
                 }
             }
