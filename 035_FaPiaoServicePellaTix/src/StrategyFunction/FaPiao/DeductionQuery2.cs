@@ -337,6 +337,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     ///查询&列表
                     if (!getFPXX.get_FPXX_mx(proId, temp_table, true, ref progress_main, req.TaxpayerId, req.RegionCode, req.fply))
                     {
+                        tmpdb0.query("DROP TABLE " + temp_table);
                         return false;
                     }
                     progress_main.proNow++;
@@ -405,9 +406,9 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             progress_month.proId = proId + ".1.1";
             progress_month.proSum = 1;
 
-            // The month count grows while the month ending proSum months after ssqq stays within
-            // ssqz and before ssq.
-            while (req.TaxPeriodStart.AddMonths(progress_month.proSum).AddSeconds(-1) <= req.TaxPeriodEnd && req.TaxPeriodStart.AddMonths(progress_month.proSum).AddSeconds(-1) < req.TaxPeriod)
+            // The month count grows while the month starting proSum months after ssqq ends within
+            // ssqz and starts before ssq.
+            while (req.TaxPeriodStart.AddMonths(progress_month.proSum + 1).AddSeconds(-1) <= req.TaxPeriodEnd && req.TaxPeriodStart.AddMonths(progress_month.proSum) < req.TaxPeriod)
             {
                 progress_month.proSum++;
             }
@@ -561,22 +562,6 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     // Each page counts as one unit.
                     progress_list.proNow++;
                 }
-
-                // Once every page of a month has succeeded, including months with zero records, a
-                // marker row for that month and fply is stored. With real "0", a later run then
-                // reads that month locally.
-                if (proId == "11")
-                {
-                    SQLAdmin tmpdb1 = new SQLAdmin(req.TaxpayerId);
-                    DataTable dt_list_flag = new DataTable("dkgxtj_lssq_fpqd_cx_ls");
-                    dt_list_flag.Columns.Add("tjyf");
-                    dt_list_flag.Columns.Add("fply");
-                    DataRow insertrow = dt_list_flag.NewRow();
-                    insertrow["tjyf"] = req.tjyf.ToString("yyyyMM");
-                    insertrow["fply"] = req.fply;
-                    dt_list_flag.Rows.Add(insertrow);
-                    tmpdb1.insert(dt_list_flag, 500);
-                }
             }
 
             progress_list.over();
@@ -618,6 +603,23 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             }
             progress_save.proNow++;
 
+            // Once the rows are stored, a marker row for each covered month and fply is stored.
+            // With real "0", a later run then reads that month locally.
+            if (proId == "11")
+            {
+                DataTable dt_list_flag = new DataTable("dkgxtj_lssq_fpqd_cx_ls");
+                dt_list_flag.Columns.Add("tjyf");
+                dt_list_flag.Columns.Add("fply");
+                for (DateTime m = req.TaxPeriodStart; m.AddMonths(1).AddSeconds(-1) <= req.TaxPeriodEnd && m < req.TaxPeriod; m = m.AddMonths(1))
+                {
+                    DataRow insertrow = dt_list_flag.NewRow();
+                    insertrow["tjyf"] = m.ToString("yyyyMM");
+                    insertrow["fply"] = req.fply;
+                    dt_list_flag.Rows.Add(insertrow);
+                }
+                tmpdb2.insert(dt_list_flag, 500);
+            }
+
             if (req.IncludeDetails)
             {
                 // "where 1=0" creates an empty table with the same columns, so only this run's
@@ -630,6 +632,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                 dt_fp_all.TableName = temp_table;
                 if (!tmpdb2.insert(dt_fp_all, 500))
                 {
+                    tmpdb2.query("DROP TABLE " + temp_table);
                     progress_save.error = true;
                     progress_save.errorcode = "41202";
                     progress_save.errormsg = "保存失败";
