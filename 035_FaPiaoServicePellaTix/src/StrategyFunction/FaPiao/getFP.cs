@@ -212,7 +212,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                             var ycsinfo = JObject.Parse(info["ycsInfo"].ToString());
                             string agencyId = ycsinfo["agencyId"].ToString();
                             string userId = ycsinfo["userId"].ToString();
-                            string ycsInfo = "window.localStorage.setItem(\"ycsInfo\",'" + JsonConvert.SerializeObject(ycsinfo) + "');";
+                            string ycsInfo = "window.localStorage.setItem(\"ycsInfo\"," + JsonConvert.SerializeObject(JsonConvert.SerializeObject(ycsinfo)) + ");";
                             string taskId = ycsinfo["taskId"].ToString();
                             string recordsId = ycsinfo["recordsId"].ToString();
                             string loginInfo = info["loginInfo"].ToString();
@@ -225,7 +225,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                 updateTask(taskId, recordsId, "1", tmpCache.qysh + "开始处理");
                                 //处理js文件
                                 var jsonArray = JArray.Parse(ShenbaoScreenshotScript);
-                                if (jsonArray.Count < 0)
+                                if (jsonArray.Count == 0)
                                 {
                                     updateTask(taskId, recordsId, "3", "获取sbjt_js_cs.txt失败");
                                     continue;
@@ -248,7 +248,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                     if (!QDPTIterface.GetQyxx_local_first(tmpCache.qysh + tmpCache.account + tmpCache.type, ref tmpCache))
                                     {
                                         remark = "企业未登录";
-                                        break;
+                                        updateTask(taskId, recordsId, "3", remark);
+                                        continue;
                                     }
                                     JObject param = new JObject();
                                     param.Add("nsrsbh", tmpCache.qysh);
@@ -347,7 +348,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                                 remark = "";
                                                 var browser = JsonConvert.DeserializeObject<BrowserQT>(JsonConvert.SerializeObject(reqJson));
                                                 browser.not_admin = "1";
-                                                path = BrowserQT.main(JsonConvert.SerializeObject(reqJson), out status, out remark);
+                                                path = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
                                                 //检测浏览器是否窗口加载完毕
                                                 int times = 0;
                                                 for (int q = 0; q < 60; q++)
@@ -497,7 +498,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                             var ycsinfo = JObject.Parse(info["ycsInfo"].ToString());
                             string agencyId = ycsinfo["agencyId"].ToString();
                             string userId = ycsinfo["userId"].ToString();
-                            string ycsInfo = "window.localStorage.setItem(\"ycsInfo\",'" + JsonConvert.SerializeObject(ycsinfo) + "');";
+                            string ycsInfo = "window.localStorage.setItem(\"ycsInfo\"," + JsonConvert.SerializeObject(JsonConvert.SerializeObject(ycsinfo)) + ");";
                             string loginInfo = info["loginInfo"].ToString();
                             string qysh = info["loginInfo"]["qysh"].ToString();
                             string openurl = info["openurl"].ToString();
@@ -521,6 +522,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                 }
                                 //获取登录参数
                                 path = InternalInterface.gsxt.Login(loginInfo, ref status, ref remark);//必要操作（每次点击ycs操作都会找代理商比对企业，由于批量问题，可能会并发操作）
+                                string loginStatus = status;
                                 if (path == "10000")
                                 {
                                     //执行360浏览器操作
@@ -548,7 +550,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                         topform.Add("offset_y", "0");
                                         topform.Add("formtext", tag);
                                         JArray carr = new JArray();
-                                        JObject resobj = JObject.Parse(status);
+                                        JObject resobj = JObject.Parse(loginStatus);
                                         foreach (JToken a in resobj["cookies"])
                                         {
                                             JObject config = new JObject();
@@ -574,7 +576,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                         remark = "";
                                         var browser = JsonConvert.DeserializeObject<BrowserQT>(JsonConvert.SerializeObject(reqJson));
                                         browser.not_admin = "1";
-                                        path = BrowserQT.main(JsonConvert.SerializeObject(reqJson), out status, out remark);
+                                        path = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
                                         //检测浏览器是否窗口加载完毕
                                         int times = 0;
                                         for (int q = 0; q < 60; q++)
@@ -722,7 +724,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     Bitmap bmp = (Bitmap)sourceImage;
                     int width = bmp.Width;//图片宽度
                     int height = bmp.Height;//图片高度
-                    int startX = 0; int endX = 0;int endY=0;
+                    int startX = 0; int endX = width;int endY=height;
                     for (int i = 0; i < width; i++)
                     {
                         Color point = bmp.GetPixel(i, 0);
@@ -778,7 +780,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
