@@ -75,6 +75,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
         /// the login steps.
         /// </summary>
         private string token = "";
+        /// <summary>
+        /// Marker rows for past months fetched live, held until the side's invoice rows are saved.
+        /// </summary>
+        private DataTable ls_pending = null;
         private static string LogFileName = "getFPXX";
         /// <summary>
         /// Number of attempts per platform call; at 1, each call is tried once.
@@ -323,6 +327,11 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                 progress_savefpxx.over();
                 return false;
             }
+            if (req.ls_pending != null)
+            {
+                sqlAdmin.insert(req.ls_pending, 500);
+                req.ls_pending = null;
+            }
             if (req.fpmx)
             {
                 // "where 1=0" copies the list table's columns with no rows, giving an empty work
@@ -338,6 +347,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     progress_savefpxx.error = true;
                     progress_savefpxx.errorcode = "41202";
                     progress_savefpxx.errormsg = "保存失败";
+                    sqlAdmin.query("DROP TABLE " + temp_table);
                     progress_savefpxx.over();
                     return false;
                 }
@@ -359,7 +369,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             {
                 //分票详情
                 if (!get_FPXX_mx(jxfx, temp_table, jx, ref progress_jxfx, req.qysh, req.dqbm, req.fply))
+                {
+                    sqlAdmin.query("DROP TABLE " + temp_table);
                     return false;
+                }
                 progress_jxfx.proNow++;
 
             }
@@ -606,7 +619,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             sql_get = "select  d.* from " + temp_table + " m\r\n" +
                       "INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             DataTable data3 = sqlAdmin.query(sql_get);
-            // The work table is dropped only here, after all four reads.
+            // On success the work table is dropped here, after all four reads.
             sql_get = "DROP TABLE " + temp_table;
             sqlAdmin.query(sql_get);
 
@@ -640,9 +653,9 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             progress_fplx.proId = (jx ? "5" : "6") + ".1.1." + fplx;
             progress_fplx.proSum = 1;
 
-            // Counts month windows to size the progress node. The count ends one above the number
-            // of windows: a range of three whole months gives proSum 4.
-            while (req.rq_q.AddMonths(progress_fplx.proSum).AddSeconds(-1) <= req.rq_z)
+            // Counts month windows to size the progress node: a range of three whole months gives
+            // proSum 3.
+            while (req.rq_q.AddMonths(progress_fplx.proSum + 1).AddSeconds(-1) <= req.rq_z)
             {
                 progress_fplx.proSum++;
             }
@@ -878,9 +891,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             //已经获取 当前月份小于本月 保存到本地
             if (IsPastMonth(begin))
             {
-                // Writes the marker row that read_local_table looks for. The invoice rows
-                // themselves are saved later by get_FPXX, once all types and months are collected.
-                SQLAdmin sqlAdmin = new SQLAdmin(req.qysh);
+                // Queues the marker row that read_local_table looks for. get_FPXX writes it only
+                // after the invoice rows, collected across all types and months, are saved.
                 DataTable dt = new DataTable("swszzh_cx_ls");
                 dt.Columns.Add("rq_q");
                 dt.Columns.Add("fplx");
@@ -894,7 +906,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                 dr["fply"] = req.fply;
                 dr["jxxbs"] = jx ? "1" : "2";
                 dt.Rows.Add(dr);
-                sqlAdmin.insert(dt, 500);
+                if (req.ls_pending == null) req.ls_pending = dt;
+                else req.ls_pending.ImportRow(dr);
             }
 
 
