@@ -103,6 +103,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
         /// </summary>
         private string token = "";//认证信息
         /// <summary>
+        /// Month markers for swszzh_cx_ls, written once the direction's list rows are saved.
+        /// </summary>
+        private List<DataTable> pendingMarks = new List<DataTable>();
+        /// <summary>
         /// 获取发票信息
         /// </summary>
         public static string get_FPXX(string reqStr, out string respStr, out string errMsg)
@@ -318,6 +322,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 progress_save_db.over();
                 return false;
             }
+            foreach (DataTable mark in req.pendingMarks) sqlAdmin.insert(mark, 500);
+            req.pendingMarks.Clear();
             if (req.IncludeDetails)
             {
                 // CREATE TABLE AS SELECT with a false condition copies swszzh_cx's columns without
@@ -328,6 +334,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 dt_PT.TableName = temp_table;
                 if (!sqlAdmin.insert(dt_PT, 500))
                 {
+                    sqlAdmin.query("DROP TABLE " + temp_table);
                     progress_save_db.error = true;
                     progress_save_db.errorcode = "513001";
                     progress_save_db.errormsg = "保存失败";
@@ -344,7 +351,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
             {
                 // Details get node .2 under node 5 or 6; the request's fply is forwarded and may
                 // be rewritten there.
-                if (!get_FPXX_mx(id_code, temp_table, jx, ref progress_fptype, req.TaxpayerId, req.RegionCode, req.fply)) return false;
+                if (!get_FPXX_mx(id_code, temp_table, jx, ref progress_fptype, req.TaxpayerId, req.RegionCode, req.fply)) { sqlAdmin.query("DROP TABLE " + temp_table); return false; }
                 progress_fptype.proNow++;
             }
             progress_fptype.over();
@@ -586,7 +593,7 @@ INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             DataTable dt_fp_mx_mx = sqlAdmin.query(sql);
             //删除临时表
             sql = "DROP TABLE " + temp_table;
-            // The temporary table is dropped only here, after the read-back that needs it.
+            // On success the temporary table is dropped here, after the read-back that needs it.
             sqlAdmin.query(sql);
             // Data shape: fp.main and fp.mx come from the regular and second-table details, jdcfp
             // from the 03 table and escfp from the 15 table.
@@ -608,9 +615,9 @@ INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             InternalInterface.ProgressAdmin.progress progress_per = new InternalInterface.ProgressAdmin.progress(progress.getSendid());
             progress_per.proId = (jx ? "5" : "6") + ".1.1." + fplx;
             progress_per.proSum = 1;
-            // proSum is counted with the same month-window test as the loop below, starting from
-            // 1.
-            while (req.StartDate.AddMonths(progress_per.proSum).AddSeconds(-1) <= req.EndDate)
+            // proSum starts at 1 for the first window and grows by one for each further window
+            // that the loop below will run.
+            while (req.StartDate.AddMonths(progress_per.proSum + 1).AddSeconds(-1) <= req.EndDate)
             {
                 progress_per.proSum += 1;
             }
@@ -795,12 +802,10 @@ INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
                     }
                     progress_per.proNow++;
                 }
-                // The marker for this month is written only after every page succeeded; the list
-                // rows themselves are saved later by the caller.
+                // The marker for this month is queued only after every page succeeded; the caller
+                // writes it after saving the list rows.
                 if (begin < currentMonth)
                 {
-                    ExternalInterface.HeBei.LocalDataBase.SQLAdmin sqlAdmin =
-                    new ExternalInterface.HeBei.LocalDataBase.SQLAdmin(req.TaxpayerId);
                     DataTable dt_item = new DataTable("swszzh_cx_ls");
                     dt_item.Columns.Add("rq_q");
                     dt_item.Columns.Add("fplx");
@@ -814,7 +819,7 @@ INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
                     new_row["fply"] = req.fply;
                     new_row["jxxbs"] = jx ? "1" : "2";
                     dt_item.Rows.Add(new_row);
-                    sqlAdmin.insert(dt_item, 500);
+                    req.pendingMarks.Add(dt_item);
                 }
             }
             progress_per.over();
