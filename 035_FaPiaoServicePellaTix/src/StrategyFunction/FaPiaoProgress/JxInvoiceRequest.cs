@@ -113,6 +113,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
         /// 获取缓存基础信息
         /// </summary>
         public string real = "0";
+        /// <summary>
+        /// Cache rows for months fetched live in step 11, written once the step's rows are stored.
+        /// </summary>
+        private List<DataTable> weiqi_pending = new List<DataTable>();
 
         /// <summary>
         /// 进项获取
@@ -255,7 +259,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 if (!string.IsNullOrEmpty(req.devicepwd))
                 {
                     string respStr;
-                    string ret = FpdkExt.Invoke("{\"func\":\"login\",\"params\":{\"cert\":\"" + req.TaxpayerId + "\",\"dqbm\":\"" + req.RegionCode + "\",\"password\":\"" + req.devicepwd + "\"}}", out respStr, out progress1.errormsg);
+                    string ret = FpdkExt.Invoke("{\"func\":\"login\",\"params\":{\"cert\":" + JsonConvert.SerializeObject(req.TaxpayerId ?? "") + ",\"dqbm\":" + JsonConvert.SerializeObject(req.RegionCode ?? "") + ",\"password\":" + JsonConvert.SerializeObject(req.devicepwd) + "}}", out respStr, out progress1.errormsg);
                     if (ret == "10000")
                     {
                         JObject resp = JObject.Parse(respStr);
@@ -426,7 +430,11 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
             {
                 // Details are read from the scratch table that get_JXGX_save filled under
                 // temp_table; fply is passed along so get_FPXX_mx can build the detail requests.
-                if (!get_FPXX_mx(proId, temp_table, true, ref progress_main, req.TaxpayerId, req.RegionCode, req.fply)) return false;
+                if (!get_FPXX_mx(proId, temp_table, true, ref progress_main, req.TaxpayerId, req.RegionCode, req.fply))
+                {
+                    dbHelper.query("DROP TABLE " + temp_table);
+                    return false;
+                }
                 progress_main.proNow++;
             }
             #endregion
@@ -481,10 +489,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
             //定义进度对象
             progress progress2 = new progress(progress_list.getSendid());
             progress2.proId = proId + ".1.1";
-            progress2.proSum = 1;
-            // proSum is raised while each month's last second stays within PeriodEnd and before
-            // Period, giving the node its expected month count.
-            while (req.PeriodStart.AddMonths(progress2.proSum).AddSeconds(-1) <= req.PeriodEnd && req.PeriodStart.AddMonths(progress2.proSum).AddSeconds(-1) < req.Period)
+            progress2.proSum = 0;
+            // proSum counts the months the loop below fetches: each ends within PeriodEnd and
+            // starts before Period, giving the node its expected month count.
+            while (req.PeriodStart.AddMonths(progress2.proSum + 1).AddSeconds(-1) <= req.PeriodEnd && req.PeriodStart.AddMonths(progress2.proSum) < req.Period)
             {
                 progress2.proSum++;
             }
@@ -517,7 +525,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
         /// <summary>
         /// Fetches every page of one list query and merges the rows into dt_fp_all. For step 11 it
         /// first tries the local cache for the current tjyf and fply, and after a remote fetch it
-        /// records that month in the cache table.
+        /// queues that month for the cache table.
         /// </summary>
         private static bool get_JXGX_list_page(ref DataTable dt_fp_all, JxInvoiceRequest req, string proId, ref progress progress)
         {
@@ -660,9 +668,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 //写入本地表
                 if (proId == "11")
                 {
-                    // Adds a tjyf/fply row to dkgxtj_lssq_fpqd_cx_ls, the table the cache check
-                    // above queries first. It is written only after every page has succeeded.
-                    SQLAdmin weiqiDB = new SQLAdmin(req.TaxpayerId);
+                    // Queues a tjyf/fply row for dkgxtj_lssq_fpqd_cx_ls, the table the cache check
+                    // above queries first. get_JXGX_save writes it once the step's rows are stored.
                     DataTable dt_weiqi = new DataTable("dkgxtj_lssq_fpqd_cx_ls");
                     dt_weiqi.Columns.Add("tjyf");
                     dt_weiqi.Columns.Add("fply");
@@ -670,7 +677,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                     dr["tjyf"] = req.tjyf.ToString("yyyyMM");
                     dr["fply"] = req.fply;
                     dt_weiqi.Rows.Add(dr);
-                    weiqiDB.insert(dt_weiqi, 500);
+                    req.weiqi_pending.Add(dt_weiqi);
                 }
             }
 
@@ -711,6 +718,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 progress2.over();
                 return false;
             }
+            foreach (DataTable dt_weiqi in req.weiqi_pending)
+                dbHelper.insert(dt_weiqi, 500);
             #endregion
             progress2.proNow++;
 
@@ -728,6 +737,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 dt_fp_all.TableName = temp_table;
                 if (!dbHelper.insert(dt_fp_all, 500))
                 {
+                    dbHelper.query("DROP TABLE " + temp_table);
                     progress2.error = true;
                     progress2.errorcode = "513001";
                     progress2.errormsg = "保存失败";
@@ -1177,7 +1187,7 @@ INNER JOIN fpxz_fpcx_esc d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             sql = @"select  d.* from " + temp_table + @" m
 INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             DataTable dt_hwxxs = dbHelper.query(sql);
-            // The scratch table is dropped only on this success path.
+            // On success the scratch table is dropped here; on failure the caller drops it.
             sql = @"DROP TABLE " + temp_table;
             dbHelper.query(sql);
             // Result shape: fp.main and fp.mx hold general invoices and their goods lines, while
