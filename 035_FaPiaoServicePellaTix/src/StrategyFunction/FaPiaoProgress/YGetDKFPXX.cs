@@ -76,7 +76,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
                 // Moves the stored value to the last second of the given day, so a midnight end
                 // date such as 2023-03-31 00:00:00 becomes 2023-03-31 23:59:59 and the whole last
                 // day is inside the range.
-                sqrqz_ = value.AddDays(1).AddSeconds(-1);
+                sqrqz_ = value.Date.AddDays(1).AddSeconds(-1);
             }
         }
         /// <summary>
@@ -265,6 +265,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiaoProgress
             if (!saveDKFP(dkfp_all, req, ref progress_save, create_table_name))
             {
                 progress_save.over();
+                if (req.fpmx)
+                    sql.query("DROP TABLE " + create_table_name);
                 return;
             }
             progress_save.over();
@@ -304,6 +306,7 @@ WHERE lzfphm ISNULL or lzfpdm ISNULL";
                     if (!getDKFPMX(ref dkxx_details, r, req, ref progress_dkmx_get))
                     {
                         progress_dkmx_get.over();
+                        sql.query("DROP TABLE " + create_table_name);
                         return;
                     }
 
@@ -319,6 +322,7 @@ WHERE lzfphm ISNULL or lzfpdm ISNULL";
                 if (!saveDKFPMX(dkxx_details, req, ref progress_dkmx_save))
                 {
                     progress_dkmx_save.over();
+                    sql.query("DROP TABLE " + create_table_name);
                     return;
                 }
                 progress_dkmx_save.over();
