@@ -243,7 +243,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
     }
     class spcx_res : ModelBase
     {
-      public ptspcx_data data = new ptspcx_data();
+      public spcx_data data = new spcx_data();
     }
     class spcx_data : spcx_res_base
     {
@@ -276,7 +276,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
 
     public string fpcx(string data)
     {
-      escfpcx_res res = new escfpcx_res();
+      fpcx_res res = new fpcx_res();
       List<fpcx_req> reqs = JsonConvert.DeserializeObject<List<fpcx_req>>(data);
 
       return JsonConvert.SerializeObject(res);
