@@ -383,11 +383,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
         /// </summary>
         class spcx_res : ModelBase
         {
-            /// <summary>
-            /// spcx_res reuses ptspcx_data, so an spcx reply has the same shape as a ptspcx reply,
-            /// with ptsp records.
-            /// </summary>
-            public ptspcx_data data = new ptspcx_data();
+            public spcx_data data = new spcx_data();
         }
 
         class spcx_data : spcx_res_base
@@ -448,7 +444,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.Function
         /// <returns></returns>
         public string fpcx(string data)
         {
-            escfpcx_res res = new escfpcx_res();
+            fpcx_res res = new fpcx_res();
             // Elements are read as fpcx_req, which adds no filters to fpcx_req_base.
             var req_data = JsonConvert.DeserializeObject<List<fpcx_req>>(data);
             return JsonConvert.SerializeObject(res);
