@@ -47,7 +47,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
             // An empty or null reply decrypts to null. CommonPost still returns true, and the
             // caller's JObject.Parse then throws, which the caller's catch logs.
             if (string.IsNullOrEmpty(str)) return null;
-            byte[] toEncryptArray = AESHelper.Decrypt(Encoding.UTF8.GetBytes(str), Encoding.UTF8.GetBytes(key), Encoding.UTF8.GetBytes(iv), CipherMode.CBC, PaddingMode.PKCS7);
+            byte[] toEncryptArray = AESHelper.Decrypt(Convert.FromBase64String(str), Encoding.UTF8.GetBytes(key), Encoding.UTF8.GetBytes(iv), CipherMode.CBC, PaddingMode.PKCS7);
             return Encoding.UTF8.GetString(toEncryptArray);
 
         }
@@ -84,6 +84,12 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
                 return false;
             }
 
+        }
+        private static string JsonEsc(string s)
+        {
+            if (s == null) return "";
+            string quoted = JsonConvert.ToString(s);
+            return quoted.Substring(1, quoted.Length - 2);
         }
         /// <summary>
         /// Static initialisers run in textual order, so this logger exists before HttpHelper below
@@ -170,10 +176,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
                 // inside a format string would need doubling. online is concatenated into the
                 // template before formatting, outside the numbered slots. trusteeType and
                 // rittalType always go out empty.
-                string reqbody = "\"taxperiod\":\"{0}\",\"qysh\":\"{1}\",\"fjh\":\"{2}\",\"quipNo\":\"{3}\",\"sblx\":\"{4}\",\"trusteeType\":\"\",\"rittalType\":\"\",\"cbZt\":\"{5}\",\"qkZt\":\"{6}\",\"online\":\"" + online + "\",\"remark\":\"{7}\",\"update_status\":\"{8}\",\"updateTime\":\"{9}\"";
+                string reqbody = "\"taxperiod\":\"{0}\",\"qysh\":\"{1}\",\"fjh\":\"{2}\",\"quipNo\":\"{3}\",\"sblx\":\"{4}\",\"trusteeType\":\"\",\"rittalType\":\"\",\"cbZt\":\"{5}\",\"qkZt\":\"{6}\",\"online\":\"" + JsonEsc(online).Replace("{", "{{").Replace("}", "}}") + "\",\"remark\":\"{7}\",\"update_status\":\"{8}\",\"updateTime\":\"{9}\"";
                 // Arguments fill the slots in order: ssyf→taxperiod, sbbh→quipNo, ycb→cbZt,
-                // yqk→qkZt. Values are inserted verbatim, with no JSON escaping.
-                reqbody = "{" + string.Format(reqbody, ssyf, qysh, fjh, sbbh, sblx, ycb, yqk, remark, update_status, updateTime) + "}";
+                // yqk→qkZt. Values are JSON-escaped before insertion.
+                reqbody = "{" + string.Format(reqbody, JsonEsc(ssyf), JsonEsc(qysh), JsonEsc(fjh), JsonEsc(sbbh), JsonEsc(sblx), JsonEsc(ycb), JsonEsc(yqk), JsonEsc(remark), JsonEsc(update_status), JsonEsc(updateTime)) + "}";
                 string resp = "";
                 LogHelper.WriteLine("设备税期更新:req " + reqbody);
                 if (CommonPost(URL + url, reqbody, ref resp, PublicVar.G_Token))
@@ -214,8 +220,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
             {
                 URL = PublicVar.GetBackSvrUrl();
                 string url = @"user/workfollow/statusSave";
-                string reqbody = "\"taxperiod\":\"{0}\",\"qysh\":\"{1}\",\"cbzt\":\"{2}\",\"qkzt\":\"{3}\",\"gxzt\":\"{4}\",\"tjzt\":\"{5}\",\"qmzt\":\"{6}\",\"accountPeriod\":\"\",\"voucherNum\":\"\",\"status\":\"\",\"online\":\"" + online + "\",\"updateTime\":\"{7}\"";
-                reqbody = "{" + string.Format(reqbody, ssq, qysh, ycb, yqk, ygx, ytj, yqm, updateTime) + "}";
+                string reqbody = "\"taxperiod\":\"{0}\",\"qysh\":\"{1}\",\"cbzt\":\"{2}\",\"qkzt\":\"{3}\",\"gxzt\":\"{4}\",\"tjzt\":\"{5}\",\"qmzt\":\"{6}\",\"accountPeriod\":\"\",\"voucherNum\":\"\",\"status\":\"\",\"online\":\"" + JsonEsc(online).Replace("{", "{{").Replace("}", "}}") + "\",\"updateTime\":\"{7}\"";
+                reqbody = "{" + string.Format(reqbody, JsonEsc(ssq), JsonEsc(qysh), JsonEsc(ycb), JsonEsc(yqk), JsonEsc(ygx), JsonEsc(ytj), JsonEsc(yqm), JsonEsc(updateTime)) + "}";
                 string resp = "";
                 LogHelper.WriteLine("工作跟进更新:req " + reqbody);
                 if (CommonPost(URL + url, reqbody, ref resp, PublicVar.G_Token))
@@ -254,8 +260,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
             {
                 URL = PublicVar.GetBackSvrUrl();
                 string url = @"user/quip/taxPeriodSave";
-                string reqbody = "\"id\":\"\",\"taxperiod\":\"{0}\",\"enterpriseId\":\"{1}\",\"qysh\":\"{2}\",\"inputNum\":\"{3}\",\"inputVat\":\"{4}\",\"inputStatus\":\"{5}\",\"outputNum\":\"{6}\",\"outputVat\":\"{7}\",\"online\":\"" + online + "\",\"remark\":\"{8}\",\"update_status\":\"{9}\",\"dqny\":\"" + DateTime.Now.ToString("yyyyMM") + "\",\"updateTime\":\"{10}\"";
-                reqbody = "{" + string.Format(reqbody, ssq, qyid, qysh, jxcnt, jxje, jxzt, xxcnt, xxje, remark, update_status, updateTime) + "}";
+                string reqbody = "\"id\":\"\",\"taxperiod\":\"{0}\",\"enterpriseId\":\"{1}\",\"qysh\":\"{2}\",\"inputNum\":\"{3}\",\"inputVat\":\"{4}\",\"inputStatus\":\"{5}\",\"outputNum\":\"{6}\",\"outputVat\":\"{7}\",\"online\":\"" + JsonEsc(online).Replace("{", "{{").Replace("}", "}}") + "\",\"remark\":\"{8}\",\"update_status\":\"{9}\",\"dqny\":\"" + DateTime.Now.ToString("yyyyMM") + "\",\"updateTime\":\"{10}\"";
+                reqbody = "{" + string.Format(reqbody, JsonEsc(ssq), JsonEsc(qyid), JsonEsc(qysh), JsonEsc(jxcnt), JsonEsc(jxje), JsonEsc(jxzt), JsonEsc(xxcnt), JsonEsc(xxje), JsonEsc(remark), JsonEsc(update_status), JsonEsc(updateTime)) + "}";
                 LogHelper.WriteLine("票据更新:req " + reqbody);
                 string resp = "";
                 if (CommonPost(URL + url, reqbody, ref resp, PublicVar.G_Token))
@@ -289,10 +295,10 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
         /// </summary>
         public static bool settingSave(string qyid, string userid, string qysh, string quip_id, string quip_fjh, string quip_pwd, string quip_no, string tax_id, string tax_cardid, string tax_pwd, ref string errormsg)
         {
-            // Parentheses stand in for braces so string.Format leaves them alone; the Replace
-            // calls then turn every parenthesis in the finished text into a brace.
+            // Parentheses stand in for braces; the Replace calls turn the template's parentheses
+            // into doubled braces before formatting, so string.Format emits single braces.
             string req = "(\"entId\":\"{0}\",\"userId\":\"{1}\",\"qysh\":\"{2}\",\"quip\":[(\"sbid\":\"{3}\",\"fjh\":\"{4}\",\"password\":\"{5}\",\"quip_no\":\"{6}\")],\"tax\":(\"id\":\"{7}\",\"card_id\":\"{8}\",\"password\":\"{9}\"))";
-            req = string.Format(req, qyid, userid, qysh, quip_id, quip_fjh, quip_pwd, quip_no, tax_id, tax_cardid, tax_pwd).Replace("(", "{").Replace(")", "}");
+            req = string.Format(req.Replace("(", "{{").Replace(")", "}}"), JsonEsc(qyid), JsonEsc(userid), JsonEsc(qysh), JsonEsc(quip_id), JsonEsc(quip_fjh), JsonEsc(quip_pwd), JsonEsc(quip_no), JsonEsc(tax_id), JsonEsc(tax_cardid), JsonEsc(tax_pwd));
             return settingSave(req, ref errormsg);
         }
         /// <summary>
@@ -344,7 +350,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
                 // The template has no {4} or {5} slot, so the fjh and quip_no arguments do not
                 // reach the body and both fields go out empty; fjh still drives matching in the
                 // overload.
-                req = string.Format(req, qyid, userid, qysh, type, fjh, quip_no).Replace("(", "{").Replace(")", "}");
+                req = string.Format(req.Replace("(", "{{").Replace(")", "}}"), JsonEsc(qyid), JsonEsc(userid), JsonEsc(qysh), JsonEsc(type), JsonEsc(fjh), JsonEsc(quip_no));
                 return getSetting(req, sblx, fjh, sbbh, ref resp, ref etaxid, ref etax_cardid, ref etax_pwd, ref quip_id, ref quip_pwd, ref errormsg);
             }
             catch (Exception ex)
@@ -440,7 +446,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
                 URL = PublicVar.GetBackSvrUrl();
                 string url = @"user/quip/updateOnline";
                 string reqbody = "\t\"qysh\":\"{0}\",\t\"sblx\":\"{1}\",\t\"fjh\":\"{2}\",\t\"quipNo\":\"{3}\",\t\"online\":\"{4}\"";
-                reqbody = "{" + string.Format(reqbody, qysh, sblx, fjh, quipNo, online) + "}";
+                reqbody = "{" + string.Format(reqbody, JsonEsc(qysh), JsonEsc(sblx), JsonEsc(fjh), JsonEsc(quipNo), JsonEsc(online)) + "}";
                 string resp = "";
                 LogHelper.WriteLine("工作台在线状态更新:req " + reqbody);
                 if (CommonPost(URL + url, reqbody, ref resp, PublicVar.G_Token))
@@ -562,7 +568,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction.Tool
                 URL = PublicVar.GetBackSvrUrl();
                 string url = @"user/enterprise/selectQuipPassword";
                 string reqbody = "\"qysh\":\"{0}\",\"sblx\":\"{1}\",\"fjh\":\"{2}\",\"quip_no\":\"{3}\"";
-                reqbody = "{" + string.Format(reqbody, qysh, sblx, fjh, quipNo) + "}";
+                reqbody = "{" + string.Format(reqbody, JsonEsc(qysh), JsonEsc(sblx), JsonEsc(fjh), JsonEsc(quipNo)) + "}";
                 string resp = "";
                 LogHelper.WriteLine("获取证书口令:req " + reqbody);
                 if (CommonPost(URL + url, reqbody, ref resp, PublicVar.G_Token))
