@@ -34,7 +34,7 @@ namespace Common
             DateTime nowTime = DateTime.Now;
             // iTick is read as milliseconds: 5000 becomes 50,000,000 ticks, which is five seconds
             // after the local current time.
-            return nowTime.AddTicks(iTick * 10000);
+            return nowTime.AddTicks(iTick * 10000L);
         }
 
         /// <summary>
