@@ -14,7 +14,7 @@ namespace QuaneTia.Tool
         /// </summary>
         public static void GetCRC32Table()
         {
-            Crc32Table = new ulong[256];
+            ulong[] table = new ulong[256];
             ulong Crc;
             for (int i = 0; i < 256; i++)
             {
@@ -25,8 +25,9 @@ namespace QuaneTia.Tool
                         Crc = (Crc >> 1) ^ 0xEDB88320;
                     else Crc >>= 1;
                 }
-                Crc32Table[i] = Crc;
+                table[i] = Crc;
             }
+            Crc32Table = table;
         }
 
         /// <summary>
