@@ -92,6 +92,7 @@ namespace FaPiaoService.PellaTix.CommonBase
         }
         internal bool download(string url, bool post, Dictionary<string, string> listRequestHeader, string postDataStr, CookieCollection Cookies, string DownloadPath, string filename = "", int nTimeout = 60 * 60 * 24)
         {
+            downloadprgs = 0;
             Task.Factory.StartNew(() =>
             {
                 while (true)
@@ -107,6 +108,10 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                         request.SetOpt(CURLoption.CURLOPT_URL, url);   //设置Url
                         request.SetOpt(CURLoption.CURLOPT_POST, post);
+                        if (post)
+                        {
+                            request.SetOpt(CURLoption.CURLOPT_POSTFIELDS, postDataStr);   //Post参数
+                        }
 
                         request.SetOpt(CURLoption.CURLOPT_SSL_VERIFYPEER, true);   //https证书认证
                         request.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);   //https主机认证
@@ -140,7 +145,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                         {
                             bw.Position = 0;
                             HttpBase.UrlFileName(url, ref filename, out _);
-                            savefile(DownloadPath, filename, bw, ref loaderror);
+                            if (!savefile(DownloadPath, filename, bw, ref loaderror) && string.IsNullOrEmpty(loaderror))
+                                loaderror = "保存文件失败";
                             downloadprgs = 1;
                         }
                         else
@@ -188,6 +194,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                     request.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);   //https主机认证
                     request.SetOpt(CURLoption.CURLOPT_VERBOSE, true);
                     request.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);
+                    request.SetOpt(CURLoption.CURLOPT_TIMEOUT, nTimeout);
 
                     if (listRequestHeader != null && listRequestHeader.Count > 0)
                     {
@@ -199,10 +206,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                         request.SetOpt(CURLoption.CURLOPT_HTTPHEADER, sl);
                     }
 
+                    string cookieStr = "";
                     foreach (Cookie c in responseEX.Cookies)
                     {
-                        request.SetOpt(CURLoption.CURLOPT_COOKIE, c.Name + "=" + c.Value + "; Path=" + c.Path + ";");
+                        cookieStr += c.Name + "=" + c.Value + "; ";
                     }
+                    if (cookieStr.Length > 0) request.SetOpt(CURLoption.CURLOPT_COOKIE, cookieStr);
                     request.SetOpt(CURLoption.CURLOPT_HEADER, 1);             //相应网页头部 
                     if (forms != null)
                         foreach (var kp in forms)
@@ -289,9 +298,10 @@ namespace FaPiaoService.PellaTix.CommonBase
 
             try
             {
-                FileStream fstream = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                fstream.Write(bytes, 0, bytes.Length);
-                fstream.Close();
+                using (FileStream fstream = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    fstream.Write(bytes, 0, bytes.Length);
+                }
                 return true;
             }
             catch (Exception)
