@@ -53,7 +53,11 @@ namespace FaPiaoService.PellaTix.CommonBase.Compress
                 using (zlib.ZInputStream inZStream = new zlib.ZInputStream(ms))
                 {
                     outPutData = new byte[size];
-                    inZStream.read(outPutData, 0, outPutData.Length);
+                    int offset = 0, count;
+                    while (offset < outPutData.Length && (count = inZStream.read(outPutData, offset, outPutData.Length - offset)) > 0)
+                    {
+                        offset += count;
+                    }
                 }
             }
         }
