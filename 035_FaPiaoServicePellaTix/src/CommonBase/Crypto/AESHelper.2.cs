@@ -13,9 +13,10 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
     {
         public static byte[] Encrypt(byte[] yw, RijndaelManaged rm)
         {
-            ICryptoTransform ct = rm.CreateEncryptor();
-
-            return ct.TransformFinalBlock(yw, 0, yw.Length);
+            using (ICryptoTransform ct = rm.CreateEncryptor())
+            {
+                return ct.TransformFinalBlock(yw, 0, yw.Length);
+            }
         }
         public static byte[] Encrypt(byte[] yw, byte[] key, byte[] iv, CipherMode cm = CipherMode.CBC, PaddingMode pm = PaddingMode.PKCS7)
         {
@@ -44,8 +45,10 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
         }
         public static byte[] Decrypt(byte[] mw, RijndaelManaged rm)
         {
-            ICryptoTransform ct = rm.CreateDecryptor();
-            return ct.TransformFinalBlock(mw, 0, mw.Length);
+            using (ICryptoTransform ct = rm.CreateDecryptor())
+            {
+                return ct.TransformFinalBlock(mw, 0, mw.Length);
+            }
         }
         public static byte[] Decrypt(byte[] mw, byte[] key, byte[] iv, CipherMode cm = CipherMode.CBC, PaddingMode pm = PaddingMode.PKCS7)
         {
