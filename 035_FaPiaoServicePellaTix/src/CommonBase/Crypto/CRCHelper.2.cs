@@ -12,7 +12,7 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
 
         public static void GetCRC32Table()
         {
-            Crc32Table = new ulong[256];
+            ulong[] table = new ulong[256];
 
             for (int n = 0; n < 256; n++)
             {
@@ -24,8 +24,9 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
                     else
                         temp >>= 1;
                 }
-                Crc32Table[n] = temp;
+                table[n] = temp;
             }
+            Crc32Table = table;
         }
 
 
