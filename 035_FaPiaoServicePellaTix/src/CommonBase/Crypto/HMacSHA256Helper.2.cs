@@ -7,15 +7,19 @@ namespace FaPiaoService.PellaTix.CommonBase.Crypto
     {
         public static byte[] ComputeHash(byte[] data, byte[] key)
         {
-            HMACSHA256 mac = new HMACSHA256(key);
-            return mac.ComputeHash(data);
+            using (HMACSHA256 mac = new HMACSHA256(key))
+            {
+                return mac.ComputeHash(data);
+            }
         }
 
 
         public static byte[] ComputeHash(string data, string key, string encode = "UTF-8")
         {
-            HMACSHA256 mac = new HMACSHA256(Encoding.GetEncoding(encode).GetBytes(key));
-            return mac.ComputeHash(Encoding.GetEncoding(encode).GetBytes(data));
+            using (HMACSHA256 mac = new HMACSHA256(Encoding.GetEncoding(encode).GetBytes(key)))
+            {
+                return mac.ComputeHash(Encoding.GetEncoding(encode).GetBytes(data));
+            }
         }
 
         public static string ComputeHashHex(string data, string key, string encode = "UTF-8")
