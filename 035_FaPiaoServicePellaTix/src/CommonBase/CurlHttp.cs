@@ -299,6 +299,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             // The transfer runs on a thread-pool task, and the method returns before anything is
             // fetched. The caller learns the outcome by polling downloadprgs until it reaches 1,
             // then reading loaderror and filepath.
+            downloadprgs = 0;
             Task.Factory.StartNew(() =>
             {
                 // This counts attempts that failed with a not-initialized error. With the check in
@@ -318,6 +319,19 @@ namespace FaPiaoService.PellaTix.CommonBase
                         Easy.ProgressFunction pf = new Easy.ProgressFunction(ProgressFunction);
                         c.SetOpt(CURLoption.CURLOPT_URL, url);//请求地址
                         c.SetOpt(CURLoption.CURLOPT_POST, post);
+                        if (post)
+                        {
+                            c.SetOpt(CURLoption.CURLOPT_POSTFIELDS, postDataStr);
+                        }
+                        if (listRequestHeader != null && listRequestHeader.Count > 0)
+                        {
+                            Slist l_list = new Slist();
+                            foreach (KeyValuePair<string, string> key in listRequestHeader)
+                            {
+                                l_list.Append(key.Key + ":" + key.Value);
+                            }
+                            c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
+                        }
                         //开启ssl验证
                         c.SetOpt(CURLoption.CURLOPT_SSL_VERIFYPEER, true);
                         c.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);
@@ -364,8 +378,10 @@ namespace FaPiaoService.PellaTix.CommonBase
                             // filename is passed by ref, so the name used for saving is whatever
                             // HttpBase.UrlFileName leaves in it.
                             HttpBase.UrlFileName(url, ref filename, out path2);
-                            savefile(DownloadPath, filename, this.bw, ref loaderror);
-                            filepath = DownloadPath + "\\" + filename;
+                            if (savefile(DownloadPath, filename, this.bw, ref loaderror))
+                                filepath = DownloadPath + "\\" + filename;
+                            else if (string.IsNullOrEmpty(loaderror))
+                                loaderror = "保存文件失败";
                             // Exactly 1 is set only after the save step, and ProgressFunction
                             // never sets it. Seeing 1 therefore means the file step is over.
                             this.downloadprgs = 1;
@@ -442,6 +458,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                     c.SetOpt(CURLoption.CURLOPT_VERBOSE, true);//调试模式
 
                     c.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);// 设置处理headers信息函数
+
+                    c.SetOpt(CURLoption.CURLOPT_TIMEOUT, nTimeout);//client read time out
 
                     if (listRequestHeader != null && listRequestHeader.Count > 0)
                     {
@@ -554,7 +572,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             StreamReader reader = new StreamReader(bw, Encoding.UTF8);
             string html = reader.ReadToEnd();
 
-            // The result holds lowercase header names with the first value seen for each.
+            // The result holds lowercase header names with the last value seen for each.
             // set-cookie is left out and handled by the regex below.
             Dictionary<string, string> headers = getHeader(html);
 
@@ -690,15 +708,14 @@ namespace FaPiaoService.PellaTix.CommonBase
                 }
                 // The line is split on a colon followed by a space, and a two-part line starts a
                 // new header. The pending header is stored only then, and only if its name is not
-                // set-cookie and not yet present, so a repeated name keeps its earliest value. The
+                // set-cookie, so a repeated name ends with its latest value. The
                 // last pending header is saved after the loop.
                 string[] item = Regex.Split(header, ": ", RegexOptions.IgnoreCase);
                 if (item.Count() == 2)//header key value
                 {
                     if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie")//保存
                     {
-                        if (!headers.Keys.Contains(key_))
-                            headers.Add(key_, value_);
+                        headers[key_] = value_;
                     }
                     key_ = item[0].ToLower();
                     value_ = item[1].Trim(); ;
@@ -712,8 +729,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                 }
             }
             //保存最后一个header
-            if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie" && !headers.Keys.Contains(key_))
-                headers.Add(key_, value_);
+            if (!string.IsNullOrEmpty(key_) && key_ != "set-cookie")
+                headers[key_] = value_;
             return headers;
         }
 
@@ -817,8 +834,8 @@ namespace FaPiaoService.PellaTix.CommonBase
                     }
                     else
                     {
-                        // A later occurrence of the same name replaces the earlier value, unlike
-                        // getHeader(string), which keeps the first.
+                        // A later occurrence of the same name replaces the earlier value, as in
+                        // getHeader(string).
                         if (!headers.Keys.Contains(key_))
                             headers.Add(key_, value_);
                         else
@@ -889,9 +906,10 @@ namespace FaPiaoService.PellaTix.CommonBase
             try
             {
                 // FileMode.Create overwrites an existing file of the same name.
-                FileStream fs = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                fs.Write(b, 0, b.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(folderPath + "//" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    fs.Write(b, 0, b.Length);
+                }
                 return true;
             }
             catch (Exception)
