@@ -141,5 +141,26 @@ namespace Tests
                 File.Delete(db);
             }
         }
+
+        [Fact]
+        public void AlteringATableKeepsItsTwoColumnKeyAndRows()
+        {
+            // SQLAdmin changes its local tables with AlterTableColumnsAndPrimayKey.
+            string db = Path.Combine(Path.GetTempPath(), "cb" + Guid.NewGuid().ToString("N") + ".db");
+            try
+            {
+                SQLiteHelper.CreateDataBase(db);
+                var sqlite = new SQLiteHelper(db, "pw");
+                sqlite.ExecuteNonQuery("create table mx(fpdm varchar(20), fphm varchar(20), je varchar(20), primary key(fpdm, fphm))");
+                sqlite.ExecuteNonQuery("insert into mx values('1', '01', '10.00'), ('1', '02', '20.00')");
+                Assert.True(sqlite.AlterTableColumnsAndPrimayKey("mx", new SQLiteHelper.Column { name = "je", type = "varchar(50)" }));
+                Assert.Equal("2", sqlite.ExecuteScalar<string>("select count(1) from mx"));
+                Assert.Equal("2", sqlite.ExecuteScalar<string>("select count(1) from pragma_table_info('mx') where pk > 0"));
+            }
+            finally
+            {
+                File.Delete(db);
+            }
+        }
     }
 }
