@@ -42,6 +42,11 @@ namespace SelteNia
             set { jzkpUrl = value; }
         }
 
+        private static int toCount(string s)
+        {
+            int n;
+            return int.TryParse(s, out n) ? n : 0;
+        }
         /// <summary>
         /// 上传发票
         /// </summary>
@@ -63,8 +68,8 @@ namespace SelteNia
                 {
                     var result = JsonConvert.DeserializeObject<addFpxxRes>(resoult);
                     if (result.code != "200") code = result.code;
-                    cgzs += int.Parse(result.data.cgzs);
-                    sbzs += int.Parse(result.data.sbzs);
+                    cgzs += toCount(result.data == null ? null : result.data.cgzs);
+                    sbzs += toCount(result.data == null ? null : result.data.sbzs);
                 }
                 else
                 {
@@ -107,8 +112,8 @@ namespace SelteNia
                             lock (TaskLock)
                             {
                                 if (result.code != "200") code = result.code;
-                                cgzs += int.Parse(result.data.cgzs);
-                                sbzs += int.Parse(result.data.sbzs);
+                                cgzs += toCount(result.data == null ? null : result.data.cgzs);
+                                sbzs += toCount(result.data == null ? null : result.data.sbzs);
                             }
                         }
                         else
@@ -132,8 +137,8 @@ namespace SelteNia
                 {
                     var result = JsonConvert.DeserializeObject<addFpxxRes>(resoult);
                     if (result.code != "200") code = result.code;
-                    cgzs += int.Parse(result.data.cgzs);
-                    sbzs += int.Parse(result.data.sbzs);
+                    cgzs += toCount(result.data == null ? null : result.data.cgzs);
+                    sbzs += toCount(result.data == null ? null : result.data.sbzs);
                 }
                 else
                 {
@@ -149,8 +154,8 @@ namespace SelteNia
                 {
                     var result = JsonConvert.DeserializeObject<addFpxxRes>(resoult);
                     if (result.code != "200") code = result.code;
-                    cgzs += int.Parse(result.data.cgzs);
-                    sbzs += int.Parse(result.data.sbzs);
+                    cgzs += toCount(result.data == null ? null : result.data.cgzs);
+                    sbzs += toCount(result.data == null ? null : result.data.sbzs);
                 }
                 else
                 {
@@ -167,8 +172,8 @@ namespace SelteNia
                 {
                     var result = JsonConvert.DeserializeObject<addFpxxRes>(resoult);
                     if (result.code != "200") code = result.code;
-                    cgzs += int.Parse(result.data.cgzs);
-                    sbzs += int.Parse(result.data.sbzs);
+                    cgzs += toCount(result.data == null ? null : result.data.cgzs);
+                    sbzs += toCount(result.data == null ? null : result.data.sbzs);
                 }
                 else
                 {
@@ -386,6 +391,7 @@ namespace SelteNia
                     }
                     else
                     {
+                        code = "400";
                         error = "销项汇总上传失败:网络异常;";
                     }
                 }
@@ -408,7 +414,8 @@ namespace SelteNia
                     }
                     else
                     {
-                        error = "进项汇总上传失败:网络异常;";
+                        code = "400";
+                        error += "进项汇总上传失败:网络异常;";
                     }
                 }
             }
@@ -644,7 +651,7 @@ namespace SelteNia
 
             try
             {
-                var p = Common.AESEncrypt.AesEncrypt("{\"qysh\":\"" + qysh + "\",\"qymc\":\"" + mhcx + "\"}", Kp_key, Kp_key);
+                var p = Common.AESEncrypt.AesEncrypt(JsonConvert.SerializeObject(new { qysh = qysh ?? "", qymc = mhcx ?? "" }), Kp_key, Kp_key);
                 resoult = HttpHelper.HttpPost(url, "{\"data\":\"" + UrlEncode(p) + "\"}", "", "", 900000, true);
                 if (!string.IsNullOrEmpty(resoult))
                 {
@@ -667,7 +674,7 @@ namespace SelteNia
             byte[] byStr = System.Text.Encoding.UTF8.GetBytes(str);
             for (int i = 0; i < byStr.Length; i++)
             {
-                sb.Append(@"%" + Convert.ToString(byStr[i], 16));
+                sb.Append(@"%" + byStr[i].ToString("x2"));
             }
             return (sb.ToString());
         }
