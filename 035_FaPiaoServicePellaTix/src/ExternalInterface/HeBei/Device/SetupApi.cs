@@ -110,8 +110,8 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.Device
                     }
                     else if (info.StartsWith(TaxDeviceUsbInfo.USBINFO_Alritec))
                     {
-                        // This USB ID can pair with either a JSP disk or a SWUKEY disk.
-                        TaxDeviceUsbInfo item = infos.Where(o => string.IsNullOrWhiteSpace(o.UsbInfo) && (o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) || o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_SWUKEY))).FirstOrDefault();
+                        // This USB ID can pair with either a JSP disk or a SWUKEY disk; a free JSP disk comes first.
+                        TaxDeviceUsbInfo item = infos.Where(o => string.IsNullOrWhiteSpace(o.UsbInfo) && (o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) || o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_SWUKEY))).OrderBy(o => o.UsbDiskInfo.StartsWith(TaxDeviceUsbInfo.USBDISK_JSP) ? 0 : 1).FirstOrDefault();
                         if (item != null)
                         {
                             item.UsbInfo = info;
