@@ -166,6 +166,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ShenBaoSendsTheFormulaDataItAdds()
+        {
+            EtaxPortal.Portal portal = StartPortal("TGC-HB4", "91130000TEST0004X");
+            try
+            {
+                JObject submit = YcsRoute("ShenBao", "{\"headers\":{\"Method\":\"POST\"},\"qysh\":\"91130000TEST0004X\",\"cookies\":{\"DZSWJ_TGC\":\"TGC-HB4\"},\"func\":\"/sbzx/sb/submit\","
+                    + "\"config\":{\"sbformdata\":\"true\",\"formulaData\":\"true\"},\"body\":{\"sbzlDm\":\"29891\",\"sbformdata\":{\"002\":{\"hj\":\"1\"}}}}");
+                Assert.True((string)submit["code"] == "10000", submit.ToString());
+                Assert.StartsWith("{\"002\":", (string)portal.Declarations.Single()["formulaData"]);
+            }
+            finally
+            {
+                portal.Stop();
+            }
+        }
+
+        [Fact]
         public void DfDwsbfSendsOnTheFeeSessionThatTheSessionCentreLoginGave()
         {
             EtaxPortal.Portal portal = StartPortal("DW-S1", "91120000TEST0003X");
