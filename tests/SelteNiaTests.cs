@@ -74,6 +74,39 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUploadThePlatformRefusesWithoutCountsIsReportedAsFailed()
+        {
+            string url = "http://127.0.0.1:" + StartTests.FreePort() + "/";
+            var http = new HttpListener();
+            http.Prefixes.Add(url);
+            http.Start();
+            new Thread(() =>
+            {
+                while (http.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = http.GetContext(); } catch { return; }
+                    byte[] body = Encoding.UTF8.GetBytes("{\"code\":\"300\",\"message\":\"上传失败\"}");
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                FPCService.urlbase = url;
+                var fp = new FPXX();
+                fp.FPC.fpxx.Add(new fpxx { fpdm = "1300000000", fphm = "00000003", jxxbs = "2", xfsh = "91130000000000000X" });
+                Assert.False(FPCService.addFpxx(fp, out string error));
+                Assert.Equal("上传发票信息失败:成功条数0，失败条数0;", error);
+            }
+            finally
+            {
+                http.Stop();
+                FPCService.urlbase = null;
+            }
+        }
+
+        [Fact]
         public void CompaniesAreLookedUpAtTheDeductionPlatform()
         {
             var platform = new DeductionPlatform.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
