@@ -432,7 +432,7 @@ namespace QuaneTia.Tips
             byte[] bytes = Encoding.UTF8.GetBytes(str);
             for (int i = 0; i < bytes.Length; i++)
             {
-                builder.Append("%" + Convert.ToString(bytes[i], 16));
+                builder.Append("%" + bytes[i].ToString("x2"));
             }
             return builder.ToString();
         }
