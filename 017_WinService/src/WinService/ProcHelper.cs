@@ -413,7 +413,8 @@ namespace WinService
             string Version = "0";
             // An empty machine name opens the local HKLM; each child of NDP whose name starts with
             // "v" is one installed framework line.
-            using (Microsoft.Win32.RegistryKey localKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, "").OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\"))
+            using (Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, ""))
+            using (Microsoft.Win32.RegistryKey localKey = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\"))
             {
                 foreach (string subKeyName in localKey.GetSubKeyNames())
                 {
@@ -423,23 +424,27 @@ namespace WinService
                     {
                         if (subKeyName.StartsWith("v"))
                         {
-                            Microsoft.Win32.RegistryKey key = localKey.OpenSubKey(subKeyName);
-                            Version = (string)key.GetValue("Version", "");
-                            if (!string.IsNullOrEmpty(Version))
+                            using (Microsoft.Win32.RegistryKey key = localKey.OpenSubKey(subKeyName))
                             {
-                                list.Add(Version);
-                            }
-                            else
-                            {
-                                // Keys such as v4 keep Version in subkeys like Client and Full, so
-                                // both are added and the same version can appear twice.
-                                foreach (string str3 in key.GetSubKeyNames())
+                                Version = (string)key.GetValue("Version", "");
+                                if (!string.IsNullOrEmpty(Version))
                                 {
-                                    Microsoft.Win32.RegistryKey key1 = key.OpenSubKey(str3);
-                                    Version = (string)key1.GetValue("Version", "");
-                                    if (!string.IsNullOrEmpty(Version))
+                                    list.Add(Version);
+                                }
+                                else
+                                {
+                                    // Keys such as v4 keep Version in subkeys like Client and Full, so
+                                    // both are added and the same version can appear twice.
+                                    foreach (string str3 in key.GetSubKeyNames())
                                     {
-                                        list.Add(Version);
+                                        using (Microsoft.Win32.RegistryKey key1 = key.OpenSubKey(str3))
+                                        {
+                                            Version = (string)key1.GetValue("Version", "");
+                                            if (!string.IsNullOrEmpty(Version))
+                                            {
+                                                list.Add(Version);
+                                            }
+                                        }
                                     }
                                 }
                             }
