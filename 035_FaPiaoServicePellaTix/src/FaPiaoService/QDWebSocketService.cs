@@ -119,11 +119,14 @@ namespace FaPiaoService
                     LogHelper.Log(LogFileName, "SendOne()=>" + id + "=>" + errmsg);
                     return false;
                 }
-                TaskList.Add(new QDJMData()
+                lock (lock_ready)
                 {
-                    Id = id,
-                    ready = false
-                });
+                    TaskList.Add(new QDJMData()
+                    {
+                        Id = id,
+                        ready = false
+                    });
+                }
 
                 p.SendAsync(data, null);
                 LogHelper.Log(LogFileName, "SendOne()=>" + p.ID + "=>" + data);
@@ -139,7 +142,11 @@ namespace FaPiaoService
         {
             exist = true;
             data = "";
-            QDJMData jMData = TaskList.Where(o => o.Id == id).FirstOrDefault();
+            QDJMData jMData;
+            lock (lock_ready)
+            {
+                jMData = TaskList.Where(o => o.Id == id).FirstOrDefault();
+            }
             if (jMData == null)
             {
                 LogHelper.Log(LogFileName, "此链接已断开=》" + id);
@@ -152,6 +159,7 @@ namespace FaPiaoService
                 {
                     data = jMData.Data;
                     jMData.ready = false;
+                    TaskList.Remove(jMData);
                     return true;
                 }
 
@@ -197,10 +205,10 @@ namespace FaPiaoService
                     string id = job["id"].ToString();
                     string func = job["func"].ToString();
                     string datajsonstr = job["data"].ToString();
-                    QDJMData target = TaskList.Where(o => o.Id == id).FirstOrDefault();
-                    if (target != null)
+                    lock (lock_ready)
                     {
-                        lock (lock_ready)
+                        QDJMData target = TaskList.Where(o => o.Id == id).FirstOrDefault();
+                        if (target != null)
                         {
                             target.Data = datajsonstr;
                             target.ready = true;
