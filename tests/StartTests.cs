@@ -61,6 +61,14 @@ namespace Tests
         }
 
         [Fact]
+        public void TokenCheckOn61617WithoutData()
+        {
+            // a call without data still needs a token from the list
+            JObject wrong = JObject.Parse(analys.funcSelect("/no_such_route", "", "456", ""));
+            Assert.Equal("20003", wrong["code"].ToString());
+        }
+
+        [Fact]
         public void RelayRouteRoundTrip()
         {
             // DaiLi relays the decrypted request to the URL it names; here a server on this machine
