@@ -687,8 +687,9 @@ namespace AppUpgradeFrm
         {
             try
             {
-                System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", "SELECT Caption FROM Win32_OperatingSystem");
-                foreach (var os in searcher.Get())
+                using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", "SELECT Caption FROM Win32_OperatingSystem"))
+                using (System.Management.ManagementObjectCollection results = searcher.Get())
+                foreach (var os in results)
                 {
                     return os["Caption"] as string;
                 }
