@@ -317,10 +317,10 @@ namespace UninstallSoldeRioServer
             LogHelper.WriteLine("puid：" + puid);
             // An empty string from cmd on failure splits into one element and returns here. Fewer
             // than five lines counts as no match; otherwise the netstat rows from element 4 on
-            // are searched for the listening one.
+            // are searched for the one listening on the port.
             if (puid.ToUpper().Split('\n').Length < 5)
                 return;
-            puid = puid.ToUpper().Split('\n').Skip(4).FirstOrDefault(r => r.Contains("LISTENING")) ?? "";
+            puid = puid.ToUpper().Split('\n').Skip(4).FirstOrDefault(r => r.Contains("LISTENING") && r.Contains(":51617 ")) ?? "";
             string fatherp;//父进程
             if (puid.Contains("LISTENING") && puid.Split('G').Length > 1)
             {
