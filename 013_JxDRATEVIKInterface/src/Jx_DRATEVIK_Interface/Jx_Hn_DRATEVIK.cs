@@ -681,8 +681,8 @@ namespace Common
         /// <returns>hashed string (32 lower caps hex numbers)</returns>
         public static string EncryptMD5(string sText, Encoding encoding)
         {
-            System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
             StringBuilder builder = new StringBuilder(40);
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
             foreach (var item in md5
                 .ComputeHash(encoding.GetBytes(sText)))
             {
