@@ -55,7 +55,7 @@ namespace QuaneTia
           
             if (res.ToUpper().Split('\n').Length < 5)
                 return;
-            res = res.ToUpper().Split('\n')[4];
+            res = res.ToUpper().Split('\n').Skip(4).FirstOrDefault(r => r.Contains("LISTENING") && r.Contains(":51617 ")) ?? "";
             if (res.Contains("LISTENING") && res.Split('G').Length > 1)
             {
                 string fatherp = res.Split('G')[1].Trim();
