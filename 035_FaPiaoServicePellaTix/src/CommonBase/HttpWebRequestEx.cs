@@ -67,7 +67,7 @@ namespace FaPiaoService.PellaTix.CommonBase
             easy.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);
             easy.SetOpt(CURLoption.CURLOPT_VERBOSE, 1);
             easy.SetOpt(CURLoption.CURLOPT_NOPROGRESS, 1);
-            easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, request.Timeout);
+            easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, (int)Math.Ceiling(request.Timeout / 1000.0));
             easy.SetOpt(CURLoption.CURLOPT_FOLLOWLOCATION, 1);
             easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 20);
             // Each header becomes a "Name:value" line. CURLOPT_HEADER makes libcurl hand response
@@ -84,10 +84,13 @@ namespace FaPiaoService.PellaTix.CommonBase
             easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
             if (request.CookieContainer != null)
             {
+                string cookies = "";
                 foreach (Cookie item in request.CookieContainer.GetCookies(request.RequestUri))
                 {
-                    easy.SetOpt(CURLoption.CURLOPT_COOKIE, item.Name + "=" + item.Value + "; Path=" + item.Path + ";");
+                    cookies += item.Name + "=" + item.Value + "; Path=" + item.Path + ";";
                 }
+                if (cookies.Length > 0)
+                    easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookies);
             }
             // These locals are captured by the write callback and read after Perform returns.
             var statusCode = (HttpStatusCode)0;
@@ -108,13 +111,15 @@ namespace FaPiaoService.PellaTix.CommonBase
                     // overload that takes two marker strings.
                     version = new Version(result.Substring("HTTP/", " "));
                     statusCode = (HttpStatusCode)int.Parse(result.Substring(" ", " "));
+                    responseStream = null;
+                    HeaderComplete = false;
                 }
                 else if (result.Equals("\r\n"))
                 {
-                    // Only a 200 status marks the headers as finished. After a redirect status the
-                    // blank line leaves HeaderComplete false, so the next response's headers are
-                    // still parsed while FOLLOWLOCATION follows the redirect.
-                    if (statusCode == HttpStatusCode.OK)
+                    // Any status marks the headers as finished. After a redirect the next status
+                    // line starts a new response, so its headers are still parsed while
+                    // FOLLOWLOCATION follows the redirect.
+                    if (statusCode != 0)
                     {
                         HeaderComplete = true;
                     }
@@ -223,7 +228,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                         easy.SetOpt(CURLoption.CURLOPT_SSL_VERIFYPEER, 1);
                         easy.SetOpt(CURLoption.CURLOPT_SSL_VERIFYHOST, 2);
                         easy.SetOpt(CURLoption.CURLOPT_WRITEFUNCTION, wf);
-                        easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, request.Timeout);
+                        easy.SetOpt(CURLoption.CURLOPT_TIMEOUT, (int)Math.Ceiling(request.Timeout / 1000.0));
                         if (request.Headers.Count > 0)
                         {
                             Slist header = new Slist();
@@ -231,14 +236,17 @@ namespace FaPiaoService.PellaTix.CommonBase
                                 header.Append(k+":"+ request.Headers[k]);
                             }
                             easy.SetOpt(CURLoption.CURLOPT_HTTPHEADER, header);
-                            easy.SetOpt(CURLoption.CURLOPT_HEADER, 1);
+                            easy.SetOpt(CURLoption.CURLOPT_HEADER, 0);
                         }
                         if (request.CookieContainer != null)
                         {
+                            string cookies = "";
                             foreach (Cookie item in request.CookieContainer.GetCookies(request.RequestUri))
                             {
-                                easy.SetOpt(CURLoption.CURLOPT_COOKIE, item.Name + "=" + item.Value + "; Path=" + item.Path + ";");
+                                cookies += item.Name + "=" + item.Value + "; Path=" + item.Path + ";";
                             }
+                            if (cookies.Length > 0)
+                                easy.SetOpt(CURLoption.CURLOPT_COOKIE, cookies);
                         }
                         // The redirect limit here is 5, compared with 20 in GetResponseLibCurl.
                         easy.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
@@ -333,9 +341,9 @@ namespace FaPiaoService.PellaTix.CommonBase
             stream.Seek(0, SeekOrigin.Begin);//把索引设置为开始
             try
             {
-                // An empty folderPath returns false without setting error.
                 if (string.IsNullOrEmpty(folderPath))
                 {
+                    error = "下载路径为空";
                     return false;
                 }
                 if (!Directory.Exists(folderPath))
