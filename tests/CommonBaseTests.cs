@@ -114,6 +114,38 @@ namespace Tests
         }
 
         [Fact]
+        public void CurlSendsEveryCookieOfTheRequest()
+        {
+            // HttpRelay's libcurl path: a session holds several cookies, and each has to reach the server.
+            int port = StartTests.FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            try
+            {
+                Task<string> server = Task.Run(() =>
+                {
+                    var ctx = listener.GetContext();
+                    string cookie = ctx.Request.Headers["Cookie"];
+                    ctx.Response.Close();
+                    return cookie;
+                });
+                var req = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/c");
+                req.CookieContainer = new CookieContainer();
+                req.CookieContainer.Add(new Cookie("sid", "ab12", "/", "127.0.0.1"));
+                req.CookieContainer.Add(new Cookie("tk", "cd34", "/", "127.0.0.1"));
+                HttpWebRequestEx.GetResponseLibCurl(req);
+                Assert.True(server.Wait(10000));
+                Assert.Contains("sid=ab12", server.Result);
+                Assert.Contains("tk=cd34", server.Result);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void LocalDatabaseInsertsAndUpdatesByKey()
         {
             // SQLAdmin keeps invoices in a password-set SQLite file through SQLiteHelper.
