@@ -356,7 +356,7 @@ namespace GetDeviceMsg
                 outdevicequery.data.qkzt = "1";
                 foreach (var item in outdevicequery.data.fplx) {
                     item.qkzt = getDate(item.kpjzrq).ToString("yyyyMM") == getDate(outdevicequery.data.dqsz).AddMonths(1).ToString("yyyyMM") ? "1" : "0";
-                    item.cbzt = item.qkzt == "1" ? "1" : (getDate(item.zxbsrq) > getDate(outdevicequery.data.dqsz).AddDays(-getDate(outdevicequery.data.dqsz).Day) ? "1" : "0");
+                    item.cbzt = item.qkzt == "1" ? "1" : (getDate(item.zxbsrq) > (getDate(outdevicequery.data.dqsz) == DateTime.MinValue ? DateTime.MinValue : getDate(outdevicequery.data.dqsz).AddDays(-getDate(outdevicequery.data.dqsz).Day)) ? "1" : "0");
                     if (item.cbzt == "0") outdevicequery.data.cbzt = "0";
                     if (item.qkzt == "0") outdevicequery.data.qkzt = "0";
                 }
