@@ -79,7 +79,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                 {
                     foreach (FaPiaoService.PellaTix.ExternalUse.InnerModel.pzsqxx pz in sbxx.pzsqxx)
                     {
-                        List<SalesInvoiceSummary> fpxx_temp = fpxx.Where(t => t.fpzl == pz.fpzl_dm).ToList();
+                        List<SalesInvoiceSummary> fpxx_temp = fpxx.Where(t => t.fpzl == pz.fpzl_dm && t.ssyf == o).ToList();
 
                         // 正常份数
                         List<SalesInvoiceSummary> zhc_sl = fpxx_temp.Where(t => (t.qysh == qysh_src && t.zcfs == "0") || t.zcfs == "1").ToList();
@@ -102,7 +102,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
                 foreach (string o in ssyfs)
                 {
                     var fps = from f in fpxx
-                              where (f.qysh == qysh_src)
+                              where (f.qysh == qysh_src && f.ssyf == o)
                               group f by f.fpzl;
 
                     foreach (IGrouping<string, SalesInvoiceSummary> fp in fps)
