@@ -123,7 +123,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.OutApi
             error = "";
             try
             {
-                string data = AesEncrypt("{\"qysh\":\"" + qysh + "\",\"qymc\":\"" + mhcx + "\"}", LANVIREXApi.Kp_key, LANVIREXApi.Kp_key);
+                string data = AesEncrypt(JsonConvert.SerializeObject(new { qysh = qysh ?? "", qymc = mhcx ?? "" }), LANVIREXApi.Kp_key, LANVIREXApi.Kp_key);
                 responseFromServer = HttpPost(url, "{\"data\":\"" + (UrlEncode(data)) + "\"}", "", "", 900000, true);
                 if (!string.IsNullOrEmpty(responseFromServer))
                 {
