@@ -55,6 +55,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SalesSummaryOfTwoMonths_SumsEachMonthOnItsOwn()
+        {
+            var fp = new FPXX();
+            fp.FPC.fpxx.Add(new fpxx { fpdm = "1", fphm = "1", jxxbs = "2", xfsh = "91130100MA0000000X", fpzl = "4", kplx = "0", kprq = "20200115100000", hjje = "100.00", hjse = "13.00", jshj = "113.00" });
+            fp.FPC.fpxx.Add(new fpxx { fpdm = "1", fphm = "2", jxxbs = "2", xfsh = "91130100MA0000000X", fpzl = "4", kplx = "0", kprq = "20200210100000", hjje = "50.00", hjse = "6.50", jshj = "56.50" });
+
+            var rows = ModelFunc.HZxx(fp, "91130100MA0000000X", new System.Collections.Generic.List<string> { "2020-01", "2020-02" });
+
+            Assert.Equal("113.00", rows.Find(t => t.ssyf == "2020-01").jshj);
+            Assert.Equal("56.50", rows.Find(t => t.ssyf == "2020-02").jshj);
+        }
+
+        [Fact]
         public void YspgjDiskState_BecomesSBXX_WithItsInvoiceKinds()
         {
             string reply = "{\"skxx\":{\"nsrsbh\":\"91130100MA0000000X\",\"jspbh\":\"661234567890\",\"fjh\":\"0\",\"fxdqbh\":\"1301\",\"jssbdqrq\":\"20200131\",\"nsrxz\":\"1\",\"dyzlxfpkjsj\":\"20190101120000\",\"lxsx\":\"72\"},"
