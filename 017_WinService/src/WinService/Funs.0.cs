@@ -370,7 +370,8 @@ namespace WinService
             string[] resoutids = jo[xmid].ToString().Replace(" ", "").Split(',');
             foreach (string oneini in resoutids)
             {
-                bool isrun = Process.GetProcessesByName(oneini).ToList().Count > 0;
+                string runname = GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "runname");
+                bool isrun = Process.GetProcessesByName(string.IsNullOrEmpty(runname) ? oneini : runname).ToList().Count > 0;
                 if (!string.IsNullOrEmpty(GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "state")) & isrun)
                 {
                     string message = GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "message");
