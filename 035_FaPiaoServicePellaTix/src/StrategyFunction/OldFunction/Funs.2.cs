@@ -3039,7 +3039,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
             foreach (string s in pid)
             {
                 var runname = GetIniHelpPath(path + "FUNCTION" + "\\" + name + "\\" + fileName, s, "runname");
-                var pp = Process.GetProcessesByName(s).ToList();
+                var pp = Process.GetProcessesByName(string.IsNullOrEmpty(runname) ? s : runname).ToList();
                 if (!string.IsNullOrEmpty(GetIniHelpPath(path + "FUNCTION" + "\\" + name + "\\" + fileName, s, "state")) &&
                         pp.Count>0)
                 {
