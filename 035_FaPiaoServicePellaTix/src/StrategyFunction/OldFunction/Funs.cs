@@ -2161,7 +2161,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.OldFunction
             foreach (string oneini in resoutids)
             {
                 string runname = GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "runname");
-                bool isrun = Process.GetProcessesByName(oneini).ToList().Count > 0;
+                bool isrun = Process.GetProcessesByName(string.IsNullOrEmpty(runname) ? oneini : runname).ToList().Count > 0;
                 if (!string.IsNullOrEmpty(GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "state")) & isrun)
                 {
                     string message = GetIniHelpPath(functionPath + "FUNCTION\\" + name + "\\" + openoneini, oneini, "message");
