@@ -85,6 +85,16 @@ namespace Tests
         }
 
         [Fact]
+        public void YqdzReportsTheMigrationWhenAnEntryLacksItsTaxNumber()
+        {
+            Assert.Equal("10000", Invoke("getQYList", new { productType = "yqdz", account = "13900000001", pwd = "Yqdz1234" }, out _, out _));
+            string uuid = Guid.NewGuid().ToString("N");
+            Assert.Equal("10000", Invoke("getQYXX", new { productType = "yqdz", uuid, qyrqq = "202601", qyrqz = "202603", qyxx = new object[] { new { qysh = "91440300MA5YQDZ02X" }, new { } } }, out _, out _));
+            for (int i = 0; i < 300 && !etax.Finished.Any(f => (string)f["uuid"] == uuid); i++) Thread.Sleep(100);
+            Assert.Equal("1", (string)etax.Finished.Single(f => (string)f["uuid"] == uuid)["success"]["count"]);
+        }
+
+        [Fact]
         public void YqzsListsTheCompaniesAndMovesOneIntoTheEtax()
         {
             Assert.Equal("10000", Invoke("getQYList", new { productType = "yqzs", account = "13900000002", pwd = "Yqzs1234" }, out string list, out string errMsg));
