@@ -317,7 +317,15 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                     string DownloadPath = AppDomain.CurrentDomain.BaseDirectory + "temp\\temp_server_main";
                     string tempurl = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/server_main.zip";
                     string dataurl = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/data.txt";
-                    string zipfile = Download(tempurl, DownloadPath);
+                    string zipfile = "";
+                    try
+                    {
+                        zipfile = Download(tempurl, DownloadPath);
+                    }
+                    catch (Exception e)
+                    {
+                        LogHelper.Log(LogFileName, e.ToString());
+                    }
                     for (int i = 0; i < 1; i++)
                     {
                         tempurl = ixratraDomain.download_wwwChange(tempurl);
@@ -473,9 +481,10 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
             HttpWebResponse response = null;
             try
             {
+                httpWebRequest.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 response = (HttpWebResponse)httpWebRequest.GetResponse();
                 StatusCode = response.StatusCode;
-                String contentEncoding = response.ContentEncoding;
+                String contentEncoding = response.ContentType != null && response.ContentType.ToLower().Contains("charset") ? response.CharacterSet : "";
                 if (contentEncoding == null || contentEncoding.Length < 1)
                 {
                     contentEncoding = "UTF-8";
@@ -522,7 +531,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
         static string post(string data, ref string out_data, ref string msg, int Timeout = 600000)
         {
             HttpStatusCode StatusCode;
-            string reStr = post_server_main(data, ref out_data, ref msg, out StatusCode, 600000);
+            string reStr = post_server_main(data, ref out_data, ref msg, out StatusCode, Timeout);
 
             return reStr;
         }
