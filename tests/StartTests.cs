@@ -72,17 +72,8 @@ namespace Tests
         public void RelayRouteRoundTrip()
         {
             // DaiLi relays the decrypted request to the URL it names; here a server on this machine
-            HttpListener target = new HttpListener();
-            int port = FreePort();
-            target.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            target.Start();
-            target.BeginGetContext(r =>
-            {
-                HttpListenerContext c = target.EndGetContext(r);
-                byte[] body = Encoding.UTF8.GetBytes("pong:" + c.Request.Url.AbsolutePath);
-                c.Response.OutputStream.Write(body, 0, body.Length);
-                c.Response.Close();
-            }, null);
+            int port;
+            HttpListener target = PongServer(out port);
             try
             {
                 string request = "{\"url\":\"http://127.0.0.1:" + port + "/ping\",\"headers\":{\"Method\":\"get\"},\"body\":\"\"}";
@@ -93,6 +84,53 @@ namespace Tests
             }
             finally
             {
+                target.Close();
+            }
+        }
+
+        // a server on this machine that answers one request with "pong:" and its path
+        static HttpListener PongServer(out int port)
+        {
+            HttpListener target = new HttpListener();
+            port = FreePort();
+            target.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            target.Start();
+            target.BeginGetContext(r =>
+            {
+                HttpListenerContext c = target.EndGetContext(r);
+                byte[] body = Encoding.UTF8.GetBytes("pong:" + c.Request.Url.AbsolutePath);
+                c.Response.OutputStream.Write(body, 0, body.Length);
+                c.Response.Close();
+            }, null);
+            return target;
+        }
+
+        [Fact]
+        public void HttpToolRouteForwardsAGet()
+        {
+            // 61617/http_tool forwards a request to the URL in its send_url header; a plain GET has no body
+            int port;
+            HttpListener target = PongServer(out port);
+            TcpListener front = new TcpListener(IPAddress.Loopback, 0);
+            front.Start();
+            try
+            {
+                using (TcpClient client = new TcpClient())
+                {
+                    client.ReceiveTimeout = 30000;
+                    client.Connect(IPAddress.Loopback, ((IPEndPoint)front.LocalEndpoint).Port);
+                    HttpProcessor_V2 processor = new HttpProcessor_V2(front.AcceptTcpClient(), new MainHttpServer(0));
+                    new Thread(processor.process_v2) { IsBackground = true }.Start();
+                    byte[] request = Encoding.ASCII.GetBytes("GET /http_tool HTTP/1.1\r\nHost: 127.0.0.1\r\nsend_url: http://127.0.0.1:" + port + "/ping\r\n\r\n");
+                    client.GetStream().Write(request, 0, request.Length);
+                    string reply = new StreamReader(client.GetStream()).ReadToEnd();
+                    Assert.StartsWith("HTTP/1.0 200", reply);
+                    Assert.EndsWith("pong:/ping", reply);
+                }
+            }
+            finally
+            {
+                front.Stop();
                 target.Close();
             }
         }
