@@ -114,6 +114,38 @@ namespace Tests
         }
 
         [Fact]
+        public void CurlSendsEveryCookieOfTheRequest()
+        {
+            // HttpRelay's libcurl path: a session holds several cookies, and each has to reach the server.
+            int port = StartTests.FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            try
+            {
+                Task<string> server = Task.Run(() =>
+                {
+                    var ctx = listener.GetContext();
+                    string cookie = ctx.Request.Headers["Cookie"];
+                    ctx.Response.Close();
+                    return cookie;
+                });
+                var req = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/c");
+                req.CookieContainer = new CookieContainer();
+                req.CookieContainer.Add(new Cookie("sid", "ab12", "/", "127.0.0.1"));
+                req.CookieContainer.Add(new Cookie("tk", "cd34", "/", "127.0.0.1"));
+                HttpWebRequestEx.GetResponseLibCurl(req);
+                Assert.True(server.Wait(10000));
+                Assert.Contains("sid=ab12", server.Result);
+                Assert.Contains("tk=cd34", server.Result);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void LocalDatabaseInsertsAndUpdatesByKey()
         {
             // SQLAdmin keeps invoices in a password-set SQLite file through SQLiteHelper.
@@ -135,6 +167,27 @@ namespace Tests
                 DataTable rows = sqlite.ExecuteDataSet("select fphm, je from fp order by fphm");
                 Assert.Equal("[{\"fphm\":\"01\",\"je\":\"10.00\"},{\"fphm\":\"02\",\"je\":\"25.00\"}]", DataTable_JSON.DTToString(rows));
                 Assert.Equal("0", sqlite.ExecuteScalar<string>("select count(1) from sqlite_master where name = 'fp_TEMP'"));
+            }
+            finally
+            {
+                File.Delete(db);
+            }
+        }
+
+        [Fact]
+        public void AlteringATableKeepsItsTwoColumnKeyAndRows()
+        {
+            // SQLAdmin changes its local tables with AlterTableColumnsAndPrimayKey.
+            string db = Path.Combine(Path.GetTempPath(), "cb" + Guid.NewGuid().ToString("N") + ".db");
+            try
+            {
+                SQLiteHelper.CreateDataBase(db);
+                var sqlite = new SQLiteHelper(db, "pw");
+                sqlite.ExecuteNonQuery("create table mx(fpdm varchar(20), fphm varchar(20), je varchar(20), primary key(fpdm, fphm))");
+                sqlite.ExecuteNonQuery("insert into mx values('1', '01', '10.00'), ('1', '02', '20.00')");
+                Assert.True(sqlite.AlterTableColumnsAndPrimayKey("mx", new SQLiteHelper.Column { name = "je", type = "varchar(50)" }));
+                Assert.Equal("2", sqlite.ExecuteScalar<string>("select count(1) from mx"));
+                Assert.Equal("2", sqlite.ExecuteScalar<string>("select count(1) from pragma_table_info('mx') where pk > 0"));
             }
             finally
             {
