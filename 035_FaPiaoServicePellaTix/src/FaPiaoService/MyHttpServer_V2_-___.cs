@@ -22,7 +22,7 @@ namespace FaPiaoService
         public String http_method_v2;
         public String http_url_v2;
         public String http_protocol_versionstring_v2;
-        public Hashtable HttpHeaders = new Hashtable();
+        public Hashtable HttpHeaders = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
         private static int MAX_POST_SIZE = 104857600; // 100MB
         private const int BUF_SIZE = 4096;
@@ -154,9 +154,8 @@ namespace FaPiaoService
             MemoryStream ms = new MemoryStream();
 
             string field = "Content-Length";
-            foreach (object key in HttpHeaders.Keys)
-                if (string.Equals(key as string, "Content-Length", StringComparison.OrdinalIgnoreCase))
-                    field = (string)key;
+            if (HttpHeaders.ContainsKey("content-length"))
+                field = "content-length";
 
             if (HttpHeaders.ContainsKey(field))
             {
