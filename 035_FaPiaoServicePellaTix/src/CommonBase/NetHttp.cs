@@ -236,12 +236,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                     System.IO.Stream st = response.GetResponseStream();
                     //创建缓冲区
                     byte[] by = new byte[1024];
-                    int osize = st.Read(by, 0, (int)by.Length);
+                    int osize = st.Read(by, 0, by.Length);
                     while (osize > 0)
                     {
                         totalDownloadedByte = osize + totalDownloadedByte;//更新进度
                         fs.Write(by, 0, osize);
-                        osize = st.Read(by, 0, (int)by.Length);
+                        osize = st.Read(by, 0, by.Length);
                         // For example, a 2048-byte body read in 1024-byte blocks gives 0.5 after
                         // the first block and 1 after the second; that 1 is held at 0.9999999
                         // until the file is moved into place.
