@@ -10,7 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    // QuaneTia's 51617 commands of Funs.cs..Funs.4.cs, through Funs.main as the server hands them on.
+    // QuaneTia's 51617 commands of Funs.cs, Funs.Core.cs, Funs.OpenRun.cs, Funs.Deduction.cs, Funs.BatchDeduction.cs and
+    // Funs.BatchSelection.cs, through Funs.main as the server hands them on.
     [Collection("EtaxHost")]
     public partial class QuaneTiaFunsTests
     {

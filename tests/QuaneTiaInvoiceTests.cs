@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // QuaneTia's invoice commands of Funs.5..Funs.7 through Funs.main, and ModelFunc's invoice matching.
+    // QuaneTia's invoice commands of Funs.InvoiceFetch.cs, Funs.InvoiceFetchList.cs and Funs.C51AndInvoiceKinds.cs through Funs.main, and ModelFunc's invoice matching.
     [Collection("EtaxHost")]
     public class QuaneTiaInvoiceTests
     {

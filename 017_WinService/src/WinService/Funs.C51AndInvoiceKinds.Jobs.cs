@@ -1,5 +1,5 @@
 /*
- * The steps Funs.7's commands hand on to: the C51 invoice assistant's download and start through
+ * The steps Funs.C51AndInvoiceKinds.cs's commands hand on to: the C51 invoice assistant's download and start through
  * ProDownload.exe (FUNCTION\AlritecC51), a backup of a run's invoices for the book it was asked
  * for (backup\<bookId>.json, in the cloud-book invoice form), and one company's invoice-type
  * query (getpzxx): each device's invoice kinds and stock, sent to the FPC service.

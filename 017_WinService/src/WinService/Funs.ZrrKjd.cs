@@ -1,6 +1,6 @@
 /*
  * The personal-income-tax withholding commands (qyxxQuery, qyLogin, grLogin, RYBS, HQXXXD ...
- * JKJLCX), moved here from Funs.8.cs: they call the withholding client (QuaneTia.EtaxGS) with the
+ * JKJLCX), moved here from Funs.CustomersAndPrograms.cs: they call the withholding client (QuaneTia.EtaxGS) with the
  * ZrrKjd models, which are built once that client is joined.
  */
 using System;
