@@ -30,9 +30,9 @@ namespace LANVIREX
                 QyList = null;
                 return false;
             }
-            bool flag = posts.data.dataMsg == "success";
+            bool success = posts.data.dataMsg == "success";
             QyList = new List<QyInfo>(posts.data.content.data);
-            return flag;
+            return success;
         }
 
         public static void NoKhInfo(Panel pnlContenter)

@@ -59,8 +59,8 @@ namespace LANVIREX
                 name=cxtj
             });
             List<SpInfo_spList> spInfo_SpLists = new List<SpInfo_spList>();
-            bool flag=Get51IntF_SPKH.Get51Intf_SPXX(model, CallInterface._Intf51Token_SPKH,ref spInfo_SpLists);
-            if (flag&&spInfo_SpLists.Count>0)
+            bool success=Get51IntF_SPKH.Get51Intf_SPXX(model, CallInterface._Intf51Token_SPKH,ref spInfo_SpLists);
+            if (success&&spInfo_SpLists.Count>0)
             {
                 foreach (var item in spInfo_SpLists[0].codeList)
                 {
@@ -74,7 +74,7 @@ namespace LANVIREX
                 }
             
             }
-            return flag && spInfo_SpLists.Count > 0;
+            return success && spInfo_SpLists.Count > 0;
         }
     }
 }

@@ -245,8 +245,8 @@ namespace WinService
                             }
                             foreach (SignatureStatistic qq in queryssb.data.qrqmtjjg)
                             {
-                                int num = 0;
-                                if (int.TryParse(qq.fpfs,out num)) fss += num;
+                                int invoiceCount = 0;
+                                if (int.TryParse(qq.fpfs,out invoiceCount)) fss += invoiceCount;
                             }
                             fs = "已勾选签名" + fss + "张发票";
                         }

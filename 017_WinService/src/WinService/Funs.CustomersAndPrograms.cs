@@ -293,13 +293,13 @@ namespace WinService
                             deviceError = funError("不支持此服务");
                             return "";
                         }
-                        Assembly objAss2 = Assembly.LoadFrom(GetDeviceMsg);
-                        Type calc2 = Assembly.LoadFrom(GetDeviceMsg).GetType("GetDeviceMsg.Program");
-                        object objHandle2 = Activator.CreateInstance(calc2);
-                        MethodInfo method2 = calc2.GetMethod("Main");
-                        String[] m_args2 = new String[1] { data };
+                        Assembly deviceMsgAssembly = Assembly.LoadFrom(GetDeviceMsg);
+                        Type deviceMsgType = Assembly.LoadFrom(GetDeviceMsg).GetType("GetDeviceMsg.Program");
+                        object deviceMsgProgram = Activator.CreateInstance(deviceMsgType);
+                        MethodInfo deviceMsgMain = deviceMsgType.GetMethod("Main");
+                        String[] deviceMsgArgs = new String[1] { data };
 
-                        result = (string)method2.Invoke(objHandle2, new object[] { m_args2 });
+                        result = (string)deviceMsgMain.Invoke(deviceMsgProgram, new object[] { deviceMsgArgs });
 
                         break;
                     case "UpdateService":
@@ -323,10 +323,10 @@ namespace WinService
                             return "";
                         }
 
-                        Type calc = Assembly.LoadFrom(m_CylaTix).GetType("CylaTix.Program");
-                        object objHandle = Activator.CreateInstance(calc);
-                        MethodInfo method = calc.GetMethod("Main");
-                        result = (string)method.Invoke(objHandle, new object[] { args });
+                        Type cylaTixType = Assembly.LoadFrom(m_CylaTix).GetType("CylaTix.Program");
+                        object cylaTixProgram = Activator.CreateInstance(cylaTixType);
+                        MethodInfo cylaTixMain = cylaTixType.GetMethod("Main");
+                        result = (string)cylaTixMain.Invoke(cylaTixProgram, new object[] { args });
                         break;
                     case "AlritecBrowser":
                         string AlritecBrowser = AppDomain.CurrentDomain.BaseDirectory + "FUNCTION\\AlritecBrowser\\AlritecBrowserC.exe";

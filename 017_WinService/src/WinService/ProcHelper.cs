@@ -327,11 +327,11 @@ namespace WinService
         {
           
 
-            bool flag = false;
-            // flag is true only when this call created the named mutex, so false means a mutex
+            bool createdNew = false;
+            // createdNew is true only when this call created the named mutex, so false means a mutex
             // with GuidApp already exists, for example one made by another running instance.
-            appMutex = new System.Threading.Mutex(true, GuidApp, out flag);
-            return flag;
+            appMutex = new System.Threading.Mutex(true, GuidApp, out createdNew);
+            return createdNew;
         }
 
         public static void RunBatchFile(string filename)
@@ -435,11 +435,11 @@ namespace WinService
                                 {
                                     // Keys such as v4 keep Version in subkeys like Client and Full, so
                                     // both are added and the same version can appear twice.
-                                    foreach (string str3 in key.GetSubKeyNames())
+                                    foreach (string childKeyName in key.GetSubKeyNames())
                                     {
-                                        using (Microsoft.Win32.RegistryKey key1 = key.OpenSubKey(str3))
+                                        using (Microsoft.Win32.RegistryKey childKey = key.OpenSubKey(childKeyName))
                                         {
-                                            Version = (string)key1.GetValue("Version", "");
+                                            Version = (string)childKey.GetValue("Version", "");
                                             if (!string.IsNullOrEmpty(Version))
                                             {
                                                 list.Add(Version);

@@ -212,7 +212,7 @@ namespace QuaneTia.YCSTip
         /// </summary>
         private void lbl_down_Click(object sender, EventArgs e)
         {
-            this.label2.Text = "正在下载升级到完整版，请稍等...";
+            this.lblMessage.Text = "正在下载升级到完整版，请稍等...";
             this.lbl_down.Visible = false;
             this.lbl_cancle.Visible = false;
             this.prog.Visible = true;
@@ -265,18 +265,18 @@ namespace QuaneTia.YCSTip
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TCSTipForm));
             this.picClose = new System.Windows.Forms.PictureBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblTitle = new System.Windows.Forms.Label();
             this.picback = new System.Windows.Forms.PictureBox();
             this.lbl_down = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.pnlMain = new System.Windows.Forms.Panel();
             this.picfall = new System.Windows.Forms.PictureBox();
             this.lblbfb = new System.Windows.Forms.Label();
             this.lbl_cancle = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lblMessage = new System.Windows.Forms.Label();
             this.prog = new System.Windows.Forms.PictureBox();
             ((System.ComponentModel.ISupportInitialize)(this.picClose)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picback)).BeginInit();
-            this.panel1.SuspendLayout();
+            this.pnlMain.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.picfall)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.prog)).BeginInit();
             this.SuspendLayout();
@@ -297,16 +297,16 @@ namespace QuaneTia.YCSTip
             this.picClose.MouseEnter += new System.EventHandler(this.picClose_MouseEnter);
             this.picClose.MouseLeave += new System.EventHandler(this.picClose_MouseLeave);
             // 
-            // label1
+            // lblTitle
             // 
-            this.label1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(128)))), ((int)(((byte)(0)))));
-            this.label1.Font = new System.Drawing.Font("黑体", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.label1.Location = new System.Drawing.Point(0, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(383, 33);
-            this.label1.TabIndex = 3;
-            this.label1.Text = " 提示";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblTitle.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(128)))), ((int)(((byte)(0)))));
+            this.lblTitle.Font = new System.Drawing.Font("黑体", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.lblTitle.Location = new System.Drawing.Point(0, 0);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(383, 33);
+            this.lblTitle.TabIndex = 3;
+            this.lblTitle.Text = " 提示";
+            this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // picback
             // 
@@ -332,22 +332,22 @@ namespace QuaneTia.YCSTip
             this.lbl_down.MouseEnter += new System.EventHandler(this.lbl_down_MouseEnter);
             this.lbl_down.MouseLeave += new System.EventHandler(this.lbl_down_MouseLeave);
             // 
-            // panel1
+            // pnlMain
             // 
-            this.panel1.BackColor = System.Drawing.Color.White;
-            this.panel1.Controls.Add(this.picfall);
-            this.panel1.Controls.Add(this.lblbfb);
-            this.panel1.Controls.Add(this.lbl_cancle);
-            this.panel1.Controls.Add(this.label2);
-            this.panel1.Controls.Add(this.lbl_down);
-            this.panel1.Controls.Add(this.picClose);
-            this.panel1.Controls.Add(this.picback);
-            this.panel1.Controls.Add(this.label1);
-            this.panel1.Controls.Add(this.prog);
-            this.panel1.Location = new System.Drawing.Point(1, 1);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(383, 152);
-            this.panel1.TabIndex = 20;
+            this.pnlMain.BackColor = System.Drawing.Color.White;
+            this.pnlMain.Controls.Add(this.picfall);
+            this.pnlMain.Controls.Add(this.lblbfb);
+            this.pnlMain.Controls.Add(this.lbl_cancle);
+            this.pnlMain.Controls.Add(this.lblMessage);
+            this.pnlMain.Controls.Add(this.lbl_down);
+            this.pnlMain.Controls.Add(this.picClose);
+            this.pnlMain.Controls.Add(this.picback);
+            this.pnlMain.Controls.Add(this.lblTitle);
+            this.pnlMain.Controls.Add(this.prog);
+            this.pnlMain.Location = new System.Drawing.Point(1, 1);
+            this.pnlMain.Name = "pnlMain";
+            this.pnlMain.Size = new System.Drawing.Size(383, 152);
+            this.pnlMain.TabIndex = 20;
             // 
             // picfall
             // 
@@ -388,16 +388,16 @@ namespace QuaneTia.YCSTip
             this.lbl_cancle.MouseEnter += new System.EventHandler(this.lbl_cancle_MouseEnter);
             this.lbl_cancle.MouseLeave += new System.EventHandler(this.lbl_cancle_MouseLeave);
             // 
-            // label2
+            // lblMessage
             // 
-            this.label2.Font = new System.Drawing.Font("微软雅黑", 13F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
-            this.label2.ForeColor = System.Drawing.Color.Black;
-            this.label2.Location = new System.Drawing.Point(97, 49);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(237, 34);
-            this.label2.TabIndex = 15;
-            this.label2.Text = "检测到未安装完整版，是否下载安装？";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblMessage.Font = new System.Drawing.Font("微软雅黑", 13F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+            this.lblMessage.ForeColor = System.Drawing.Color.Black;
+            this.lblMessage.Location = new System.Drawing.Point(97, 49);
+            this.lblMessage.Name = "lblMessage";
+            this.lblMessage.Size = new System.Drawing.Size(237, 34);
+            this.lblMessage.TabIndex = 15;
+            this.lblMessage.Text = "检测到未安装完整版，是否下载安装？";
+            this.lblMessage.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // prog
             // 
@@ -419,7 +419,7 @@ namespace QuaneTia.YCSTip
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(128)))), ((int)(((byte)(0)))));
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(385, 154);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.pnlMain);
             this.DoubleBuffered = true;
             this.ForeColor = System.Drawing.SystemColors.ControlText;
             this.Margin = new System.Windows.Forms.Padding(3, 6, 3, 6);
@@ -428,18 +428,18 @@ namespace QuaneTia.YCSTip
             this.Load += new System.EventHandler(this.TCSTipForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.picClose)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.picback)).EndInit();
-            this.panel1.ResumeLayout(false);
+            this.pnlMain.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.picfall)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.prog)).EndInit();
             this.ResumeLayout(false);
         }
 
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblTitle;
         private System.Windows.Forms.PictureBox picClose;
         private System.Windows.Forms.PictureBox picback;
         private System.Windows.Forms.Label lbl_down;
-        private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Panel pnlMain;
+        private System.Windows.Forms.Label lblMessage;
         private System.Windows.Forms.Label lbl_cancle;
         private System.Windows.Forms.PictureBox prog;
         private System.Windows.Forms.PictureBox picfall;
