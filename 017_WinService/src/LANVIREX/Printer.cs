@@ -159,7 +159,7 @@ namespace LANVIREX
 
             returnMessage = Encoding.UTF8.GetString(Convert.FromBase64String(returnMessage));
 
-            if ((string)returnCode != "0000")
+            if (returnCode != "0000")
             {
                 error = returnMessage;
                 return false;

@@ -89,8 +89,7 @@ namespace WinService
                                 s = new string(new char[] { ch2, ch3 });
                                 bytes.Add(Convert.ToByte(s, 0x10));
                             }
-                            string str2 = Encoding.UTF8.GetString(bytes.ToArray());
-                            builder.Append(str2);
+                            builder.Append(Encoding.UTF8.GetString(bytes.ToArray()));
                         }
                         else
                         {
