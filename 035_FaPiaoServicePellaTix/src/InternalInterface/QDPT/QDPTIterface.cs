@@ -86,12 +86,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     JObject jObject = JObject.Parse(str_ba);
                     // The call only counts as a success when the service answers with code "200";
                     // any other code takes its msg as the error.
-                    Func<bool> func = () => jObject["code"] != null && jObject["code"].ToString() == "200";
-                    bool flag2 = func();
+                    bool flag2 = jObject["code"] != null && jObject["code"].ToString() == "200";
                     if (flag2)
                     {
-                        string s = jObject["data"].ToString();
-                        JObject jObject2 = JObject.Parse(s);
+                        JObject jObject2 = JObject.Parse(jObject["data"].ToString());
                         string cookie_str = "";
                         // The cookie JSON is taken out and nulled so the LoginCache
                         // deserialization skips it; the collection is rebuilt from cookie_str
@@ -350,8 +348,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             return false;
                         }
                         JObject jObject = JObject.Parse(str_ba);
-                        Func<bool> func = () => jObject["code"] != null && jObject["code"].ToString() == "200";
-                        bool flag3 = func();
+                        bool flag3 = jObject["code"] != null && jObject["code"].ToString() == "200";
                         if (!flag3)
                         {
                             errMsg = jObject["msg"].ToString();
@@ -394,8 +391,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                         return false;
                     }
                     JObject jObject = JObject.Parse(str_ba);
-                    Func<bool> func = () => jObject["code"] != null && jObject["code"].ToString() == "200";
-                    bool flag4 = func();
+                    bool flag4 = jObject["code"] != null && jObject["code"].ToString() == "200";
                     if (flag4)
                     {
                         qysh = jObject["data"].ToString();
