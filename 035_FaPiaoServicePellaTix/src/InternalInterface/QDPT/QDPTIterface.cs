@@ -56,7 +56,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
             {
                 // For an agent login the session is looked up by the agent company's tax number
                 // rather than the company's own.
-                string text = (cache.daili) ? cache.AgentCompanyTaxNo : cache.qysh;
+                string replaceQysh = (cache.daili) ? cache.AgentCompanyTaxNo : cache.qysh;
                 string daili_qysh = "";
                 if (cache.daili) daili_qysh = cache.daili_qysh;
                 string dl_qysh = cache.AgentCompanyTaxNo;
@@ -67,10 +67,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     LogHelper.Log("token_admin", "登录企业税号=>" + dl_qysh);
                 }
                 else
-                    LogHelper.Log("token_admin", "登录企业税号=>" + text);
+                    LogHelper.Log("token_admin", "登录企业税号=>" + replaceQysh);
                 // The service is asked for the session stored under replaceQysh, acting on behalf
                 // of id.
-                string systemGuid = "{\"qysh\":\"" + id + "\",\"replaceQysh\":\"" + text + "\",\"qqly\":\"JCFW\"}";
+                string systemGuid = "{\"qysh\":\"" + id + "\",\"replaceQysh\":\"" + replaceQysh + "\",\"qqly\":\"JCFW\"}";
                 // The cache is cleared before the request, so any failure after this point leaves
                 // the caller holding null.
                 cache = null;
@@ -86,8 +86,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     JObject jObject = JObject.Parse(str_ba);
                     // The call only counts as a success when the service answers with code "200";
                     // any other code takes its msg as the error.
-                    bool flag2 = jObject["code"] != null && jObject["code"].ToString() == "200";
-                    if (flag2)
+                    bool valid = jObject["code"] != null && jObject["code"].ToString() == "200";
+                    if (valid)
                     {
                         JObject jObject2 = JObject.Parse(jObject["data"].ToString());
                         string cookie_str = "";
@@ -175,10 +175,10 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                         {
                             // The record must belong to the tax number that was asked for (the
                             // agent's number for agent logins); otherwise it is discarded.
-                            if (text != cache.qysh)
+                            if (replaceQysh != cache.qysh)
                             {
-                                LogHelper.Log(LogFileName, "请求的=>" + text + "线上的=>" + cache.qysh);
-                                flag2 = false;
+                                LogHelper.Log(LogFileName, "请求的=>" + replaceQysh + "线上的=>" + cache.qysh);
+                                valid = false;
                                 cache = null;
                             }
                         }
@@ -187,7 +187,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             if (string.IsNullOrEmpty(cache.account))
                             {
                                 LogHelper.Log(LogFileName, cache.qysh + " account为空");
-                                flag2 = false;
+                                valid = false;
                                 cache = null;
                             }
                         }
@@ -196,7 +196,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             if (string.IsNullOrEmpty(cache.type))
                             {
                                 LogHelper.Log(LogFileName, cache.qysh + " type为空");
-                                flag2 = false;
+                                valid = false;
                                 cache = null;
                             }
                         }
@@ -205,7 +205,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             if (string.IsNullOrEmpty(cache.RegionCode))
                             {
                                 LogHelper.Log(LogFileName, cache.qysh + " dqbm为空");
-                                flag2 = false;
+                                valid = false;
                                 cache = null;
                             }
                             else
@@ -238,9 +238,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     {
                         errMsg = jObject["msg"].ToString();
                     }
-                    // flag2 only stays true when cache is still set, because every discard step
+                    // valid only stays true when cache is still set, because every discard step
                     // above clears both.
-                    if (flag2)
+                    if (valid)
                     {
                         // Replace strips every newline, not only the trailing one, so "ab\ncd\n"
                         // becomes "abcd".
@@ -251,7 +251,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
 
                         cache.mmjybs = "1";
                     }
-                    return flag2;
+                    return valid;
                 }
                 return false;
             }
@@ -336,8 +336,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     }
                     // The cache is serialized twice, so tempCookie carries the JSON as a quoted
                     // string: {"a":1} becomes "{\"a\":1}".
-                    string text = JsonConvert.SerializeObject(JsonConvert.SerializeObject(cache));
-                    string systemGuid = "{\"tempCookie\":" + text + ",\"qysh\":\"" + cache.id + "\",\"replaceQysh\":\"" + cache.qysh + "\",\"qqly\":\"JCFW\"}";
+                    string tempCookie = JsonConvert.SerializeObject(JsonConvert.SerializeObject(cache));
+                    string systemGuid = "{\"tempCookie\":" + tempCookie + ",\"qysh\":\"" + cache.id + "\",\"replaceQysh\":\"" + cache.qysh + "\",\"qqly\":\"JCFW\"}";
                     string str_ba;
                     string text_host = upLoadInfo.urlbase_cookie;
                     if (upLoadInfo.wg_httpToken(new upLoadInfo.wg_jiami(upLoadInfo.wg_jiami_cookie), out errMsg, "/user/enterpriseInfoOpen/saveCookie", "POST", systemGuid, out str_ba, true, text_host))
@@ -348,12 +348,12 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                             return false;
                         }
                         JObject jObject = JObject.Parse(str_ba);
-                        bool flag3 = jObject["code"] != null && jObject["code"].ToString() == "200";
-                        if (!flag3)
+                        bool saved = jObject["code"] != null && jObject["code"].ToString() == "200";
+                        if (!saved)
                         {
                             errMsg = jObject["msg"].ToString();
                         }
-                        return flag3;
+                        return saved;
                     }
                     return false;
                 }
@@ -391,8 +391,8 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                         return false;
                     }
                     JObject jObject = JObject.Parse(str_ba);
-                    bool flag4 = jObject["code"] != null && jObject["code"].ToString() == "200";
-                    if (flag4)
+                    bool found = jObject["code"] != null && jObject["code"].ToString() == "200";
+                    if (found)
                     {
                         qysh = jObject["data"].ToString();
                     }
@@ -400,7 +400,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.QDPT
                     {
                         errMsg = jObject["msg"].ToString();
                     }
-                    return flag4;
+                    return found;
                 }
                 return false;
             }
