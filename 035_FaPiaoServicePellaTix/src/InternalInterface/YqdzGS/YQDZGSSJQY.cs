@@ -507,13 +507,13 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                                 // culture, and only its month is kept.
                                 var endInt = Convert.ToDateTime(itemyear["periodEnd"].ToString());
                                 var periodOd = DateTime.ParseExact(endInt.ToString("yyyyMM"), "yyyyMM", CultureInfo.InvariantCulture);
-                                var obj33 = new JObject(); obj33.Add("periodStart", itemyear["periodStart"].ToString()); obj33.Add("periodEnd", itemyear["periodEnd"].ToString());
-                                obj33.Add("declarationStreamNumber", itemyear["declarationStreamNumber"].ToString());
-                                obj33.Add("licenseNumber", itemyear["licenseNumber"].ToString());
+                                var declaration = new JObject(); declaration.Add("periodStart", itemyear["periodStart"].ToString()); declaration.Add("periodEnd", itemyear["periodEnd"].ToString());
+                                declaration.Add("declarationStreamNumber", itemyear["declarationStreamNumber"].ToString());
+                                declaration.Add("licenseNumber", itemyear["licenseNumber"].ToString());
                                 // The yyyyMM period key lets the month lookup further down find
                                 // this record.
-                                obj33.Add("period", Convert.ToDateTime(itemyear["periodEnd"].ToString()).ToString("yyyyMM"));
-                                sbSucceededGroupIncome.Add(obj33);
+                                declaration.Add("period", Convert.ToDateTime(itemyear["periodEnd"].ToString()).ToString("yyyyMM"));
+                                sbSucceededGroupIncome.Add(declaration);
                                 // A month is added only if the salary records have not already
                                 // listed it.
                                 if (!periodOds.Contains(periodOd))
@@ -533,7 +533,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                 {
                     // Collects per-month fetch failures from all blocks; they are written out as
                     // FAILBBXX.txt.
-                    var errer33 = new JArray();
+                    var monthErrors = new JArray();
                     foreach (var itemps in timeList1)
                     {
                         var zipUploadStreamArray = new List<NORDEREXZipHelper.NORDEREXZipStreamStruct>();
@@ -556,7 +556,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                                     obj["declarationType"] = "gzxj";
                                     obj["period"] = Period;
                                     obj["errorMsg"] = "工资薪金列表获取失败：" + outMsg;
-                                    errer33.Add(obj);
+                                    monthErrors.Add(obj);
                                     // continue skips the whole month, so no yyyyMM.txt is written
                                     // for it, not even its business-income part.
                                     continue;
@@ -603,7 +603,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                                                 obj["declarationType"] = "gzxj";
                                                 obj["period"] = Period;
                                                 obj["errorMsg"] = "工资薪金详细信息获取失败：" + outMsg;
-                                                errer33.Add(obj);
+                                                monthErrors.Add(obj);
                                             }
                                             else
                                                 upjson.Add(itemDetail.Value, cxSbres);
@@ -627,7 +627,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                                     obj["declarationType"] = "scjy";
                                     obj["period"] = Period;
                                     obj["errorMsg"] = "生产经营获取失败：" + outMsg;
-                                    errer33.Add(obj);
+                                    monthErrors.Add(obj);
                                     // Skipping here also drops the salary data already built for
                                     // this month.
                                     continue;
@@ -673,9 +673,9 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                         zipStreamArray.Add(new NORDEREXZipHelper.NORDEREXZipStreamStruct { fileName = itemps.FirstOrDefault().ToString("yyyyMM") + "-" + itemps.LastOrDefault().ToString("yyyyMM") + ".zip", content = filestr, IsBase64 = true });
 
                     }
-                    if (errer33.Count > 0)
+                    if (monthErrors.Count > 0)
                     {
-                        zipStreamArray.Add(new NORDEREXZipHelper.NORDEREXZipStreamStruct { fileName = "FAILBBXX.txt", content = JsonConvert.SerializeObject(errer33), IsBase64 = false });
+                        zipStreamArray.Add(new NORDEREXZipHelper.NORDEREXZipStreamStruct { fileName = "FAILBBXX.txt", content = JsonConvert.SerializeObject(monthErrors), IsBase64 = false });
                     }
                 }
                 if (!Directory.Exists(filePath))
