@@ -349,7 +349,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                     }
                     // One report covers all companies. If anything above throws, the catch
                     // sends the report with the outcomes gathered so far.
-                    var flag11 = PTaxSvrIntf.UploadResult(uuid, successArr, failArr, failQyArr, out string errormsg1, qyrqq, qyrqz);
+                    PTaxSvrIntf.UploadResult(uuid, successArr, failArr, failQyArr, out string errormsg1, qyrqq, qyrqz);
                 }
                 catch (Exception ex)
                 {
