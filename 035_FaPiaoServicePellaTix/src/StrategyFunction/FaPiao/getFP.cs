@@ -205,7 +205,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     {
                         foreach (var item in qyList)
                         {
-                            string path = "",
+                            string retCode = "",
                                    status = "",
                                    remark = "";
                             var info = JObject.Parse(item.ToString());
@@ -240,8 +240,8 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                     urls.Add(obj["url"].ToString());
                                 }
 
-                                path = QDPTAPI.InvokeLogin(loginInfo, out status, out remark);//必要操作（每次点击ycs操作都会找代理商比对企业，由于批量问题，可能会并发操作）
-                                if (path == "10000")
+                                retCode = QDPTAPI.InvokeLogin(loginInfo, out status, out remark);//必要操作（每次点击ycs操作都会找代理商比对企业，由于批量问题，可能会并发操作）
+                                if (retCode == "10000")
                                 {
                                     status = "";
                                     remark = "";
@@ -258,14 +258,14 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                     param.Add("type", tmpCache.type);
                                     param.Add("host", "etax_name");
                                     param.Add("real", false);
-                                    path = HeBeiETaxExt.login_etax(JsonConvert.SerializeObject(param), out status, out remark);
-                                    if (path == "10000")
+                                    retCode = HeBeiETaxExt.login_etax(JsonConvert.SerializeObject(param), out status, out remark);
+                                    if (retCode == "10000")
                                     {
                                         JObject reqobj = JObject.Parse(status);
-                                        var vobj1 = JObject.Parse(reqobj["dzswj_cookie"].ToString());
+                                        var etaxCookie = JObject.Parse(reqobj["dzswj_cookie"].ToString());
                                         string dzswj_cookie_name = "";
                                         string dzswj_cookie_value = "";
-                                        foreach (JProperty token in vobj1.Properties())
+                                        foreach (JProperty token in etaxCookie.Properties())
                                         {
                                             dzswj_cookie_name = token.Name.ToString();
                                             dzswj_cookie_value = token.Value.ToString();
@@ -274,14 +274,14 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                         remark = "";
                                         param.Remove("host");
                                         param.Add("host", "szzh");
-                                        path = HeBeiETaxExt.login_etax(JsonConvert.SerializeObject(param), out status, out remark);
-                                        if (path == "10000")
+                                        retCode = HeBeiETaxExt.login_etax(JsonConvert.SerializeObject(param), out status, out remark);
+                                        if (retCode == "10000")
                                         {
                                             JObject reqobj1 = JObject.Parse(status);
-                                            var vobj2 = JObject.Parse(reqobj1["dzswj_cookie"].ToString());
+                                            var szzhCookie = JObject.Parse(reqobj1["dzswj_cookie"].ToString());
                                             string szzh_cookie_name = "";
                                             string szzh_cookie_value = "";
-                                            foreach (JProperty token in vobj2.Properties())
+                                            foreach (JProperty token in szzhCookie.Properties())
                                             {
                                                 szzh_cookie_name = token.Name.ToString();
                                                 szzh_cookie_value = token.Value.ToString();
@@ -348,7 +348,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                                 remark = "";
                                                 var browser = JsonConvert.DeserializeObject<BrowserQT>(JsonConvert.SerializeObject(reqJson));
                                                 browser.not_admin = "1";
-                                                path = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
+                                                retCode = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
                                                 //检测浏览器是否窗口加载完毕
                                                 int times = 0;
                                                 for (int q = 0; q < 60; q++)
@@ -491,7 +491,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                         foreach (var item in qyList)
                         {
 
-                            string path = "",
+                            string retCode = "",
                                    remark = "",
                                    status = "";
                             var info = JObject.Parse(item.ToString());
@@ -521,9 +521,9 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                     urls.Add(obj["url"].ToString());
                                 }
                                 //获取登录参数
-                                path = InternalInterface.gsxt.Login(loginInfo, ref status, ref remark);//必要操作（每次点击ycs操作都会找代理商比对企业，由于批量问题，可能会并发操作）
+                                retCode = InternalInterface.gsxt.Login(loginInfo, ref status, ref remark);//必要操作（每次点击ycs操作都会找代理商比对企业，由于批量问题，可能会并发操作）
                                 string loginStatus = status;
-                                if (path == "10000")
+                                if (retCode == "10000")
                                 {
                                     //执行360浏览器操作
                                     for (int i = 0; i < jss.Count; i++)
@@ -576,7 +576,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                                         remark = "";
                                         var browser = JsonConvert.DeserializeObject<BrowserQT>(JsonConvert.SerializeObject(reqJson));
                                         browser.not_admin = "1";
-                                        path = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
+                                        retCode = BrowserQT.main(JsonConvert.SerializeObject(browser), out status, out remark);
                                         //检测浏览器是否窗口加载完毕
                                         int times = 0;
                                         for (int q = 0; q < 60; q++)
