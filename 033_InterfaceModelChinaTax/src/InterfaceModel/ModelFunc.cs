@@ -12,7 +12,7 @@ namespace InterfaceModel
     {
         /// <summary>
         /// The sources YSPGJ and FPCY (and IXTADOR, FPC and HYFPC out) are converted in
-        /// ModelFunc.2.cs, the rest of this class.
+        /// ModelFunc.YSPGJAndFPCY.cs, the rest of this class.
         /// </summary>
         static partial void changeToFPXX(string t, string name, string jxxbs, ref FPXX result);
         static partial void FPXXTochange(FPXX FPXX, string name, ref string result);

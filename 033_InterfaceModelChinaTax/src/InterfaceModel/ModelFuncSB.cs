@@ -9,7 +9,7 @@ namespace InterfaceModel
     public partial class ModelFuncSB
     {
         /// <summary>
-        /// YSPGJ and swukey device data are converted in ModelFuncSB.2.cs, the rest of this class.
+        /// YSPGJ and swukey device data are converted in ModelFuncSB.YSPGJAndSwukey.cs, the rest of this class.
         /// </summary>
         static partial void changeToSBXX(string t, string name, ref List<SBXX> SBCX);
 
