@@ -14,26 +14,26 @@ namespace Saas_H5_Interface.Comm
         /// <returns></returns>
         public static string PosMid(string str, string strStart, string strEnd)
         {
-            int num = 0;
+            int start = 0;
             if (!string.IsNullOrEmpty(strStart))
             {
-                num = str.IndexOf(strStart);
-                if (num == -1)
+                start = str.IndexOf(strStart);
+                if (start == -1)
                 {
                     return "";
                 }
-                num += strStart.Length;
+                start += strStart.Length;
             }
-            int num2 = str.Length;
+            int end = str.Length;
             if (!string.IsNullOrEmpty(strEnd))
             {
-                num2 = str.IndexOf(strEnd, num);
-                if (num2 == -1)
+                end = str.IndexOf(strEnd, start);
+                if (end == -1)
                 {
                     return "";
                 }
             }
-            return str.Substring(num, num2 - num);
+            return str.Substring(start, end - start);
         }
     }
 }
