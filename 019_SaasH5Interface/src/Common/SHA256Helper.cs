@@ -9,29 +9,29 @@ namespace Common
 		public static string SHA256(string str)
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(str);
-			SHA256Managed sHA256Managed = new SHA256Managed();
-			byte[] inArray = sHA256Managed.ComputeHash(bytes);
-			return Convert.ToBase64String(inArray);
+			SHA256Managed sha256 = new SHA256Managed();
+			byte[] hash = sha256.ComputeHash(bytes);
+			return Convert.ToBase64String(hash);
 		}
 		public static string HmacSHA256(string secret, string signKey)
 		{
-			string text = string.Empty;
-			using (HMACSHA256 hMACSHA = new HMACSHA256(Encoding.UTF8.GetBytes(signKey)))
+			string signRet = string.Empty;
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(signKey)))
 			{
-				byte[] inArray = hMACSHA.ComputeHash(Encoding.UTF8.GetBytes(secret));
-				text = Convert.ToBase64String(inArray);
+				byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(secret));
+				signRet = Convert.ToBase64String(hash);
 			}
-			return text;
+			return signRet;
 		}
 		public static string HmacSHA256Hex(string secret, string signKey)
 		{
-			string text = string.Empty;
-			using (HMACSHA256 hMACSHA = new HMACSHA256(Encoding.UTF8.GetBytes(signKey)))
+			string signRet = string.Empty;
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(signKey)))
 			{
-				byte[] bytes = hMACSHA.ComputeHash(Encoding.UTF8.GetBytes(secret));
-				text = ToHexString(bytes);
+				byte[] bytes = hmac.ComputeHash(Encoding.UTF8.GetBytes(secret));
+				signRet = ToHexString(bytes);
 			}
-			return text;
+			return signRet;
 		}
 		private static string ToHexString(byte[] bytes)
 		{
