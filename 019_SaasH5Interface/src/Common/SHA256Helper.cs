@@ -36,10 +36,9 @@ namespace Common
 		private static string ToHexString(byte[] bytes)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			byte[] array = bytes;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				byte b = array[i];
+				byte b = bytes[i];
 				stringBuilder.AppendFormat("{0:X2}", b);
 			}
 			return stringBuilder.ToString();
