@@ -89,7 +89,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -142,7 +142,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -214,7 +214,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -267,7 +267,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -343,7 +343,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -396,7 +396,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -460,7 +460,7 @@ namespace Jx_HB_Interface.Jx_HB
             int code;
             if (!GetCommonErrCode(result, out code, out error))
             {
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -501,7 +501,7 @@ namespace Jx_HB_Interface.Jx_HB
             int code;
             if (!GetCommonErrCode(result, out code, out error))
             {
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     if (!HB_Login.LogionCommon(out error))

@@ -96,7 +96,7 @@ namespace Jx_HB_Interface.Jx_HB
                 {
 
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         // On code 6 the tokenadmin entry for Qysh is refreshed with the DZSWJ_TGC
                         // value, and then LogionCommon runs. If the login fails, the method
@@ -173,7 +173,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!GetCommonErrCode(str_ansi, out code, out message))
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         // On code 6, it first asks tokenadmin for the Token recorded for this
                         // Qysh. If that Token is non-empty and differs from the one just rejected,
@@ -245,7 +245,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && relogins++ < 3)
+                    if (code == (int)ReturnFlag.LoginTimeOut && relogins++ < 3)
                     {
                         tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
                         if (!HB_Login.LogionCommon(out error)) return false;
@@ -327,7 +327,7 @@ namespace Jx_HB_Interface.Jx_HB
                         else
                         {
                             counts++;
-                            if (code == 6)
+                            if (code == (int)ReturnFlag.LoginTimeOut)
                             {
                                 tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, "");
                                 if (!HB_Login.LogionCommon(out error)) return false;
@@ -371,7 +371,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && relogins++ < 3)
+                    if (code == (int)ReturnFlag.LoginTimeOut && relogins++ < 3)
                     {
                         // Before logging in again after a first-page code 6, a different non-empty
                         // Token recorded in tokenadmin is adopted. Either way the loop restarts
@@ -448,7 +448,7 @@ namespace Jx_HB_Interface.Jx_HB
                         {
                             counts++;
                             //如果token失效，重新登录
-                            if (code == 6)
+                            if (code == (int)ReturnFlag.LoginTimeOut)
                             {
                                 // The mid-paging Token renewal follows the same rule as the first
                                 // page. A login failure here returns false, and the rows collected
@@ -580,7 +580,7 @@ namespace Jx_HB_Interface.Jx_HB
                 {
 
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         // On code 6, a re-login happens as in the other fetches, and a failed
                         // login returns false at once.
@@ -631,7 +631,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!bResult)
             {
                 //如果token失效，重新登录
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     // On code 6, it logs in and repeats the first-page request once. A failed
                     // repeat returns false; otherwise the reply the repeat leaves in error is parsed.
@@ -764,7 +764,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && repeatedPage != i)
+                    if (code == (int)ReturnFlag.LoginTimeOut && repeatedPage != i)
                     {
                         // On code 6 for a page, it logs in and steps back one so the same page is
                         // requested again and its reply mapped. A second failure returns false.
@@ -823,7 +823,7 @@ namespace Jx_HB_Interface.Jx_HB
                 {
 
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         // On code 6, the tokenadmin entry for the shared Qysh is re-added with
                         // DZSWJ_TGC before logging in again, and a failed login returns false.
@@ -886,7 +886,7 @@ namespace Jx_HB_Interface.Jx_HB
                 {
 
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         // Reuses a different non-empty Token recorded in tokenadmin before it
                         // tries a full re-login.
@@ -940,7 +940,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!bResult)
             {
                 //如果token失效，重新登录
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     tokenadmin.add(QyxxInfo.Qysh, ref error, "", null, null, QyxxInfo.DZSWJ_TGC);
                     HB_Login.LogionCommon(out error);
@@ -1003,7 +1003,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && repeatedPage != i)
+                    if (code == (int)ReturnFlag.LoginTimeOut && repeatedPage != i)
                     {
                         // The same page is requested again after the login and its reply mapped;
                         // a second failure returns false.
@@ -1041,7 +1041,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!bResult)
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && relogins++ < 3)
+                    if (code == (int)ReturnFlag.LoginTimeOut && relogins++ < 3)
                     {
                         qytoken qtk = tokenadmin.getqyxx(Qyxx.Qysh);
                         if (!string.IsNullOrEmpty(qtk.token) && qtk.token != Qyxx.Token)
@@ -1110,7 +1110,7 @@ namespace Jx_HB_Interface.Jx_HB
                         {
                             counts++;
                             //如果token失效，重新登录
-                            if (code == 6)
+                            if (code == (int)ReturnFlag.LoginTimeOut)
                             {
                                 qytoken qtk = tokenadmin.getqyxx(Qyxx.Qysh);
                                 if (!string.IsNullOrEmpty(qtk.token) && qtk.token != Qyxx.Token)
@@ -1175,7 +1175,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!GetCommonErrCode(str_ansi, out code, out message))
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         qytoken qtk = tokenadmin.getqyxx(Qyxx.Qysh);
                         if (!string.IsNullOrEmpty(qtk.token) && qtk.token != Qyxx.Token)
@@ -1293,7 +1293,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!bResult)
             {
                 //如果token失效，重新登录
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
                     if (!HB_Login.LogionCommon(ref Qyxx, out error)) return false;
@@ -1331,7 +1331,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     //如果token失效，重新登录
-                    if (code == 6 && repeatedPage != i)
+                    if (code == (int)ReturnFlag.LoginTimeOut && repeatedPage != i)
                     {
                         // Qyxx logs in again and the same page is requested once more and mapped.
                         tokenadmin.add(Qyxx.Qysh, ref error, "", null, null, Qyxx.DZSWJ_TGC);
@@ -1689,7 +1689,7 @@ namespace Jx_HB_Interface.Jx_HB
                 if (!GetCommonErrCode(str_ansi, out code, out message))
                 {
                     //如果token失效，重新登录
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         qytoken qtk = tokenadmin.getqyxx(Qyxx.Qysh);
                         if (!string.IsNullOrEmpty(qtk.token) && qtk.token != Qyxx.Token)
