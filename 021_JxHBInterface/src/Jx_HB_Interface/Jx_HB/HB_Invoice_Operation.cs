@@ -22,10 +22,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool WorkTimeQuery(out string ssq, out DateTime dqjzrq, out DateTime gxfwq, out DateTime gxfwz, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 ssq = "";
                 dqjzrq = new DateTime();
                 gxfwq = new DateTime();
@@ -43,12 +43,12 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "",null,null, JxPublicInterface.InterfaceModel.QyxxInfo.DZSWJ_TGC,null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (num >= 3) return false;
+                    attempts++;
+                    if (attempts >= 3) return false;
                     continue;
                 }
                 JObject obj = JObject.Parse(sResult);
@@ -64,16 +64,16 @@ namespace Jx_HB_Interface.Jx_HB
                 JxPublicInterface.InterfaceModel.QyxxInfo.GxFpEnd = gxfwz;
                 JxPublicInterface.InterfaceModel.QyxxInfo.Ssq = ssq;
                 InterfaceModel.tokenadmin.setssq(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, JxPublicInterface.InterfaceModel.QyxxInfo.Ssq, queryRQ[1], managerRQ[0], managerRQ[1]);
-                flag = true;
-                return flag;
+                success = true;
+                return success;
             }
         }
         public static bool WorkTimeQuery(ref JxPublicInterface.InterfaceModel.QyxxInfos Qyxx,out string ssq, out DateTime dqjzrq, out DateTime gxfwq, out DateTime gxfwz, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 ssq = "";
                 dqjzrq = new DateTime();
                 gxfwq = new DateTime();
@@ -100,12 +100,12 @@ namespace Jx_HB_Interface.Jx_HB
                             if (!HB_Login.LogionCommon(ref Qyxx, out error))
                                 return false;
                         }
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (num >= 3) return false;
+                    attempts++;
+                    if (attempts >= 3) return false;
                     continue;
                 }
                 JObject obj = JObject.Parse(sResult);
@@ -121,8 +121,8 @@ namespace Jx_HB_Interface.Jx_HB
                 Qyxx.GxFpEnd = gxfwz;
                 Qyxx.Ssq = ssq;
                 InterfaceModel.tokenadmin.setssq(Qyxx.Qysh, Qyxx.Ssq, queryRQ[1], managerRQ[0], managerRQ[1]);
-                flag = true;
-                return flag;
+                success = true;
+                return success;
             }
         }
         /// <summary>
@@ -132,10 +132,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool WorkStateQuery(out JxPublicInterface.InterfaceModel.WorkStateQuery fpState, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 fpState = new JxPublicInterface.InterfaceModel.WorkStateQuery();
                 error = "";
                 IntPtr p_sbjg_cx = PelteriaFpdkX86.dkgxtj_dq_cx(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm, JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh);
@@ -150,12 +150,12 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, JxPublicInterface.InterfaceModel.QyxxInfo.DZSWJ_TGC, null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (error.Contains("重试") && num < 3) continue;
+                    attempts++;
+                    if (error.Contains("重试") && attempts < 3) continue;
                     return false;
                 }
                 JObject obj = JObject.Parse(sResult);
@@ -200,16 +200,16 @@ namespace Jx_HB_Interface.Jx_HB
                 fpState.qrqmsj = qrqmsj;
                 fpState.tjjg = tjjg;
                 fpState.qrqmtjjg = qrqmtjjg;
-                flag = true;
-                return flag;
+                success = true;
+                return success;
             }
         }
         public static bool WorkStateQuery(ref JxPublicInterface.InterfaceModel.QyxxInfos Qyxx,out JxPublicInterface.InterfaceModel.WorkStateQuery fpState, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 fpState = new JxPublicInterface.InterfaceModel.WorkStateQuery();
                 error = "";
                 IntPtr p_sbjg_cx = IntPtr.Zero;
@@ -233,12 +233,12 @@ namespace Jx_HB_Interface.Jx_HB
                             if (!HB_Login.LogionCommon(ref Qyxx, out error))
                                 return false;
                         }
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (error.Contains("重试") && num < 3) continue;
+                    attempts++;
+                    if (error.Contains("重试") && attempts < 3) continue;
                     return false;
                 }
                 JObject obj = JObject.Parse(sResult);
@@ -283,8 +283,8 @@ namespace Jx_HB_Interface.Jx_HB
                 fpState.qrqmsj = qrqmsj;
                 fpState.tjjg = tjjg;
                 fpState.qrqmtjjg = qrqmtjjg;
-                flag = true;
-                return flag;
+                success = true;
+                return success;
             }
         }
         /// <summary>
@@ -294,7 +294,7 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool DkFpGx(List<JxPublicInterface.InterfaceModel.FPGXReqModel> GxFp, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
                 string fpdm = "";
@@ -336,12 +336,12 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (error.Contains("重试") && num < 3) continue;
+                    attempts++;
+                    if (error.Contains("重试") && attempts < 3) continue;
                     return false;
                 }
                 break;
@@ -355,7 +355,7 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool BdkFpGx(List<JxPublicInterface.InterfaceModel.FPGXReqModel> GxFp, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
                 string fpdm = "";
@@ -385,12 +385,12 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (error.Contains("重试") && num < 3) continue;
+                    attempts++;
+                    if (error.Contains("重试") && attempts < 3) continue;
                     return false;
                 }
                 break;
@@ -399,10 +399,10 @@ namespace Jx_HB_Interface.Jx_HB
         }
         public static bool FPSQTJ(string tjbz, out string sqtjsj, out string tjjg,out string qmtjjg, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 sqtjsj = "";
                 tjjg = "";
                 qmtjjg = "";
@@ -430,15 +430,15 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if ((error.Contains("重试") || error.Contains("选择的勾选月份不正确")) && num < 3) continue;
+                    attempts++;
+                    if ((error.Contains("重试") || error.Contains("选择的勾选月份不正确")) && attempts < 3) continue;
                     return false;
                 }
-                flag = true;
+                success = true;
                 if (tjbz == "1")
                 {
                     JObject obj = JObject.Parse(sResultTj);
@@ -451,7 +451,7 @@ namespace Jx_HB_Interface.Jx_HB
                         qmtjjg = fpState.qrqmtjjg;
                     }
                 }
-                return flag;
+                return success;
             }
 
         }
@@ -461,7 +461,7 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool QRQM(string password, out string qrqmsj, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             string sResult;
             while (true)
             {
@@ -480,12 +480,12 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (num >= 3) return false;
+                    attempts++;
+                    if (attempts >= 3) return false;
                     continue;
                 }
                 break;
@@ -505,10 +505,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool QRQMIsSet(out string qrmmbz, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 qrmmbz = "";
                 IntPtr p_qrqmbz = PelteriaFpdkX86.qydaxx(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm, JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh);
                 IntPtr out_sse = PelteriaFpdkX86.Utf8ToAnsiCharp(p_qrqmbz);
@@ -519,8 +519,8 @@ namespace Jx_HB_Interface.Jx_HB
                 {
                     if (code == (int)ReturnFlag.LoginTimeOut)
                     {
-                        num++;
-                        if (num < 3)
+                        attempts++;
+                        if (attempts < 3)
                         {
                             InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                             HB_Login.LogionCommon(out error);
@@ -536,12 +536,12 @@ namespace Jx_HB_Interface.Jx_HB
                     if (obj["key1"].ToString() == "200")
                     {
                         qrmmbz = obj["key6"].ToString();
-                        flag = true;
+                        success = true;
                     }
                     else
-                        flag = false;
+                        success = false;
                 }
-                return flag;
+                return success;
             }
         }
         /// <summary>
@@ -582,7 +582,7 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool SetQRQMPwd(string qrmm, string question, string answer, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
                 IntPtr p_wenti = PelteriaFpdkX86.AnsiToUtf8Charp(question);
@@ -599,8 +599,8 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         HB_Login.LogionCommon(out error);
                         //重试
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
                     else
@@ -650,10 +650,10 @@ namespace Jx_HB_Interface.Jx_HB
         /// <returns></returns>
         public static bool LSDKDataQuery(string tjyf,out string tjsj,out string tjjg, out string error)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                bool flag = false;
+                bool success = false;
                 tjsj = "";
                 error = "";
                 tjjg = "";
@@ -669,26 +669,26 @@ namespace Jx_HB_Interface.Jx_HB
                         InterfaceModel.tokenadmin.add(JxPublicInterface.InterfaceModel.QyxxInfo.Qysh, ref error, "", null, null, "", null);
                         if (!HB_Login.LogionCommon(out error))
                             return false;
-                        num++;
-                        if (num >= 3) return false;
+                        attempts++;
+                        if (attempts >= 3) return false;
                         continue;
                     }
-                    num++;
-                    if (error.Contains("重试") && num < 3) continue;
+                    attempts++;
+                    if (error.Contains("重试") && attempts < 3) continue;
                     return false;
                 }
                 JObject obj = JObject.Parse(sResult);
                 tjsj = obj["Key5"].ToString();
                 tjjg = obj["Key4"].ToString();
-                flag = true;
-                return flag;
+                success = true;
+                return success;
             }
         }
         public static bool Fpdkgx_pl(string filename, ref string ErrorMsg)
         {
             try
             {
-                int num = 0;
+                int attempts = 0;
                 while (true)
                 {
                     IntPtr p_ss = PelteriaFpdkX86.fppldkgxsc(JxPublicInterface.InterfaceModel.QyxxInfo.Dqbm,JxPublicInterface.InterfaceModel.QyxxInfo.Token, JxPublicInterface.InterfaceModel.QyxxInfo.Qysh);
@@ -719,12 +719,12 @@ namespace Jx_HB_Interface.Jx_HB
                                 ErrorMsg = "上传Excel文件首行不符合模板格式，请检查上传文件是否有空行或者空列，且确保至少保留‘是否勾选’、‘发票代码’、‘发票号码’、‘开票日期’、‘税额’、‘有效税额’字段,然后重新尝试!";
                                 return false;
                         }
-                        if (num >= 1)
+                        if (attempts >= 1)
                         {
                             ErrorMsg = obj["key2"].ToString();
                             return false;
                         }
-                        num++;
+                        attempts++;
                         //登录
                         HB_Login.LogionCommon(out ErrorMsg);
                         continue;
