@@ -536,7 +536,7 @@ namespace Jx_HB_Interface.Jx_HB
         {
             code = 0;
             errormsg = "";
-            bool flag = false;
+            bool issuc = false;
             switch (content)
             {
                 case "-1": errormsg = "密码格式错误";
@@ -561,7 +561,7 @@ namespace Jx_HB_Interface.Jx_HB
                     var obj = JObject.Parse(content);
                     if (obj["key1"].ToString() == "200")
                     {
-                        flag = true;
+                        issuc = true;
                     }
                     else
                         if (obj["key1"].ToString() == "w4000000")
@@ -575,7 +575,7 @@ namespace Jx_HB_Interface.Jx_HB
                     break;
             }
             if (Regex.IsMatch(content, @"^(\-)?\d+$")) code = Convert.ToInt16(content);
-            return flag;
+            return issuc;
         }
     }
 }
