@@ -197,8 +197,7 @@ namespace Jx_HB_Interface
                 // by two queries appears twice.
                 foreach (FPInfoQueryModel item in fpModel01)
                 {
-                    FPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
 
@@ -214,8 +213,7 @@ namespace Jx_HB_Interface
             {
                 foreach (FPInfoQueryModel item in fpModel02)
                 {
-                    FPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
 
@@ -231,8 +229,7 @@ namespace Jx_HB_Interface
             {
                 foreach (FPInfoQueryModel item in fpModel03)
                 {
-                    FPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
             // The method reports success only when all three queries succeeded.
@@ -544,8 +541,7 @@ namespace Jx_HB_Interface
             {
                 foreach (TSFPInfoQueryModel item in fpModel01)
                 {
-                    TSFPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
 
@@ -559,8 +555,7 @@ namespace Jx_HB_Interface
             {
                 foreach (TSFPInfoQueryModel item in fpModel02)
                 {
-                    TSFPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
 
@@ -574,8 +569,7 @@ namespace Jx_HB_Interface
             {
                 foreach (TSFPInfoQueryModel item in fpModel03)
                 {
-                    TSFPInfoQueryModel mo = item;
-                    fpResp.Add(mo);
+                    fpResp.Add(item);
                 }
             }
             // Success needs all three queries to succeed; code then reads "000".
