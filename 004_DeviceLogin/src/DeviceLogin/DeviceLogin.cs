@@ -21,8 +21,8 @@ namespace DeviceLogin
             {
                 try
                 {
-                    JObject text1 = Newtonsoft.Json.Linq.JObject.Parse(HttpWebResponseEX.body);
-                    bbm = text1["key3"] != null ? text1["key3"].ToString().Remove(text1["key3"].ToString().LastIndexOf('.')) : "";
+                    JObject jsonObj = Newtonsoft.Json.Linq.JObject.Parse(HttpWebResponseEX.body);
+                    bbm = jsonObj["key3"] != null ? jsonObj["key3"].ToString().Remove(jsonObj["key3"].ToString().LastIndexOf('.')) : "";
                     return !string.IsNullOrEmpty(bbm);
                 }
                 catch (Exception ex)
