@@ -172,16 +172,16 @@ namespace InvoiceTaxClient
                 txtmsg = resout;
                 if (tokenadmin.getsbxx(PublicVar.TaxNumber).pzsqxx.Count == 0)
                 {
-                    string text2 = "";
-                    string text3 = "";
-                    Program.syfpslcx(ref text2, ref text3);
-                    if (!string.IsNullOrEmpty(text2))
+                    string sbxxMsg = "";
+                    string sbxxJson = "";
+                    Program.syfpslcx(ref sbxxMsg, ref sbxxJson);
+                    if (!string.IsNullOrEmpty(sbxxMsg))
                     {
-                        LogHelper.WriteLine(text2);
-                        LogHelper.WriteLine(text3);
+                        LogHelper.WriteLine(sbxxMsg);
+                        LogHelper.WriteLine(sbxxJson);
                         if (txtmsg == "")
                         {
-                            txtmsg = text2;
+                            txtmsg = sbxxMsg;
                         }
                     }
                 }
