@@ -31,7 +31,7 @@ namespace AppUpgradeFrm
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(updatePackageTip));
             this.pBClose = new System.Windows.Forms.PictureBox();
             this.pBProgressBar = new System.Windows.Forms.PictureBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblUpgrading = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.pBClose)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pBProgressBar)).BeginInit();
             this.SuspendLayout();
@@ -59,16 +59,16 @@ namespace AppUpgradeFrm
             this.pBProgressBar.TabIndex = 1;
             this.pBProgressBar.TabStop = false;
             // 
-            // label1
+            // lblUpgrading
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.Color.Transparent;
-            this.label1.ForeColor = System.Drawing.Color.White;
-            this.label1.Location = new System.Drawing.Point(40, 23);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(113, 17);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "正在升级，请稍后...";
+            this.lblUpgrading.AutoSize = true;
+            this.lblUpgrading.BackColor = System.Drawing.Color.Transparent;
+            this.lblUpgrading.ForeColor = System.Drawing.Color.White;
+            this.lblUpgrading.Location = new System.Drawing.Point(40, 23);
+            this.lblUpgrading.Name = "lblUpgrading";
+            this.lblUpgrading.Size = new System.Drawing.Size(113, 17);
+            this.lblUpgrading.TabIndex = 2;
+            this.lblUpgrading.Text = "正在升级，请稍后...";
             // 
             // updatePackageTip
             // 
@@ -76,7 +76,7 @@ namespace AppUpgradeFrm
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.ClientSize = new System.Drawing.Size(354, 84);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lblUpgrading);
             this.Controls.Add(this.pBProgressBar);
             this.Controls.Add(this.pBClose);
             this.Name = "updatePackageTip";
@@ -95,6 +95,6 @@ namespace AppUpgradeFrm
 
         private System.Windows.Forms.PictureBox pBClose;
         private System.Windows.Forms.PictureBox pBProgressBar;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblUpgrading;
     }
 }
