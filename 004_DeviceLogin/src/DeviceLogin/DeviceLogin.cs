@@ -84,7 +84,7 @@ namespace DeviceLogin
                     var devicetype = LocalCryptapiDll.Instance;
                     bool usesm2 = false;
                     int result = devicetype.ClientHello(certPWD, out cert, out MD5secret, out error);
-                    if (result == 36)
+                    if (result == LocalCryptapiDll.SM2Device)
                     {
                         usesm2 = true;
                         Sm2Clt = Sm2Clt.Instance;
