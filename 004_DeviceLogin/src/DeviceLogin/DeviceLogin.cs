@@ -68,11 +68,11 @@ namespace DeviceLogin
                 token = "";
                 try
                 {
-                    string MD5secret = "";
+                    string clientHello = "";
                     string serverAuthCode = "";
                     string ymbb = "";
                     string cert = "";
-                    string sbh = "";
+                    string clientAuthCode = "";
                     if (!getbbm(ref ymbb))
                     {
                         error = ymbb;
@@ -83,12 +83,12 @@ namespace DeviceLogin
 
                     var devicetype = LocalCryptapiDll.Instance;
                     bool usesm2 = false;
-                    int result = devicetype.ClientHello(certPWD, out cert, out MD5secret, out error);
+                    int result = devicetype.ClientHello(certPWD, out cert, out clientHello, out error);
                     if (result == LocalCryptapiDll.SM2Device)
                     {
                         usesm2 = true;
                         Sm2Clt = Sm2Clt.Instance;
-                        result = Sm2Clt.ClientHello(certPWD, out cert, out MD5secret, out error);
+                        result = Sm2Clt.ClientHello(certPWD, out cert, out clientHello, out error);
                     }
 
                     if (result != 0)
@@ -117,7 +117,7 @@ namespace DeviceLogin
                         jQueryCallBack += ran.Next(10000, 100000).ToString();
                     jQueryCallBack = jQueryCallBack + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000);
                     string url = "https://" + urlBase + "/NSbsqWW/login.do?callback=" + jQueryCallBack;
-                    string postDataStr = "type=CLIENT-HELLO&clientHello=" + MD5secret + "&alg=0&ymbb=" + ymbb;
+                    string postDataStr = "type=CLIENT-HELLO&clientHello=" + clientHello + "&alg=0&ymbb=" + ymbb;
 
                     if (http(url, postDataStr, ref hwr, ref error))
                     {
@@ -156,12 +156,12 @@ namespace DeviceLogin
 
                         if (usesm2)
                         {
-                            result = Sm2Clt.ClientAuth(certPWD, serverAuthCode, out sbh, out error);
+                            result = Sm2Clt.ClientAuth(certPWD, serverAuthCode, out clientAuthCode, out error);
                             Sm2Clt.Dispose();
                         }
                         else
                         {
-                            result = devicetype.ClientAuth(certPWD, serverAuthCode, out sbh, out error);
+                            result = devicetype.ClientAuth(certPWD, serverAuthCode, out clientAuthCode, out error);
                         }
 
                         if (result != 0)
@@ -172,7 +172,7 @@ namespace DeviceLogin
                         jQueryCallBack = jQueryCallBack.Remove(26);
                         jQueryCallBack = jQueryCallBack + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000);
                         url = "https://" + urlBase + "/NSbsqWW/login.do?callback=" + jQueryCallBack;
-                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + WebUtility.UrlEncode(sbh) + "&serverRandom=" + serverrand + "&alg=0&password=" + WebUtility.UrlEncode(password) + "&cert=" + cert +
+                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + WebUtility.UrlEncode(clientAuthCode) + "&serverRandom=" + serverrand + "&alg=0&password=" + WebUtility.UrlEncode(password) + "&cert=" + cert +
                             "&ymbb=" + ymbb + "&sbh=" + "" + "&currdate=" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000;
 
                         if (http(url, postDataStr, ref hwr, ref error))
