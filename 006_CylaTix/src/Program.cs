@@ -42,8 +42,8 @@ namespace CylaTix
             string Tipmsg = "";
             try
             {
-                string File = (System.IO.Directory.GetParent(PublicVar.AppPath).Parent.FullName + "\\Device\\GetDeviceMsg.dll").Replace('\\', Path.DirectorySeparatorChar);
-                PublicVar.G_EquipConnect= Envirment.CheckEquipInfo(ref PublicVar, File);
+                string deviceDll = (System.IO.Directory.GetParent(PublicVar.AppPath).Parent.FullName + "\\Device\\GetDeviceMsg.dll").Replace('\\', Path.DirectorySeparatorChar);
+                PublicVar.G_EquipConnect= Envirment.CheckEquipInfo(ref PublicVar, deviceDll);
             }
             catch (Exception e)
             {
@@ -171,10 +171,10 @@ namespace CylaTix
                     qycxParams_jObject["fjh"] = "";
 
 
-                    string itemtype_value = "";
+                    string equipPwd = "";
                     resflag = ObbezoSvrInft.getSetting(qycxParams_jObject.ToString(), PublicVar.G_Sblx, PublicVar.Fjh, PublicVar.G_EquipNo, 
-                        ref PublicVar.QyLoginInfo, ref PublicVar.Etax_Id, ref PublicVar.Etax_UserId, ref PublicVar.Etax_Pwd, ref PublicVar.Equip_Id, ref itemtype_value, ref errormsg);
-                    if(string.IsNullOrEmpty(PublicVar.Equip_Pwd))PublicVar.Equip_Pwd = itemtype_value;
+                        ref PublicVar.QyLoginInfo, ref PublicVar.Etax_Id, ref PublicVar.Etax_UserId, ref PublicVar.Etax_Pwd, ref PublicVar.Equip_Id, ref equipPwd, ref errormsg);
+                    if(string.IsNullOrEmpty(PublicVar.Equip_Pwd))PublicVar.Equip_Pwd = equipPwd;
                 }
 
             }

@@ -74,11 +74,11 @@ namespace CylaTix
             deleteLogFile(AppPath, "*.hb");
             try
             {
-               string  param2 = Encoding.UTF8.GetString(Convert.FromBase64String(args[1]));
+               string  argsJson = Encoding.UTF8.GetString(Convert.FromBase64String(args[1]));
 
-                JObject jObject2 = JObject.Parse(param2);
-                OptID = jObject2["OptID"].ToString();
-                data = jObject2["data"]==null?"":jObject2["data"].ToString();
+                JObject argsObj = JObject.Parse(argsJson);
+                OptID = argsObj["OptID"].ToString();
+                data = argsObj["data"]==null?"":argsObj["data"].ToString();
                 if (!string.IsNullOrEmpty(data))
                 {
                     runmodel = JObject.Parse(data)["runmodel"].ToString();
@@ -89,17 +89,17 @@ namespace CylaTix
                     findDevice = JObject.Parse(data)["findDevice"] == null ? "" : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(JObject.Parse(data)["findDevice"].ToString()));
                     Equip_Pwd = JObject.Parse(data)["Equip_Pwd"] == null ? "" : JObject.Parse(data)["Equip_Pwd"].ToString();
                 }
-                QycxParams = jObject2["params"].ToString();
+                QycxParams = argsObj["params"].ToString();
 
-                JObject jObject22 = JObject.Parse(QycxParams);
-                progress = jObject22["progress"]==null?"": jObject22["progress"].ToString();
-                 qysh = jObject22["qysh"] == null ? "" : jObject22["qysh"].ToString();
-                 fjh = jObject22["fjh"] == null ? "" : jObject22["fjh"].ToString() ;
-                 sbbh = jObject22["quip_no"] == null ? "" : jObject22["quip_no"].ToString() ;
-                kssj = jObject22["kssj"] == null ? "": jObject22["kssj"].ToString() + "-1";
-                jssj = jObject22["jssj"] == null ? "" : jObject22["jssj"].ToString() +  "-" + days(jObject22["jssj"].ToString());
-                 bookId = jObject22["bookId"] == null ? "" : jObject22["bookId"].ToString();
-                resoutid = jObject22["resoutid"] == null ? "" : jObject22["resoutid"].ToString();
+                JObject paramsObj = JObject.Parse(QycxParams);
+                progress = paramsObj["progress"]==null?"": paramsObj["progress"].ToString();
+                 qysh = paramsObj["qysh"] == null ? "" : paramsObj["qysh"].ToString();
+                 fjh = paramsObj["fjh"] == null ? "" : paramsObj["fjh"].ToString() ;
+                 sbbh = paramsObj["quip_no"] == null ? "" : paramsObj["quip_no"].ToString() ;
+                kssj = paramsObj["kssj"] == null ? "": paramsObj["kssj"].ToString() + "-1";
+                jssj = paramsObj["jssj"] == null ? "" : paramsObj["jssj"].ToString() +  "-" + days(paramsObj["jssj"].ToString());
+                 bookId = paramsObj["bookId"] == null ? "" : paramsObj["bookId"].ToString();
+                resoutid = paramsObj["resoutid"] == null ? "" : paramsObj["resoutid"].ToString();
                 LogPath = AppPath + "Log\\" + qysh+"\\";
                 ObbezoTask.TaskInit(OptID);
                 return true;
