@@ -18,12 +18,11 @@ namespace CAEncrypt2
             // must be valid Base64, or FromBase64String throws.
             if (string.IsNullOrEmpty(zippedString) || zippedString.Length == 0)
             {
-                byte[] buffer = System.Text.Encoding.UTF8.GetBytes("");
-                return buffer;
+                return System.Text.Encoding.UTF8.GetBytes("");
             }
             else
             {
-                var bytes = System.Convert.FromBase64String(zippedString.ToString());
+                var bytes = System.Convert.FromBase64String(zippedString);
                 return Decompress(bytes);
             }
         }

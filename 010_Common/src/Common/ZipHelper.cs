@@ -10,11 +10,10 @@ namespace Common
         {
             if (string.IsNullOrEmpty(zippedString) || zippedString.Length == 0)
             {
-                Byte[] unzippedBytes2 = System.Text.Encoding.UTF8.GetBytes("");
-                return unzippedBytes2;
+                return System.Text.Encoding.UTF8.GetBytes("");
             }
 
-            byte[] gZipBuffer = System.Convert.FromBase64String(zippedString.ToString());
+            byte[] gZipBuffer = System.Convert.FromBase64String(zippedString);
 
             return Decompress(gZipBuffer);
 
