@@ -17,10 +17,10 @@ namespace InvoiceTaxClient
         private static readonly object lockState = new object();
         public static void Main(string[] args,ref string txtmsg)
         {
-            bool flag = false;
+            bool lockTaken = false;
             try
             {
-                Monitor.Enter(Program.lockState, ref flag);
+                Monitor.Enter(Program.lockState, ref lockTaken);
                 LogHelper.WriteLine("开始运行xx0.0.1");
                 string resoult = "";
                 try
@@ -106,7 +106,7 @@ namespace InvoiceTaxClient
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(Program.lockState);
                 }
