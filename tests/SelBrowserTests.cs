@@ -25,10 +25,10 @@ namespace Tests
             }
             try
             {
-                using (var form = new SelBrowser.Form1())
+                using (var form = new SelBrowser.BrowserSelectForm())
                 {
                     form.SearchBrowser();
-                    Assert.Equal("/opt/chrome/chrome", typeof(SelBrowser.Form1).GetField("strGG", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                    Assert.Equal("/opt/chrome/chrome", typeof(SelBrowser.BrowserSelectForm).GetField("strGG", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
                 }
             }
             finally
@@ -47,7 +47,7 @@ namespace Tests
             string got = Path.Combine(dir, "opened.txt");
             File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$@\" > '" + got + "'\n");
             Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
-            var psi = new ProcessStartInfo("mono", "\"" + typeof(SelBrowser.Form1).Assembly.Location + "\" 360,HH,GG,Edge \"http://127.0.0.1:1/a?b=1&c=2\"")
+            var psi = new ProcessStartInfo("mono", "\"" + typeof(SelBrowser.BrowserSelectForm).Assembly.Location + "\" 360,HH,GG,Edge \"http://127.0.0.1:1/a?b=1&c=2\"")
             {
                 UseShellExecute = false,
                 WorkingDirectory = dir,

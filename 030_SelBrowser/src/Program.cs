@@ -13,7 +13,7 @@ namespace SelBrowser
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Form1());
+            Application.Run(new BrowserSelectForm());
         }
     }
 }

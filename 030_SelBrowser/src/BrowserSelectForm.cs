@@ -7,7 +7,7 @@ using Microsoft.Win32;
 
 namespace SelBrowser
 {
-    public partial class Form1 : Form
+    public partial class BrowserSelectForm : Form
     {
         private ArrayList list = new ArrayList();
         private string BrowserName = string.Empty;
@@ -15,13 +15,13 @@ namespace SelBrowser
         private string str360 = null;
         private string strHH = null;
         private string strGG = null;
-        public Form1()
+        public BrowserSelectForm()
         {
             InitializeComponent();
         }
 
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void BrowserSelectForm_Load(object sender, EventArgs e)
         {
             string croLine = Environment.CommandLine;
             string[] args = Environment.GetCommandLineArgs();

@@ -1,6 +1,6 @@
 namespace SelBrowser
 {
-    partial class Form1
+    partial class BrowserSelectForm
     {
         /// <summary>
         /// 必需的设计器变量。
@@ -38,15 +38,15 @@ namespace SelBrowser
             this.flowLayoutPanel1.Size = new System.Drawing.Size(200, 100);
             this.flowLayoutPanel1.TabIndex = 0;
             // 
-            // Form1
+            // BrowserSelectForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(259, 230);
             this.Controls.Add(this.flowLayoutPanel1);
-            this.Name = "Form1";
+            this.Name = "BrowserSelectForm";
             this.Text = "Form1";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.BrowserSelectForm_Load);
             this.ResumeLayout(false);
 
         }
