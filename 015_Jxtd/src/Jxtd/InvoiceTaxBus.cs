@@ -216,19 +216,19 @@ namespace Jxtd
             while (true)
             {
              
-                IntPtr qrqmsj1 = NativeFpdkApi.get_index_msg(Dqbm, Token, Cert );
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                LogHelper.WriteLine("ret_fpdkgxcxSs=>" + cqrmmUrl4);
-                File.WriteAllText(PublicVar.LogPath+ "BaseInfo.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "BaseInfo.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.get_index_msg(Dqbm, Token, Cert );
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                LogHelper.WriteLine("ret_fpdkgxcxSs=>" + reply);
+                File.WriteAllText(PublicVar.LogPath+ "BaseInfo.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "BaseInfo.list", LineSpliter + reply);
               
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = cqrmmUrl4;
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
 
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
@@ -248,15 +248,15 @@ namespace Jxtd
         }
         public static Boolean CheckEnv(PublicVar PublicVar, ref string errormsg)//检查环境是否正常  检查税务相关的环境是否正常
         {
-            IntPtr qrqmsj1 = NativeFpdkApi.get_cert();
-            IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-            string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-            string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-            File.WriteAllText(PublicVar.LogPath + "CheckEnv.hb", cqrmmUrl4);
-            File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "CheckEnv.list", LineSpliter + cqrmmUrl4);
+            IntPtr utf8Reply = NativeFpdkApi.get_cert();
+            IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+            string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+            string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+            File.WriteAllText(PublicVar.LogPath + "CheckEnv.hb", reply);
+            File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "CheckEnv.list", LineSpliter + reply);
            
             int code = 0;
-            return get_envi_errCode(cqrmmUrl4, ref code, ref errormsg);
+            return get_envi_errCode(reply, ref code, ref errormsg);
         }
         private static Boolean get_envi_errCode(string content, ref int code, ref string errormsg)
         {
@@ -294,17 +294,17 @@ namespace Jxtd
             while (true)
             {
 
-                IntPtr qrqmsj1 = NativeFpdkApi.get_index_alert(Dqbm, Token, Cert);
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "IndexInfo.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "IndexInfo.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.get_index_alert(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "IndexInfo.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "IndexInfo.list", LineSpliter + reply);
               
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    var jsonjg = JObject.Parse(reply);
                     Boolean ret = ((jsonjg["key1"]).ToString()) == "200";
                     errormsg = (jsonjg["key3"]).ToString();
                     return ret;
@@ -326,15 +326,15 @@ namespace Jxtd
         }
         public static Boolean CheckPassword(PublicVar PublicVar, string pwd, ref string errormsg)//证书密码验证
         {
-            IntPtr qrqmsj1 = NativeFpdkApi.checkPassword(pwd);
-            IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-            string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-            string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-            File.WriteAllText(PublicVar.LogPath + "CheckPassword.hb", cqrmmUrl4);
-            File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "CheckPassword.list", LineSpliter + cqrmmUrl4);
+            IntPtr utf8Reply = NativeFpdkApi.checkPassword(pwd);
+            IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+            string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+            string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+            File.WriteAllText(PublicVar.LogPath + "CheckPassword.hb", reply);
+            File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "CheckPassword.list", LineSpliter + reply);
            
             int code = 0;
-            return get_login_errCode(PublicVar, cqrmmUrl4, ref code, ref errormsg);
+            return get_login_errCode(PublicVar, reply, ref code, ref errormsg);
 
         }
         /// <summary>
@@ -350,18 +350,18 @@ namespace Jxtd
             while (true)
             {
 
-                IntPtr qrqmsj1 = NativeFpdkApi.qydaxx(Dqbm, Token, Cert);
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "QydaInfo.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QydaInfo.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.qydaxx(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "QydaInfo.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QydaInfo.list", LineSpliter + reply);
                 
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = cqrmmUrl4;
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -395,12 +395,12 @@ namespace Jxtd
                 String zzsj = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
-                    IntPtr query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                    string query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                    string query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref errCode, ref errormsg);
 
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
@@ -414,15 +414,15 @@ namespace Jxtd
                     {
 
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj11 = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
-                        query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                        query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                        query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.fpdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1");
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref errCode, ref errormsg);
                         retry++;
                     }
-                    File.WriteAllText(PublicVar.LogPath + "FpdkGxcx.hb", query_rzxxTxt14);
-                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpdkGxcx.list", LineSpliter + query_rzxxTxt14);
+                    File.WriteAllText(PublicVar.LogPath + "FpdkGxcx.hb", reply);
+                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpdkGxcx.list", LineSpliter + reply);
 
                     if (!ret)
                     {
@@ -431,7 +431,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeGxcxResp(PublicVar, query_rzxxTxt14, true, false, ref over))
+                        if (!AnlyzeGxcxResp(PublicVar, reply, true, false, ref over))
                         {
                             break;
                         }
@@ -551,18 +551,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr retsj1 = NativeFpdkApi.fpdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
-                IntPtr retpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(retsj1);
-                string retsj3 = Marshal.PtrToStringAnsi(retpzsj2);
-                string retUrl4 = HttpUtility.UrlDecode(retsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "Fpdkgx.hb", retUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Fpdkgx.list", LineSpliter + retUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.fpdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "Fpdkgx.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Fpdkgx.list", LineSpliter + reply);
                
                 int code = 0;
-                if (get_common_errCode(retUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = retUrl4;
-                    var jsonjg = JObject.Parse(retUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -595,12 +595,12 @@ namespace Jxtd
                 String zzsj = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr query_rzxxsj11 = NativeFpdkApi.fpbdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, "-1", "-1");
-                    IntPtr query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                    string query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                    string query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.fpbdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, "-1", "-1");
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt14, ref  errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref  errCode, ref errormsg);
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
                         LogionCommon(PublicVar);
@@ -612,16 +612,16 @@ namespace Jxtd
                     {
 
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj11 = NativeFpdkApi.fpbdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, "-1", "-1");
-                        query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                        query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                        query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt14, ref  errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.fpbdkgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, "-1", "-1");
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref  errCode, ref errormsg);
                         retry++;
                     }
 
-                    File.WriteAllText(PublicVar.LogPath + "FpbdkGxcx.hb", query_rzxxTxt14);
-                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpbdkGxcx.list", LineSpliter + query_rzxxTxt14);
+                    File.WriteAllText(PublicVar.LogPath + "FpbdkGxcx.hb", reply);
+                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpbdkGxcx.list", LineSpliter + reply);
 
                     if (!ret)
                     {
@@ -630,7 +630,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeGxcxResp(PublicVar, query_rzxxTxt14, false, false, ref over))
+                        if (!AnlyzeGxcxResp(PublicVar, reply, false, false, ref over))
                         {
                             break;
                         }
@@ -652,18 +652,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr retsj1 = NativeFpdkApi.fpbdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
-                IntPtr retpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(retsj1);
-                string retsj3 = Marshal.PtrToStringAnsi(retpzsj2);
-                string retUrl4 = HttpUtility.UrlDecode(retsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "Fpbdkgx.hb", retUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Fpbdkgx.list", LineSpliter + retUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.fpbdkgxtj(Dqbm, Token, Cert, fpdm, fphm, kprq, zt, yxse);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "Fpbdkgx.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Fpbdkgx.list", LineSpliter + reply);
                
                 int code = 0;
-                if (get_common_errCode(retUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = retUrl4;
-                    var jsonjg = JObject.Parse(retUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -687,18 +687,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.dkgxtj_dq_cx(Dqbm, Token, Cert);
-                IntPtr qrqmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string qrqmpzsj3 = Marshal.PtrToStringAnsi(qrqmpzsj2);
-                string qrqmUrl4 = HttpUtility.UrlDecode(qrqmpzsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "Dqtjcx.hb", qrqmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Dqtjcx.list", LineSpliter + qrqmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.dkgxtj_dq_cx(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "Dqtjcx.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "Dqtjcx.list", LineSpliter + reply);
               
                 int code = 0;
-                if (get_common_errCode(qrqmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = qrqmUrl4;
-                    var jsonjg = JObject.Parse(qrqmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -722,18 +722,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.dq_sqtj(Dqbm, Token, Cert);
-                IntPtr qrqmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string qrqmpzsj3 = Marshal.PtrToStringAnsi(qrqmpzsj2);
-                string qrqmUrl4 = HttpUtility.UrlDecode(qrqmpzsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "DqSqtj.hb", qrqmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "DqSqtj.list", LineSpliter + qrqmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.dq_sqtj(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "DqSqtj.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "DqSqtj.list", LineSpliter + reply);
                
                 int code = 0;
-                if (get_common_errCode(qrqmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = qrqmUrl4;
-                    var jsonjg = JObject.Parse(qrqmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -757,18 +757,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.dq_cxtj(Dqbm, Token, Cert);
-                IntPtr qrqmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string qrqmpzsj3 = Marshal.PtrToStringAnsi(qrqmpzsj2);
-                string qrqmUrl4 = HttpUtility.UrlDecode(qrqmpzsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "DqCxtj.hb", qrqmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "DqCxtj.list", LineSpliter + qrqmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.dq_cxtj(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "DqCxtj.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "DqCxtj.list", LineSpliter + reply);
                 
                 int code = 0;
-                if (get_common_errCode(qrqmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = qrqmUrl4;
-                    var jsonjg = JObject.Parse(qrqmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -792,18 +792,18 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.qrqm(Dqbm, Token, Cert, zskl);
-                IntPtr qrqmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string qrqmpzsj3 = Marshal.PtrToStringAnsi(qrqmpzsj2);
-                string qrqmUrl4 = HttpUtility.UrlDecode(qrqmpzsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "QrQm.hb", qrqmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QrQm.list", LineSpliter + qrqmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.qrqm(Dqbm, Token, Cert, zskl);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "QrQm.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QrQm.list", LineSpliter + reply);
                 
                 int code = 0;
-                if (get_qrqm_errCode(qrqmUrl4, ref code, ref errormsg) == true)
+                if (get_qrqm_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = qrqmUrl4;
-                    var jsonjg = JObject.Parse(qrqmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -828,19 +828,19 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.qrqm_no_ukey(Dqbm, Token, Cert, zskl);
-                IntPtr qrqmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string qrqmpzsj3 = Marshal.PtrToStringAnsi(qrqmpzsj2);
-                string qrqmUrl4 = HttpUtility.UrlDecode(qrqmpzsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "QrQmCommon.hb", qrqmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QrQmCommon.list", LineSpliter + qrqmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.qrqm_no_ukey(Dqbm, Token, Cert, zskl);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "QrQmCommon.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "QrQmCommon.list", LineSpliter + reply);
                 
                 int code = 0;
-                if (get_common_errCode(qrqmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
                     finish = true;
-                    errormsg = qrqmUrl4;
-                    var jsonjg = JObject.Parse(qrqmUrl4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return jsonjg["key4"].ToString() == "1" && jsonjg["key3"].ToString() != "0";
                 }
                 else
@@ -900,17 +900,17 @@ namespace Jxtd
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.czqrmm(Dqbm, Token, Cert);
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "ResetQrpwd.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "ResetQrpwd.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.czqrmm(Dqbm, Token, Cert);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "ResetQrpwd.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "ResetQrpwd.list", LineSpliter + reply);
               
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    var jsonjg = JObject.Parse(reply);
                     errormsg = (jsonjg["key2"]).ToString();
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
@@ -933,25 +933,25 @@ namespace Jxtd
         public static Boolean InitQrpwd(PublicVar PublicVar, string mima,string question,string answer, ref string errormsg)
         {
          
-            IntPtr questionsj0 = NativeFpdkApi.AnsiToUtf8Charp(question);
-            IntPtr answersj0 = NativeFpdkApi.AnsiToUtf8Charp(answer);
+            IntPtr questionUtf8 = NativeFpdkApi.AnsiToUtf8Charp(question);
+            IntPtr answerUtf8 = NativeFpdkApi.AnsiToUtf8Charp(answer);
 
            
             bool relogined = false;
             while (true)
             {
                 
-                IntPtr qrqmsj1 = NativeFpdkApi.szqrmm(Dqbm, Token, Cert, "", "", mima, mima, questionsj0, answersj0);
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "InitQrpwd.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "InitQrpwd.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.szqrmm(Dqbm, Token, Cert, "", "", mima, mima, questionUtf8, answerUtf8);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "InitQrpwd.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "InitQrpwd.list", LineSpliter + reply);
                 
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    var jsonjg = JObject.Parse(reply);
                     errormsg = (jsonjg["key2"]).ToString();
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
@@ -973,24 +973,24 @@ namespace Jxtd
         public static Boolean ModifyQrpwd(PublicVar PublicVar, string oldmima, string mima, string question, string answer, ref string errormsg)
         {
            
-            IntPtr questionsj0 = NativeFpdkApi.AnsiToUtf8Charp(question);
-            IntPtr answersj0 = NativeFpdkApi.AnsiToUtf8Charp(answer);
+            IntPtr questionUtf8 = NativeFpdkApi.AnsiToUtf8Charp(question);
+            IntPtr answerUtf8 = NativeFpdkApi.AnsiToUtf8Charp(answer);
 
 
             bool relogined = false;
             while (true)
             {
-                IntPtr qrqmsj1 = NativeFpdkApi.szqrmm(Dqbm, Token, Cert, oldmima, mima, "", mima, questionsj0, answersj0);
-                IntPtr cqrmmpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(qrqmsj1);
-                string cqrmmsj3 = Marshal.PtrToStringAnsi(cqrmmpzsj2);
-                string cqrmmUrl4 = HttpUtility.UrlDecode(cqrmmsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "ModifyQrpwd.hb", cqrmmUrl4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "ModifyQrpwd.list", LineSpliter + cqrmmUrl4);
+                IntPtr utf8Reply = NativeFpdkApi.szqrmm(Dqbm, Token, Cert, oldmima, mima, "", mima, questionUtf8, answerUtf8);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "ModifyQrpwd.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "ModifyQrpwd.list", LineSpliter + reply);
                
                 int code = 0;
-                if (get_common_errCode(cqrmmUrl4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    var jsonjg = JObject.Parse(cqrmmUrl4);
+                    var jsonjg = JObject.Parse(reply);
                     errormsg = (jsonjg["key2"]).ToString();
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
@@ -1017,18 +1017,18 @@ namespace Jxtd
             while (true)
             {
               
-                IntPtr querytjxxsj1 = NativeFpdkApi.dkgxtj_lssq_tjcx(Dqbm, Token, Cert, tjyf);
-                IntPtr querytjxxpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(querytjxxsj1);
-                string querytjxxsj3 = Marshal.PtrToStringAnsi(querytjxxpzsj2);
-                string querytjxxTxt4 = HttpUtility.UrlDecode(querytjxxsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "LsTjcx.hb", querytjxxTxt4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsTjcx.list", LineSpliter + querytjxxTxt4);
+                IntPtr utf8Reply = NativeFpdkApi.dkgxtj_lssq_tjcx(Dqbm, Token, Cert, tjyf);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "LsTjcx.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsTjcx.list", LineSpliter + reply);
                
                 int code = 0;
-                if (get_common_errCode(querytjxxTxt4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = querytjxxTxt4;
-                    var jsonjg = JObject.Parse(querytjxxTxt4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -1068,12 +1068,12 @@ namespace Jxtd
                 int countper = 50;
                 while (true)
                 {
-                    IntPtr query_rzxxsj1 = NativeFpdkApi.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb,"-1");
-                    IntPtr query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                    string query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                    string query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb,"-1");
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref errCode, ref errormsg);
 
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
@@ -1087,11 +1087,11 @@ namespace Jxtd
                     {
                      
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj1 = NativeFpdkApi.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb,"-1");
-                        query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                        query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                        query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.dkgxtj_lssq_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, fply, qt, fplb,"-1");
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref errCode, ref errormsg);
                         retry++;
                     }
                     
@@ -1102,7 +1102,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeGxcxResp(PublicVar, query_rzxxTxt4, true, true,ref over))
+                        if (!AnlyzeGxcxResp(PublicVar, reply, true, true,ref over))
                         {
                             break;
                         }
@@ -1127,18 +1127,18 @@ namespace Jxtd
             while (true)
             {
 
-                IntPtr querytjxxsj1 = NativeFpdkApi.dkgxtj_lssq_yc_tjcx(Dqbm, Token, Cert, tjyf);
-                IntPtr querytjxxpzsj2 = NativeFpdkApi.Utf8ToAnsiCharp(querytjxxsj1);
-                string querytjxxsj3 = Marshal.PtrToStringAnsi(querytjxxpzsj2);
-                string querytjxxTxt4 = HttpUtility.UrlDecode(querytjxxsj3, System.Text.Encoding.Default);
-                File.WriteAllText(PublicVar.LogPath + "LsYcTjcx.hb", querytjxxTxt4);
-                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsYcTjcx.list", LineSpliter + querytjxxTxt4);
+                IntPtr utf8Reply = NativeFpdkApi.dkgxtj_lssq_yc_tjcx(Dqbm, Token, Cert, tjyf);
+                IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                File.WriteAllText(PublicVar.LogPath + "LsYcTjcx.hb", reply);
+                File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsYcTjcx.list", LineSpliter + reply);
 
                 int code = 0;
-                if (get_common_errCode(querytjxxTxt4, ref code, ref errormsg) == true)
+                if (get_common_errCode(reply, ref code, ref errormsg) == true)
                 {
-                    errormsg = querytjxxTxt4;
-                    var jsonjg = JObject.Parse(querytjxxTxt4);
+                    errormsg = reply;
+                    var jsonjg = JObject.Parse(reply);
                     return ((jsonjg["key1"]).ToString()) == "200";
                 }
                 else
@@ -1174,12 +1174,12 @@ namespace Jxtd
                 int countper = 50;
                 while (true)
                 {
-                    IntPtr query_rzxxsj1 = NativeFpdkApi.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, kprq_q, kprq_z,  qt, fplb,"-1");
-                    IntPtr query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                    string query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                    string query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, kprq_q, kprq_z,  qt, fplb,"-1");
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref errCode, ref errormsg);
 
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
@@ -1192,16 +1192,16 @@ namespace Jxtd
                     while (!ret && errCode == 3 && retry < 5)   // 短暂接口繁忙
                     {
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj1 = NativeFpdkApi.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, kprq_q, kprq_z,   qt, fplb,"-1");
-                        query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                        query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                        query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.dkgxtj_lssq_fpqd_yc_cx(Dqbm, Token, Cert, count.ToString(), countper, tjyf, fpdm, fphm, kprq_q, kprq_z,   qt, fplb,"-1");
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref errCode, ref errormsg);
                         retry++;
                     }
 
-                    File.WriteAllText(PublicVar.LogPath + "LsYcQdcx.hb", query_rzxxTxt4);
-                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsYcQdcx.list", LineSpliter + query_rzxxTxt4);
+                    File.WriteAllText(PublicVar.LogPath + "LsYcQdcx.hb", reply);
+                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "LsYcQdcx.list", LineSpliter + reply);
 
                     if (!ret)
                     {
@@ -1210,7 +1210,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeGxcxResp(PublicVar, query_rzxxTxt4, true, true, ref over))
+                        if (!AnlyzeGxcxResp(PublicVar, reply, true, true, ref over))
                         {
                             break;
                         }
@@ -1245,12 +1245,12 @@ namespace Jxtd
                 String zzsj = dataz.ToString("yyyy-MM-dd");
                 while (true)
                 {
-                    IntPtr query_rzxxsj11 = NativeFpdkApi.fptsgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
-                    IntPtr query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                    string query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                    string query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.fptsgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref errCode, ref errormsg);
 
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
@@ -1264,15 +1264,15 @@ namespace Jxtd
                     {
 
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj11 = NativeFpdkApi.fptsgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
-                        query_rzxxsj12 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj11);
-                        query_rzxxsj13 = Marshal.PtrToStringAnsi(query_rzxxsj12);
-                        query_rzxxTxt14 = HttpUtility.UrlDecode(query_rzxxsj13, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt14, ref errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.fptsgxcx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qssj, zzsj, xfsbh, gxzt, fplx, glzt, fpzt, "-1", "-1", 0);
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref errCode, ref errormsg);
                         retry++;
                     }
-                    File.WriteAllText(PublicVar.LogPath + "FpdkGxcx.hb", query_rzxxTxt14);
-                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpdkGxcx.list", LineSpliter + query_rzxxTxt14);
+                    File.WriteAllText(PublicVar.LogPath + "FpdkGxcx.hb", reply);
+                    File.AppendAllText(PublicVar.LogPath + DateTime.Now.ToString("yyyyMMdd") + "FpdkGxcx.list", LineSpliter + reply);
 
                     if (!ret)
                     {
@@ -1281,7 +1281,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeTsGxcxResp(PublicVar, query_rzxxTxt14, 0, ref over))
+                        if (!AnlyzeTsGxcxResp(PublicVar, reply, 0, ref over))
                         {
                             break;
                         }
@@ -1358,12 +1358,12 @@ namespace Jxtd
                 LogHelper.WriteLine(PublicVar.G_Qysh + "开始获取退税数据");
                 while (true)
                 {
-                    IntPtr query_rzxxsj1 = NativeFpdkApi.tsgxtj_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, tjyf,"-1",0);
-                    IntPtr query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                    string query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                    string query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
+                    IntPtr utf8Reply = NativeFpdkApi.tsgxtj_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, tjyf,"-1",0);
+                    IntPtr ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                    string encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                    string reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
                     int errCode = 0;
-                    ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                    ret = get_common_errCode(reply, ref errCode, ref errormsg);
 
                     if (!ret && errCode == 6 && !relogined) //重新登录后重查
                     {
@@ -1377,14 +1377,14 @@ namespace Jxtd
                     {
                      
                         System.Threading.Thread.Sleep(500);
-                        query_rzxxsj1 = NativeFpdkApi.tsgxtj_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, tjyf,"-1",0);
-                        query_rzxxsj2 = NativeFpdkApi.Utf8ToAnsiCharp(query_rzxxsj1);
-                        query_rzxxsj3 = Marshal.PtrToStringAnsi(query_rzxxsj2);
-                        query_rzxxTxt4 = HttpUtility.UrlDecode(query_rzxxsj3, System.Text.Encoding.Default);
-                        ret = get_common_errCode(query_rzxxTxt4, ref errCode, ref errormsg);
+                        utf8Reply = NativeFpdkApi.tsgxtj_fpqd_cx(Dqbm, Token, Cert, count.ToString(), countper, fpdm, fphm, qrrzrq_q, qrrzrq_z, xfsbh, tjyf,"-1",0);
+                        ansiReply = NativeFpdkApi.Utf8ToAnsiCharp(utf8Reply);
+                        encodedReply = Marshal.PtrToStringAnsi(ansiReply);
+                        reply = HttpUtility.UrlDecode(encodedReply, System.Text.Encoding.Default);
+                        ret = get_common_errCode(reply, ref errCode, ref errormsg);
                         retry++;
                     }
-                    LogHelper.WriteLine("退税发票查询:"+query_rzxxTxt4);
+                    LogHelper.WriteLine("退税发票查询:"+reply);
                     if (!ret)
                     {
                         break;
@@ -1392,7 +1392,7 @@ namespace Jxtd
                     else
                     {
                         bool over = false;
-                        if (!AnlyzeTsGxcxResp(PublicVar, query_rzxxTxt4, 2, ref over))
+                        if (!AnlyzeTsGxcxResp(PublicVar, reply, 2, ref over))
                         {
                             break;
                         }
