@@ -125,8 +125,8 @@ namespace Jxtd
                     // key6 is split on hyphens and key5 on semicolons, with empty pieces dropped;
                     // a key6 of "A-B" gives ssq[0] = "A" and ssq[1] = "B". Each must yield at
                     // least two pieces, or the indexing below throws IndexOutOfRangeException.
-                    ssq = ((string)baseinfo["key6"]).ToString().Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-                    zbrq = ((string)baseinfo["key5"]).ToString().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    ssq = ((string)baseinfo["key6"]).Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
+                    zbrq = ((string)baseinfo["key5"]).Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
                     PublicVar.G_Skssq = zbrq[0]; //报税期
                     PublicVar.G_Czjzrq = zbrq[1];//操作截至日期
                     // ResumeSsqData parses both of these with the yyyyMMdd format, so they must be

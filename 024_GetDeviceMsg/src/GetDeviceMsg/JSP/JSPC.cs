@@ -104,7 +104,7 @@ namespace GetDeviceMsg.JSP
                 if (string.IsNullOrEmpty(temp))
                     return false;
                 JObject resultjson = JObject.Parse(temp);
-                if (((object)resultjson["returnmsg"]).ToString().Contains("成功"))
+                if (resultjson["returnmsg"].ToString().Contains("成功"))
                 {
                     out_base.code = "200";
                     out_base.detail = "成功";
@@ -112,7 +112,7 @@ namespace GetDeviceMsg.JSP
                 else
                 {
                     out_base.code = "400";
-                    out_base.detail = ((object)resultjson["returnmsg"]).ToString();
+                    out_base.detail = resultjson["returnmsg"].ToString();
                 }
                 return true;
 
@@ -136,7 +136,7 @@ namespace GetDeviceMsg.JSP
                 if (string.IsNullOrEmpty(temp))
                     return false;
                 JObject resultjson = JObject.Parse(temp);
-                if (((object)resultjson["returnmsg"]).ToString().Contains("成功"))
+                if (resultjson["returnmsg"].ToString().Contains("成功"))
                 {
                     out_base.code = "200";
                     out_base.detail = "成功";
@@ -144,7 +144,7 @@ namespace GetDeviceMsg.JSP
                 else
                 {
                     out_base.code = "400";
-                    out_base.detail = ((object)resultjson["returnmsg"]).ToString();
+                    out_base.detail = resultjson["returnmsg"].ToString();
                 }
                 return true;
 

@@ -93,15 +93,15 @@ namespace GetDeviceMsg.TaxCert
 
             LogHelper.WriteLine("{sblx:"+ sblx.ToString()+",info_no:"+ info_no+",resp:"+ result+"}");
             JObject resultjson = JObject.Parse(result);
-            if (((object)resultjson["code"]).ToString() == "0")
+            if (resultjson["code"].ToString() == "0")
             {
 
-                message = ((object)resultjson["certInfo"]).ToString();
+                message = resultjson["certInfo"].ToString();
                 return true;
             }
             else
             {
-                message = ((object)resultjson["certInfo"]).ToString();
+                message = resultjson["certInfo"].ToString();
                 return false;
             }
             

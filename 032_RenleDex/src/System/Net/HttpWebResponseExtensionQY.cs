@@ -186,12 +186,12 @@ namespace System.Net
                 System.IO.Stream stream2 = resp.GetResponseStream();
                 Int64 current = 0;
                 byte[] by = new byte[1024];
-                int osize = stream2.Read(by, 0, (int)by.Length);
+                int osize = stream2.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     current = osize + current;
                     fs.Write(by, 0, osize);
-                    osize = stream2.Read(by, 0, (int)by.Length);
+                    osize = stream2.Read(by, 0, by.Length);
                     download_progress.downloadprgs = (double)current / (double)fileLength;
                     if (download_progress.downloadprgs == 1.0000000000)
                         download_progress.downloadprgs = 0.9999999;//下载未完成返回结果趋近1
