@@ -183,22 +183,22 @@ namespace System.Net
 
                 //类似java inputStream
                 download_progress.downloadprgs = 0.0000000000;
-                System.IO.Stream stream2 = resp.GetResponseStream();
+                System.IO.Stream stream = resp.GetResponseStream();
                 Int64 current = 0;
                 byte[] by = new byte[1024];
-                int osize = stream2.Read(by, 0, by.Length);
+                int osize = stream.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     current = osize + current;
                     fs.Write(by, 0, osize);
-                    osize = stream2.Read(by, 0, by.Length);
+                    osize = stream.Read(by, 0, by.Length);
                     download_progress.downloadprgs = (double)current / (double)fileLength;
                     if (download_progress.downloadprgs == 1.0000000000)
                         download_progress.downloadprgs = 0.9999999;//下载未完成返回结果趋近1
                 }
 
                 fs.Close();
-                stream2.Close();
+                stream.Close();
 
                 if (current > 0)
                 {

@@ -63,7 +63,7 @@ namespace RenleDex.QYProduct.NNYDZ
                 }
                 int pageNum = 1;
                 int pageSize = 100;
-                bool flag1 = true;
+                bool hasMorePages = true;
                 do
                 {
                     flag = NNYDZHttp.customer_list_do(pageNum, pageSize, out outMsg);
@@ -74,13 +74,13 @@ namespace RenleDex.QYProduct.NNYDZ
                     else
                     {
                         JObject jo = JObject.Parse(outMsg);
-                        JArray ja1 = JArray.Parse(jo["list"].ToString());
-                        ja = new JArray(ja.Union(ja1));
+                        JArray pageList = JArray.Parse(jo["list"].ToString());
+                        ja = new JArray(ja.Union(pageList));
                         pageNum++;
-                        flag1 = Convert.ToInt32(jo["total"]) > ja.Count;
+                        hasMorePages = Convert.ToInt32(jo["total"]) > ja.Count;
 
                     }
-                } while (flag1);
+                } while (hasMorePages);
              
             }
             catch (Exception ex)
@@ -193,7 +193,7 @@ namespace RenleDex.QYProduct.NNYDZ
                     sbbId = jo["sbbId"].ToString();
                     int pageNum = 1;
                     int pageSize = 100;
-                    bool flag1 = true;
+                    bool hasMorePages = true;
                     do
                     {
                         flag = NNYDZHttp.wage_getWageByMonth(pageNum, pageSize, sbbId, dateTime, type, out outMsg);
@@ -203,14 +203,14 @@ namespace RenleDex.QYProduct.NNYDZ
                         }
                         else
                         {
-                            JObject jo1 = JObject.Parse(outMsg);
-                            JArray ja1 = JArray.Parse(jo1["list"].ToString());
-                            jar = new JArray(jar.Union(ja1));
+                            JObject pageReply = JObject.Parse(outMsg);
+                            JArray pageList = JArray.Parse(pageReply["list"].ToString());
+                            jar = new JArray(jar.Union(pageList));
                             pageNum++;
-                            flag1 = ja1.Count > 0 && Convert.ToInt32(jo1["total"]) > jar.Count;
+                            hasMorePages = pageList.Count > 0 && Convert.ToInt32(pageReply["total"]) > jar.Count;
 
                         }
-                    } while (flag1);
+                    } while (hasMorePages);
                 }
                 else
                 {
@@ -284,7 +284,7 @@ namespace RenleDex.QYProduct.NNYDZ
                 sbbId = jo["sbbId"].ToString();
                 int pageNum = 1;
                 int pageSize = 100;
-                bool flag1 = true;
+                bool hasMorePages = true;
                 int num = 0;
                 do
                 {
@@ -295,15 +295,15 @@ namespace RenleDex.QYProduct.NNYDZ
                     }
                     else
                     {
-                        JObject jo1 = JObject.Parse(outMsg);
-                        jar.Add(jo1);
-                        JArray ja1 = JArray.Parse(jo1["wages"]["list"].ToString());
-                        num += ja1.Count;
+                        JObject pageReply = JObject.Parse(outMsg);
+                        jar.Add(pageReply);
+                        JArray pageList = JArray.Parse(pageReply["wages"]["list"].ToString());
+                        num += pageList.Count;
                         pageNum++;
-                        flag1 = ja1.Count > 0 && Convert.ToInt32(jo1["wages"]["total"]) > num;
+                        hasMorePages = pageList.Count > 0 && Convert.ToInt32(pageReply["wages"]["total"]) > num;
 
                     }
-                } while (flag1);
+                } while (hasMorePages);
             }
             catch (Exception ex)
             {
