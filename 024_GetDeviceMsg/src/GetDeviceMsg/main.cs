@@ -284,13 +284,13 @@ namespace GetDeviceMsg
                         if (sblxs.Contains("0") || sblxs.Contains("4"))
                             continue;
                         string info = ProcHelper.RunCmd("devcon.exe status USBSTOR\\*");
-                        string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (var d1 in dev2)
+                        string[] storageDevs = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var storageDev in storageDevs)
                         {
-                            if (d1.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
+                            if (storageDev.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
                                 sblxs.Add("0");
 
-                            if (d1.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
+                            if (storageDev.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
                                 sblxs.Add("4");
                         }
 
@@ -313,14 +313,14 @@ namespace GetDeviceMsg
                 if (sblxs.Count == 0)
                 {
                     string info = ProcHelper.RunCmd("devcon.exe status USBSTOR\\*");
-                    string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var d1 in dev2)
+                    string[] storageDevs = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var storageDev in storageDevs)
                     {
-                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
+                        if (storageDev.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
                         {
                             sblxs.Add("0");
                         }
-                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
+                        else if (storageDev.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
                         {
                             sblxs.Add("4");
                         }
@@ -353,13 +353,13 @@ namespace GetDeviceMsg
                         if (sblxs.Contains("0") || sblxs.Contains("4"))
                             continue;
                         info = ProcHelper.RunCmd("devcon.exe status USBSTOR\\*");
-                        string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (var d1 in dev2)
+                        string[] storageDevs = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var storageDev in storageDevs)
                         {
-                            if (d1.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
+                            if (storageDev.Contains("ALRITEC JSP") && !sblxs.Contains("0"))
                                 sblxs.Add("0");
 
-                            if (d1.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
+                            if (storageDev.Contains("ChinaTax SWUKey") && !sblxs.Contains("4"))
                                 sblxs.Add("4");
                         }
                     }
@@ -381,14 +381,14 @@ namespace GetDeviceMsg
                 if (sblxs.Count == 0)
                 {
                     info = ProcHelper.RunCmd("devcon.exe status USBSTOR\\*");
-                    string[] dev2 = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var d1 in dev2)
+                    string[] storageDevs = info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var storageDev in storageDevs)
                     {
-                        if (d1.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
+                        if (storageDev.Contains("VEN_ALRITEC&PROD_JSP_SHUIKONG") && !sblxs.Contains("0"))
                         {
                             sblxs.Add("0");
                         }
-                        else if (d1.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
+                        else if (storageDev.Contains("VEN_CHINATAX&PROD_SWUKEY") && !sblxs.Contains("4"))
                         {
                             sblxs.Add("4");
                         }
