@@ -225,15 +225,15 @@ namespace SolteMex
             if (PublicVar.jxmx == "0")
             {
 
-                FPXX FPData1 = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(PublicVar.FPInfoQueryModels), "JX", "1"));
-                FPXX search = JsonConvert.DeserializeObject<FPXX>(JsonConvert.SerializeObject(FPData1));
+                FPXX queriedData = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(PublicVar.FPInfoQueryModels), "JX", "1"));
+                FPXX search = JsonConvert.DeserializeObject<FPXX>(JsonConvert.SerializeObject(queriedData));
                 if (!FPCService.searchMx(ref search, out res))
                 {
-                    search = FPData1;
+                    search = queriedData;
                 }
                 foreach (saveInvoice item in PublicVar.FpList)
                 {
-                    FPXX FPData5 = new FPXX();
+                    FPXX itemData = new FPXX();
                     Dictionary<string, string> remark = new Dictionary<string, string>();
                     //已保存的
                     bool hasDetail = search.FPC.fpxx.Where(t => t.fpdm == item.code && t.fphm == item.number).ToList().Count > 0 || search.HYFPC.fpxx.Where(t => t.fpdm == item.code && t.fphm == item.number).ToList().Count > 0;
@@ -257,7 +257,7 @@ namespace SolteMex
                     }
                     if (hasDetail)
                     {
-                        FPData5 = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(checkModel), "FPCY", "1"));  
+                        itemData = JsonConvert.DeserializeObject<FPXX>(ModelFunc.changeToFPXX(JsonConvert.SerializeObject(checkModel), "FPCY", "1"));  
                         remark.Add("ssyf", item.month.Replace("-", ""));
                         remark.Add("rzzt", string.IsNullOrEmpty(item.month) ? "0" : "1");
                         remark.Add("rzlx", item.remark.Contains("不") ? "2" : "1");
@@ -265,7 +265,7 @@ namespace SolteMex
                     }
                     else
                     {
-                        FPData5 = JsonConvert.DeserializeObject<FPXX>(
+                        itemData = JsonConvert.DeserializeObject<FPXX>(
                                                       ModelFunc.changeToFPXX(JsonConvert.SerializeObject(
                                                           PublicVar.FPInfoQueryModels.Where(t =>
                                                               t.InvoiceCode == item.code &&
@@ -275,8 +275,8 @@ namespace SolteMex
                         remark.Add("rzzt", string.IsNullOrEmpty(item.month) ? "0" : "1");
                         remark.Add("gfsh", PublicVar.G_Qysh);
                     }
-                    FPData5 = ModelFunc.FPXXAddValue(item.code, item.number, FPData5, remark);
-                    FPData = ModelFunc.add(FPData, FPData5);
+                    itemData = ModelFunc.FPXXAddValue(item.code, item.number, itemData, remark);
+                    FPData = ModelFunc.add(FPData, itemData);
 
 
                 }
