@@ -123,8 +123,7 @@ namespace Jxtd
             PublicVar.LoginWays = 1;
             PublicVar.IDCard = sfzh;
             PublicVar.PassWord = pwd;
-            bool b = Jxtd.LoginNoDevice.DoLogin(sh, sfzh, pwd, ref Token, ref errormsg, Dqbm, PublicVar.DZSWJ_TGC);
-            return b;
+            return Jxtd.LoginNoDevice.DoLogin(sh, sfzh, pwd, ref Token, ref errormsg, Dqbm, PublicVar.DZSWJ_TGC);
         }
         
         private static Boolean get_login_errCode(PublicVar PublicVar, string ret_login, ref int code, ref string errormsg)//转换登录错误代码为人们能看懂的提示信息

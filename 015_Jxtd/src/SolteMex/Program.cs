@@ -341,8 +341,7 @@ namespace SolteMex
 
         private static void getTjData(string tjdata, out int Count, out double Je, out double Se)
         {
-            string res = tjdata;
-            string[] TjStrs = res.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] TjStrs = tjdata.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             string[] TjStr = TjStrs[TjStrs.Length - 1].Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
             Count = Convert.ToInt32(TjStr[1]) + Convert.ToInt32(TjStr[4]);
             Je = Convert.ToDouble(TjStr[2]) + Convert.ToDouble(TjStr[5]);
