@@ -346,7 +346,7 @@ namespace RenleDex.QYProduct.NNYDZ
                 {
                     if (errMsg == "验证码错误")
                     {
-                        errMsg = (31000).ToString();
+                        errMsg = ((int)ReturnCode.提示验证码).ToString();
 
                     }
                 }
