@@ -28,29 +28,29 @@ namespace SelBrowser
         /// </summary>
         private void InitializeComponent()
         {
-            this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
+            this.browserPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.SuspendLayout();
             // 
-            // flowLayoutPanel1
+            // browserPanel
             // 
-            this.flowLayoutPanel1.Location = new System.Drawing.Point(585, 12);
-            this.flowLayoutPanel1.Name = "flowLayoutPanel1";
-            this.flowLayoutPanel1.Size = new System.Drawing.Size(200, 100);
-            this.flowLayoutPanel1.TabIndex = 0;
+            this.browserPanel.Location = new System.Drawing.Point(585, 12);
+            this.browserPanel.Name = "browserPanel";
+            this.browserPanel.Size = new System.Drawing.Size(200, 100);
+            this.browserPanel.TabIndex = 0;
             // 
             // BrowserSelectForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(259, 230);
-            this.Controls.Add(this.flowLayoutPanel1);
+            this.Controls.Add(this.browserPanel);
             this.Name = "BrowserSelectForm";
             this.Text = "Form1";
             this.Load += new System.EventHandler(this.BrowserSelectForm_Load);
             this.ResumeLayout(false);
 
         }
-        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
+        private System.Windows.Forms.FlowLayoutPanel browserPanel;
         #endregion
     }
 }

@@ -285,7 +285,7 @@ namespace SelBrowser
             {
                 if (item.Text.StartsWith(i))
                 {
-                    foreach (Control j in flowLayoutPanel1.Controls)
+                    foreach (Control j in browserPanel.Controls)
                     {
                         if (Convert.ToString(j.Tag) == i)
                         {
@@ -303,7 +303,7 @@ namespace SelBrowser
             {
                 if (item.Text.StartsWith(i))
                 {
-                    foreach (Control j in flowLayoutPanel1.Controls)
+                    foreach (Control j in browserPanel.Controls)
                     {
                         if (Convert.ToString(j.Tag) == i)
                         {
