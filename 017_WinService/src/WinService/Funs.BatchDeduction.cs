@@ -100,12 +100,12 @@ namespace WinService
                     rtn.data.gxfwz = gxfwz.ToString("yyyyMMdd"); ;
                     if (!FPCService.addQyxx(new FPCQyxx() { qysh = qysh, ssyf = rtn.data.ssq }, out rtn.state.detail))
                     {
-                        rtn.state.code = 900;
+                        rtn.state.code = (int)RetCode.ErrOth;
                     }
                 }
                 else
                 {
-                    rtn.state.code = 900;
+                    rtn.state.code = (int)RetCode.ErrOth;
                 }
                 return JsonConvert.SerializeObject(rtn);
             }
@@ -413,7 +413,7 @@ namespace WinService
 
                         }
                     }
-                    if (!string.IsNullOrEmpty(rtndata.state.detail)) rtndata.state.code = 900;
+                    if (!string.IsNullOrEmpty(rtndata.state.detail)) rtndata.state.code = (int)RetCode.ErrOth;
                     rtndata.updatetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     if (!string.IsNullOrEmpty(progress))
                     {
@@ -425,7 +425,7 @@ namespace WinService
                 {
                     LogHelper.WriteLine(ex.ToString());
                     LogHelper.WriteLine(HideSecrets(data));
-                    rtndata.state.code = 900;
+                    rtndata.state.code = (int)RetCode.ErrOth;
                     if (!string.IsNullOrEmpty(progress))
                     {
                         Progress.addProgress(progress, qysh, 1, 0, "系统异常，请刷新重试或联系管理员", 0, "系统异常，请刷新重试或联系管理员", new InterfaceModel.errorcode() { code = "25", msg = "系统异常" });

@@ -210,7 +210,7 @@ namespace WinService
                                                     }
                                                     else
                                                     {
-                                                        state.state.code = 900;
+                                                        state.state.code = (int)RetCode.ErrOth;
                                                         state.state.detail = "已勾选统计，未到征期，不能签名";
                                                     }
                                                 }
@@ -219,7 +219,7 @@ namespace WinService
                                     }
                                     else
                                     {
-                                        state.state.code = 900;
+                                        state.state.code = (int)RetCode.ErrOth;
                                         state.state.detail = "选择的所属期内没有可勾选抵扣的进项票";
                                     }
                                 }
@@ -254,14 +254,14 @@ namespace WinService
                         {
                             LogHelper.WriteLine(exception.ToString());
                             LogHelper.WriteLine(qysh);
-                            state.state.code = 900;
+                            state.state.code = (int)RetCode.ErrOth;
                             state.state.detail = "系统异常，请刷新重试或联系管理员";
                         }
                         PublicVar.PLFPGX_qysh_List.Remove(PLFPGX_qysh_list);
                     }
                     else
                     {
-                        state.state.code = 900;
+                        state.state.code = (int)RetCode.ErrOth;
                         state.state.detail = "已有进程正在处理";
                         fs = PublicVar.PLFPGX_qysh_List.Where(jy => jy.qysh == qysh).ToList()[0].progress;
                     }

@@ -126,7 +126,7 @@ namespace WinService
             {
                 LogHelper.WriteLine("openAlritecC51:" + data);
                 stateRtn rtn = new stateRtn();
-                rtn.state.code = 900;
+                rtn.state.code = (int)RetCode.ErrOth;
                 string strPlan = AppDomain.CurrentDomain.BaseDirectory;
                 data = Encoding.UTF8.GetString(Convert.FromBase64String(keymodel(data)));
                 openAlritecC51 openData = JsonConvert.DeserializeObject<openAlritecC51>(data);
@@ -188,7 +188,7 @@ namespace WinService
                 if (ProcHelper.AppExists2("C51InvoiceAssist"))
                 {
                     rtn.state.detail = "发票助手已经启动";
-                    rtn.state.code = 200;
+                    rtn.state.code = (int)RetCode.Complete;
                     return JsonConvert.SerializeObject(rtn);
                 }
                 if (string.IsNullOrEmpty(openData.openkey))
@@ -199,7 +199,7 @@ namespace WinService
                 if (PublicVar.AlritecC51State == "正在下载")
                 {
                     PublicVar.openAlritecC51 = openData;
-                    rtn.state.code = 200;
+                    rtn.state.code = (int)RetCode.Complete;
                     rtn.state.detail = "此功能正在下载安装,稍后自动开启";
                     return JsonConvert.SerializeObject(rtn);
                 }
@@ -207,7 +207,7 @@ namespace WinService
                 {
                     LaunchDownload(strPlan, openData);
                 });
-                rtn.state.code = 200;
+                rtn.state.code = (int)RetCode.Complete;
                 return JsonConvert.SerializeObject(rtn);
             }
             catch (Exception ex)
@@ -243,7 +243,7 @@ namespace WinService
                         })).Start();
                     }
                 }
-                rtn.state.code = 200;
+                rtn.state.code = (int)RetCode.Complete;
                 return JsonConvert.SerializeObject(rtn);
             }
             catch (Exception ex)

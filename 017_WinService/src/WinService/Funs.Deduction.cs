@@ -68,12 +68,12 @@ namespace WinService
                 {
                     if (!int.TryParse(detail["page"].ToString(), out int page))
                     {
-                        qbFpGxCxRtn.state.code = 900;
+                        qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                         qbFpGxCxRtn.state.detail = "page错误";
                     }
                     if (!int.TryParse(detail["pageNums"].ToString(), out int pageNums))
                     {
-                        qbFpGxCxRtn.state.code = 900;
+                        qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                         qbFpGxCxRtn.state.detail = "pageNums错误";
                     }
                     isok = JxInterfaceChoose.WrzFP(qysh, gxzt, page, pageNums, fpzt, out models, out qbFpGxCxRtn.data.TotalNumber, out qbFpGxCxRtn.state.detail);
@@ -110,7 +110,7 @@ namespace WinService
                 }
                 else
                 {
-                    qbFpGxCxRtn.state.code = 900;
+                    qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                 }
                 if (savemodel == "0")
                 {
@@ -186,12 +186,12 @@ namespace WinService
                 {
                     if (!int.TryParse(detail["page"].ToString(), out int page))
                     {
-                        qbFpGxCxRtn.state.code = 900;
+                        qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                         qbFpGxCxRtn.state.detail = "page错误";
                     }
                     if (!int.TryParse(detail["pageNums"].ToString(), out int pageNums))
                     {
-                        qbFpGxCxRtn.state.code = 900;
+                        qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                         qbFpGxCxRtn.state.detail = "pageNums错误";
                     }
                     isok = JxInterfaceChoose.WrzFPEXT(qysh, gxzt, page, pageNums, fpzt, out models, out qbFpGxCxRtn.data.TotalNumber, out qbFpGxCxRtn.state.detail, fpdm, fphm, xfsh, fplx, glzt, kprqq, kprqz);
@@ -228,7 +228,7 @@ namespace WinService
                 }
                 else
                 {
-                    qbFpGxCxRtn.state.code = 900;
+                    qbFpGxCxRtn.state.code = (int)RetCode.ErrOth;
                 }
                 if (savemodel == "0")
                 {
@@ -263,7 +263,7 @@ namespace WinService
                 List<FPGXReqModel> fps = gxfp.GxFp;
                 if (fps.Count == 0)
                 {
-                    stateRtn.state.code = 200;
+                    stateRtn.state.code = (int)RetCode.Complete;
                     return JsonConvert.SerializeObject(stateRtn);
                 }
                 List<FPGXReqModel> models = new List<FPGXReqModel>();
@@ -274,7 +274,7 @@ namespace WinService
                     {
                         if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, out stateRtn.state.detail))
                         {
-                            stateRtn.state.code = 900;
+                            stateRtn.state.code = (int)RetCode.ErrOth;
                             stateRtn.state.detail = "确认勾选失败:" + stateRtn.state.detail + ";";
                             return JsonConvert.SerializeObject(stateRtn);
                         }
@@ -286,7 +286,7 @@ namespace WinService
                 {
                     if (!JxInterfaceChoose.DkGX(gxfp.qysh, models, out stateRtn.state.detail))
                     {
-                        stateRtn.state.code = 900;
+                        stateRtn.state.code = (int)RetCode.ErrOth;
                         stateRtn.state.detail = "确认勾选失败:" + stateRtn.state.detail + ";";
                         return JsonConvert.SerializeObject(stateRtn);
                     }
@@ -353,7 +353,7 @@ namespace WinService
                         }
                     }
                     if (!FPCService.addFpxx(qfpx, out stateRtn.state.detail))
-                        stateRtn.state.code = 900;
+                        stateRtn.state.code = (int)RetCode.ErrOth;
                 }
                 return JsonConvert.SerializeObject(stateRtn);
             }
@@ -377,7 +377,7 @@ namespace WinService
                 List<FPGXReqModel> fps = gxfp.GxFp;
                 if (fps.Count == 0)
                 {
-                    stateRtn.state.code = 200;
+                    stateRtn.state.code = (int)RetCode.Complete;
                     return JsonConvert.SerializeObject(stateRtn);
                 }
 
@@ -386,7 +386,7 @@ namespace WinService
                     stateRtn osr = JsonConvert.DeserializeObject<stateRtn>(ConfirmInvoiceSelection(ofdata));
                     if (osr.state.code != 200)
                     {
-                        stateRtn.state.code = 900;
+                        stateRtn.state.code = (int)RetCode.ErrOth;
                         stateRtn.state.detail = "批量确认勾选失败:" + stateRtn.state.detail + ";";
                         return JsonConvert.SerializeObject(stateRtn);
                     }
@@ -457,7 +457,7 @@ namespace WinService
                             }
                         }
                         if (!FPCService.addFpxx(qfpx, out stateRtn.state.detail))
-                            stateRtn.state.code = 900;
+                            stateRtn.state.code = (int)RetCode.ErrOth;
                     }
                 }
                 return JsonConvert.SerializeObject(stateRtn);
@@ -523,12 +523,12 @@ namespace WinService
                     if (tjbz == "0")
                     {
                         if (!FPCService.updateRzztByQysh(qysh, "0", out Rtn.state.detail))
-                            Rtn.state.code = 900;
+                            Rtn.state.code = (int)RetCode.ErrOth;
                     }
                 }
                 else
                 {
-                    Rtn.state.code = 900;
+                    Rtn.state.code = (int)RetCode.ErrOth;
                 }
                 return JsonConvert.SerializeObject(Rtn);
             }
@@ -550,7 +550,7 @@ namespace WinService
                 string jzxx = "";
                 if (string.IsNullOrEmpty(gxfp.password))
                 {
-                    stateRtn.state.code = 900;
+                    stateRtn.state.code = (int)RetCode.ErrOth;
                     stateRtn.state.detail = "密码不能为空";
                     return JsonConvert.SerializeObject(stateRtn);
                 }
@@ -569,7 +569,7 @@ namespace WinService
                 {
                     if (ssq == DateTime.Now.ToString("yyyyMM"))
                     {
-                        stateRtn.state.code = 900;
+                        stateRtn.state.code = (int)RetCode.ErrOth;
                         stateRtn.state.detail = "当前所属期为" + DateTime.Now.Month + "月，不能签名";
                         return JsonConvert.SerializeObject(stateRtn);
                     }
@@ -580,7 +580,7 @@ namespace WinService
                 }
                 if (!JxInterfaceChoose.QRQM(gxfp.qysh, jzxx, gxfp.password, out jzxx, out stateRtn.state.detail))
                 {
-                    stateRtn.state.code = 900;
+                    stateRtn.state.code = (int)RetCode.ErrOth;
                     if (string.IsNullOrEmpty(stateRtn.state.detail))
                         stateRtn.state.detail = "签名失败";
                 }
@@ -614,7 +614,7 @@ namespace WinService
                 {
                     if (!JXloginless(null, qysh, EtaxCardId, EtaxPwd, "", ref stateRtn.state.detail, DZSWJ_TGC, dqbm))
                     {
-                        stateRtn.state.code = 900;
+                        stateRtn.state.code = (int)RetCode.ErrOth;
                         return JsonConvert.SerializeObject(stateRtn);
                     }
                 }
@@ -627,7 +627,7 @@ namespace WinService
 
                 }
                 else
-                    stateRtn.state.code = 900;
+                    stateRtn.state.code = (int)RetCode.ErrOth;
                 return JsonConvert.SerializeObject(stateRtn);
             }
             catch (Exception ex)
@@ -681,7 +681,7 @@ namespace WinService
                 }
                 if (!isok)
                 {
-                    stateRtn.state.code = 900;
+                    stateRtn.state.code = (int)RetCode.ErrOth;
                     stateRtn.state.detail = token;
                 }
 

@@ -43,13 +43,13 @@ namespace WinService
                             if (string.IsNullOrEmpty(device.findDeviceRtn.data.qysh))
                             {
                                 g.state.detail = "请插入税控设备";
-                                g.state.code = 900;
+                                g.state.code = (int)RetCode.ErrOth;
                                 return JsonConvert.SerializeObject(g);
                             }
                             if (qysh != device.findDeviceRtn.data.qysh)
                             {
                                 g.state.detail = "插入的税控设备与请求的不一致";
-                                g.state.code = 900;
+                                g.state.code = (int)RetCode.ErrOth;
                                 return JsonConvert.SerializeObject(g);
                             }
                             if (!string.IsNullOrEmpty(fjh))
@@ -57,7 +57,7 @@ namespace WinService
                                 if ((device.findDeviceRtn.data.sblx == "0" || device.findDeviceRtn.data.sblx == "2") && fjh != device.findDeviceRtn.data.fjh)
                                 {
                                     g.state.detail = "插入的税控设备分机号与请求的不一致";
-                                    g.state.code = 900;
+                                    g.state.code = (int)RetCode.ErrOth;
                                     return JsonConvert.SerializeObject(g);
                                 }
                             }
@@ -141,14 +141,14 @@ namespace WinService
                             if (threadStart == null) threadStart = new ThreadStart(data1.Run);
                             Thread threadSS = new Thread(threadStart);
                             threadSS.Start();
-                            g.state.code = 200;
+                            g.state.code = (int)RetCode.Complete;
                         }
 
                     }
                 }
                 else
                 {
-                    g.state.code = 900;
+                    g.state.code = (int)RetCode.ErrOth;
                     g.state.detail = PublicVar.JxXxState;
                 }
 

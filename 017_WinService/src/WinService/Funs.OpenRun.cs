@@ -109,14 +109,14 @@ namespace WinService
                             }
                             if (plist.downloadstate == "1")
                             {
-                                outdata.state.code = 201;
+                                outdata.state.code = (int)RetCode.underway;
                                 outdata.state.detail = "需要升级";
                             }
 
                         }
                         else
                         {
-                            outdata.state.code = 200;
+                            outdata.state.code = (int)RetCode.Complete;
                         }
                         return JsonConvert.SerializeObject(outdata);
                     }

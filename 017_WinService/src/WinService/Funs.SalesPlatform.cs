@@ -152,7 +152,7 @@ namespace WinService
                         Funs fun = new Funs();
                         fun.openrun("{\"proname\":\"Browser\",\"openkey\":\"\",\"hide\":\"0\",\"open\":\"0\",\"progress\":\"Browser\"}");
                     });
-                    outdata.state.code = 201;
+                    outdata.state.code = (int)RetCode.underway;
                     outdata.state.detail = GetProgress("Browser");
                 }
                 else
@@ -165,7 +165,7 @@ namespace WinService
                             string downloadstate = GetIniHelpPath(strPlan + "ProDownload.INI", "Browser", "prostate");
                             if (downloadstate == "downloding")
                             {
-                                outdata.state.code = 201;
+                                outdata.state.code = (int)RetCode.underway;
                                 outdata.state.detail = Progress;
                             }
                         }
@@ -175,13 +175,13 @@ namespace WinService
 
                         if (!string.IsNullOrEmpty(outoout))
                         {
-                            outdata.state.code = 201;
+                            outdata.state.code = (int)RetCode.underway;
                             outdata.state.detail = GetProgress("Browser");
                         }
                     }
                     else
                     {
-                        outdata.state.code = 201;
+                        outdata.state.code = (int)RetCode.underway;
                         outdata.state.detail = Progress;
                     }
                 }
