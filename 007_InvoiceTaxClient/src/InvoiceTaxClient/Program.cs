@@ -17,10 +17,10 @@ namespace InvoiceTaxClient
         private static readonly object lockState = new object();
         public static void Main(string[] args,ref string txtmsg)
         {
-            bool flag = false;
+            bool lockTaken = false;
             try
             {
-                Monitor.Enter(Program.lockState, ref flag);
+                Monitor.Enter(Program.lockState, ref lockTaken);
                 LogHelper.WriteLine("开始运行xx0.0.1");
                 string resoult = "";
                 try
@@ -106,7 +106,7 @@ namespace InvoiceTaxClient
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(Program.lockState);
                 }
@@ -172,16 +172,16 @@ namespace InvoiceTaxClient
                 txtmsg = resout;
                 if (tokenadmin.getsbxx(PublicVar.TaxNumber).pzsqxx.Count == 0)
                 {
-                    string text2 = "";
-                    string text3 = "";
-                    Program.syfpslcx(ref text2, ref text3);
-                    if (!string.IsNullOrEmpty(text2))
+                    string sbxxMsg = "";
+                    string sbxxJson = "";
+                    Program.syfpslcx(ref sbxxMsg, ref sbxxJson);
+                    if (!string.IsNullOrEmpty(sbxxMsg))
                     {
-                        LogHelper.WriteLine(text2);
-                        LogHelper.WriteLine(text3);
+                        LogHelper.WriteLine(sbxxMsg);
+                        LogHelper.WriteLine(sbxxJson);
                         if (txtmsg == "")
                         {
-                            txtmsg = text2;
+                            txtmsg = sbxxMsg;
                         }
                     }
                 }

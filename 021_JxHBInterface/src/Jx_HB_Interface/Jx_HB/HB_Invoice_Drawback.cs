@@ -89,7 +89,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -142,7 +142,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -214,7 +214,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -267,7 +267,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -343,7 +343,7 @@ namespace Jx_HB_Interface.Jx_HB
             if (!result)
             {
                 error = errmsg;
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -396,7 +396,7 @@ namespace Jx_HB_Interface.Jx_HB
                 else
                 {
                     error = errmsg;
-                    if (code == 6)
+                    if (code == (int)ReturnFlag.LoginTimeOut)
                     {
                         InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                         HB_Login.LogionCommon(out error);
@@ -460,7 +460,7 @@ namespace Jx_HB_Interface.Jx_HB
             int code;
             if (!GetCommonErrCode(result, out code, out error))
             {
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     HB_Login.LogionCommon(out error);
@@ -501,7 +501,7 @@ namespace Jx_HB_Interface.Jx_HB
             int code;
             if (!GetCommonErrCode(result, out code, out error))
             {
-                if (code == 6)
+                if (code == (int)ReturnFlag.LoginTimeOut)
                 {
                     InterfaceModel.tokenadmin.add(QyxxInfo.Qysh, ref error);
                     if (!HB_Login.LogionCommon(out error))
@@ -536,7 +536,7 @@ namespace Jx_HB_Interface.Jx_HB
         {
             code = 0;
             errormsg = "";
-            bool flag = false;
+            bool issuc = false;
             switch (content)
             {
                 case "-1": errormsg = "密码格式错误";
@@ -561,7 +561,7 @@ namespace Jx_HB_Interface.Jx_HB
                     var obj = JObject.Parse(content);
                     if (obj["key1"].ToString() == "200")
                     {
-                        flag = true;
+                        issuc = true;
                     }
                     else
                         if (obj["key1"].ToString() == "w4000000")
@@ -575,7 +575,7 @@ namespace Jx_HB_Interface.Jx_HB
                     break;
             }
             if (Regex.IsMatch(content, @"^(\-)?\d+$")) code = Convert.ToInt16(content);
-            return flag;
+            return issuc;
         }
     }
 }
