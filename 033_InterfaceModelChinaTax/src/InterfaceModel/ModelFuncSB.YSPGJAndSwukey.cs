@@ -82,7 +82,7 @@ namespace InterfaceModel
             pzxx.thfpxx = "";
             pzxx.fpkc = "";
             pzxx.qkzt = getDate(pzxx.ssrq).ToString("yyyyMM") == getDate(skxx.jssbdqrq).AddMonths(1).ToString("yyyyMM") ? "1" : "0";
-            pzxx.cbzt = pzxx.qkzt == "1" || getDate(pzxx.scbsrq) > (getDate(skxx.jssbdqrq) == DateTime.MinValue ? DateTime.MinValue : getDate(skxx.jssbdqrq).AddDays(-getDate(skxx.jssbdqrq).Day)) ? "1" : "0";
+            pzxx.cbzt = pzxx.qkzt == "1" || getDate(pzxx.scbsrq) > getPrevMonthEnd(skxx.jssbdqrq) ? "1" : "0";
             return pzxx;
         }
 
@@ -133,7 +133,7 @@ namespace InterfaceModel
                 pzsqxx.thfpxx = "";
                 pzsqxx.fpkc = "";
                 pzsqxx.qkzt = getDate(pzsqxx.ssrq).ToString("yyyyMM") == getDate(newsbxx.dqsz).AddMonths(1).ToString("yyyyMM") ? "1" : "0";
-                pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > (getDate(newsbxx.dqsz) == DateTime.MinValue ? DateTime.MinValue : getDate(newsbxx.dqsz).AddDays(-getDate(newsbxx.dqsz).Day)) ? "1" : "0";
+                pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > getPrevMonthEnd(newsbxx.dqsz) ? "1" : "0";
                 newsbxx.pzsqxx.Add(pzsqxx);
             }
             ret.Add(newsbxx);

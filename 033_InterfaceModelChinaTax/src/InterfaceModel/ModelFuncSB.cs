@@ -189,7 +189,7 @@ namespace InterfaceModel
                     pzsqxx.thfpxx = p.thfpxx;
                     pzsqxx.fpkc = "";
                     pzsqxx.qkzt = getDate(pzsqxx.ssrq).ToString("yyyyMM") == getDate(newsbxx.dqsz).AddMonths(1).ToString("yyyyMM") ? "1" : "0";
-                    pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > (getDate(newsbxx.dqsz) == DateTime.MinValue ? DateTime.MinValue : getDate(newsbxx.dqsz).AddDays(-getDate(newsbxx.dqsz).Day)) ? "1" : "0";
+                    pzsqxx.cbzt = pzsqxx.qkzt == "1" || getDate(pzsqxx.scbsrq) > getPrevMonthEnd(newsbxx.dqsz) ? "1" : "0";
                     newsbxx.pzsqxx.Add(pzsqxx);
                 }
                 ret.Add(newsbxx);
@@ -298,6 +298,16 @@ namespace InterfaceModel
                 DateTime.TryParse(date.Substring(0, 4) + '-' + date.Substring(4, 2) + '-' + date.Substring(6, 2) + ' ' + date.Substring(8, 2) + ':' + date.Substring(10, 2) + ':' + date.Substring(12, 2), out ret);
             }
             return ret;
+        }
+
+        /// <summary>
+        /// The last day of the month before date's month (getDate's time of day kept), or MinValue when
+        /// date does not parse, which has no month before it.
+        /// </summary>
+        private static DateTime getPrevMonthEnd(string date)
+        {
+            DateTime d = getDate(date);
+            return d == DateTime.MinValue ? d : d.AddDays(-d.Day);
         }
     }
 }
