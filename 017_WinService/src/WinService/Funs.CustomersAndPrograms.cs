@@ -294,7 +294,7 @@ namespace WinService
                             return "";
                         }
                         Assembly deviceMsgAssembly = Assembly.LoadFrom(GetDeviceMsg);
-                        Type deviceMsgType = Assembly.LoadFrom(GetDeviceMsg).GetType("GetDeviceMsg.Program");
+                        Type deviceMsgType = deviceMsgAssembly.GetType("GetDeviceMsg.Program");
                         object deviceMsgProgram = Activator.CreateInstance(deviceMsgType);
                         MethodInfo deviceMsgMain = deviceMsgType.GetMethod("Main");
                         String[] deviceMsgArgs = new String[1] { data };
