@@ -140,13 +140,7 @@ namespace FaPiaoService.PellaTix.CommonBase
 
                     // Cookies come from the responseEX passed in. When the same object is reused,
                     // cookies that set added from an earlier reply go out with the next request.
-                    string cookie = "";
-                    foreach (Cookie c1 in responseEX.Cookies)
-                    {
-                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
-                    }
-                    if (cookie != "")
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
+                    setCookie(c, responseEX.Cookies);
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
 
@@ -252,15 +246,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                         c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
                     }
 
-                    // All cookies are joined into one value, for example a=1;b=2;, and set once.
-                    // With no cookies the option is not set at all.
-                    string cookie = "";
-                    foreach (Cookie c1 in responseEX.Cookies)
-                    {
-                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
-                    }
-                    if (cookie != "")
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
+                    setCookie(c, responseEX.Cookies);
 
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);//输出中包含header
 
@@ -346,13 +332,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                         // A null collection is replaced with an empty one, so the loop below runs
                         // over nothing instead of throwing.
                         if (Cookies == null) Cookies = new CookieCollection();
-                        string cookie = "";
-                        foreach (Cookie c1 in Cookies)
-                        {
-                            cookie = cookie + c1.Name + "=" + c1.Value + ";";
-                        }
-                        if (cookie != "")
-                            c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
+                        setCookie(c, Cookies);
                         //重定向
                         c.SetOpt(CURLoption.CURLOPT_MAXREDIRS, 5);
                         // Redirects are always followed here, up to five, whatever limits the
@@ -470,13 +450,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                         }
                         c.SetOpt(CURLoption.CURLOPT_HTTPHEADER, l_list);
                     }
-                    string cookie = "";
-                    foreach (Cookie c1 in responseEX.Cookies)
-                    {
-                        cookie = cookie + c1.Name + "=" + c1.Value + ";";
-                    }
-                    if (cookie != "")
-                        c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
+                    setCookie(c, responseEX.Cookies);
 
                     //输出中包含header
                     c.SetOpt(CURLoption.CURLOPT_HEADER, 1);
@@ -1032,6 +1006,19 @@ namespace FaPiaoService.PellaTix.CommonBase
             }
             return buffer.ToArray();
         }
+        // All cookies are joined into one value, for example a=1;b=2;, and set once. With no
+        // cookies the option is not set at all.
+        private static void setCookie(Easy c, CookieCollection cookies)
+        {
+            string cookie = "";
+            foreach (Cookie c1 in cookies)
+            {
+                cookie = cookie + c1.Name + "=" + c1.Value + ";";
+            }
+            if (cookie != "")
+                c.SetOpt(CURLoption.CURLOPT_COOKIE, cookie);
+        }
+
         //从hppres_track获取html字符串,注意解码问题：根据Contentencoding和ContentType0
         public static string GetResponseString(Stream strem, string Contentencoding, string ContentType)
         {
