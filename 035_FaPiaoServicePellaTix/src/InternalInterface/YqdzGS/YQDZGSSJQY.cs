@@ -298,7 +298,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
             // which clients it sees.
             Task.Factory.StartNew(() =>
             {
-                lock (PTaxYunZhangFang.YZFAPI.batchLock) { PTaxYunZhangFang.YZFAPI.activeBatches++; }
+                PTaxYunZhangFang.YZFAPI.BeginBatch();
                 var successArr = new JArray();
                 var failArr = new JArray();
                 var failQyArr = new JArray();
@@ -342,11 +342,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                     }
                     // Clears the whole working folder, including archives left behind by failed
                     // uploads, when no other batch is running.
-                    lock (PTaxYunZhangFang.YZFAPI.batchLock)
-                    {
-                        if (PTaxYunZhangFang.YZFAPI.activeBatches == 1)
-                            PTaxSvrIntf.DeleteDirectoryFile(filePath);
-                    }
+                    PTaxYunZhangFang.YZFAPI.ClearFolderIfSoleBatch(filePath);
                     // One report covers all companies. If anything above throws, the catch
                     // sends the report with the outcomes gathered so far.
                     PTaxSvrIntf.UploadResult(uuid, successArr, failArr, failQyArr, out string errormsg1, qyrqq, qyrqz);
@@ -357,7 +353,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS
                 }
                 finally
                 {
-                    lock (PTaxYunZhangFang.YZFAPI.batchLock) { PTaxYunZhangFang.YZFAPI.activeBatches--; }
+                    PTaxYunZhangFang.YZFAPI.EndBatch();
                 }
             });
             return outCode;

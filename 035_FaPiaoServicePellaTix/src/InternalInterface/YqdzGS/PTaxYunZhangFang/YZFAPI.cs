@@ -29,8 +29,30 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
         private static string filePath = AppDomain.CurrentDomain.BaseDirectory + "yqdzgeqy\\";
 
         // Shared with YQDZGSSJQY, whose batches use the same folder.
-        internal static readonly object batchLock = new object();
-        internal static int activeBatches = 0;
+        private static readonly object batchLock = new object();
+        private static int activeBatches = 0;
+
+        internal static void BeginBatch()
+        {
+            lock (batchLock)
+                activeBatches++;
+        }
+
+        internal static void EndBatch()
+        {
+            lock (batchLock)
+                activeBatches--;
+        }
+
+        // Clears folder when the calling batch is the only one running.
+        internal static void ClearFolderIfSoleBatch(string folder)
+        {
+            lock (batchLock)
+            {
+                if (activeBatches == 1)
+                    PTaxSvrIntf.DeleteDirectoryFile(folder);
+            }
+        }
 
         //获取企业列表
 
@@ -223,8 +245,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
 
             // Runs on the thread pool after this method has already returned. An exception thrown
             // before UploadResult is reported together with the results gathered so far.
-            lock (batchLock)
-                activeBatches++;
+            BeginBatch();
             Task.Factory.StartNew(() =>
             {
                 JArray successJSonArr = new JArray();
@@ -274,11 +295,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
                     // The folder is cleared only after every company has been processed and no
                     // other batch is running, so any zip left behind by a failed upload is removed
                     // here. The original yyyyMM strings are then sent along with the three arrays.
-                    lock (batchLock)
-                    {
-                        if (activeBatches == 1)
-                            PTaxSvrIntf.DeleteDirectoryFile(filePath);
-                    }
+                    ClearFolderIfSoleBatch(filePath);
                     string uploadResult = PTaxSvrIntf.UploadResult(uuid, successJSonArr, errorJSonArr, noExitJSonArr, out string fullMsg, qyrqqYMStr, qyrqzYMStr);
                 }
                 catch (Exception)
@@ -287,8 +304,7 @@ namespace FaPiaoService.PellaTix.InternalInterface.YqdzGS.PTaxYunZhangFang
                 }
                 finally
                 {
-                    lock (batchLock)
-                        activeBatches--;
+                    EndBatch();
                 }
             });
             return code;
