@@ -62,5 +62,26 @@ namespace Tests
                 listener.Close();
             }
         }
+
+        [Fact]
+        public void SavedHistoryKeepsNoPasswordOrTicket()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            File.Delete(Path.Combine(dir, "xxHisModel"));
+            QuaneTia.fpRunModel.saveHis = true;
+            try
+            {
+                QuaneTia.fpRunModel.save("{\"OptID\":\"xx\",\"EtaxPwd\":\"Etax1234\",\"DZSWJ_TGC\":\"TGC-HIS\",\"params\":{\"qysh\":\"91130100HIS\"}}");
+                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "xxHisModel")); i++) System.Threading.Thread.Sleep(100);
+            }
+            finally
+            {
+                QuaneTia.fpRunModel.saveHis = false;
+            }
+            string saved = File.ReadAllText(Path.Combine(dir, "listorders"));
+            Assert.Contains("91130100HIS", saved);
+            Assert.DoesNotContain("Etax1234", saved);
+            Assert.DoesNotContain("TGC-HIS", saved);
+        }
     }
 }

@@ -417,7 +417,9 @@ namespace QuaneTia
         public string fpzt = "";
 
         public string EtaxCardId = "";
+        [JsonIgnore]
         public string EtaxPwd = "";
+        [JsonIgnore]
         public string DZSWJ_TGC = "";
         public string jxmx = "";
         public string jxpp = "";
