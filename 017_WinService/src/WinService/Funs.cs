@@ -428,6 +428,11 @@ namespace WinService
                             LogHelper.WriteLine("下载更新文件错误");
                             return;
                         }
+                        if (!string.Equals(LANVIREX.Common.MD5Helper.EncryptFileMD5(rar), uprtn.Md5, StringComparison.OrdinalIgnoreCase))
+                        {
+                            LogHelper.WriteLine("更新文件MD5校验失败");
+                            return;
+                        }
                         rar = zipHelper.un7zip(temp + "\\", rar);
                         if (string.IsNullOrEmpty(rar))
                         {
