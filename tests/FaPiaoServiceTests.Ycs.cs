@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using FaPiaoService.PellaTix.CommonBase.Crypto;
 using FaPiaoService.PellaTix.ExternalInterface.HeBei.ETax;
+using FaPiaoService.PellaTix.ExternalInterface.HuBei;
 using FaPiaoService.PellaTix.InternalInterface.QDPT;
 using FaPiaoService.PellaTix.StrategyFunction.FaPiao;
 using ICSharpCode.SharpZipLib.Zip;
@@ -102,6 +103,40 @@ namespace Tests
                 Directory.Delete(root, true);
             }
         }
+        [Fact]
+        public void ServerMainUpdateUnpacksOnlyAPackageWhoseHashItWasGiven()
+        {
+            string version = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server_main", "Version.txt");
+            string root = Path.Combine(Path.GetTempPath(), "sm-" + Guid.NewGuid().ToString("N"));
+            string dir = root + "/rjxz/BDFW/server_main/server_main_2_00/", pkg = root + "/pkg";
+            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(pkg);
+            File.WriteAllText(pkg + "/Version.txt", "2.00");
+            new FastZip().CreateZip(dir + "server_main.zip", pkg, false, null);
+            UpgradeServer.Server server = new UpgradeServer.Server(root, 0);
+            server.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.Port, true);
+            try
+            {
+                // the package's data.txt without its ZIPmd5: the package is not unpacked
+                File.WriteAllText(dir + "data.txt", "{}");
+                server_main.update();
+                for (int i = 0; i < 120 && server_main.progress < 1; i++) System.Threading.Thread.Sleep(500);
+                Assert.False(File.Exists(version));
+                File.WriteAllText(dir + "data.txt", "{\"ZIPmd5\":\"" + MD5Helper.ComputeFileHashHex(dir + "server_main.zip") + "\"}");
+                server_main.update();
+                Assert.True(Appears(version));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                server.Stop();
+                Directory.Delete(root, true);
+                if (File.Exists(version)) Directory.Delete(Path.GetDirectoryName(version), true);
+            }
+        }
+
         [Fact]
         public void YcsKeepsTheUserIdAndAnswersItsMistakes()
         {

@@ -318,6 +318,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                     string tempurl = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/server_main.zip";
                     string dataurl = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/data.txt";
                     string zipfile = "";
+                    bool md5ok = false;
                     try
                     {
                         zipfile = Download(tempurl, DownloadPath);
@@ -337,6 +338,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                                 var aa = JObject.Parse(data);
                                 string ziphash = aa["ZIPmd5"] == null ? "" : aa["ZIPmd5"].ToString();
                                 string hashcom = MD5Helper.ComputeFileHashHex(zipfile);
+                                md5ok = ziphash != "" && hashcom == ziphash;
                                 if (ziphash != "" && hashcom != ziphash)
                                 {
                                     LogHelper.Log(LogFileName, "md5不一致，下载文件内容缺失");
@@ -353,7 +355,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                     }
 
                     bool isServer_main = server_mainisAlive();
-                    if (File.Exists(zipfile))
+                    if (md5ok && File.Exists(zipfile))
                     {
                         while (ProcessHelper.AppExists(Path.GetFileNameWithoutExtension(server_mainName)))
                         {
