@@ -251,7 +251,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                         string url = urlbase + "/server_main_" +bdfwVer.Replace(".", "_") + "/server_main.zip";
                         string app_url_json = urlbase + "/server_main_" + bdfwVer.Replace(".", "_") + "/data.txt";
                         var DownloadPath = Download(url, tmp);
-                        bool md5ok = true;
+                        bool md5ok = false;
                         for (var i=0;i< 2; i++)
                         {
                             url = ixratraDomain.download_wwwChange(url);
@@ -272,7 +272,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HuBei
                                     }
                                     else
                                     {
-                                        md5ok = true;
+                                        md5ok = sZIPmd5 != "";
                                         break;
                                     }
                                 }
