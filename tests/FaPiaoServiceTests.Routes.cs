@@ -1,12 +1,14 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using FaPiaoService;
+using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
 {
-    // 61617 routes whose handler is joined or written in 035 (ClearChche).
+    // 61617 routes whose handler is joined or written in 035 (ClearChche, openrun's opensbf).
     public partial class FaPiaoServiceTests
     {
         [Fact]
@@ -38,6 +40,36 @@ namespace Tests
             {
                 Directory.Delete(Path.GetDirectoryName(qtStorage), true);
                 Directory.Delete(cefcatch, true);
+            }
+        }
+
+        [Fact]
+        public void OpensbfStartsTheSocialInsuranceToolOnlyFromItsOwnFolder()
+        {
+            // the tool as its installer registers it: DisplayName and InstallLocation under Uninstall
+            string dir = Path.Combine(Path.GetTempPath(), "sbf-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string key = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\sbftest_is1";
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "EPEvenue_SB.exe", "#!/bin/sh\n");
+            Process.Start("chmod", "+x " + dir + "EPEvenue_SB.exe").WaitForExit();
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
+            {
+                k.SetValue("DisplayName", "社保费管理客户端");
+                k.SetValue("InstallLocation", dir);
+            }
+            Func<string, string> open = path => (string)JObject.Parse(analys.funcSelect_("/openrun",
+                new JObject { ["func"] = "opensbf", ["data"] = new JObject { ["arg"] = "x", ["path"] = path } }.ToString(), analys.not_need_token, "", false))["code"];
+            try
+            {
+                Assert.Equal("10000", open(""));
+                Assert.Equal("10000", open(dir + "EPEvenue_SB.exe"));
+                // a program outside the tool's folder is not started
+                Assert.Equal("40001", open("/bin/true"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(key);
+                Directory.Delete(dir, true);
             }
         }
     }

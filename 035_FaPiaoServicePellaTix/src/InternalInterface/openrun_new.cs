@@ -367,7 +367,7 @@ namespace FaPiaoService.PellaTix.InternalInterface
             JObject json = JObject.Parse(data);
             string urlstr = json["data"]["arg"].ToString();
             string sbfPath = "";
-            if (json["data"]["path"] != null) sbfPath = json["data"]["path"].ToString();
+            string askPath = json["data"]["path"] == null ? "" : json["data"]["path"].ToString();
             if (sbfPath == "")
             {
                 string bj64 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
@@ -398,6 +398,9 @@ namespace FaPiaoService.PellaTix.InternalInterface
                     }
                 }
             }
+            // a path the request names is started only inside the tool's own install folder
+            if (askPath != "")
+                sbfPath = sbfPath != "" && Path.GetFullPath(askPath).StartsWith(Path.GetDirectoryName(Path.GetFullPath(sbfPath)) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase) ? askPath : "";
             if (sbfPath == "")
                 return "40001";
             else
