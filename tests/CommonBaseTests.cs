@@ -146,6 +146,36 @@ namespace Tests
         }
 
         [Fact]
+        public void GzipReplyIsReadAsItsCharsetText()
+        {
+            // A server that packs its reply names gzip in Content-Encoding, and its charset in Content-Type.
+            int port = StartTests.FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            try
+            {
+                Task.Run(() =>
+                {
+                    var ctx = listener.GetContext();
+                    ctx.Response.ContentType = "application/json;charset=utf-8";
+                    ctx.Response.AddHeader("Content-Encoding", "gzip");
+                    byte[] reply = Encoding.UTF8.GetBytes("{\"msg\":\"成功\"}");
+                    using (var gz = new System.IO.Compression.GZipStream(ctx.Response.OutputStream, System.IO.Compression.CompressionMode.Compress))
+                        gz.Write(reply, 0, reply.Length);
+                });
+                var resp = new HttpWebResponseEx();
+                string error = "";
+                Assert.True(Https.http("http://127.0.0.1:" + port + "/", false, null, "", ref resp, ref error), error);
+                Assert.Equal("{\"msg\":\"成功\"}", resp.body);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void LocalDatabaseInsertsAndUpdatesByKey()
         {
             // SQLAdmin keeps invoices in a password-set SQLite file through SQLiteHelper.

@@ -135,12 +135,12 @@ namespace FaPiaoService.PellaTix.CommonBase
                 //获取响应
                 response = (HttpWebResponse)request.GetResponse();
                 //重新获取编码
-                string encoding = response.ContentEncoding;
+                string encoding = response.ContentType != null && response.ContentType.ToLower().Contains("charset") ? response.CharacterSet : "";
                 //识别网站返回的编码类型
                 if (encoding == null || encoding.Length < 1)
                 {
-                    // Fallback when the response has no Content-Encoding value; the chosen name is
-                    // passed to Encoding.GetEncoding.
+                    // Fallback when the response's Content-Type names no charset; the chosen name
+                    // is passed to Encoding.GetEncoding.
                     encoding = Encod;
                 }
                 //把响应写入返回的流
@@ -360,7 +360,7 @@ namespace FaPiaoService.PellaTix.CommonBase
                 //获取响应
                 response = (HttpWebResponse)request.GetResponse();
                 //重新获取编码
-                string encoding = response.ContentEncoding;
+                string encoding = response.ContentType != null && response.ContentType.ToLower().Contains("charset") ? response.CharacterSet : "";
                 //识别网站返回的编码类型
                 if (encoding == null || encoding.Length < 1)
                 {
