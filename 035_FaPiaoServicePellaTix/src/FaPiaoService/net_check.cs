@@ -12,7 +12,8 @@ namespace FaPiaoService
         {
             Version net_max = get_net();
             out_str = "系统.net版本" + net_max.ToString();
-            Version can_use = new Version("4.5.2.0");
+            // The registry's Version of 4.5.2 is 4.5.51209; 4.5 and 4.5.1 write 4.5.50709 and 4.5.50938.
+            Version can_use = new Version("4.5.51209");
 
             if (net_max >= can_use)
             {
