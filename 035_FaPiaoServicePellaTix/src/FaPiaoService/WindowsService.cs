@@ -243,6 +243,7 @@ namespace FaPiaoService
                     req.Method = "get";
                     resp = (HttpWebResponse)req.GetResponseSwitch();
                     String savefileName = resp.download(DownloadPath); //保存下载文件
+                    while (resp.getprogress() < 1) Thread.Sleep(200);
                     return true;
                 }
                 catch (Exception ex) {
