@@ -99,6 +99,15 @@ namespace Tests
         }
 
         [Fact]
+        public void SurplusStockQueryFailsWhenTheStockQueryFails()
+        {
+            List<PublicInterface.InterfaceModel.SurplusStockInvoiceInfo> stock;
+            string error;
+            Assert.False(new NuoNuo_Http_Interface.NuoNuoClass().SurplusStockQuery("91130100NOLOGIN01", "0", "", out stock, out error));
+            Assert.Equal("未查询到账号密码，登录失败", error);
+        }
+
+        [Fact]
         public void ProductAddSendsEachFieldAsAFormValue()
         {
             System.Collections.Specialized.NameValueCollection form = null;

@@ -78,7 +78,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 }
             }
 
-            return true;
+            return result;
         }
 
         /// <summary>
