@@ -314,6 +314,7 @@ namespace XxPublicInterface
                     if (Saas.Tax_ControlInfo(qysh, out TaxControlInfo, out error))
                     {
                         SBXXs = JsonConvert.DeserializeObject<List<SBXX>>(ModelFuncSB.changeToSBXX(JsonConvert.SerializeObject(TaxControlInfo), "Saas"));
+                        return true;
                     }
                     return false;
                 }
