@@ -13,16 +13,16 @@ namespace SolteMex.DxCheck
     {
         //SINGLE模式：发票验真接口
         [DllImport("InvoiceCheckerDll.dll", EntryPoint = "CheckFP_SINGLE_CIF", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int CheckFP_SINGLE_CIF(string pEWM, string pPwd, ref StringBuilder pResultCode, ref StringBuilder pResultTip , ref StringBuilder pInnerData);
+        public static extern int CheckFP_SINGLE_CIF(string pEWM, string pPwd, StringBuilder pResultCode, StringBuilder pResultTip , StringBuilder pInnerData);
 
 
         static public string FPCY_New(string pEWM) {
 
             string pPwd = "YOUR-CHECKER-PASSWORD";
-            StringBuilder pResultCode = new StringBuilder();
-            StringBuilder pResultTip = new StringBuilder();
-            StringBuilder pInnerData = new StringBuilder();
-            CheckFP_SINGLE_CIF(pEWM, pPwd, ref pResultCode, ref pResultTip, ref pInnerData);
+            StringBuilder pResultCode = new StringBuilder(1024);
+            StringBuilder pResultTip = new StringBuilder(1024);
+            StringBuilder pInnerData = new StringBuilder(1048576);
+            CheckFP_SINGLE_CIF(pEWM, pPwd, pResultCode, pResultTip, pInnerData);
             if (pResultCode.ToString() == "0001")
             {
                 pInnerData i_data = JsonConvert.DeserializeObject<pInnerData>(pInnerData.ToString());
