@@ -125,7 +125,7 @@ namespace GetDeviceMsg.TaxCert
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
 
-            string encoding = response.ContentEncoding;
+            string encoding = response.ContentType != null && response.ContentType.ToLower().Contains("charset") ? response.CharacterSet : "";
 
             if (encoding == null || encoding.Length < 1)
             {
