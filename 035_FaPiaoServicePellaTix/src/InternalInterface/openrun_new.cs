@@ -368,32 +368,29 @@ namespace FaPiaoService.PellaTix.InternalInterface
             string urlstr = json["data"]["arg"].ToString();
             string sbfPath = "";
             string askPath = json["data"]["path"] == null ? "" : json["data"]["path"].ToString();
-            if (sbfPath == "")
+            string bj64 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
+            if (RegEditHelper.KeyExist(Registry.LocalMachine, bj64))
             {
-                string bj64 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-                if (RegEditHelper.KeyExist(Registry.LocalMachine, bj64))
+                string[] names = RegEditHelper.SearchFileContains(Registry.LocalMachine, bj64);
+                foreach (var name in names)
                 {
-                    string[] names = RegEditHelper.SearchFileContains(Registry.LocalMachine, bj64);
-                    foreach (var name in names)
+                    if (name.Contains("_is1"))
                     {
-                        if (name.Contains("_is1"))
+                        LogHelper.Log(LogFileName, "subkey=》" + bj64 + @"\" + name);
+                        if (RegEditHelper.ValueExist(Registry.LocalMachine, bj64 + @"\" + name, "DisplayName"))
                         {
-                            LogHelper.Log(LogFileName, "subkey=》" + bj64 + @"\" + name);
-                            if (RegEditHelper.ValueExist(Registry.LocalMachine, bj64 + @"\" + name, "DisplayName"))
+                            string subDisplayName = RegEditHelper.ReadValue(Registry.LocalMachine, bj64 + @"\" + name, "DisplayName");
+                            LogHelper.Log(LogFileName, "DisplayName=》" + subDisplayName);
+                            if (subDisplayName.Contains("社保费管理客户端"))
                             {
-                                string subDisplayName = RegEditHelper.ReadValue(Registry.LocalMachine, bj64 + @"\" + name, "DisplayName");
-                                LogHelper.Log(LogFileName, "DisplayName=》" + subDisplayName);
-                                if (subDisplayName.Contains("社保费管理客户端"))
-                                {
-                                    sbfPath = RegEditHelper.ReadValue(Registry.LocalMachine, bj64 + @"\" + name, "InstallLocation");
-                                    sbfPath += @"EPEvenue_SB.exe";
-                                    break;
-                                }
+                                sbfPath = RegEditHelper.ReadValue(Registry.LocalMachine, bj64 + @"\" + name, "InstallLocation");
+                                sbfPath += @"EPEvenue_SB.exe";
+                                break;
                             }
-                            else
-                            {
-                                LogHelper.Log(LogFileName, "DisplayName=》不存在");
-                            }
+                        }
+                        else
+                        {
+                            LogHelper.Log(LogFileName, "DisplayName=》不存在");
                         }
                     }
                 }
