@@ -258,6 +258,11 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
             if (fpzf.kplx == "3")
             {
                 var ddkpxx = PublicVar.PZXX_Data.FirstOrDefault(x => (fpzf.fjh.Length > 5 ? x.machineCode == fpzf.fjh : x.extNum == fpzf.fjh));
+                if (ddkpxx == null)
+                {
+                    ddztMsg = "未找到对应的开票机号配置";
+                    return false;
+                }
                 var DistrictCode = ddkpxx.kpServerOs;
 
                 var TaxClearCardVoList = ddkpxx.reportTaxClearCardVoList.FirstOrDefault(x => x.invoiceLine == PublicVar.ChangeFPZLLetter(fpzf.fpzl_dm));
@@ -415,9 +420,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         if (PublicVar.FPZLListNuo.Contains(ddfp.invoiceLine))
                         {
                             var det = new InterfaceModel.nono.detaildata();
-                            IsTure = nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, ddfp.c_fpqqlsh,ref error, ref det);
-
-                            if (IsTure)
+                            if (nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, ddfp.c_fpqqlsh,ref error, ref det))
                             {
                                 var ddmx = det.invoice;
                                 var fp = new PublicInterface.InterfaceModel.FPKJXX();
@@ -521,6 +524,8 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         break;
 
                 }
+                else
+                    return false;
                 if (current*pCount > int.Parse(Uo.aCount))
                     break;
                 current++;

@@ -239,8 +239,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                         }
 
                         var dataResult = new detaildata();
-                        querysuccess = nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, item.c_fpqqlsh, ref error, ref dataResult);
-                        if (querysuccess)
+                        if (nuonuo.Business.InvoiceQueryService.getGoodsdetail(nsrsbh, item.c_fpqqlsh, ref error, ref dataResult))
                         {
                             var datadetail = dataResult.invoice;
                             var fpkjxx = new FPKJXX();
@@ -344,12 +343,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
 
                     if (!string.IsNullOrEmpty(fpdm))
                     {
-                        var fpkjxx = invoiceInfoList.FirstOrDefault(x => x.fp_dm == fpdm);
-                        invoiceInfoList.Clear();
-                        if (fpkjxx != null)
-                        {
-                            invoiceInfoList.Add(fpkjxx);
-                        }
+                        invoiceInfoList.RemoveAll(x => x.fp_dm != fpdm);
                     }
 
                     iCount = iCount + invoiceInfoList.Count;
@@ -359,6 +353,10 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                     {
                         break;//跳出循环
                     }
+                }
+                else
+                {
+                    return false;
                 }
 
                 if ((currentPage * pagecount) >= int.Parse(queryinfo.aCount))

@@ -92,7 +92,7 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                             pz_sq.fpzl_dm = PublicVar.ChangeFPZLDM(p.invoiceLine);//发票种类代码，01表示专票 02表示普票 03发表卷票 04电子发票（暂时不开）
                             if (!string.IsNullOrWhiteSpace(pz_sq.fpzl_dm))
                             {
-                                pz_sq.ssrq = DateTime.ParseExact(p.lockDate, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyyMMdd");//锁死日期
+                                pz_sq.ssrq = string.IsNullOrEmpty(p.lockDate) ? "" : DateTime.ParseExact(p.lockDate, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyyMMdd");//锁死日期
                                 //上次抄报日期  20190107102600
                                 pz_sq.scbsrq = p.reportTaxStatus == "1" ?
                                     DateTime.Now.ToString("yyyyMMddHHmmss") :
@@ -185,6 +185,11 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
             bool isSucc = false; error = ""; cbqkInfo = new List<CBQKInfo>();
 
             var pz = PublicVar.PZXX_Data.FirstOrDefault(x => fjh.Length > 5 ? x.machineCode == fjh : x.extNum == fjh);
+            if (pz == null)
+            {
+                error = "未找到对应的开票机号配置";
+                return false;
+            }
             isSucc = DeviceMonitorApi.CleanCard(nsrsbh, ref error, pz.extNum, pz.machineCode);
             if (isSucc)
             {
@@ -321,6 +326,11 @@ namespace NuoNuo_Http_Interface.NuoNuo_Http
                 sp.fpfpfs = "-";//发票份数-统计
                 //发票种类代码
                 var pz = PublicVar.PZXX_Data.FirstOrDefault(x => fjh.Length > 5 ? x.machineCode == fjh : x.extNum == fjh);
+                if (pz == null)
+                {
+                    error = "未找到对应的开票机号配置";
+                    return false;
+                }
                 string fpzl = pz.reportTaxClearCardVoList.Select(x => x.invoiceLine).ToList().FirstOrDefault(x => PublicVar.FPZLListNuo.Contains(x));
                 sp.fpzl_dm = fpzl != null ? PublicVar.ChangeFPZLDM(fpzl) : "";
                 sp.fsfpkjfs = data.negativeInvoiceNum;//负数发票份数
