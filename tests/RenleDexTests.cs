@@ -165,6 +165,34 @@ namespace Tests
         }
 
         [Fact]
+        public void ACompanyEntryLackingAFieldLeavesTheNextCompaniesMigrated()
+        {
+            var platform = new PayrollPlatform.Platform(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
+            platform.Start(0);
+            RenleDex.CommonBase.PublicVar.NnydzUrl = platform.Url + "/nnydz/";
+            RenleDex.CommonBase.PublicVar.QyUploadUrl = platform.Url + "/upload";
+            try
+            {
+                Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123" }, out string resp, out string err);
+                Assert.Equal("10000", Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123", captcha = platform.LastCaptcha }, out resp, out err));
+                var list = JArray.Parse(resp);
+                // the first entry carries no jysdBz
+                JArray qyxx = new JArray(list.Take(2).Select((q, i) => new JObject { ["qysh"] = q["qysh"], ["qyName"] = q["qyName"], ["jcfwQyId"] = q["jcfwQyId"], ["jcfwCompanyId"] = q["jcfwCompanyId"], ["id"] = i, ["nsqxDm"] = "08", ["zrwLsh"] = "Z1" }));
+                qyxx[1]["jysdBz"] = "Y";
+                Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F2", qyrqq = "202403", qyrqz = "202403", qyxx }, out resp, out err));
+                string last = null;
+                for (int i = 0; i < 300 && last == null; i++, System.Threading.Thread.Sleep(100))
+                    last = platform.Uploaded("91130100MA0NNY002X_F2_Z1_202403_BUSINESS");
+                Assert.NotNull(last);
+                Assert.Null(platform.Uploaded("91130100MA0NNY001X_F2_Z1_BASE"));
+            }
+            finally
+            {
+                platform.Stop();
+            }
+        }
+
+        [Fact]
         public void AnUnsetPortalAddressIsToldAsNoHttpAddress()
         {
             RenleDex.CommonBase.PublicVar.NnydzUrl = "";

@@ -227,94 +227,101 @@ namespace RenleDex
                 JArray qyxx = (JArray)jobody["qyxx"];
                 foreach (var one in qyxx)
                 {
-                    LogHelper.Log("迁移开始：" + one["qysh"].ToString());
-
-                    string qysh = one["qysh"].ToString();
-                    string qyName = one["qyName"].ToString();
-                    string jcfwQyId = one["jcfwQyId"].ToString();
-                    string jcfwCompanyId = one["jcfwCompanyId"].ToString();
-                    string id = one["id"].ToString();
-                    bool jysdBz = one["jysdBz"].ToString() == "Y" ? true : false;
-                    bool zhsdBz = true;
-                    string nsqxDM = one["nsqxDm"].ToString();
-                    string zrwshPici = one["zrwLsh"].ToString();
-
-                    DateTime dqyrqq = DateTime.ParseExact(qyrqq, "yyyyMM", null);
-                    DateTime dqyrqz = DateTime.ParseExact(qyrqz, "yyyyMM", null);
-                    QYXXModel qy = new QYXXModel() { qysh = qysh, qyName = qyName, jcfwQyId = jcfwQyId, jcfwCompanyId = jcfwCompanyId };
-
-                    //3.1.11 人员信息
-
-                    bool flb = init.GetStaffList(ref qy, out string ret, out List<RYXXModel> ryxx);
-                    OuterRYXXModel ryxxmodel = new OuterRYXXModel()
+                    try
                     {
-                        id = id,
-                        qysh = qysh,
-                        qymc = qyName,
-                        qyrqq = qyrqq,
-                        qyrqz = qyrqz,
-                        code = flb ? "200" : "500",
-                        msg = flb ? "成功" : ret,
-                        nsrjcxx = ryxx,
-                    };
-                    string ryupfile = $"{qysh}_{frwLsh}_{zrwshPici}_BASE";
-                    if (QYHttp.BaseUpload("/sjqy/base/v1/upload", ryupfile, JsonConvert.SerializeObject(ryxxmodel), out code))
-                    {
-                        if (!flb)
-                            continue;
-                        zhsdBz = ryxx.Where(x => x.sftzz == "0").Count() > 0;
-                        //4.1.1 综合所得收入明细信息
-                        JObject jo = JObject.Parse(code);
-                        if (jo["value"]["isAgain"].ToString() == "N")
+                        LogHelper.Log("迁移开始：" + one["qysh"].ToString());
+
+                        string qysh = one["qysh"].ToString();
+                        string qyName = one["qyName"].ToString();
+                        string jcfwQyId = one["jcfwQyId"].ToString();
+                        string jcfwCompanyId = one["jcfwCompanyId"].ToString();
+                        string id = one["id"].ToString();
+                        bool jysdBz = one["jysdBz"].ToString() == "Y" ? true : false;
+                        bool zhsdBz = true;
+                        string nsqxDM = one["nsqxDm"].ToString();
+                        string zrwshPici = one["zrwLsh"].ToString();
+
+                        DateTime dqyrqq = DateTime.ParseExact(qyrqq, "yyyyMM", null);
+                        DateTime dqyrqz = DateTime.ParseExact(qyrqz, "yyyyMM", null);
+                        QYXXModel qy = new QYXXModel() { qysh = qysh, qyName = qyName, jcfwQyId = jcfwQyId, jcfwCompanyId = jcfwCompanyId };
+
+                        //3.1.11 人员信息
+
+                        bool flb = init.GetStaffList(ref qy, out string ret, out List<RYXXModel> ryxx);
+                        OuterRYXXModel ryxxmodel = new OuterRYXXModel()
                         {
-                            LogHelper.Log(qysh + " 人员信息返回N跳出");
-                            continue;
-                        }
-                        else
+                            id = id,
+                            qysh = qysh,
+                            qymc = qyName,
+                            qyrqq = qyrqq,
+                            qyrqz = qyrqz,
+                            code = flb ? "200" : "500",
+                            msg = flb ? "成功" : ret,
+                            nsrjcxx = ryxx,
+                        };
+                        string ryupfile = $"{qysh}_{frwLsh}_{zrwshPici}_BASE";
+                        if (QYHttp.BaseUpload("/sjqy/base/v1/upload", ryupfile, JsonConvert.SerializeObject(ryxxmodel), out code))
                         {
-                            do
+                            if (!flb)
+                                continue;
+                            zhsdBz = ryxx.Where(x => x.sftzz == "0").Count() > 0;
+                            //4.1.1 综合所得收入明细信息
+                            JObject jo = JObject.Parse(code);
+                            if (jo["value"]["isAgain"].ToString() == "N")
                             {
-                                List<ZHSDModel> zhsd = new List<ZHSDModel>();
-                                List<LWBCModel> lwbcxxxx = new List<LWBCModel>();
-                                List<JYSDModel> jysd = new List<JYSDModel>();
-                                List<JYSDJMXZModel> jmxz = new List<JYSDJMXZModel>();
-
-                                //3.1.10 综合所得收入信息
-                                init.GetComprehensiveIncomeList(ref qy, dqyrqq, out code, out zhsd);
-
-                                if (jysdBz)
+                                LogHelper.Log(qysh + " 人员信息返回N跳出");
+                                continue;
+                            }
+                            else
+                            {
+                                do
                                 {
-                                    if (!(nsqxDM == "08" && !(new string[] { "03", "06", "09", "12" }).Contains(dqyrqq.ToString("MM"))))
+                                    List<ZHSDModel> zhsd = new List<ZHSDModel>();
+                                    List<LWBCModel> lwbcxxxx = new List<LWBCModel>();
+                                    List<JYSDModel> jysd = new List<JYSDModel>();
+                                    List<JYSDJMXZModel> jmxz = new List<JYSDJMXZModel>();
+
+                                    //3.1.10 综合所得收入信息
+                                    init.GetComprehensiveIncomeList(ref qy, dqyrqq, out code, out zhsd);
+
+                                    if (jysdBz)
                                     {
-                                        //3.1.12 人员工资信息
-                                        init.GetOperatingIncomeList(ref qy, dqyrqq, out code, out jysd, out jmxz);
+                                        if (!(nsqxDM == "08" && !(new string[] { "03", "06", "09", "12" }).Contains(dqyrqq.ToString("MM"))))
+                                        {
+                                            //3.1.12 人员工资信息
+                                            init.GetOperatingIncomeList(ref qy, dqyrqq, out code, out jysd, out jmxz);
+                                        }
                                     }
-                                }
 
-                                OuterSBXXModel model = new OuterSBXXModel()
-                                {
-                                    id = id,
-                                    qysh = qysh,
-                                    qymc = qyName,
-                                    code = flb ? "200" : "500",
-                                    msg = flb ? "成功" : code,
-                                    nsqxdm = one["nsqxDm"].ToString(),
-                                    jysdBz = one["jysdBz"].ToString(),
-                                    isFinsh = (dqyrqq == dqyrqz ? "N" : "Y"),
-                                    zhsd = zhsd,
-                                    jysd = jysd,
-                                    lwbcxxxx = lwbcxxxx,
-                                    jmxz = jmxz,
-                                    zhsdBz = zhsdBz ? "Y" : "N",
-                                };
+                                    OuterSBXXModel model = new OuterSBXXModel()
+                                    {
+                                        id = id,
+                                        qysh = qysh,
+                                        qymc = qyName,
+                                        code = flb ? "200" : "500",
+                                        msg = flb ? "成功" : code,
+                                        nsqxdm = one["nsqxDm"].ToString(),
+                                        jysdBz = one["jysdBz"].ToString(),
+                                        isFinsh = (dqyrqq == dqyrqz ? "N" : "Y"),
+                                        zhsd = zhsd,
+                                        jysd = jysd,
+                                        lwbcxxxx = lwbcxxxx,
+                                        jmxz = jmxz,
+                                        zhsdBz = zhsdBz ? "Y" : "N",
+                                    };
 
-                                string upfile = $"{qysh}_{frwLsh}_{zrwshPici}_{dqyrqq.ToString("yyyyMM")}_BUSINESS";
-                                QYHttp.BaseUpload("/sjqy/business/v1/upload", upfile, JsonConvert.SerializeObject(model), out code);
-                                dqyrqq = dqyrqq.AddMonths(1);
-                            } while (!(DateTime.Compare(dqyrqq, dqyrqz) > 0));
+                                    string upfile = $"{qysh}_{frwLsh}_{zrwshPici}_{dqyrqq.ToString("yyyyMM")}_BUSINESS";
+                                    QYHttp.BaseUpload("/sjqy/business/v1/upload", upfile, JsonConvert.SerializeObject(model), out code);
+                                    dqyrqq = dqyrqq.AddMonths(1);
+                                } while (!(DateTime.Compare(dqyrqq, dqyrqz) > 0));
 
-                            LogHelper.Log("迁移完成：" + one["qysh"].ToString());
+                                LogHelper.Log("迁移完成：" + one["qysh"].ToString());
+                            }
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        LogHelper.Log("迁移失败：" + one["qysh"] + " " + e.ToString());
                     }
                 }
             }
