@@ -52,7 +52,7 @@ namespace InvIntf_H5
 
 
         [DispId(5)]
-        void lanvirex_invoiceData_query_all(DateTime atartdate, DateTime deadline,string fpzldm, ref StringBuilder ErrorMsg);
+        bool lanvirex_invoiceData_query_all(DateTime atartdate, DateTime deadline,string fpzldm, ref StringBuilder ErrorMsg);
 
         #region 发票开具接口
         /// <summary>

@@ -189,8 +189,8 @@ namespace InvIntf_H5
         /// <param name="deadline"></param>
         /// <param name="fpzldm"></param>
         /// <param name="ErrorMsg"></param>
-        /// <returns></returns>
-        public void lanvirex_invoiceData_query_all(DateTime atartdate, DateTime deadline, string fpzldm, ref StringBuilder ErrorMsg)
+        /// <returns>true once every page of the range is in; false, with ErrorMsg, when a page fails</returns>
+        public bool lanvirex_invoiceData_query_all(DateTime atartdate, DateTime deadline, string fpzldm, ref StringBuilder ErrorMsg)
         {
             bool lResult = false;
 
@@ -222,9 +222,9 @@ namespace InvIntf_H5
             {
                 // The offset grows by one page per successful call: 0, 50, 100 and so on.
                 qryinv.cxys = (lPageNum * lPageSize).ToString();
-                // The loop ends only when a query returns false. At that point ErrorMsg holds the
-                // failure text, InvQuery keeps the last successful page, and the method returns
-                // nothing to report it.
+                // The loop ends with true once the pages cover fpzs, the range's invoice count. A
+                // query that returns false ends it with false: ErrorMsg holds the failure text and
+                // InvQuery keeps the last successful page.
                 lResult = lanvirex_invoiceData_query(qryinv, ref ErrorMsg);
                 if (lResult)
                 {
@@ -232,10 +232,12 @@ namespace InvIntf_H5
                     var retMsg = JsonConvert.DeserializeObject<QueryInvResp>(ErrorMsg.ToString());
                     _51InvoiceInformation.InvQueryAll.Add(retMsg);
                     lPageNum++;
+                    if (lPageNum * lPageSize >= Convert.ToInt32(retMsg.fpzs)) return true;
                 }
 
 
             } while (lResult);
+            return false;
         }
 
 
