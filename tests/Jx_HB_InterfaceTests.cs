@@ -51,5 +51,28 @@ namespace Tests
                 Assert.Equal("1500.00", counted["data"]["qy"][0]["bdkygx"]["je"].ToString());
             }
         }
+
+        [Fact]
+        public void PeriodStatisticsQueryGivesTheAppliedStatistics()
+        {
+            const string Qysh = "91130100MA0TEST01X";
+            using (var d = new QuaneTiaFunsTests.Deduction())
+            {
+                Assert.Equal(200, (int)d.Main("JXlogin", QuaneTiaFunsTests.Deduction.B64("{\"qysh\":\"" + Qysh + "\",\"Equip_Pwd\":\"12345678\"}"))["state"]["code"]);
+                var one = new List<FPGXReqModel> { new FPGXReqModel { fpdm = "1300204130", fphm = "20000001", kprq = "2026-10-12", gxzt = "1", yxse = "130.00" } };
+                string error;
+                lock (JxPublicInterface.JxInterfaceChoose.lockState)
+                {
+                    var hb = new Jx_HB_Interface.JxHBClass();
+                    Assert.True(Accounts.getUsers(Qysh, out error), error);
+                    Assert.True(hb.BdkGx(one, out error), error);
+                    Assert.True(hb.FPSQTJ("1", out string sqtjsj, out string tjjg, out string qmtjjg, out error), error);
+                    Assert.True(hb.LSDKDataQuery(System.DateTime.Today.AddMonths(-1).ToString("yyyyMM"), out string tjsj, out string lsjg, out error), error);
+                    Assert.Equal(sqtjsj, tjsj);
+                    Assert.Equal(tjjg, lsjg);
+                    Assert.NotEqual("", lsjg);
+                }
+            }
+        }
     }
 }

@@ -274,6 +274,9 @@ namespace DeductionPlatform
                     t.tjzt = "02";
                     t.qmsj = Now();
                     return Encode(Ok("key3", "1", "key4", "1"));
+                case "dkgxtj_lssq_tjcx":
+                    // a period's statistics: result and time of the application, known for the current period only
+                    return Encode(p["tjyf"] == ssq ? Ok("key4", t.tjjg, "key5", t.sqsj) : Ok("key4", "", "key5", ""));
                 case "fppldkgxsc":
                     // where the batch selection workbook goes
                     return HttpUtility.UrlEncode(Url + "upload?token=" + p["token"]);

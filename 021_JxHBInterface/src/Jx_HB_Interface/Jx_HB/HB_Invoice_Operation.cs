@@ -678,8 +678,8 @@ namespace Jx_HB_Interface.Jx_HB
                     return false;
                 }
                 JObject obj = JObject.Parse(sResult);
-                tjsj = obj["Key5"].ToString();
-                tjjg = obj["Key4"].ToString();
+                tjsj = obj["key5"].ToString();
+                tjjg = obj["key4"].ToString();
                 success = true;
                 return success;
             }
