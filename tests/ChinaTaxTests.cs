@@ -104,6 +104,46 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void LedgerQueryOverMoreThanThreeMonthsFailsWhenAChunkFails()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            string[] replies =
+            {
+                "{\"success\":true,\"message\":\"\",\"value\":{\"result\":[{\"fpdm\":\"044001\",\"fphm\":\"20000001\"}],\"total\":\"1\"}}",
+                "{\"success\":false,\"message\":\"系统繁忙\"}"
+            };
+            Task server = Task.Run(() =>
+            {
+                foreach (string reply in replies)
+                {
+                    var ctx = listener.GetContext();
+                    byte[] b = Encoding.UTF8.GetBytes(reply);
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
+            });
+            try
+            {
+                Type.GetType("ChinaTax.Business.EtaxPost, ChinaTax", true).GetField("Host").SetValue(null, url);
+                object[] args = { "91130100X", "tgc1", "01", "00", "2026-07-12", "2026-12-31", null, null };
+                Assert.False((bool)Type.GetType("ChinaTax.Business.FPInfo, ChinaTax", true).GetMethod("fpxxAll").Invoke(null, args));
+                Assert.Equal("系统繁忙", args[6]);
+                Assert.Equal(new[] { "20000001" }, ((InterfaceModel.fplbxx)args[7]).value.result.ConvertAll(r => r.fphm));
+                server.Wait(5000);
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
         /// <summary>The ledger stand-in on a free port, its e-tax login, and ChinaTax pointed at it.</summary>
         static DeductionPlatform.Server StartPlatformAndLogIn(out string tgc)
         {

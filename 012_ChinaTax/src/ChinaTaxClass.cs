@@ -97,7 +97,7 @@ namespace ChinaTax
                 }
                 fplbxx fps = new fplbxx();
                 bool b = ChinaTax.Business.FPInfo.fpxxAll(qysh, ref dzswjTgc, cxsf, fplb, kprqq, kprqz, out error, out fps);
-                if (!b) continue;
+                if (!b) return false;
                 foreach (result f in fps.value.result)
                 {
                     fpout.value.result.Add(f);
@@ -193,7 +193,7 @@ namespace ChinaTax
                     {
                         fplbxx tjpjCxJgs = new fplbxx();
                         bool b = fpxxAll(qysh, dzswjTgc, cx, kprqq, kprqz, out error, out tjpjCxJgs);
-                        if (!b) continue;
+                        if (!b) return false;
                         foreach (result f in tjpjCxJgs.value.result)
                         {
                             fpout.value.result.Add(f);
@@ -265,7 +265,7 @@ namespace ChinaTax
                     {
                         List<InterfaceModel.ChinaTax.fpxxcx> fps2 = new List<InterfaceModel.ChinaTax.fpxxcx>();
                         bool b = fpxxAll(qysh, dzswjTgc, cx, kprqq, kprqz, out error, out fps2,model);
-                        if (!b) continue;
+                        if (!b) return false;
                         foreach (InterfaceModel.ChinaTax.fpxxcx f2 in fps2)
                         {
                             fps.Add(f2);
@@ -393,7 +393,7 @@ namespace ChinaTax
                     continue;
                 }
                 fplbxx fps = new fplbxx();
-                if (!ChinaTax.Business.FPInfo.fpxxAll(qysh, ref dzswjTgc, cxsf, fplb, kprqq, kprqz, out error, out fps)) continue;
+                if (!ChinaTax.Business.FPInfo.fpxxAll(qysh, ref dzswjTgc, cxsf, fplb, kprqq, kprqz, out error, out fps)) return false;
                 if (model == "FPC")
                 {
                     if (fps.value.result.Count > 0)  //查询到发票

@@ -142,6 +142,7 @@ namespace ChinaTax.Business
             //3个月一拆分
             DateTime sd = DateTime.Parse(kprqq);
             DateTime mj = sd;
+            string chunkError = null;
             for (; sd < DateTime.Parse(kprqz); sd = sd.AddMonths(3))
             {
 
@@ -158,6 +159,7 @@ namespace ChinaTax.Business
                     {
                         return false;
                     }
+                    chunkError = error;
                 }
 
                 if (fp.value != null)
@@ -170,6 +172,11 @@ namespace ChinaTax.Business
             }
 
             fpout.value.total = fpout.value.result.Count.ToString();
+            if (chunkError != null)
+            {
+                error = chunkError;
+                return false;
+            }
             return true;
 
         }
