@@ -58,5 +58,13 @@ namespace Tests
             Assert.False((bool)regEdit.GetMethod("ValueExist").Invoke(null, new object[] { Registry.CurrentUser, missing, "Path" }));
             Assert.Null(regEdit.GetMethod("ReadValue").Invoke(null, new object[] { Registry.CurrentUser, missing, "Path" }));
         }
+
+        [Fact]
+        public void TextThatIsNotBase64DecodesToItself()
+        {
+            MethodInfo decode = Type.GetType("Common.Base64, Jx_DRATEVIK_Interface", true).GetMethod("DecodeBase64");
+
+            Assert.Equal("{\"code\":\"500\"}", decode.Invoke(null, new object[] { Encoding.UTF8, "{\"code\":\"500\"}" }));
+        }
     }
 }

@@ -22,9 +22,9 @@ namespace Common
         public static string DecodeBase64(Encoding code_type, string code)
         {
             string decode = "";
-            byte[] bytes = Convert.FromBase64String(code);
             try
             {
+                byte[] bytes = Convert.FromBase64String(code);
                 decode = code_type.GetString(bytes);
             }
             catch
