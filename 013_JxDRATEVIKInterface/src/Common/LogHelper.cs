@@ -108,7 +108,7 @@ namespace Common
                 if (!Directory.Exists(PublicVar.LogPath))
                     Directory.CreateDirectory(PublicVar.LogPath);
                 text = DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text + "\r\n";
-                text = AESHelper.AesEncrypt(text, AESHelper.AESKey);
+                text = AESHelper.AesEncrypt(text, AESHelper.AESKey) + "\r\n";
                 using (StreamWriter sw = new StreamWriter(logFile, true, System.Text.Encoding.UTF8))
                 {
                     sw.Write(text);
