@@ -10,9 +10,9 @@ namespace Common
         public static string DecodeBase64(System.Text.Encoding code_type, string code)
         {
             string decode = "";
-            byte[] bytes = Convert.FromBase64String(code);
             try
             {
+                byte[] bytes = Convert.FromBase64String(code);
                 decode = code_type.GetString(bytes);
             }
             catch

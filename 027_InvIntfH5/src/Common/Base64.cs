@@ -47,11 +47,9 @@ namespace Common
         public static string DecodeBase64(Encoding code_type, string code)
         {
             string decode = "";
-            // Invalid Base64 throws from Convert.FromBase64String before the try; only a failure
-            // to decode the text returns the input unchanged.
-            byte[] bytes = Convert.FromBase64String(code);
             try
             {
+                byte[] bytes = Convert.FromBase64String(code);
                 decode = code_type.GetString(bytes);
             }
             catch
