@@ -143,7 +143,7 @@ namespace Common
             text = DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text;
             try
             {
-                text = AESHelper.AesEncrypt(text, AESHelper.pubkey);
+                text = AESHelper.AesEncrypt(text, AESHelper.pubkey) + "\r\n";
             }
             catch
             {
