@@ -363,10 +363,12 @@ namespace Saas_H5_Interface.H5_Saas
                             return false;
                         }
                     }
+                    if (index >= iFnum) break;
                 }
                 else
                 {
                     error = stringBuilder.ToString();
+                    return false;
                 }
             } while (status);
             if (!string.IsNullOrEmpty(fp_dm) && !string.IsNullOrEmpty(fp_hm))
