@@ -158,6 +158,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDeductionPlatformLoginSendsThePasswordAsTyped()
+        {
+            // 035's device login at FpdkHost, the portal's certificate trusted as a machine trusts the real one's
+            PlugIn("SWUKEY");
+            string pem = Path.GetTempFileName();
+            File.WriteAllText(pem, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(new X509Certificate2(Convert.FromBase64String(Pfx), "").RawData, Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n");
+            System.Diagnostics.Process.Start("cert-sync", "--user \"" + pem + "\"").WaitForExit();
+            File.Delete(pem);
+            InterfaceModel.JX.fpdkDomain.FpdkHost = Portal;
+            try
+            {
+                string error, token;
+                Assert.True(FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK.deviceLogin.Login(out error, out token, "88888888", "1100", "", FaPiaoService.PellaTix.ExternalInterface.HeBei.Device.DeviceType.UNKNOW, "pass+word&1"), error);
+                Assert.Equal("pass+word&1", HttpUtility.ParseQueryString(posts[posts.Count - 1])["password"]);
+            }
+            finally
+            {
+                InterfaceModel.JX.fpdkDomain.FpdkHost = "";
+            }
+        }
+
+        [Fact]
         public void AnSm2KeyAnswersThePortalThatRefusesIt()
         {
             PlugIn("SWUKEY");

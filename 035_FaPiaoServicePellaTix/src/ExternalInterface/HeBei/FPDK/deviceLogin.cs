@@ -195,7 +195,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
             }
             callback = callback + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000).ToString();
             string url = "https://" + urlbase + "/NSbsqWW/login.do?callback=" + callback;
-            string postDataStr = ("type=CLIENT-HELLO&clientHello=" + clientHello + "&alg=0&ymbb=" + VersionCode);
+            string postDataStr = ("type=CLIENT-HELLO&clientHello=" + Uri.EscapeDataString(clientHello ?? "") + "&alg=0&ymbb=" + VersionCode);
             if (http(RegionCode, url, postDataStr, ref HttpWebResponseEX, ref error))
             {
                 LogHelper.Log(LogFileName, url + "=>http=>" + error);
@@ -318,7 +318,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK
                 // The CLIENT-AUTH body reuses the code from ClinetHelloAuth, the serverRandom
                 // saved by CallBackClientHello and the certificate's tax number. If _certInfo was
                 // never set, the access throws and the outer catch returns the exception text.
-                string postDataStr = ("type=CLIENT-AUTH&clientAuthCode=" + clientHello + "&serverRandom=" + obj.serverRandom + "&alg=0&password=" + plantPWD + "&cert=" + obj._certInfo.qysh + "&ymbb=" + obj.VersionCode + "&sbh=" + deviceInfo + "&currdate=" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000).ToString());
+                string postDataStr = ("type=CLIENT-AUTH&clientAuthCode=" + Uri.EscapeDataString(clientHello ?? "") + "&serverRandom=" + Uri.EscapeDataString(obj.serverRandom ?? "") + "&alg=0&password=" + Uri.EscapeDataString(plantPWD ?? "") + "&cert=" + obj._certInfo.qysh + "&ymbb=" + obj.VersionCode + "&sbh=" + deviceInfo + "&currdate=" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000).ToString());
                 if (http(obj.RegionCode, url, postDataStr, ref HttpWebResponseEX, ref error))
                 {
                     LogHelper.Log(LogFileName, url + "=>http=>" + error);
