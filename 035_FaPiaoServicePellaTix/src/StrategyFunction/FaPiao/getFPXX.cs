@@ -778,13 +778,17 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
             {
                 // The cache key is the month, type, fpzt, fply and side, so changing any filter
                 // forces a fresh fetch. In SQLite, substr(kprq,0,8) returns the first 7
-                // characters, which is the "yyyy-MM" part of kprq.
+                // characters, which is the "yyyy-MM" part of kprq. The rows read keep to the
+                // status (fpzt_dm) and the source, which follows the type as in the other cached
+                // lists; "-1" takes all.
                 if (read_local_table(
                     ref dt_fp_all,
                     req.qysh,
                     "select * from swszzh_cx_ls where rq_q='" + begin.ToString("yyyy-MM") + "' and fplx='" + SqlText(fplx) + "' and fpzt='" + SqlText(req.fpzt) + "' and fply='" + SqlText(req.fply) + "' and jxxbs ='" + (jx ? "1" : "2") + "'",
                     "swszzh_cx",
                     "SELECT * FROM swszzh_cx where substr(kprq,0,8)='" + begin.ToString("yyyy-MM") + "' and jxxbs ='" + (jx ? "1" : "2") + "' and fplx_dm='" + SqlText(fplx) + "'"
+                        + (req.fpzt == "-1" ? "" : " and fpzt_dm='" + SqlText(req.fpzt) + "'")
+                        + (req.fply == "-1" ? "" : (req.fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (req.fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')")))
                     ))
                 {
                     progress_month.proSum = 1;
