@@ -49,14 +49,22 @@ namespace FaPiaoService.PellaTix.CommonBase.DataBase
         }
 
         /// <summary>
-        /// The rows of the query, with its columns even when it finds none.
+        /// The rows of the query, with its columns even when it finds none. args are the values of
+        /// the parameters @p0, @p1 and so on.
         /// </summary>
-        public DataTable ExecuteDataSet(string sql)
+        public DataTable ExecuteDataSet(string sql, params object[] args)
         {
             using (DbConnection conn = Open())
             using (DbCommand cmd = conn.CreateCommand())
             {
                 cmd.CommandText = sql;
+                for (int i = 0; i < args.Length; i++)
+                {
+                    DbParameter p = cmd.CreateParameter();
+                    p.ParameterName = "@p" + i;
+                    p.Value = args[i];
+                    cmd.Parameters.Add(p);
+                }
                 using (DbDataReader reader = cmd.ExecuteReader())
                 {
                     DataTable dt = new DataTable();

@@ -696,13 +696,13 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
         /// the month was fetched before. It returns false without touching dt_fp_all when no marker
         /// exists, so the caller fetches remotely.
         /// </summary>
-        public static bool read_local_table(ref DataTable dt_fp_all, string qysh, string sql_have, string TableName, string sql)
+        public static bool read_local_table(ref DataTable dt_fp_all, string qysh, string sql_have, string TableName, string sql, params object[] args)
         {
             SQLAdmin sqlAdmin = new SQLAdmin(qysh);
             DataTable dt_have = sqlAdmin.query(sql_have);
             if (dt_have.Rows.Count > 0)
             {
-                DataTable dt_one = sqlAdmin.query(sql);
+                DataTable dt_one = sqlAdmin.query(sql, args);
                 // A table with no columns yet is replaced by a copy of the cached rows and takes
                 // the given name. Otherwise rows are appended column by column, keeping only
                 // columns that both tables share.
@@ -787,8 +787,9 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     "select * from swszzh_cx_ls where rq_q='" + begin.ToString("yyyy-MM") + "' and fplx='" + SqlText(fplx) + "' and fpzt='" + SqlText(req.fpzt) + "' and fply='" + SqlText(req.fply) + "' and jxxbs ='" + (jx ? "1" : "2") + "'",
                     "swszzh_cx",
                     "SELECT * FROM swszzh_cx where substr(kprq,0,8)='" + begin.ToString("yyyy-MM") + "' and jxxbs ='" + (jx ? "1" : "2") + "' and fplx_dm='" + SqlText(fplx) + "'"
-                        + (req.fpzt == "-1" ? "" : " and fpzt_dm='" + SqlText(req.fpzt) + "'")
-                        + (req.fply == "-1" ? "" : (req.fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (req.fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')")))
+                        + (req.fpzt == "-1" ? "" : " and fpzt_dm=@p0")
+                        + (req.fply == "-1" ? "" : (req.fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (req.fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')"))),
+                    req.fpzt
                     ))
                 {
                     progress_month.proSum = 1;

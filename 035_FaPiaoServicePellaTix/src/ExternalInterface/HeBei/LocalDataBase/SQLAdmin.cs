@@ -1038,9 +1038,9 @@ PRIMARY KEY ('rq' ASC, 'fplx' ASC, 'fplb' ASC, 'fply' ASC, 'fpzt' ASC, 'dkbz' AS
             return ok;
         }
 
-        internal DataTable query(string sql)
+        internal DataTable query(string sql, params object[] args)
         {
-            return SQLite.ExecuteDataSet(sql);
+            return SQLite.ExecuteDataSet(sql, args);
         }
     }
 }
