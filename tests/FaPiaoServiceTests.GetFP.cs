@@ -53,18 +53,20 @@ namespace Tests
                 Assert.Equal("40002", (string)Node(wrong, "3")["errorcode"]);
             }
 
-            [Fact]
-            public void GetFPReadsFromItsCacheTheInvoicesOfTheAskedStatusOnly()
+            [Theory]
+            [InlineData("getFP")]
+            [InlineData("get_fp_xq")]
+            public void GetFPReadsFromItsCacheTheInvoicesOfTheAskedStatusOnly(string route)
             {
                 // the months fetched for every status, then for 失控 (1), which has none: each read again from the
                 // local cache gives what the platform gave
                 string all = Query(Qysh, "2026-10-01", false), lost = all.Replace("\"fpzt\":\"-1\"", "\"fpzt\":\"1\"");
-                Assert.False((bool)Run("getFP", all)["error"]);
-                Assert.False((bool)Run("getFP", lost)["error"]);
-                JObject cachedLost = Run("getFP", lost.Replace("\"real\":\"1\"", "\"real\":\"0\""));
+                Assert.False((bool)Run(route, all)["error"]);
+                Assert.False((bool)Run(route, lost)["error"]);
+                JObject cachedLost = Run(route, lost.Replace("\"real\":\"1\"", "\"real\":\"0\""));
                 Assert.False((bool)cachedLost["error"], cachedLost.ToString());
                 Assert.Empty(Node(cachedLost, "5.1")["data"]);
-                JObject cachedAll = Run("getFP", all.Replace("\"real\":\"1\"", "\"real\":\"0\""));
+                JObject cachedAll = Run(route, all.Replace("\"real\":\"1\"", "\"real\":\"0\""));
                 Assert.Equal(new[] { "20000001", "20000002", "20000003" }, Node(cachedAll, "5.1")["data"].Select(r => (string)r["fphm"]).OrderBy(h => h));
             }
 
