@@ -117,7 +117,7 @@ namespace DeviceLogin
                         jQueryCallBack += ran.Next(10000, 100000).ToString();
                     jQueryCallBack = jQueryCallBack + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000);
                     string url = "https://" + urlBase + "/NSbsqWW/login.do?callback=" + jQueryCallBack;
-                    string postDataStr = "type=CLIENT-HELLO&clientHello=" + clientHello + "&alg=0&ymbb=" + ymbb;
+                    string postDataStr = "type=CLIENT-HELLO&clientHello=" + WebUtility.UrlEncode(clientHello) + "&alg=0&ymbb=" + ymbb;
 
                     if (http(url, postDataStr, ref hwr, ref error))
                     {
@@ -172,7 +172,7 @@ namespace DeviceLogin
                         jQueryCallBack = jQueryCallBack.Remove(26);
                         jQueryCallBack = jQueryCallBack + "_" + ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000);
                         url = "https://" + urlBase + "/NSbsqWW/login.do?callback=" + jQueryCallBack;
-                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + WebUtility.UrlEncode(clientAuthCode) + "&serverRandom=" + serverrand + "&alg=0&password=" + WebUtility.UrlEncode(password) + "&cert=" + cert +
+                        postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + WebUtility.UrlEncode(clientAuthCode) + "&serverRandom=" + WebUtility.UrlEncode(serverrand) + "&alg=0&password=" + WebUtility.UrlEncode(password) + "&cert=" + cert +
                             "&ymbb=" + ymbb + "&sbh=" + "" + "&currdate=" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000;
 
                         if (http(url, postDataStr, ref hwr, ref error))

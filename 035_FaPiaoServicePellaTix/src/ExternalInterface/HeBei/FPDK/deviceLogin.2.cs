@@ -133,7 +133,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
             callback += "_" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000;
             string url = "https://" + urlbase + "/NSbsqWW/login.do?callback=" + callback;
             string postDataStr = "type=CLIENT-HELLO&clientHello="
-                + clientHello
+                + Uri.EscapeDataString(clientHello ?? "")
                             + "&alg=" + "0"
                             + "&ymbb=" + ymbb
                             ;
@@ -235,7 +235,7 @@ namespace FaPiaoService.PellaTix.ExternalInterface.HeBei.FPDK {
                 callback += "_" + (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000;
                 string url = "https://" + o_deviceLogin.urlbase + "/NSbsqWW/login.do?callback=" + callback;
                 string postDataStr = "type=CLIENT-AUTH&clientAuthCode=" + Uri.EscapeDataString(clinetAuthCode ?? "")
-                                + "&serverRandom=" + o_deviceLogin.serverRandom
+                                + "&serverRandom=" + Uri.EscapeDataString(o_deviceLogin.serverRandom ?? "")
                                 + "&alg=" + "0"
                                 + "&password=" + Uri.EscapeDataString(plantPWD ?? "")
                                 + "&cert=" + o_deviceLogin._certInfo.qysh
