@@ -740,6 +740,16 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
         }
 
         /// <summary>
+        /// The condition on fplx_dm that keeps a cached list to the invoice source fply, as the
+        /// other cached lists read it: 0 the ordinary types, 1 types 31, 32 and 83, any other value
+        /// types 008 and 010; "-1" takes all.
+        /// </summary>
+        internal static string FplyFilter(string fply)
+        {
+            return fply == "-1" ? "" : (fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')"));
+        }
+
+        /// <summary>
         /// Serializes to a complete JSON string literal, quotes included, so values are escaped
         /// when concatenated into request bodies; null becomes "".
         /// </summary>
@@ -788,7 +798,7 @@ namespace FaPiaoService.PellaTix.StrategyFunction.FaPiao
                     "swszzh_cx",
                     "SELECT * FROM swszzh_cx where substr(kprq,0,8)='" + begin.ToString("yyyy-MM") + "' and jxxbs ='" + (jx ? "1" : "2") + "' and fplx_dm='" + SqlText(fplx) + "'"
                         + (req.fpzt == "-1" ? "" : " and fpzt_dm=@p0")
-                        + (req.fply == "-1" ? "" : (req.fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (req.fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')"))),
+                        + FplyFilter(req.fply),
                     req.fpzt
                     ))
                 {

@@ -706,12 +706,12 @@ INNER JOIN fpxz_fpcx_hwxxs d on d.fpdm=m.fpdm and d.fphm=m.fphm";
             // cache, so the current month is always fetched remotely and never marked.
             DateTime currentMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
             // The cache key is month, type, status, fply and direction; cached rows are then
-            // filtered on kprq month, direction, type, status and source ("-1" takes all). SQLite's substr(kprq,0,8) returns the
-            // first seven characters, the yyyy-MM prefix.
+            // filtered on kprq month, direction, type, status and source ("-1" takes all).
+            // SQLite's substr(kprq,0,8) returns the first seven characters, the yyyy-MM prefix.
             if (req.real == "0" && begin < currentMonth
                 && read_local_table(ref dt_fp_all, req.TaxpayerId, "select * from swszzh_cx_ls where rq_q='" + begin.ToString("yyyy-MM") + "' and fplx='" + SqlText(fplx) + "' and fpzt='" + SqlText(req.InvoiceStatus) + "' and fply='" + SqlText(req.fply) + "' and jxxbs ='" + (jx ? "1" : "2") + "'", "swszzh_cx", "SELECT * FROM swszzh_cx where substr(kprq,0,8)='" + begin.ToString("yyyy-MM") + "' and jxxbs ='" + (jx ? "1" : "2") + "' and fplx_dm='" + SqlText(fplx) + "'"
                     + (req.InvoiceStatus == "-1" ? "" : " and fpzt_dm=@p0")
-                    + (req.fply == "-1" ? "" : (req.fply == "0" ? " and fplx_dm!='31' and fplx_dm!='32' and fplx_dm!='83' and fplx_dm!='008' and fplx_dm!='010'" : (req.fply == "1" ? " and fplx_dm in ('31','32','83')" : " and fplx_dm in ('008','010')"))), req.InvoiceStatus))
+                    + FaPiao.getFPXX.FplyFilter(req.fply), req.InvoiceStatus))
             {
                 // A month read from cache counts as a single step.
                 progress_per.proSum = 1;
