@@ -131,6 +131,15 @@ namespace Tests
             }
         }
 
+        // Points the client at the test platform and loads the taxpayer's device configuration from it.
+        private static void LoadConfig(string baseUrl, string nsrsbh)
+        {
+            url.nuonuo_url = baseUrl;
+            string error = "";
+            var config = new pzxxdata();
+            Assert.True(DeviceMonitorApi.QueryConfigInfo(nsrsbh, ref error, ref config, SCSESSIONID: "sess1"));
+        }
+
         // The platform's answers for the configuration and statistics calls: one device on extension 0 whose electronic line has no lock date.
         private static HttpListener ServeConfig(out string baseUrl)
         {
@@ -152,10 +161,8 @@ namespace Tests
             string baseUrl;
             using (var server = ServeConfig(out baseUrl))
             {
-                url.nuonuo_url = baseUrl;
-                string error = "";
-                var config = new pzxxdata();
-                Assert.True(DeviceMonitorApi.QueryConfigInfo("91130100LOCKDATE1", ref error, ref config, SCSESSIONID: "sess1"));
+                LoadConfig(baseUrl, "91130100LOCKDATE1");
+                string error;
                 PublicInterface.InterfaceModel.TaxControlInfo tax;
                 Assert.True(new NuoNuo_Http_Interface.NuoNuoClass().Tax_ControlInfo("91130100LOCKDATE1", out tax, out error), error);
                 Assert.Equal("0", tax.skxx[0].fjh);
@@ -169,10 +176,8 @@ namespace Tests
             string baseUrl;
             using (var server = ServeConfig(out baseUrl))
             {
-                url.nuonuo_url = baseUrl;
-                string error = "";
-                var config = new pzxxdata();
-                Assert.True(DeviceMonitorApi.QueryConfigInfo("91130100VOIDBLK01", ref error, ref config, SCSESSIONID: "sess1"));
+                LoadConfig(baseUrl, "91130100VOIDBLK01");
+                string error;
                 PublicInterface.InterfaceModel.TaxControlInfo tax;
                 new NuoNuo_Http_Interface.NuoNuoClass().Tax_ControlInfo("91130100VOIDBLK01", out tax, out error);
                 string kplx, zfsj, code, msg;
@@ -225,10 +230,8 @@ namespace Tests
             string baseUrl;
             using (var server = ServeInvoices(pages, "20", null, out baseUrl))
             {
-                url.nuonuo_url = baseUrl;
-                string error = "";
-                var config = new pzxxdata();
-                Assert.True(DeviceMonitorApi.QueryConfigInfo("91130100RECOVER01", ref error, ref config, SCSESSIONID: "sess1"));
+                LoadConfig(baseUrl, "91130100RECOVER01");
+                string error;
                 var got = new List<string>();
                 Assert.True(new NuoNuo_Http_Interface.NuoNuoClass().InvoiceRecovery_Submit("91130100RECOVER01", "0", new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), "013001900111", "", "",
                     (total, done, list) => { list.ForEach(x => got.Add(x.fp_hm)); return 0; }, out error));
@@ -244,10 +247,8 @@ namespace Tests
             string baseUrl;
             using (var server = ServeInvoices(pages, null, "2", out baseUrl))
             {
-                url.nuonuo_url = baseUrl;
-                string error = "";
-                var config = new pzxxdata();
-                Assert.True(DeviceMonitorApi.QueryConfigInfo("91130100RECOVER02", ref error, ref config, SCSESSIONID: "sess1"));
+                LoadConfig(baseUrl, "91130100RECOVER02");
+                string error;
                 int received = 0;
                 Assert.False(new NuoNuo_Http_Interface.NuoNuoClass().InvoiceRecovery_Submit("91130100RECOVER02", "0", new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), "", "", "",
                     (total, done, list) => { received = done; return 0; }, out error));
