@@ -132,13 +132,29 @@ namespace Tests
             return FaPiaoService.PellaTix.InternalInterface.YqdzGS.YQDZGSSJQY.Invoke(new JObject { ["func"] = func, ["body"] = b }.ToString(), out resp, out err);
         }
 
-        [Fact]
-        public void NnydzCompaniesAreListedAfterTheCaptchaAndTheirWagesAndBusinessIncomeUploaded()
+        /// <summary>the payroll platform, started, with the nnydz portal and the upload address pointed at it</summary>
+        static PayrollPlatform.Platform StartPayroll()
         {
             var platform = new PayrollPlatform.Platform(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
             platform.Start(0);
             RenleDex.CommonBase.PublicVar.NnydzUrl = platform.Url + "/nnydz/";
             RenleDex.CommonBase.PublicVar.QyUploadUrl = platform.Url + "/upload";
+            return platform;
+        }
+
+        /// <summary>the upload of that name, waited for up to 30 s, as getQYXX migrates in the background</summary>
+        static string AwaitUpload(PayrollPlatform.Platform platform, string name)
+        {
+            string last = null;
+            for (int i = 0; i < 300 && last == null; i++, System.Threading.Thread.Sleep(100))
+                last = platform.Uploaded(name);
+            return last;
+        }
+
+        [Fact]
+        public void NnydzCompaniesAreListedAfterTheCaptchaAndTheirWagesAndBusinessIncomeUploaded()
+        {
+            var platform = StartPayroll();
             try
             {
                 Assert.Equal("31000", Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123" }, out string resp, out string err));
@@ -149,9 +165,7 @@ namespace Tests
                 Assert.Equal("T200", (string)list[2]["jcfwCompanyId"]);
                 JArray qyxx = new JArray(list.Take(2).Select((q, i) => new JObject { ["qysh"] = q["qysh"], ["qyName"] = q["qyName"], ["jcfwQyId"] = q["jcfwQyId"], ["jcfwCompanyId"] = q["jcfwCompanyId"], ["id"] = i, ["jysdBz"] = i == 0 ? "N" : "Y", ["nsqxDm"] = "08", ["zrwLsh"] = "Z1" }));
                 Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F1", qyrqq = "202403", qyrqz = "202406", qyxx }, out resp, out err));
-                string last = null;
-                for (int i = 0; i < 300 && last == null; i++, System.Threading.Thread.Sleep(100))
-                    last = platform.Uploaded("91130100MA0NNY002X_F1_Z1_202406_BUSINESS");
+                string last = AwaitUpload(platform, "91130100MA0NNY002X_F1_Z1_202406_BUSINESS");
                 Assert.Equal(3, JObject.Parse(platform.Uploaded("91130100MA0NNY001X_F1_Z1_BASE"))["nsrjcxx"].Count());
                 var zhsd = JObject.Parse(platform.Uploaded("91130100MA0NNY001X_F1_Z1_202403_BUSINESS"))["zhsd"].Single(z => (string)z["zjhm"] == "130102198503151234");
                 Assert.Equal(new[] { "66000.00", "330.00", "324.00", "2024-04" }, new[] { (string)zhsd["ljsre"], (string)zhsd["skjsYjne"], (string)zhsd["skjsYbtse"], (string)zhsd["sbyf"] });
@@ -167,10 +181,7 @@ namespace Tests
         [Fact]
         public void ACompanyEntryLackingAFieldLeavesTheNextCompaniesMigrated()
         {
-            var platform = new PayrollPlatform.Platform(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "payroll.txt"));
-            platform.Start(0);
-            RenleDex.CommonBase.PublicVar.NnydzUrl = platform.Url + "/nnydz/";
-            RenleDex.CommonBase.PublicVar.QyUploadUrl = platform.Url + "/upload";
+            var platform = StartPayroll();
             try
             {
                 Norderex("getQYList", new { account = "13900000001", pwd = "Nnydz123" }, out string resp, out string err);
@@ -180,9 +191,7 @@ namespace Tests
                 JArray qyxx = new JArray(list.Take(2).Select((q, i) => new JObject { ["qysh"] = q["qysh"], ["qyName"] = q["qyName"], ["jcfwQyId"] = q["jcfwQyId"], ["jcfwCompanyId"] = q["jcfwCompanyId"], ["id"] = i, ["nsqxDm"] = "08", ["zrwLsh"] = "Z1" }));
                 qyxx[1]["jysdBz"] = "Y";
                 Assert.Equal("10000", Norderex("getQYXX", new { frwLsh = "F2", qyrqq = "202403", qyrqz = "202403", qyxx }, out resp, out err));
-                string last = null;
-                for (int i = 0; i < 300 && last == null; i++, System.Threading.Thread.Sleep(100))
-                    last = platform.Uploaded("91130100MA0NNY002X_F2_Z1_202403_BUSINESS");
+                string last = AwaitUpload(platform, "91130100MA0NNY002X_F2_Z1_202403_BUSINESS");
                 Assert.NotNull(last);
                 Assert.Null(platform.Uploaded("91130100MA0NNY001X_F2_Z1_BASE"));
             }
